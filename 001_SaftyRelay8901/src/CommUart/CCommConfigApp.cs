@@ -1,0 +1,284 @@
+using Global;
+using LocalTool.BaseINotify;
+using SaftyRelay8901.CommUart.CSerialPort;
+using SaftyRelay8901.Complier;
+using SaftyRelay8901.Database;
+using SaftyRelay8901.UartProtocal;
+using System;
+using System.Runtime.CompilerServices;
+using SaftyRelay8901.Product;
+
+namespace SaftyRelay8901.CommUart
+{
+    // 与串口交互的 Configr模式 App
+    public class CCommConfigApp_8901 : BaseModel ,ICommConfigApp
+    {
+        UartProtocal.CUartCommDoubleMcu cUartCommDoubleMcu;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SetCommPort(CPortApp_Uart cPort)
+        {
+            cUartCommDoubleMcu = new CUartCommDoubleMcu();
+            cUartCommDoubleMcu.SetCommPort(cPort);
+        }
+
+        int _percent;
+        public int Percent
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._percent;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._percent = value;
+                OnPropertyChanged("Percent");
+            }
+        }
+
+        // 与相关Control的数据交互和串口交互
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void CommUpload(ref ICommData_Config cData)
+        {
+            ICommData_Config cData_tmp = new CCommData_Config_8901();
+            CCommData_Config_8901.CStructCover cOver = cData.GetDataStream() as CCommData_Config_8901.CStructCover;
+
+            // 1. 
+            cUartCommDoubleMcu.CommStartSafeMcu();
+
+            // 2.
+            this.Percent = 100;
+            Comm_GetPassword(ref cOver.headPassword);
+            cData_tmp.SetData(cOver.headPassword);
+            var res = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+            ICommData_Config cTemp_1 = res.Item2 as CCommData_Config_8901;
+
+            // 3.
+            this.Percent = ((int)cOver.headFBs.total / 60) / (1000 / 60);
+            int count = (int)cOver.headFBs.total / 60;
+            for (int i = 0; i < count; i++) 
+            {
+                int percent = (int)(Math.Round(1.0* (i+1) * 60 *60 / cOver.headFBs.total *100));
+                Percent = (int)percent;
+
+                cData_tmp.SetData(Comm_SendArrayFBsFrame(cOver.arrFBsFrame, i));
+                var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+                ICommData_Config cTemp_2 = tmp.Item2 as CCommData_Config_8901;
+            }
+            if (cOver.headFBs.total % 60 != 0)
+            {
+                Percent = 100;
+                cData_tmp.SetData(Comm_SendArrayFBsFrame(cOver.arrFBsFrame, count));
+                cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+            }
+
+            // 4.
+            this.Percent = (int)((int)cOver.headSensors.total / 60);
+            count = (int)cOver.headSensors.total / 60;
+            for (int i = 0; i < count; i++)
+            {
+                int percent = (int)(Math.Round(1.0 * (i + 1) * 60 * 60 / cOver.headSensors.total * 100));
+                Percent = (int)percent;
+
+                cData_tmp.SetData(Comm_SendSensorsFrame(cOver.arrSensorFrame, i));
+                var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+                ICommData_Config cTemp_2 = tmp.Item2 as CCommData_Config_8901;
+            }
+            if (cOver.headSensors.total % 60 != 0)
+            {
+                Percent = 100;
+                cData_tmp.SetData(Comm_SendSensorsFrame(cOver.arrSensorFrame, count));
+                cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+            }
+
+            // 5.
+            this.Percent = 100;
+            cData_tmp.SetData(Comm_SendBasicInfo(cOver.classMainBoardBasicConfig, 0));
+            var tmp_2 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+            ICommData_Config cTemp_3 = tmp_2.Item2 as CCommData_Config_8901;
+
+            // 6.
+            this.Percent = 100;
+            cData_tmp.SetData(Comm_SendVerInfo(cOver.verInfo, 0));
+            var tmp_1 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+            ICommData_Config cTemp_4 = tmp_1.Item2 as CCommData_Config_8901;
+
+            // 7.
+            this.Percent = 100;
+            Comm_SendCRC(cOver.Get78CRC(), cData_tmp as CCommData_Config_8901);
+            var tmp_3 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu,cData_tmp);
+            cTemp_1 = tmp_3.Item2 as CCommData_Config_8901;
+            var cD = cData.GetDataStream() as CCommData_Config_8901.CStructCover;
+            ushort crc78_1 = cD.Get78CRC();
+            ushort crc78_2 = cUartCommDoubleMcu.GetOpponentsCRC78();
+            if (crc78_1 != crc78_2)
+            {
+                MessageDialog.Show("有部分数据校验失败！", DialogButtons.OK);
+                return;
+            }
+
+            // 8.
+            this.Percent = 100;
+            ushort crcAll_1 = cD.GetALLCRC();
+            ushort crcAll_2 = cUartCommDoubleMcu.GetOpponentsCRCALL();
+            if (crcAll_1 != crcAll_2)
+            {
+                MessageDialog.Show("有部分数据校验失败！", DialogButtons.OK);
+                return;
+            }
+
+            // 9. 在单片机中把数据写入Flash
+            Comm_WriteIntoFlash();
+            return;
+
+        } // end method CommUpload
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void CommDownload(ICommData_Config cData)
+        {
+            ICommData_Config cData_tmp = new CCommData_Config_8901();
+            ICommData_Config cData_tmp_1 = new CCommData_Config_8901();
+
+            CCommData_Config_8901.CStructCover cStructCover = new CCommData_Config_8901.CStructCover();
+            cData_tmp_1.SetData(cStructCover);
+            
+            // 1. 
+            cData_tmp.SetData(CCommData_Config_8901.CStructCover.CRC_78); // 7
+            var res = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+            cData_tmp = res.Item2 as CCommData_Config_8901;
+
+            int step = 1;
+            do
+            {
+                cData_tmp.SetData(Comm_GetArrayFBsFrame(ref cStructCover.arrFBsFrame, ref step));
+                var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+                cData_tmp_1 = tmp.Item2 as CCommData_Config_8901;
+            } while (cData_tmp_1.GetGraphCount() < (ushort)60 && cData_tmp_1.GetGraphCount() > 0);
+
+            step = 1;
+            do
+            {
+                cData_tmp.SetData(Comm_GetSensorsFrame(ref cStructCover.arrSensorFrame, ref step));
+                var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+                cData_tmp_1 = tmp.Item2 as CCommData_Config_8901;
+            } while (cData_tmp_1.GetGraphCount() < (ushort)60 && cData_tmp_1.GetGraphCount() > 0);
+
+            step = 0;
+            cData_tmp.SetData(Comm_GetBasicInfo(ref cStructCover.classMainBoardBasicConfig, ref step));
+            var tmp_2 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+            ICommData_Config cTemp_3 = tmp_2.Item2 as CCommData_Config_8901;
+
+            step = 0;
+            cData_tmp.SetData(Comm_GetVerInfo(ref cStructCover.verInfo, ref step));
+            var tmp_1 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+            ICommData_Config cTemp_4 = tmp_1.Item2 as CCommData_Config_8901;
+
+            cData_tmp.SetData(CCommData_Config_8901.CStructCover.CRC_78); // 7
+            var tmp_3 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+            cData_tmp = tmp_3.Item2 as CCommData_Config_8901;
+            ushort a = 0;
+            ushort b = 0;
+            Comm_GetCRC(ref a, cData_tmp_1 as CCommData_Config_8901);
+            Comm_GetCRC(ref b, cData as CCommData_Config_8901);
+            if(a != b)
+            {
+                MessageDialog.Show("校验错误！", DialogButtons.OK);
+                return;
+            }
+
+            cData_tmp.SetData(CCommData_Config_8901.CStructCover.CRC_ALL); // 7
+            tmp_3 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+            cData_tmp = tmp_3.Item2 as CCommData_Config_8901;
+            a = 0;
+            b = 0;
+            Comm_GetCRC(ref a, cData_tmp_1 as CCommData_Config_8901);
+            Comm_GetCRC(ref b, cData as CCommData_Config_8901);
+            if (a != b)
+            {
+                MessageDialog.Show("校验错误！", DialogButtons.OK);
+                return;
+            }
+        } // end method CommDownload
+        #region 通讯的内部使用
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void Comm_GetPassword(ref CCommData_Config_8901.CStructPassword cStructPassword)
+        {
+
+        } // end method Comm_GetPassword
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void Comm_GetCRC(ref UInt16 crc, CCommData_Config_8901 cData)
+        {
+            crc = 0;
+
+            CCommData_Config_8901.CStructCover cDataCover = cData.GetDataStream() as CCommData_Config_8901.CStructCover;
+            crc = cDataCover.Get78CRC();
+
+        } // end method Comm_GetCRC
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void Comm_SendCRC(ushort crc, CCommData_Config_8901 cData)
+        {
+
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Comm_WriteIntoFlash()
+        {
+
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private byte[] Comm_GetArrayFBsFrame(ref CCommData_Config_8901.CStructArrayFBsFrame cArrayFBsFrame, ref int step)
+        {
+            return null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private byte[] Comm_SendArrayFBsFrame(CCommData_Config_8901.CStructArrayFBsFrame cArrayFBsFrame, int step)
+        {
+            return null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private byte[] Comm_GetSensorsFrame(ref CCommData_Config_8901.CStructSensorsFrame cSensorsFrame, ref int step)
+        {
+            return null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private byte[] Comm_SendSensorsFrame(CCommData_Config_8901.CStructSensorsFrame cSensorsFrame, int step)
+        {
+            return null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private byte[] Comm_GetBasicInfo(ref CCommData_Config_8901.CStructBasicInfo cBasicInfo, ref int step)
+        {
+            return null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private byte[] Comm_SendBasicInfo(CCommData_Config_8901.CStructBasicInfo cBasicInfo, int step)
+        {
+            return null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private byte[] Comm_GetVerInfo(ref CCommData_Config_8901.CStructFirmwareVer cFirmwareVer, ref int step)
+        {
+            return null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private byte[] Comm_SendVerInfo(CCommData_Config_8901.CStructFirmwareVer cFirmwareInfo, int step)
+        {
+            return null;
+        }
+        #endregion
+
+    }// end class CCommConfigApp
+}

@@ -1,0 +1,475 @@
+using Global;
+using LocalTool.BaseINotify;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO.Ports;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Windows;
+
+namespace SaftyRelay8901.CommUart.CSerialPort
+{
+    // 与串口交互的 MVVM的逻辑应用层
+    public class CPortApp_Uart : BaseModel
+    {
+        // 串口发送/接受互斥量
+        private readonly object _syncLock = new object();
+
+        private volatile bool IsRxBack;
+
+        private List<byte> m_listBytesRecv; 
+
+
+        // 串口参数
+        string _portName; string _baudRate; string _dataBits; string _stopBits; string _parity;
+        public ObservableCollection<String> PortNameCollect;
+        public ObservableCollection<String> BaudRateCollect;
+        public ObservableCollection<String> DataBitsCollect;
+        public ObservableCollection<String> StopBitsCollect;
+        public ObservableCollection<String> ParityCollect;
+
+        private CPortModel port;
+
+
+        public bool IsOpend = false;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void UnicastMessage(byte[] bytesSend, ref byte[] bytesRecv)
+        {
+            lock (this._syncLock)
+            {
+                this.IsRxBack = false;
+                this.m_listBytesRecv.Clear();
+
+                if (this.port.Send(bytesSend) == false)
+                {
+                    bytesRecv = null;
+                    MessageDialog.Show("【ERROR!】 发送数据错误", DialogButtons.OK);
+                    return;
+                }
+                List<int> num_list = new List<int>();
+                for (int i = 0; i < bytesSend.Length; i++)
+                {
+                    num_list.Add(bytesSend[i]);
+                }
+                var str = string.Join(" ", num_list);
+
+                do{ }while (this.IsRxBack == false);
+
+                bytesRecv = m_listBytesRecv.ToArray();
+
+                Log.WriteLog("[send] " + str);
+
+                num_list.Clear();
+                for (int i = 0; i < bytesRecv.Length; i++)
+                {
+                    num_list.Add(bytesRecv[i]);
+                }
+                str = string.Join(" ", num_list);
+                Log.WriteLog("[recv] " + str);
+            }
+
+            return;
+        }
+
+        public String PortName
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._portName;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._portName = value;
+                OnPropertyChanged("PortName");
+            }
+        }
+
+        public String BaudRate
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._baudRate;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._baudRate = value;
+                OnPropertyChanged("BaudRate");
+            }
+        }
+
+        public String DataBits
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._dataBits;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._dataBits = value;
+                OnPropertyChanged("DataBits");
+            }
+        }
+
+        public String StopBits
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._stopBits;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._stopBits = value;
+                OnPropertyChanged("StopBits");
+            }
+        }
+
+        public String Parity
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return this._parity;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                this._parity = value;
+                OnPropertyChanged("Parity");
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public CPortApp_Uart()
+        {
+            PortNameCollect = new ObservableCollection<string>();
+            BaudRateCollect = new ObservableCollection<string>();
+            DataBitsCollect = new ObservableCollection<string>();
+            StopBitsCollect = new ObservableCollection<string>();
+            ParityCollect = new ObservableCollection<string>();
+
+            // 接收
+            this.m_listBytesRecv = new List<byte>();
+
+            port = new CPortModel();
+
+            port.comOpenEvent += OpenComEvent;
+            port.comReceiveDataEvent += ComReceiveDataEvent;
+            
+
+            InitCommParam();
+            UpdatePortName();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void InitCommParam()
+        {
+
+            BaudRateCollect.Add("1200");
+            BaudRateCollect.Add("2400");
+            BaudRateCollect.Add("9600");
+            BaudRateCollect.Add("115200");
+            BaudRateCollect.Add("921600");
+            BaudRateCollect.Add("1228800");
+            BaudRateCollect.Add("1382400");
+
+            DataBitsCollect.Add("4");
+            DataBitsCollect.Add("5");
+            DataBitsCollect.Add("6");
+            DataBitsCollect.Add("7");
+            DataBitsCollect.Add("8");
+
+            StopBitsCollect.Add("1");
+            StopBitsCollect.Add("1.5");
+            StopBitsCollect.Add("2");
+
+            ParityCollect.Add("None");
+            ParityCollect.Add("Odd");
+            ParityCollect.Add("Even");
+
+            BaudRate = BaudRateCollect[3];
+            DataBits = DataBitsCollect[4];
+            StopBits = StopBitsCollect[0];
+            Parity = ParityCollect[0];
+
+            ReadRecordFile();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void UpdatePortName()
+		{
+            String[] portNameArray = SerialPort.GetPortNames();
+
+            {
+                // 移除无效端口
+                foreach (var str in PortNameCollect.ToList())
+                {
+
+                    int index = Array.FindIndex(portNameArray, p => p == str);
+                    if (index == -1)
+                    {
+                        PortNameCollect.Remove(str);
+                    }
+                }
+            }
+
+            {
+                // 添加端口
+                foreach (var str in portNameArray)
+                {
+                    int index = PortNameCollect.IndexOf(str);
+                    if (index == -1)
+                    {
+                        PortNameCollect.Add(str);
+                    }
+                }
+            }
+
+            if (PortName == null || PortName == "" || PortNameCollect.IndexOf(PortName) == -1)
+            {
+                if (PortNameCollect.Count != 0)
+                    PortName = PortNameCollect[0];
+            }
+		}
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void WriteRecordFile()
+        {
+            //↓↓↓↓---写数据---↓↓↓↓↓↓
+            CJsonFileOper file_oper = new CJsonFileOper(Global.Global_Path.appGlobalPath);
+            file_oper.WriteData("PortName", PortName);
+            file_oper.WriteData("BaudRate", BaudRate);
+            file_oper.WriteData("DataBits", DataBits);
+            file_oper.WriteData("StopBits", StopBits);
+            file_oper.WriteData("Parity", Parity);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ReadRecordFile()
+        {
+            //↓↓↓↓---读数据---↓↓↓↓↓↓
+            CJsonFileOper file_oper = new CJsonFileOper(Global.Global_Path.appGlobalPath);
+           
+            PortName = file_oper.GetData("PortName");
+            BaudRate = file_oper.GetData("BaudRate");
+            DataBits = file_oper.GetData("DataBits");
+            StopBits = file_oper.GetData("StopBits");
+            Parity = file_oper.GetData("Parity");
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool OpenPort()
+        {
+            port.Open(PortName, BaudRate, DataBits, StopBits, Parity);
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ClosePort()
+        {
+            port.Close();
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OpenComEvent(object sender, SerialPortEventArgs e)
+        {
+            if (e.isOpend == true)
+            {
+                // 记录串口的一些信息
+                WriteRecordFile();
+
+                // 成功打开
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CloseComEvent(object sender, SerialPortEventArgs e)
+        {
+            if (e.isOpend == true)
+            {
+                // 成功关闭
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ComReceiveDataEvent(object sender, SerialPortEventArgs e)
+        {
+            byte[] ReDatas = e.receivedBytes;
+            uint i = 0;
+
+            #region 串口接受的硬件流
+            try //防止断开串口后，在dataReceive中胡乱取值
+            {
+                uint len = (uint)ReDatas.Length;
+
+                while (len > 0)
+                {
+                    this.m_listBytesRecv.Add(ReDatas[i]);
+
+                    ++i;
+                    --len;
+                }
+
+                this.IsRxBack = true;
+            }
+            catch (Exception er)
+            {
+                throw er;
+            }
+            #endregion 
+
+        }
+
+    }// end class CPortApp_Uart
+
+}// end namespace CSerialPort
+
+/********************************************************************/
+/********************************************************************/
+/********************************************************************/
+namespace SaftyRelay8901.CommUart.CSerialPort
+{
+    //串口事件自定义参数
+    public class SerialPortEventArgs : EventArgs
+    {
+        public bool isOpend;
+        public byte[] receivedBytes;
+    }
+
+    // 串口Model
+    public class CPortModel
+    {
+        private SerialPortEventHandler comRecEventHandler;		 		//接收数据事件句柄
+        private SerialPortEventHandler comOpenEventHandler;				//串口打开事件句柄
+
+        private object thisLock = new object();
+
+        private SerialPort port = new SerialPort();
+
+        //串口接收数据事件
+        public event SerialPortEventHandler comReceiveDataEvent
+        {
+            add
+            {
+                this.comRecEventHandler = new SerialPortEventHandler(value);
+            }
+            remove
+            {
+                this.comRecEventHandler = null;
+            }
+        }
+        //串口打开事件
+        public event SerialPortEventHandler comOpenEvent
+        {
+            add
+            {
+                this.comOpenEventHandler = new SerialPortEventHandler(value);
+            }
+            remove
+            {
+                this.comOpenEventHandler = null;
+            }
+        }
+
+        //串口接收事件处理
+        private void DataReceived(object sender, SerialDataReceivedEventArgs e)
+        {
+            if (Thread.CurrentThread.Name == null)
+                Thread.CurrentThread.Name = "DataReceived";
+
+            SerialPortEventArgs comArg = new SerialPortEventArgs();
+            comArg.isOpend = port.IsOpen;
+            if (port.IsOpen) //串口打开
+            {
+                comArg.receivedBytes = new byte[port.BytesToRead];
+            }
+
+            //process raw received data   
+            try
+            {
+                port.Read(comArg.receivedBytes, 0, comArg.receivedBytes.Length);
+            }
+            catch
+            {
+                port.Read(comArg.receivedBytes, 0, 12);
+            }
+
+            //触发接收数据事件
+            this.comRecEventHandler(this, comArg);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool Send(byte[] bytes)
+        {
+            if (port.IsOpen)
+            {
+                port.Write(bytes, 0, bytes.Length);
+                return true;
+            }
+            else
+            {
+                port.Close();
+                return false;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Open(String portName, String baudRate, String dataBits, String stopBits, String parity)
+        {
+            int portNameI = int.Parse(portName.Replace("COM", ""));
+            if (port.IsOpen)
+                port.Close();
+            StopBits stopBitsValue = stopBits == "1.5" ? System.IO.Ports.StopBits.OnePointFive : (StopBits)Enum.Parse(typeof(StopBits), stopBits);
+            port = new SerialPort("COM" + portNameI, int.Parse(baudRate), (Parity)Enum.Parse(typeof(Parity), parity), int.Parse(dataBits), stopBitsValue);
+
+
+            //设置同步方式读取数据
+            port.ReadTimeout = 500;
+            port.DtrEnable = false;
+            port.RtsEnable = false;
+            port.ReceivedBytesThreshold = 1;
+
+            port.DataReceived += new SerialDataReceivedEventHandler(DataReceived);
+            port.Open();
+
+            //端口号、波特率、校验位、数据位、停止位
+            SerialPortEventArgs SerialPortEventdtArgs = new SerialPortEventArgs();
+            SerialPortEventdtArgs.isOpend = port.IsOpen;
+
+            this.comOpenEventHandler(this, SerialPortEventdtArgs);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool Close()
+        {
+            try
+            {
+                if (port.IsOpen)
+                {
+                    port.Close();
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            catch (Exception er)
+            {
+                MessageBox.Show("CSerialPort.Close.port.close or port.Read ERROR !\r\n" + er.Message, "ERROR", MessageBoxButton.OK);
+                return false;
+            }
+        }
+    } // end class CPortModel
+}

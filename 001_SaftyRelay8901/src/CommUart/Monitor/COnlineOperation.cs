@@ -1,0 +1,339 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using SaftyRelay8901.CommUart.CSerialPort;
+using SaftyRelay8901.Complier;
+using SaftyRelay8901.Complier.CDownloadFormat_8901;
+using SaftyRelay8901.Database;
+using SaftyRelay8901.Platform;
+using SaftyRelay8901.Product;
+using SaftyRelay8901.Resource;
+using static SaftyRelay8901.Complier.CCommData_Monitor;
+using static SaftyRelay8901.Platform.CFuncTool;
+using Point = System.Windows.Point;
+
+
+namespace SaftyRelay8901.CommUart.Monitor
+{
+    /// <summary>
+    /// 产品的串口操作类 
+    /// 主控台界面在线操作（监控，上传，下载，串口监视器）均经过该类
+    /// </summary>
+    public partial class COnlineOperation
+    {
+        #region 内部类型
+
+        #endregion
+
+        #region delegate 与 event
+
+        #region *const* RemoteHelper通知委托
+
+        public Func_GetData Function_GetData; //获得数据
+        public Func_SetData Function_SetData; //设置数据
+
+        public Func_BeforeDownload Function_BeforeDownload; //导出前检查
+        public Func_AfterUpload Function_AfterUpload; //上传后处理
+
+        #endregion
+
+        #region *event* 中止通知事件
+
+        public EventHandler Event_OblineAbort;
+
+        #endregion
+
+        #endregion
+
+        #region 属性
+
+        /// <summary>
+        /// 产品数据库
+        /// </summary>
+        private CModCollection m_cModCollection;
+
+        private CProductBase m_cProduct;
+
+        private MonitorBar m_WndMonitorBar;
+
+        private CPortApp_Uart m_cPortApp;
+
+        public CDownloadUpload m_cDownloadUpload;
+
+        ICommData_MonitorOperate m_cData_MonitorOperate;
+        ICommData_MonitorStatus m_cData_MonitorStatus;
+        /// <summary>
+        /// 处理监控接收帧
+        /// </summary>
+        private CMonitor m_cMonitor;
+
+        public UserControl monitorControl;
+
+        #endregion
+
+
+        #region 构造 与 析构
+
+        public COnlineOperation(CModCollection cModCollection ,CProductBase cProduct)
+        {
+            this.m_cProduct = cProduct;
+
+            UpdateProductConfig();
+
+            this.m_cModCollection = cModCollection;
+        }
+
+        #endregion
+
+
+        #region 重新编译配置后，调用此模块
+
+        public void UpdateProductConfig()
+        {
+            if(monitorControl!=null)
+                monitorControl.Visibility=Visibility.Collapsed;
+            
+            switch (m_cProduct.m_iProtoclMaster)
+            {
+                case 8901://*** 串口监视
+                {
+                    switch (m_cProduct.m_iProtoclSlave)
+                    {
+                        case 8901:
+                        {
+                            switch (CGlobalDates.m_ProductModel.ModelName)
+                            {
+                                default:
+                                {
+                                    m_cData_MonitorOperate = CCommData_MonitorOperate_8901.GetInstance_CChannelA();
+                                    m_cData_MonitorStatus = CCommData_MonitorStatus_8901.GetInstance_CChannelA();
+
+                                    monitorControl = new MonitorCtl_8901_2A(m_cProduct,
+                                        CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
+                                        CCommData_MonitorStatus_8901.GetInstance_CChannelA());
+                                    m_cPortApp = new CPortApp_Uart("Monitor",
+                                        CCommData_MonitorOperate_8901.GetInstance_CChannelA());
+                                    m_cDownloadUpload = new CDownloadUpload(
+                                        CCommData_MonitorOperate_8901.GetInstance_CChannelA());
+                                    m_cMonitor = new CMonitor_8901(
+                                        CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
+                                        CCommData_MonitorStatus_8901.GetInstance_CChannelA());
+                                }
+                                    break;
+                                case "42":
+                                {
+                                    if (m_cProduct.m_cPlatform.m_strPlatType == "2022")
+                                    {
+                                        m_cData_MonitorOperate = CCommData_MonitorOperate_8901.GetInstance_CChannelA();
+                                        m_cData_MonitorStatus = CCommData_MonitorStatus_8901.GetInstance_CChannelA();
+
+                                        monitorControl = new MonitorCtl_8901_2A4S(m_cProduct,
+                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
+                                            CCommData_MonitorStatus_8901.GetInstance_CChannelA());
+                                        m_cPortApp = new CPortApp_Uart("Monitor",
+                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA());
+                                        m_cDownloadUpload = new CDownloadUpload(
+                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA());
+                                        m_cMonitor = new CMonitor_8901_2A4S(
+                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
+                                            CCommData_MonitorStatus_8901.GetInstance_CChannelA());
+                                    }
+                                    else
+                                    {
+                                        m_cData_MonitorOperate = CCommData_MonitorOperate_8901.GetInstance_CChannelA();
+                                        m_cData_MonitorStatus = CCommData_MonitorStatus_8901.GetInstance_CChannelA();
+
+                                        monitorControl = new MonitorCtl_8902_2A4S(m_cProduct,
+                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
+                                            CCommData_MonitorStatus_8901.GetInstance_CChannelA());
+                                        m_cPortApp = new CPortApp_Uart("Monitor",
+                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA());
+                                        m_cDownloadUpload = new CDownloadUpload(
+                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA());
+                                        m_cMonitor = new CMonitor_8902_2A4S(
+                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
+                                            CCommData_MonitorStatus_8901.GetInstance_CChannelA());
+                                    }
+                                }
+                                    break;
+                            }
+                        }
+                            break;
+                    }
+                }
+                    break;
+                default:
+                    break;
+            }
+
+            Panel p = monitorControl.Parent as Panel;
+            if (p != null)
+            {
+                p.Children.Remove(monitorControl);
+            }
+
+            m_WndMonitorBar = new MonitorBar(m_cPortApp, m_cDownloadUpload);
+            m_WndMonitorBar.Owner = MainWindow.g_cMainWindow;
+            QuickWarning.Init(m_WndMonitorBar);
+
+            m_WndMonitorBar.Closing += (sender, e) => this.OnWindowClose(); //窗口关闭事件
+            m_WndMonitorBar.Event_Upload += new MonitorBar.Event_Handler_WithRes(this.Upload); //上传
+            m_WndMonitorBar.Event_Download += new MonitorBar.Event_Handler_WithRes(this.DownLoad); //下载
+            m_WndMonitorBar.Event_Confirm += new MonitorBar.Event_Handler_WithRes(this.WriteIntoFlash); //写入Flash
+            m_WndMonitorBar.Event_StartMonitor += new MonitorBar.Event_Handler_WithRes(this.StartMonitor); //开启监控
+            m_WndMonitorBar.Event_StopMonitor += new MonitorBar.Event_Handler(this.StopMonitor); //停止监控
+        }
+
+        public bool IfOnlineBarVisible()
+        {
+            return (m_WndMonitorBar.IsVisible);
+        }
+
+        #endregion
+
+
+        #region 在线 --> 写Flash （与DownLoad位置接近）
+
+        /// <summary>
+        /// 在线 --> 写Flash
+        /// </summary>
+        private void WriteIntoFlash(ref string strRes)
+        {
+            WriteIntoFlashComplete();
+        }
+
+        #endregion
+
+        #region 在线 --> 下载
+
+        /// <summary>
+        /// 在线 --> 下载
+        /// </summary>
+        private void DownLoad(ref string strRes)
+        {
+            if (Function_BeforeDownload != null)
+            {
+                if (!Function_BeforeDownload())
+                {
+                    MessageBox.Show(CSysTreeResource.m_AssertionEquipmentNotExist);
+                    return;
+                }
+            }
+            DownloadComplete(); //下载成功后的事件
+        }
+
+        #endregion
+
+        #region 在线 --> 上传
+
+        /// <summary>
+        /// 在线 --> 上传
+        /// </summary>
+        private void Upload(ref string strRes)
+        {
+            UploadComplete(); //上传成功后的事件
+        }
+
+        #endregion
+
+        #region 在线 --> 上传 / 下载，后续操作
+
+        /// <summary>
+        /// 上传成功后的事件
+        /// </summary>
+        private void UploadComplete()
+        {
+            //添加新设备到系统树中
+            if (Function_AfterUpload != null)
+            {
+                if (!Function_AfterUpload())
+                {
+                    MessageBoxAuto.Show("add failure");
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 下载成功后的事件
+        /// </summary>
+        private void DownloadComplete()
+        {
+            MessageBoxAuto.Show("write into device..."); //提示发送成功
+        }
+
+        /// <summary>
+        /// 写入Flash后的事件
+        /// </summary>
+        private void WriteIntoFlashComplete()
+        {
+        }
+
+        /// <summary>
+        /// 上传 / 下载，后续操作
+        /// </summary>
+        private void ErrorHandlerAfterOpt(Exception e)
+        {
+            m_cPortApp.ClosePort();
+        }
+
+        #endregion
+
+
+        #region 在线 --> 串口监视
+
+        /// <summary>
+        /// 初始化端口
+        /// </summary>
+        private bool InitPort(ref string strRes)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// 开启监控
+        /// </summary>
+        private void StartMonitor(ref string strRes)
+        {
+            m_cPortApp.setTargetMac(0, 0xFF);
+            m_cDownloadUpload.PowerOn(ref strRes);
+            m_cDownloadUpload.SwitchChannelA(ref strRes); //调用模块时不确定通道是否被改变，所以先切换一次
+            m_cMonitor.Start();
+        }
+
+        /// <summary>
+        /// 关闭在线监控后的动作
+        /// </summary>
+        private void AfterMonitorAbort()
+        {
+            m_cMonitor.Abort();
+        }
+
+        /// <summary>
+        /// 停止监控
+        /// </summary>
+        private void StopMonitor()
+        {
+            m_cDownloadUpload.PowerOff();
+        }
+
+        #endregion
+
+        #region 在线动作之后
+
+        /// <summary>
+        /// 窗口关闭时的操作
+        /// </summary>
+        private void OnWindowClose()
+        {
+            StopMonitor();
+        }
+
+        #endregion
+
+
+    }
+}

@@ -1,0 +1,47 @@
+using LocalTool.BaseINotify;
+using SaftyRelay8901.CommUart;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Imaging;
+using SaftyRelay8901.Product;
+using SaftyRelay8901.Database;
+using SaftyRelay8901.CommUart.CSerialPort;
+using Global;
+using SaftyRelay8901.Complier;
+using System.Windows.Threading;
+
+namespace SaftyRelay8901.CommUart.Monitor
+{
+    /// <summary>
+    /// MonitorCtl_8902_2A.xaml 的交互逻辑
+    /// </summary>
+
+    public partial class MonitorCtl_8902_2A : System.Windows.Controls.UserControl
+    {
+        CProductBase m_cProduct;
+        public MonitorCtl_8902_2A(CProductBase cProduct , CCommData_MonitorOperate_8901 cData_Operate ,CCommData_MonitorStatus_8901 cData_Status)
+        {
+            m_cProduct = cProduct;
+            InitializeComponent();
+
+            this.DataContext = cData_Operate.m_CStructMonitorStatus_8901.classMonitorOperate;
+
+            BlinkAnime();
+
+            // 各种控件标记数据
+            m_ProductName.Content = cProduct.m_ProductName;
+
+            // 图片
+            BitmapImage image = new BitmapImage();
+            image.BeginInit();
+            image.UriSource = new Uri(cProduct.m_ImagePath, UriKind.RelativeOrAbsolute);
+            image.EndInit();
+            m_ProductPic.Source = image;
+        }
+
+        void BlinkAnime()
+        {
+        }
+    }
+}

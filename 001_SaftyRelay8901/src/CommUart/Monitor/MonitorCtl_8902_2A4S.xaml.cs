@@ -1,0 +1,29 @@
+using System.IO;
+using System.Windows;
+using System.Windows.Shapes;
+using SaftyRelay8901.Complier;
+using SaftyRelay8901.Complier.CResolveRes_8901;
+using SaftyRelay8901.Product;
+using Path = System.IO.Path;
+
+
+namespace SaftyRelay8901.CommUart.Monitor
+{
+    /// <summary>
+    /// MonitorCtl_8902_2A4S.xaml 的交互逻辑
+    /// </summary>
+    public partial class MonitorCtl_8902_2A4S
+    {
+
+        #region 属性变量
+        private CProductBase m_cProduct;
+        #endregion
+
+        public MonitorCtl_8902_2A4S(CProductBase cProduct, CCommData_MonitorOperate_8901 cData_Operate, CCommData_MonitorStatus_8901 cData_Status)
+        {
+            InitializeComponent();
+            m_cProduct = cProduct;
+        }
+
+    }
+}

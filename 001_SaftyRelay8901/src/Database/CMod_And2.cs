@@ -1,0 +1,89 @@
+using System;
+using System.Xml.Serialization;
+
+
+
+
+
+
+
+using LocalTool;
+using System.Windows;
+using System.Windows.Controls;
+using SafConfigExInterface;
+using SaftyRelay8901.Language;
+
+namespace SaftyRelay8901.Database
+{
+    /// <summary>      Mod Type And2      /// </summary>
+    public class CMod_And2 : CModuleFunctionBlockControl
+    {
+        #region 초기화
+        /// <summary>      생성합니다.     /// </summary>
+        public CMod_And2() : base()
+        {
+            #region 카테고리에 들어가는 값
+            fillKeyValue.sCategory = EFunctionBlockControlType.eAnd2.ToString();
+            fillKeyValue.sModule = EModuleTypeName[(int)EModuleType.eAnd2 - (int)EModuleType.eDelayOn];
+            fillKeyValue.sFBKorName = ConvertSaftyLanguage.Instance().GetModuleLanguage(ESaftyModule.eAnd2);
+            fillKeyValue.sFBEngName = ConvertSaftyLanguage.Instance().GetModuleEngLanguage(ESaftyModule.eAnd2);
+            #endregion
+        }
+        #endregion 초기화
+
+        #region 함수, 입력 값
+        /// <summary>      유아이 입력 값    /// </summary>
+        public override void ValueInit()
+        {
+        }
+
+        /// <summary>     유아이 값 입력      /// </summary>
+        public override void UIInit()
+        {
+            Title = (uParam[(int)EUIParamIndex.eTitle].strCallValue);
+        }
+
+        /// <summary>      입력 핀 값들의 AND 결과를 출력 핀으로 내보냅니다.     /// </summary>
+        public override void Function(int time_ms)
+        {
+            #region initial value, X and Real value difference
+            cSubOutPinY = new CSubOutPin_FBControl();
+            cSubOutPinX = new CSubOutPin_FBControl();
+
+            int inpin = Convert.ToInt32(cSubInPin0.GetValue());
+            int outpin = inpin;
+
+            if (cValueLast == cSubInPin0.GetValue())
+            {
+                cValueResult = cValueLast;
+            }
+            else
+            {
+                for (int i = 1; i < listSubInPin.Count; i++)
+                {
+                    inpin = inpin & Convert.ToInt32(listSubInPin[i].GetValue());
+                }
+                outpin = inpin;
+                cValueResult = outpin == 1 ? cValueHigh : cValueLow;
+            }
+            #endregion
+
+            #region Output the value to output the pin
+            if (cValueResult == cValueHigh)
+            {
+                cSubOutPinY.SetValue(cValueHigh);
+                cSubOutPinX.SetValue(cValueLow);
+            }
+            else
+            {
+                cSubOutPinY.SetValue(cValueLow);
+                cSubOutPinX.SetValue(cValueHigh);
+            }
+
+            cSubOutPinY.Show();
+            cSubOutPinX.Show();
+            #endregion
+        }
+        #endregion 함수, 입력 값
+    }
+}

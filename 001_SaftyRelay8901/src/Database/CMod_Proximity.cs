@@ -1,0 +1,12 @@
+using LocalTool;
+using LocalTool.BaseINotify;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace SaftyRelay8901.Database
+{
+    public class CMod_Proximity : CModuleSensorFloat
+    {
+        public CMod_Proximity() : base() { }
+    }
+}

@@ -1,0 +1,181 @@
+using LocalTool;
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace SaftyRelay8901.Database
+{
+    /// <summary>
+    /// CModuleSensorFloat.xaml 的交互逻辑
+    /// </summary>
+    public partial class CModuleSensorFloat : CModuleBase_Sensor
+    {
+        public override void UIInit()
+        {
+            this.sliderValueTextbox.Text = this.slider.Value.ToString($"F{5}");
+        }
+        public override EnumStatus eStatus { get; set; } = EnumStatus.NC;
+
+        System.Windows.Media.DrawingImage _drawing;
+        /// <summary>
+        ///保持对DrawingImage的引用
+        /// </summary>
+        public DrawingImage WiringDrawing
+        {
+            get
+            {
+                return this._drawing;
+            }
+            set { this._drawing = value; }
+        }
+
+        public double sliderMaxvalue;//滑块最大值
+
+        public CModuleSensorFloat() : base() 
+        {
+            this.InitializeComponent();
+
+        }
+        public void PortInit(int inport, int outport)
+        {
+            for (int out_index = 0; out_index < outport; out_index++)
+            {
+                CSubOutPin_Sensor subPin = new CSubOutPin_Sensor();
+                this.m_listOutPin.Add(subPin);
+            }
+        }
+        private void OutPanel_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            this.ValueInit();
+            this.OnMouseLeftButtonDownHandler();
+        }
+
+        private void OutPanel_MouseLeave(object sender, MouseEventArgs e)
+        {
+            Grid panel = (Grid)sender;
+            panel.Focus();
+        }
+
+        private void OutPanel_MouseEnter(object sender, MouseEventArgs e)
+        {
+            Grid panel = (Grid)sender;
+            panel.Focus();
+
+            TextBlock textBlock_ErroInfo = (TextBlock)app.resourceManage.GetResource("TextBlock_ErroInfo");
+            this.ToolTip = new ToolTip();
+            StackPanel stackPanel = new StackPanel();
+            (textBlock_ErroInfo?.Parent as Panel)?.Children.Remove(textBlock_ErroInfo);
+            stackPanel.Children.Add(textBlock_ErroInfo);
+            ToolTip toolTip = (ToolTip)this.ToolTip;
+            toolTip.Content = stackPanel;
+            (this.slider.Parent as Panel)?.Children.Remove(this.slider);
+            (this.sliderValueTextbox.Parent as Panel)?.Children.Remove(this.sliderValueTextbox);
+            stackPanel.Children.Add(this.slider);
+            stackPanel.Children.Add(this.sliderValueTextbox);
+            this.sliderValueTextbox.Text = this.slider.Value.ToString($"F{5}");
+            toolTip.Visibility = Visibility.Visible;
+        }
+
+
+        private void Grid_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            ToolTip tip = this.ToolTip as ToolTip;
+            if (tip != null)
+            {
+                tip.Visibility = Visibility.Hidden;
+                TextBlock textBlock_ErroInfo = (TextBlock)app.resourceManage.GetResource("TextBlock_ErroInfo");
+                textBlock_ErroInfo.Text = null;
+            }
+        }
+
+        private void NetImage_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            this.OnMoudleAGetFocus();
+        }
+        private void Slider_DataContextChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+        }
+
+        private void SliderValueTextbox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Enter)
+                SliderValusHandle();
+            else
+                ToolTip_ErroInfoShow = true;
+        }
+
+        private bool CheckValue(string setvalue, ref string strTrim)
+        {
+            strTrim = setvalue.Trim();
+            double n_a;//控件文本框的值
+            if (!CNumCheck.IsNumber(strTrim))
+            {
+                DisplayErroInfo((string)app.resourceManage.GetResource("strValueNanhuiError"));
+                return false;
+            }
+            if (!double.TryParse(strTrim, out n_a))
+            {
+                DisplayErroInfo((string)app.resourceManage.GetResource("strValueOutOfRange"));
+                return false;
+            }
+            if (this.slider.Maximum < n_a || this.slider.Minimum > n_a)
+            {
+                DisplayErroInfo((string)app.resourceManage.GetResource("strValueOutOfRange"));
+                return false;
+            }
+            return true;
+        }
+        private void SliderValueTextbox_LostFocus(object sender, RoutedEventArgs e)
+        {
+            SliderValusHandle();
+        }
+        private void SliderValusHandle()
+        {
+            TextBlock textBlock_ErroInfo = (TextBlock)app.resourceManage.GetResource("TextBlock_ErroInfo");
+            string strTrim = null;
+
+            if (!CheckValue(this.sliderValueTextbox.Text, ref strTrim))
+            {
+                return;
+            }
+            double n_a = Convert.ToDouble(strTrim);
+
+            this.CmsTxt = "";
+            if (n_a > 0)
+                this.CmsTxt += "+";
+            this.CmsTxt += this.sliderValueTextbox.Text + "cm";
+
+            string strHex = new CJsonData().E_JsonToByteArray(this.sliderValueTextbox.Text); 
+            if (strHex.Length != 8)
+            {
+                DisplayErroInfo((string)app.resourceManage.GetResource("strValueOutOfRange"));
+                return;
+            }
+
+            CJsonData jsondata = (CJsonData)this.listPinParam[0];
+            jsondata.setvalue = this.sliderValueTextbox.Text;
+   
+            jsondata.Input = "";
+            for (int i = 7; i >= 0; i--)
+            {
+                jsondata.Input += strHex[i];
+                if (i != 0)
+                {
+                    jsondata.Input += "  ";
+                }
+            }
+            if (n_a >= 1000 || n_a <= -1000)
+            {
+                DisplayErroInfo((string)app.resourceManage.GetResource("strValueOutOfRange"));
+                return;
+            }
+            this.ValueInit();
+            this.OnMouseLeftButtonDownHandler();
+        }
+
+    }
+}

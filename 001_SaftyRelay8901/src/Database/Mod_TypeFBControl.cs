@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using System.Windows.Controls;
+
+using System.Xml.Serialization;
+
+
+using LocalTool;
+using LocalTool.Converter;
+using LocalTool.Serialization;
+using System.Windows;
+
+
+using System.Xml.Schema;
+using System.Collections.ObjectModel;
+
+
+using SafConfigExInterface;
+using SaftyRelay8901.Util;
+using SaftyRelay8901.Language;
+
+using Newtonsoft.Json;
+
+namespace SaftyRelay8901.Database
+{
+    public class CModuleBase_FBControl : CModuleBase
+    {
+        #region constructor
+        public CModuleBase_FBControl() : base()
+        {
+            moduleType = EModuleType.eFunctionBlock;
+            phaseType = EPhaseType.eMain;
+
+            bModifiableConnectCount = false;
+        }
+        #endregion constructor
+    }
+    public partial class CModuleFunctionBlockControl : CModuleBase_FBControl
+    {
+        #region private
+
+        /// <summary> 그리드에 들어가는 텍스트 박스들의 리스트 </summary>
+        List<TextBox> listParamTextbox;
+
+        /// <summary> 그림을 그릴 높이값 설정 </summary>
+        List<int> wholeheightList;
+        #endregion
+        #region Class
+        public class CSubOutPin_FBControl : CModuleBase.CSubOutPin
+        {
+            public override CValue GetValue()
+            {
+                return cValueHigh;                
+            }
+        }
+        public class CSubInPin_FBControl : CModuleBase.CSubInPin
+        {
+            public override CValue GetValue()
+            {
+                if ((0 != cConnectedSubOutPin.Count) && (cValue == null))
+                {
+                    return cConnectedSubOutPin[0].GetValue();
+                }
+                else if (cValue != null)
+                {
+                    return cValue;
+                }
+                else
+                {
+                    return cValueLow;
+                }
+            }
+        }
+
+        #region Parameters
+        [Serializable]
+        public class CParam_FB : CModuleBase.CParam
+        {
+            /// <summary>  파라미터 값에 리스트를 저장합니다.  </summary>
+            public ObservableCollection<string> m_ParameterValueLsit = null;
+            /// <summary> 파라미터를 초기화 합니다.  </summary>
+            public CParam_FB() : base()
+            {
+            }
+
+            public CParam_FB(List<string> parameterValueLsit) : base()
+            {
+            }
+        }
+        #endregion parameters
+        #endregion Class
+
+        #region abstract
+        /// <summary>     클릭한 입력요소 및 하위 요소를 연결 끊기       /// </summary>
+        public override List<CModuleBase> DeleteRelationship()
+        {
+            CModuleConfigEx cTopModule = GetTopModule();
+
+            List<CModuleBase> listDeletedModule = new List<CModuleBase>();
+
+            // 하위 요소에 있는 출력 입력 기호와 연결 끊기.
+            foreach (CSubInPin_FBControl cSubInPin in listSubInPin)
+            {
+                if (0 < cSubInPin.cConnectedSubOutPin.Count)
+                {
+                    for (int i = cSubInPin.cConnectedSubOutPin.Count - 1; i >= 0; i--)
+                    {
+                        cTopModule.SetEdgeInfo(cSubInModule.m_Id, cSubInPin.nId, false, cSubInPin.cConnectedSubOutPin[i].cParentModule.m_Id, cSubInPin.cConnectedSubOutPin[i].nId);
+                        bool bSup = XdrawingBoard.canvasDrawingBoard.Children.Remove(cTopModule.GetEdge(cSubInPin.cConnectedSubOutPin[i].cParentModule.m_Id, cSubInModule.m_Id, cSubInPin.cConnectedSubOutPin[i].nId, cSubInPin.nId));
+                        cSubInPin.DelConnect(cSubInPin.cConnectedSubOutPin[i]);
+                    }
+                }
+            }
+
+            // 하위 요소에 있는 출력 출력 기호와 연결 끊기.
+            foreach (CSubOutPin_FBControl cSubOutPin in listSubOutPin)
+            {
+                if (0 < cSubOutPin.cConnectedSubInPin.Count)
+                {
+                    for (int i = cSubOutPin.cConnectedSubInPin.Count - 1; i >= 0; i--)
+                    {
+                        cTopModule.SetEdgeInfo(cSubInModule.m_Id, cSubOutPin.nId, false, cSubOutPin.cConnectedSubInPin[i].cParentModule.m_Id, cSubOutPin.cConnectedSubInPin[i].nId);
+                        bool bDel2 = XdrawingBoard.canvasDrawingBoard.Children.Remove(cTopModule.GetEdge(cSubInModule.m_Id, cSubOutPin.cConnectedSubInPin[i].cParentModule.m_Id, cSubOutPin.nId, cSubOutPin.cConnectedSubInPin[i].nId));
+                        cSubOutPin.DelConnect(cSubOutPin.cConnectedSubInPin[i]);
+                    }
+                }
+            }
+
+            return listDeletedModule;
+        }
+
+        /// <summary>  제거한 입력요소 및 하위 요소를 다시 복구 시키기     /// </summary>
+        public override List<CModuleBase> RecoverRelationship()
+        {
+            return null;
+
+        }
+       
+
+        /// <summary>     기본 값이 입력되어 있는지 확인하기 (입력이 없는 핀 유무 확인)       /// </summary>
+        public override void SelfCheck(ref List<CCheckRes> listCheckRes)
+        {
+            ; // Nothing is checked here.
+        }
+
+
+        #endregion abstract
+
+        #region 입력 핀, 출력 핀 관련
+        /// <summary>     입력 핀을 생성합니다.        /// </summary>
+        // 상속되기 때문에 virtual 함수여야 합니다.
+        public override CSubInPin NewSubInPin(int index)
+        {
+            return new CSubInPin_FBControl();
+        }
+
+
+        /// <summary>    출력 핀을 생성합니다.      /// </summary>
+        // 상속되기 때문에 virtual 함수여야 합니다.
+        public override CSubOutPin NewSubOutPin(int index)
+        {
+            return new CSubOutPin_FBControl();
+        }
+
+
+
+
+
+        #endregion 입력 핀, 출력 핀 관련
+
+        #region serialize deserialize
+        /// <summary>     파라미터 값을 버튼 뷰 뗄때 저장하기     /// </summary>
+        public override List<string> ParamTransToStringArray()
+        {
+            CParam_FB param = m_cParam as CParam_FB;
+            List<string> listStrParam = new List<string>();
+
+            listStrParam.Add(param.m_ParameterValueLsit[0]);
+            listStrParam.Add(param.m_ParameterValueLsit[1]);
+            listStrParam.Add(param.m_ParameterValueLsit[2]);
+
+            return listStrParam;
+
+        }
+
+        /// <summary>     파라미터 값을 받아서 뷰에 띄워주기     /// </summary>
+        public override void ParamTransFromStringArray( List<string> listStrParam)
+        {
+            CParam_FB param = m_cParam as CParam_FB;
+            int nCnt = 0;
+            if (param != null && param.m_ParameterValueLsit == null)
+                param.m_ParameterValueLsit = new ObservableCollection<string>() { "", "", "" };
+            try
+            {
+                param.m_ParameterValueLsit[0] = listStrParam[nCnt++];
+                param.m_ParameterValueLsit[1] = listStrParam[nCnt++];
+                param.m_ParameterValueLsit[2] = listStrParam[nCnt++];
+            }
+            catch (Exception e)
+            {
+                WriteLog.instance.WriteError(DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ": " + m_Id + " parsing error: " + GetType().Name + ": " + e.Message);
+            }
+
+            SafConfigExInterface.CUIParam cUIParam = new global::SafConfigExInterface.CUIParam();
+
+            if (UIInit_BasicPhase != null)
+                UIInit_BasicPhase(cSubInModule.cModuleKeyValue, cUIParam);
+
+            SetContentParam(param);
+        }
+
+        /// <summary>     파라미터 값을 받아서 뷰에 띄워주기     /// </summary>
+        public override void SetContentParam(CParam param)
+        {
+            CParam_FB cParam = new CParam_FB();
+            
+            #region 파라미터 설정
+            if (null != param)
+            {   // predefined function: copy member-to member, virtual
+
+                CParam_FB newParam = (CParam_FB)param;
+
+                cParam = (CParam_FB)newParam.Clone();
+
+            }
+
+            SafConfigExInterface.CUIParam cUIParam = new global::SafConfigExInterface.CUIParam();
+            if (UIInit_BasicPhase != null)
+                UIInit_BasicPhase(cSubInModule.cModuleKeyValue, cUIParam);
+            #endregion
+        }
+
+
+        #endregion serialize deserialize
+    }
+}

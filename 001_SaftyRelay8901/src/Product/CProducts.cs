@@ -1,0 +1,417 @@
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using SafConfigExInterface.classProduct;
+using SafConfigExInterface.InterfaceProduct;
+using SafConfigExInterface.Interfaceset;
+using SafConfigExInterface.oeminterface;
+using LocalTool.BaseINotify;
+using SafConfigExInterface;
+using System.Collections.ObjectModel;
+using System.Windows.Media;
+
+using System.Windows;
+using System.Windows.Controls;
+using SaftyRelay8901.CommUart;
+using SaftyRelay8901.Complier;
+
+namespace SaftyRelay8901.Product
+{
+    [Export(typeof(SafConfigExInterface.InterfaceProduct.IProducts))]
+    public class CProducts : SafConfigExInterface.InterfaceProduct.IProducts
+    {
+        //产品信息
+        List<SafConfigExInterface.InterfaceProduct.IProduct> listProducts; //产品列表:存放8901、8911~
+        public CProducts()
+        {
+
+        }
+
+        List<SafConfigExInterface.InterfaceProduct.IProduct> SafConfigExInterface.InterfaceProduct.IProducts.products
+        {
+            get { return listProducts; }
+        }
+
+        #region 单个产品信息
+        class CProductInfo
+        {
+            public string strProductClassName;  //产品对应的类名信息
+
+            public string strOriginModelName;  //ITEM  GUI型号
+            public string strModelName;    //MODEL  显示型号
+            public string strDrawImg; //产品图片（GUI可重载图片）
+            public string strDrawImg_US; //US产品图片
+            public string strCode_8_0; //8.0工具 自动识别协议
+            public bool strCodeExhibition; //是否去除代码显示
+            public string ID_String_Series;//产品系列类型
+
+            public byte m_ConfigID;//与进度条配合使用
+
+            public string str_LEDlable;
+
+            ObservableCollection<SafConfigExInterface.classProduct.CProductBase> cb;
+
+            public ObservableCollection<SafConfigExInterface.classProduct.CProductBase> m_SubsetProducts
+            {
+                get { return cb; }
+                set { cb = value; }
+            }
+
+
+
+        }
+        #endregion
+
+        #region json文件的读取
+        class CJsonProductInfo : BaseOem, Ioem
+        {
+            public List<CProductInfo> listProductInfo;
+
+            public CJsonProductInfo()
+            {
+
+            }
+
+            string Ioem.HelpInfo
+            {
+                get;
+                set;
+            }
+
+            string Ioem.WeChatInfo
+            {
+                get;
+                set;
+            }
+
+            string Ioem.OfficalWebInfo
+            {
+                get;
+                set;
+            }
+
+            string Ioem.CustomerServiceInfo
+            {
+                get;
+                set;
+            }
+
+            string Ioem.Fonts
+            {
+                get;
+                set;
+            }
+
+            string Ioem.Themes_Resoures
+            {
+                get;
+                set;
+            }
+
+            string Ioem.Themes_Style
+            {
+                get;
+                set;
+            }
+
+            bool Ioem.IsHideSave
+            {
+                get;
+                set;
+            }
+        }
+        #endregion
+    }
+    #region 产品初始化类
+    #region --8901_2A---:stable
+    [Export(typeof(SafConfigExInterface.InterfaceProduct.IProduct))]
+    public class CProduct_8901_2A : CProductBase
+    {
+
+        #region 初始化
+        public CProduct_8901_2A()
+        {
+        }
+        #endregion
+
+        #region 重载在线模块
+        public override UserControl New_MonitorCtl(ICommData_MonitorOperate cData_Operate, ICommData_MonitorStatus cData_Status)
+        {
+            return null;
+        }
+        #endregion
+
+        #region new ICommData_Config
+        public override ICommData_Config New_ICommConfigData()
+        {
+            return null;
+        }
+        #endregion
+
+        #region new 下载程序
+        public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
+        {
+            return null;
+        }
+        #endregion
+
+        #region 编译类
+        /// <summary>
+        /// 编译类
+        /// </summary>
+        /// <returns></returns>
+        public override IComplier New_IComplier()
+        {
+            return null;
+        }
+
+
+        #endregion
+        #region 编译前检查类
+        /// <summary>
+        /// 编译前检查类
+        /// </summary>
+        /// <returns></returns>
+        public override ICheckBeforeComplie New_ICheckBeforeComplie()
+        {
+            return null;
+        }
+
+
+        #endregion
+        #region 在线操作数据类
+        public override ICommData_MonitorOperate New_ICommData_MonitorOperate()
+        {
+            return null;
+        }
+        #endregion
+
+        #region 在线数据类
+        public override ICommData_MonitorStatus New_ICommData_MonitorStatus()
+        {
+            return null;
+        }
+        #endregion
+
+    }
+    #endregion
+
+    #region --8901_2A4S---:stable
+    [Export(typeof(SafConfigExInterface.InterfaceProduct.IProduct))]
+    public class CProduct_8901_2A4S : CProductBase
+    {
+
+        #region 初始化
+        public CProduct_8901_2A4S()
+        {
+        }
+        #endregion
+
+        #region 重载在线模块
+        public override UserControl New_MonitorCtl(ICommData_MonitorOperate cData_Operate, ICommData_MonitorStatus cData_Status)
+        {
+            return null;
+        }
+        #endregion
+
+        #region new ICommData_Config
+        public override ICommData_Config New_ICommConfigData()
+        {
+            return null;
+        }
+        #endregion
+
+        #region new 下载程序
+        public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
+        {
+            return null;
+        }
+        #endregion
+
+        #region 编译类
+        /// <summary>
+        /// 编译类
+        /// </summary>
+        /// <returns></returns>
+        public override IComplier New_IComplier()
+        {
+            return null;
+        }
+
+
+        #endregion
+        #region 编译前检查类
+        /// <summary>
+        /// 编译前检查类
+        /// </summary>
+        /// <returns></returns>
+        public override ICheckBeforeComplie New_ICheckBeforeComplie()
+        {
+            return null;
+        }
+
+
+        #endregion
+        #region 在线操作数据类
+        public override ICommData_MonitorOperate New_ICommData_MonitorOperate()
+        {
+            return null;
+        }
+        #endregion
+
+        #region 在线数据类
+        public override ICommData_MonitorStatus New_ICommData_MonitorStatus()
+        {
+            return null;
+        }
+        #endregion
+
+    }
+    #endregion
+
+    #region --8902_2A---:stable
+    [Export(typeof(SafConfigExInterface.InterfaceProduct.IProduct))]
+    public class CProduct_8902_2A : CProductBase
+    {
+
+        #region 初始化
+        public CProduct_8902_2A()
+        {
+        }
+        #endregion
+
+        #region 重载在线模块
+        public override UserControl New_MonitorCtl(ICommData_MonitorOperate cData_Operate, ICommData_MonitorStatus cData_Status)
+        {
+            return null;
+        }
+        #endregion
+
+        #region new ICommData_Config
+        public override ICommData_Config New_ICommConfigData()
+        {
+            return null;
+        }
+        #endregion
+
+        #region new 下载程序
+        public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
+        {
+            return null;
+        }
+        #endregion
+
+        #region 编译类
+        /// <summary>
+        /// 编译类
+        /// </summary>
+        /// <returns></returns>
+        public override IComplier New_IComplier()
+        {
+            return null;
+        }
+
+
+        #endregion
+        #region 编译前检查类
+        /// <summary>
+        /// 编译前检查类
+        /// </summary>
+        /// <returns></returns>
+        public override ICheckBeforeComplie New_ICheckBeforeComplie()
+        {
+            return null;
+        }
+
+
+        #endregion
+        #region 在线操作数据类
+        public override ICommData_MonitorOperate New_ICommData_MonitorOperate()
+        {
+            return null;
+        }
+
+        #endregion
+        #region 在线数据类
+        public override ICommData_MonitorStatus New_ICommData_MonitorStatus()
+        {
+            return null;
+        }
+        #endregion
+
+    }
+    #endregion
+
+    #region --8902_2A4S---:stable
+    [Export(typeof(SafConfigExInterface.InterfaceProduct.IProduct))]
+    public class CProduct_8902_2A4S : CProductBase
+    {
+
+        #region 初始化
+        public CProduct_8902_2A4S()
+        {
+        }
+        #endregion
+
+        #region 重载在线模块
+        public override UserControl New_MonitorCtl(ICommData_MonitorOperate cData_Operate, ICommData_MonitorStatus cData_Status)
+        {
+            return null;
+        }
+        #endregion
+
+        #region new ICommData_Config
+        public override ICommData_Config New_ICommConfigData()
+        {
+            return null;
+        }
+        #endregion
+
+        #region new 下载程序
+        public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
+        {
+            return null;
+        }
+        #endregion
+
+        #region 编译类
+        /// <summary>
+        /// 编译类
+        /// </summary>
+        /// <returns></returns>
+        public override IComplier New_IComplier()
+        {
+            return null;
+        }
+
+
+        #endregion
+        #region 编译前检查类
+        /// <summary>
+        /// 编译前检查类
+        /// </summary>
+        /// <returns></returns>
+        public override ICheckBeforeComplie New_ICheckBeforeComplie()
+        {
+            return null;
+        }
+
+
+        #endregion
+        #region 在线操作数据类
+        public override ICommData_MonitorOperate New_ICommData_MonitorOperate()
+        {
+            return null;
+        }
+        #endregion
+
+        #region 在线数据类
+        public override ICommData_MonitorStatus New_ICommData_MonitorStatus()
+        {
+            return null;
+        }
+        #endregion
+
+    }
+    #endregion
+    #endregion
+}

@@ -1,0 +1,262 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SafConfigExInterface;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace SaftyRelay8901.View
+{
+    /// <summary>
+    /// BasicConfigView.xaml 的交互逻辑
+    /// </summary>
+    public partial class BasicInforControl : UserControl
+    {
+        private TextBox m_Number;
+        private string lastStr_ConfigID;
+        private string lastStr_CommPassword;
+        private string lastStr_ModbusNewsletter;
+        private string lastStr_PulseDetectionGap;
+
+        public BasicInforControl(Product.CProductBase cProduct)
+        {
+            InitializeComponent();
+
+            if (cProduct.m_strProductType == SafConfigExInterface.m_ProductTypeDefine.UNII_TYPE_NAME.ToString())
+            {
+                m_ProductType.Text = "UNII-8400";
+            }
+            else if (cProduct.m_strProductType == SafConfigExInterface.m_ProductTypeDefine.HF_TYPE_NAME.ToString())
+            {
+                m_ProductType.Text = "HF-8400";
+            }
+            if ((cProduct.m_strFMVer == null) || (cProduct.m_strFMVer == ""))
+            {
+                m_FMVer.Text = "Ver." + "0.0";
+            }
+            else
+            {
+                m_FMVer.Text = "Ver." + cProduct.m_strFMVer;
+            }
+
+        }
+
+
+
+        /// <summary>
+        /// 字段改变处理后通知外界
+        /// </summary>
+        public delegate void EventAfterModify();
+        /// <summary>
+        /// 字段改变处理后通知外界
+        /// </summary>
+        private EventAfterModify m_AfterModify;
+        /// <summary>
+        /// 字段改变处理后通知外界
+        /// </summary>
+        public event EventAfterModify EventHandler_AfterOpt
+        {
+            add
+            {
+                MyMaterialCode.MouseLeftButtonDown +=new MouseButtonEventHandler( delegate{ value(); });
+                ConfigInfo.MouseLeftButtonDown += new MouseButtonEventHandler(delegate { value(); });
+                m_MbSlaveAddr.MouseLeftButtonDown += new MouseButtonEventHandler(delegate { value(); });
+                SetModbusNewsletter.MouseLeftButtonDown += new MouseButtonEventHandler(delegate { value(); });
+                ConfigID.LostFocus += new RoutedEventHandler(delegate { value(); });
+                m_CommPassword.LostFocus += new RoutedEventHandler(delegate { value(); });
+                m_MbSlaveAddr.TextChanged += new TextChangedEventHandler(delegate { value(); });
+                m_PulseDetectionGap.LostFocus += new RoutedEventHandler(delegate { value(); });
+            }
+            remove
+            {
+                MyMaterialCode.MouseLeftButtonDown -= new MouseButtonEventHandler(delegate { value(); });
+                ConfigInfo.MouseLeftButtonDown -= new MouseButtonEventHandler(delegate { value(); });
+                m_MbSlaveAddr.MouseLeftButtonDown -= new MouseButtonEventHandler(delegate { value(); });
+                SetModbusNewsletter.MouseLeftButtonDown -= new MouseButtonEventHandler(delegate { value(); });
+                ConfigID.LostFocus -= new RoutedEventHandler(delegate { value(); });
+                m_CommPassword.LostFocus -= new RoutedEventHandler(delegate { value(); });
+                m_MbSlaveAddr.TextChanged -= new TextChangedEventHandler(delegate { value(); });
+                m_PulseDetectionGap.LostFocus -= new RoutedEventHandler(delegate { value(); });
+            }
+        }
+
+        public void ControlModbusNewsletterVisibility(Product.CProductBase.ENUM_YesorNo_MbSlaveAddr YesorNo)
+        {
+            if (YesorNo == Product.CProductBase.ENUM_YesorNo_MbSlaveAddr.YesMbSlaveAddr)
+            {
+                SetModbusNewsletter.Visibility = Visibility.Visible;
+                m_MbSlaveAddr.Visibility = Visibility.Visible;
+            }
+            else
+            {
+                SetModbusNewsletter.Visibility = Visibility.Collapsed;
+                m_MbSlaveAddr.Visibility = Visibility.Collapsed;
+            }
+        }
+        /// <summary>
+        /// 锁定模式
+        /// </summary>
+        public void EnterLockMode()
+        {
+            ConfigID.IsEnabled = false;
+            m_CommPassword.IsEnabled = false;
+            m_MbSlaveAddr.IsEnabled = false;
+            m_PulseDetectionGap.IsEnabled = false;
+        }
+        /// <summary>
+        /// 退出锁定模式
+        /// </summary>
+        public void ExitLockMode()
+        {
+            ConfigID.IsEnabled = true;
+            m_CommPassword.IsEnabled = true;
+
+            m_PulseDetectionGap.IsEnabled = true;
+
+            m_MbSlaveAddr.IsEnabled = true;
+        }
+        private void ConfigID_LostFocus(object sender, RoutedEventArgs e)
+        {
+            if (lastStr_ConfigID != ConfigID.Text)
+            {
+                ConfigID.Background = new BrushConverter().ConvertFromString("#FFC9C9FF") as Brush;
+                ConfigID.Text = ConfigID.Text.PadLeft(8, '0');
+                ConfigID.ToolTip = "Last Config ID: " + lastStr_ConfigID;
+            }
+
+
+        }
+        private void ConfigID_KeyDown(object sender, KeyEventArgs e)
+        {
+            bool bRes = false;
+            bRes = this.TestEnterKey(ConfigID, m_Number, this.ValueCheck_ConfigId);
+        }
+        /// <summary>
+        /// ConfigID进行数据检查
+        /// </summary>
+        /// <returns>"Yes" or "not 0~65535"</returns>
+        private string ValueCheck_ConfigId()
+        {
+            string Msg = "Yes";
+            int ConfigID_value = -1;
+            if (int.TryParse(ConfigID.Text, out ConfigID_value) && (ConfigID_value >= 0) && (ConfigID_value <= 65535)) { }
+            else { Msg = "not 0~65535"; }
+            return Msg;
+        }
+
+        private void ConfigID_GotFocus(object sender, RoutedEventArgs e)
+        {
+            lastStr_ConfigID = ConfigID.Text;
+        }
+
+        private void CommPassword_GotFocus(object sender, RoutedEventArgs e)
+        {
+            lastStr_CommPassword = m_CommPassword.Text;
+        }
+
+        private void CommPassword_LostFocus(object sender, RoutedEventArgs e)
+        {
+            if (lastStr_CommPassword != m_CommPassword.Text)
+            {
+                m_CommPassword.Background = new BrushConverter().ConvertFromString("#FFC9C9FF") as Brush;
+                m_CommPassword.ToolTip = "Last Comm Password: " + lastStr_CommPassword;
+            }
+        }
+        private void CommPassword_KeyDown(object sender, KeyEventArgs e)
+        {
+            bool bRes = false;
+            bRes = this.TestEnterKey(m_CommPassword, m_Number, this.ValueCheck_CommPassword);
+        }
+        /// <summary>
+        /// CommPassword进行数据检查
+        /// </summary>
+        /// <returns>"Yes" or "not 0~999999"</returns>
+        private string ValueCheck_CommPassword()
+        {
+            string Msg = "Yes";
+            int CommPassword_value = -1;
+            if (int.TryParse(m_CommPassword.Text, out CommPassword_value) && (CommPassword_value >= 0) && (CommPassword_value <= 999999)) { }
+            else { Msg = "not 0~999999"; }
+            return Msg;
+        }
+
+
+        private void ModbusNewsletter_GotFocus(object sender, RoutedEventArgs e)
+        {
+            lastStr_ModbusNewsletter = m_MbSlaveAddr.Text;
+        }
+
+        private void ModbusNewsletter_LostFocus(object sender, RoutedEventArgs e)
+        {
+            if (lastStr_ModbusNewsletter != m_MbSlaveAddr.Text)
+            {
+                m_MbSlaveAddr.Background = new BrushConverter().ConvertFromString("#FFC9C9FF") as Brush;
+                m_MbSlaveAddr.ToolTip = "Last Modbus Newsletter Number Data: " + lastStr_ModbusNewsletter;
+            }
+        }
+        private void ModbusNewsletter_KeyDown(object sender, KeyEventArgs e)
+        {
+            bool bRes = false;
+            bRes = this.TestEnterKey(m_MbSlaveAddr, m_Number, this.ValueCheck_ModbusNewsletter);
+        }
+        /// <summary>
+        /// ModbusNewsletter进行数据检查
+        /// </summary>
+        /// <returns>"Yes" or "not 0~127"</returns>
+        private string ValueCheck_ModbusNewsletter()
+        {
+            string Msg = "Yes";
+            int ModbusNewsletter_value = -1;
+            if (int.TryParse(m_MbSlaveAddr.Text, out ModbusNewsletter_value) && (ModbusNewsletter_value >= 0) && (ModbusNewsletter_value <= 127)) { }
+            else { Msg = "not 0~127"; }
+            return Msg;
+        }
+
+
+        private void PulseDetectionGap_GotFocus(object sender, RoutedEventArgs e)
+        {
+            lastStr_PulseDetectionGap = m_PulseDetectionGap.Text;
+        }
+        private void PulseDetectionGap_LostFocus(object sender, RoutedEventArgs e)
+        {
+            if (lastStr_PulseDetectionGap != m_PulseDetectionGap.Text)
+            {
+                m_PulseDetectionGap.Background = new BrushConverter().ConvertFromString("#FFC9C9FF") as Brush;
+                m_PulseDetectionGap.ToolTip = "Last Pulse detection gap Data: " + lastStr_PulseDetectionGap;
+            }
+        }
+        private void PulseDetectionGap_KeyDown(object sender, KeyEventArgs e)
+        {
+            bool bRes = false;
+            bRes = this.TestEnterKey(m_PulseDetectionGap, m_Number, this.ValueCheck_PulseDetectionGap);
+        }
+        /// <summary>
+        /// PulseDetectionGap进行数据检查
+        /// </summary>
+        /// <returns>"Yes" or "not 0~65535"</returns>
+        private string ValueCheck_PulseDetectionGap()
+        {
+            string Msg = "Yes";
+
+
+            if (m_PulseDetectionGap.Text == "                                             _____MS")
+            {
+                return Msg;
+            }
+
+            int PulseDetectionGap_value = -1;
+
+            if (int.TryParse(m_PulseDetectionGap.Text, out PulseDetectionGap_value) && (PulseDetectionGap_value >= 0) && (PulseDetectionGap_value <= 65535)) { }
+            else { Msg = "not 0~65535"; }
+            return Msg;
+        }
+
+        private void Grid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            DummyBox.Focus();
+            e.Handled = true;
+        }
+
+    }
+}

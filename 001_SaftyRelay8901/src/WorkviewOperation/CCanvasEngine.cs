@@ -1,0 +1,546 @@
+using LocalTool.BaseINotify;
+using SaftyRelay8901.Database;
+using SaftyRelay8901.Util;
+using SaftyRelay8901.View;
+using SaftyRelay8901.ViewModel;
+using SaftyRelay8901.WorkviewOperation.State;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace SaftyRelay8901.WorkviewOperation
+{
+    /// <summary>
+    /// 工作畫布引擎
+    /// </summary>
+    public partial class CCanvasEngine : BaseModel
+    {
+        #region 底層元件
+        #region 畫布操作元件
+        public static SaftyRelay8901.UndoRedo.CUndoRedoStack m_cUndoRedoStack = new SaftyRelay8901.UndoRedo.CUndoRedoStack();
+        #endregion
+
+        #region 運作控制器
+        public bool bIsEnabled = false;
+
+        private double _zoomRate;
+        /// <summary>
+        /// 工作畫面縮放比率
+        /// </summary>
+        public double m_ZoomRate
+        {
+            get => _zoomRate;
+            set
+            {
+                _zoomRate = value;
+                if (_zoomRate > 0)
+                {
+                    foreach (var item in m_cModuleCollection.m_listModuleCollection)
+                    {
+                        item.View.LayoutTransform = new ScaleTransform(_zoomRate, _zoomRate);
+                    }
+
+                    foreach (var item in m_cModuleCollection.m_listConnectCollection)
+                    {
+                        item.View.LayoutTransform = new ScaleTransform(_zoomRate, _zoomRate);
+                    }
+                }
+            }
+        }
+        /// <summary>
+        /// 畫布縮放比率
+        /// </summary>
+        public string ZoomRate
+        {
+            get => (int)(_zoomRate * 100) + " %";
+        }
+
+        /// <summary>
+        /// 原件列操作器
+        /// 1>移動到Canvas可視區域
+        /// 2>獲取選中原件列
+        /// 3>移動原件列
+        /// 4>刪除原件列
+        /// </summary>
+        private CRootHandler m_CRootHandler;
+        #endregion
+
+        #region 畫布元素
+        /// <summary>
+        /// 提示框 >>黃色
+        /// </summary>
+        public System.Windows.Shapes.Rectangle m_RectangleSuggest;
+        /// <summary>
+        /// 選取框 >>紅色
+        /// </summary>
+        public System.Windows.Shapes.Rectangle m_RectangleSelect;
+        #endregion
+        #endregion
+
+        #region 功能模組
+        /// <summary>
+        /// 模組集合
+        /// </summary>
+        public SaftyRelay8901.Database.CModCollection m_cModuleCollection;
+        /// <summary>
+        /// Sensor原件操作
+        /// </summary>
+        public CLineOperation cLineOpration;
+        public CFbOperation cFbOperation;
+        #endregion
+
+        #region 畫布事件
+        #region 物件
+        public System.Windows.Controls.ItemsControl control;
+
+        #endregion
+
+        #region 事件
+        public delegate void EventAfter_Handler(object obj);
+
+        public event EventAfter_Handler EventAfter_CanvasOperated;
+        #endregion
+
+        #region 私有變量
+        SaftyRelay8901.Database.CModuleBase fB;
+        #endregion
+        #endregion
+
+        #region 建構函數
+        /// <summary>
+        /// 畫布操作物件建構函種
+        /// </summary>
+        /// <param name="cModuleCollection"></param>
+        public CCanvasEngine(SaftyRelay8901.Database.CModCollection cModuleCollection)
+        {
+            m_cModuleCollection = cModuleCollection;
+            m_cModuleCollection.OnModuleContentChanged += CModuleCollection_OnModuleContentChanged;
+            m_cUndoRedoStack.EventAfter_UndoRedo += M_cUndoRedoStack_EventAfter_UndoRedo;
+        }
+
+        private void M_cUndoRedoStack_EventAfter_UndoRedo()
+        {
+            ///Undo Redo操作完，重新連線
+            m_cModuleCollection.ListRefreshPolyline();
+        }
+
+        private void CModuleCollection_OnModuleContentChanged(object sender, EventArgs e)
+        {
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+        }
+
+        public void SetupParam(ItemsControl view)
+        {
+            control = view;
+        }
+        #endregion
+
+        #region 初始化物件
+        /// <summary>
+        /// 畫布操作初始化
+        /// </summary>
+        /// <param name="cProduct"></param>
+        public void CanvasInit(SaftyRelay8901.Product.CProductBase cProduct)
+        {
+            #region 內部資料
+            cLineOpration = new SaftyRelay8901.WorkviewOperation.CLineOperation();
+
+            cLineOpration.m_StatusView = m_WorkView;
+            cLineOpration.m_MoveRange = new PortAreaEntities();
+            cLineOpration.m_PortJudge = new SaftyRelay8901.Util.sensor.PortJudge();
+            cLineOpration.m_PortJudge.m_StatusModule = cLineOpration;
+            cLineOpration.m_MoveRange.m_StatusModule = cLineOpration;
+
+            //產品的名稱類型>>數量
+            cLineOpration.GetNamePortNumbers = cProduct.GetNamePortNumbers;
+            //產品的名稱類型>>連線埠字典
+            cLineOpration.GetDicPortIn = cProduct.GetDicPortIn;
+            cLineOpration.GetDicPortOut = cProduct.GetDicPortOut;
+            cLineOpration.EventAfter_Connecting += CLineOpration_EventAfter_Connecting;
+            #endregion
+
+            #region Module
+            cFbOperation = new CFbOperation();
+            cFbOperation.m_cUndoRedoStack = m_cUndoRedoStack;            //---!!!傳送產物件
+            cFbOperation.m_WorkView = m_WorkView;
+            cFbOperation.m_cModuleCollection = m_cModuleCollection;
+            cFbOperation.m_CRootHandler = m_CRootHandler;
+            cFbOperation.cLineOpration = cLineOpration;
+            cFbOperation.EventAfter_MoveModuleList += CFbOperation_EventAfter_MoveModuleList;
+            cFbOperation.EventAfter_MoveModule += CFbOperation_EventAfter_MoveModule;
+            cFbOperation.EventAfter_CreateNewModule += CFbOperation_EventAfter_CreateNewModule;
+            cFbOperation.EventAfter_DeleteModuleList += CFbOperation_EventAfter_DeleteModuleList;
+            cFbOperation.EventAfter_DeleteModule += CFbOperation_EventAfter_DeleteModule;
+            #endregion
+        }
+
+        /// <summary>
+        /// 當連線相關
+        /// </summary>
+        /// <param name="cLine"></param>
+        private void CLineOpration_EventAfter_Connecting(CModuleBase cLine)
+        {
+            EventAfter_CanvasOperated(null);
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+        }
+
+        /// <summary>
+        /// 當位置移移時相關
+        /// </summary>
+        /// <param name="listMods"></param>
+        /// <param name="listPts"></param>
+        private void CFbOperation_EventAfter_MoveModuleList(List<CModuleBase> listMods, List<Point> listPts)
+        {
+            EventAfter_CanvasOperated(null);
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+        }
+
+        /// <summary>
+        /// 當位置移移時相關
+        /// </summary>
+        /// <param name="fromPt"></param>
+        /// <param name="cMod"></param>
+        private void CFbOperation_EventAfter_MoveModule(Point fromPt, CModuleBase cMod)
+        {
+            EventAfter_CanvasOperated(null);
+        }
+
+        /// <summary>
+        /// 當加入Module前相關
+        /// </summary>
+        /// <param name="cMod"></param>
+        private void CFbOperation_EventAfter_CreateNewModule(CModuleBase cMod)
+        {
+            SensorInfo myInfo = cMod.InfoPorts();
+            CProcessCase newModInfoCase = new CProcessCase();
+            //---1.進行參數拷貝 (因為是index，須進行拷貝，不可以直接操作)
+            newModInfoCase.CloneModuleInfo(cProduct.myProductselect, myInfo);
+            cMod.AutoInfo(newModInfoCase);
+            cMod.InitializationView();
+            EventAfter_CanvasOperated(null);
+            m_cModuleCollection.m_listModuleCollection.Add(cMod);
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+        }
+
+        /// <summary>
+        /// 刪除Module前
+        /// </summary>
+        /// <param name="listMod"></param>
+        private void CFbOperation_EventAfter_DeleteModuleList(List<CModuleBase> listMod)
+        {
+            EventAfter_CanvasOperated(null);
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+        }
+
+        /// <summary>
+        /// 刪除Module前
+        /// </summary>
+        /// <param name="cMod"></param>
+        private void CFbOperation_EventAfter_DeleteModule(CModuleBase cMod)
+        {
+            EventAfter_CanvasOperated(null);
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+        }
+
+        /// <summary>
+        /// 重新初始化Line
+        /// </summary>
+        public void RefreshAllLine()
+        {
+            cLineOpration.RefreshAllLine(m_cModuleCollection);
+        }
+
+        /// <summary>
+        /// 畫布新增連線埠
+        /// </summary>
+        public void CanvasAddPorts()
+        {
+            m_cModuleCollection.AddPort();
+        }
+
+        /// <summary>
+        /// 所有Sensor視覺初始化
+        /// </summary>
+        public void SensorAllVisualInit()
+        {
+            cLineOpration.CLineInit(m_cModuleCollection, m_WorkView);
+        }
+
+        #region 滑鼠事件
+        /// <summary>
+        /// 當滑鼠左鍵按下時
+        /// </summary>
+        public void OnPreviewMouseLeftButtonDown_Toolbox()
+        {
+            if (fB == null)
+            {
+                if (cProduct.myProductselect_base != null)
+                {
+                    // 1.創建拖動物件
+                    fB = cProduct.myProductselect_base.CreateBlockModuleFB();
+                    // 2.增加拖曳物件
+                    foreach (UIElement element in fB.View2.Children)
+                    {
+                        m_WorkView.DraggingCanvas.Children.Add(element);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 當滑鼠左鍵按下時
+        /// </summary>
+        public void OnMouseLeftButtonDown_Toolbox()
+        {
+            OnMouseLeftButtonDown();
+        }
+
+        /// <summary>
+        /// 當滑鼠移動時
+        /// </summary>
+        public void OnMouseMove_Toolbox()
+        {
+            OnMouseMove();
+        }
+
+        /// <summary>
+        /// 當滑鼠左鍵放開時
+        /// </summary>
+        public void OnMouseLeftButtonUp_Toolbox()
+        {
+
+            if (m_WorkView.DraggingCanvas.IsMouseCaptured == true)
+            {
+                if (fB != null)
+                    fB = null;
+            }
+            m_WorkView.DraggingCanvas.Children.Clear();
+        }
+
+        /// <summary>
+        /// 當滑鼠進入時
+        /// </summary>
+        public void OnMouseEnter_Toolbox()
+        {
+
+        }
+
+        /// <summary>
+        /// 當滑鼠離開時
+        /// </summary>
+        public void OnMouseLeave_Toolbox()
+        {
+
+        }
+
+
+
+        /// <summary>
+        /// 當滑鼠左鍵按下時
+        /// </summary>
+        public void OnPreviewMouseLeftButtonDown_Workview()
+        {
+            if (fB == null)
+            {
+                if (cProduct.myProductselect_base != null)
+                {
+                    // 1.創建拖動物件
+                    fB = cProduct.myProductselect_base.CreateBlockModuleFB();
+                    // 2.增加拖曳物件
+                    foreach (UIElement element in fB.View2.Children)
+                    {
+                        m_WorkView.DraggingCanvas.Children.Add(element);
+                    }
+                }
+            }
+        }
+
+
+        /// <summary>
+        /// 當滑鼠左鍵按下時
+        /// </summary>
+        public void OnMouseLeftButtonDown_Workview()
+        {
+            OnMouseLeftButtonDown();
+        }
+
+        /// <summary>
+        /// 當滑鼠左鍵放開時
+        /// </summary>
+        public void OnMouseLeftButtonUp_Workview()
+        {
+            if (m_WorkView.DraggingCanvas.IsMouseCaptured == true)
+            {
+                if (fB != null)
+                    fB = null;
+            }
+            m_WorkView.DraggingCanvas.Children.Clear();
+
+            OnMouseLeftButtonUp();
+        }
+
+        /// <summary>
+        /// 當滑鼠移動時
+        /// </summary>
+        public void OnMouseMove_Workview()
+        {
+            OnMouseMove();
+        }
+
+        /// <summary>
+        /// 當滑鼠離開時
+        /// </summary>
+        public void OnMouseLeave_Workview()
+        {
+
+        }
+
+        /// <summary>
+        /// 當滑鼠進入時
+        /// </summary>
+        public void OnMouseEnter_Workview()
+        {
+
+        }
+
+        /// <summary>
+        /// 當按鍵按下時
+        /// </summary>
+        public void OnKeyDown_Workview(Key key)
+        {
+            OnKeyDown(key);
+        }
+
+
+        /// <summary>
+        /// 主視窗當滑鼠左鍵按下時
+        /// </summary>
+        public void OnMouseLeftButtonDown_Mainwindow()
+        {
+
+        }
+
+        /// <summary>
+        /// 主視窗當滑鼠左鍵放開時
+        /// </summary>
+        public void OnMouseLeftButtonUp_Mainwindow()
+        {
+            if (m_WorkView.DraggingCanvas.IsMouseCaptured == true)
+            {
+                if (fB != null)
+                    fB = null;
+            }
+            m_WorkView.DraggingCanvas.Children.Clear();
+        }
+
+        /// <summary>
+        /// 主視窗當滑鼠移動時
+        /// </summary>
+        public void OnMouseMove_Mainwindow()
+        {
+            if (m_WorkView.DraggingCanvas.IsMouseCaptured == true)
+            {
+                if (fB != null)
+                {
+                    System.Windows.Point p = fB.LocalToBase(Mouse.GetPosition(m_WorkView.DraggingCanvas));
+                    System.Windows.Point p2 = Mouse.GetPosition(m_WorkView.DraggingCanvas);
+                    fB.BasePt = p; //--這裡會卡頓
+                }
+            }
+        }
+
+        /// <summary>
+        /// 主視窗當滑鼠離開時
+        /// </summary>
+        public void OnMouseLeave_Mainwindow()
+        {
+
+        }
+
+        /// <summary>
+        /// 主視窗當滑鼠進入時
+        /// </summary>
+        public void OnMouseEnter_Mainwindow()
+        {
+
+        }
+        #endregion
+        #endregion 
+
+
+        #region 滑鼠事件
+        /// <summary>
+        /// 當滑鼠移動時
+        /// </summary>
+        private void OnMouseMove()
+        {
+            if (fB != null)
+            {
+                System.Windows.Point p = fB.LocalToBase(Mouse.GetPosition(m_WorkView.DraggingCanvas));
+                System.Windows.Point p2 = Mouse.GetPosition(m_WorkView.DraggingCanvas);
+                fB.BasePt = p;
+
+                fB.CheckCollision(ref m_cModuleCollection);
+            }
+        }
+
+        /// <summary>
+        /// 當滑鼠左鍵按下時
+        /// </summary>
+        private void OnMouseLeftButtonDown()
+        {
+
+        }
+
+        /// <summary>
+        /// 當滑鼠左鍵放開時
+        /// </summary>
+        private void OnMouseLeftButtonUp()
+        {
+            if (fB != null)
+            {
+                System.Windows.Point p = fB.LocalToBase(Mouse.GetPosition(m_WorkView.DraggingCanvas));
+
+                if (fB.IsValid)
+                {
+                    if (fB.IsOverlap)
+                        MessageBox.Show(" 你的物件有重疊 !");
+                    else
+                        control.InputBindings.Add(new KeyBinding(ApplicationCommands.Undo, Key.Z, ModifierKeys.Control));
+                }
+                else
+                {
+                    if (fB.IsOverlap)
+                        MessageBox.Show(" 你的物件超出畫的試窗大小 也同時與物件碰撞 !");
+                    else if (IsOutOfWindow())
+                    {
+                    }
+                }
+                fB = null; //--物件生成者 ---!!!這裡要注意，否則生成物件是有問題的
+            }
+        }
+
+
+        private void OnKeyDown(Key key)
+        {
+            switch (key)
+            {
+                case Key.Delete:
+                    if (m_cModuleCollection.GetSelectModuleList(m_WorkView.Canvas).Count == m_cModuleCollection.m_listModuleCollection.Count
+                     && m_cModuleCollection.m_listModuleCollection.Count != 0)
+                        m_cModuleCollection.m_listModuleCollection = new List<CModuleBase>();
+                    else
+                        m_cModuleCollection.DeleteModuleList(m_cModuleCollection.GetSelectModuleList(m_WorkView.Canvas));
+                    break;
+                default:
+                    break;
+            }
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,290 @@
+using System.Windows; 
+using SaftyRelay8901.Database;
+using System.Windows.Shapes;
+using GWSecurityEditor.cs;
+using GWSecurityEditor.cs.MessageBox;
+using SaftyRelay8901.Dialog;
+using GWSecurityEditor.cs.Control;
+using Newtonsoft.Json;
+using System.Xml.Serialization;
+using System.Windows.Controls;
+using Log;
+using System.Management;
+using System.ServiceProcess;
+using System.Windows.Threading;
+using GWSecurityEditor;
+using System.Windows.Media.Effects;
+using GWSecurityEditor.cs.DirectHelper;
+using GWSecurityEditor.cs.Property;
+using System.Runtime.Remoting;
+using GWSecurityEditor.cs.Modbus;
+using GWSecurityEditor.cs.Monitor;
+using SaftyRelay8901.UserManagement;
+using SaftyRelay8901.OpenDocument;
+using SaftyRelay8901.NewDocument;
+using System.Windows.Interop;
+using SaftyRelay8901.logicProgram;
+using Letter.Form;
+namespace SaftyRelay8901.WorkviewOperation
+{
+    using Application = System.Windows.Application;
+    using Clipboard = System.Windows.Clipboard;
+    using Panel = System.Windows.Controls.Panel;
+    using Point = System.Windows.Point;
+
+
+    // 状态机
+    public enum StateMachine
+    { 
+        // 处于默认
+        Idle = -1,
+
+        // 拖动功能模块
+        // ----------------点击中---------------- //
+        ItemDragging,
+        ItemDragComfirming,         // 拖动完成确认
+
+        // 放线
+        LineDrawing,
+
+        // ----------------释放---------------- //
+        ItemCicked_OR_UnClicked,    // 确定点击模块
+        
+
+        // 复制  
+        ItemCopied,
+
+        // 未选择任何模块(进入鼠标选择状态)
+        SelectDragging,
+        SelectDragConfirming,       // 完成区域选择
+
+        // ----------------释放---------------- //
+        AnyItemSelected,            // 选择了模块后
+        PostItemDrag,               // 模块移动完毕
+        PostItemSelect,             // 选中模块后
+
+        // 放新的模块
+        CreateNewItem,
+        CreateNewItemComfirming,
+
+        // ----------------释放---------------- //
+        SelfCheck,
+        SelfChecking,
+        SelfChecked,
+
+
+        // 修改了放线的file
+        DocumentEdited,
+        DocumentNoSave,
+        DocumentSaving,
+        DocumentSaied,
+
+        // ----------------释放---------------- //
+
+        // 保存逻辑
+        DocumentCreat,              // 逻辑确认的时候
+        DocumentPutIn,
+        AutoSave,
+        Saving,
+
+        // ----------------释放---------------- //
+
+        // compile
+        DocumentCompiledAfterSave,                  // 编译完成后
+        ConfigurationRefreshed,                     // sensor重新链接好端口后
+
+        // 点击Editor
+        // 判断是否已有Configuration 如有询问是否加入
+
+        ConfigurationAdded,
+        ConfigurationAdding,
+        ConfigurationOpening_Load,                      // 刷新Viewer端口
+        ConfigurationOpening_New,
+        DocumentReady_Load,                           // 已完成Viewer端口修改
+        DocumentReady_New,
+        ConfigurationClicked,
+
+        // 关闭editor
+        ConfigurationClosed,
+        DocumentCloseed,
+
+
+        // 打开Editor 默认逻辑程序文件:默认布局+一个功能模块
+        // 修改Editor 的项目属性
+
+
+
+        // ----------------释放---------------- //
+
+        // 打开逻辑程序文件
+        LogicFilePreparing,
+        LogicFileOpening,
+
+        // 刷线
+        RefreshAll,
+    }
+
+
+    /// <summary>
+    /// MouseMove等一切元素的根本操作函数
+    /// 
+    /// 1.最重要的操作：点击改变状态
+    /// 2.由状态机安全地执行各种操作
+    /// 矩形栏第三个和第四个
+    /// </summary>
+    class CRootHandler
+    {
+        private CLineOperation cLineOpration = null;
+        private CFbOperation cFbOperation = null;
+        private CModCollection m_cModuleCollection = null;
+
+        private Rectangle m_RectangleSuggest = null;
+        private Rectangle m_RectangleSelect = null;
+
+        private StateMachine _state = StateMachine.Idle;
+        private ItemsControl control = null;
+
+        #region 临时记录需要的参数
+        private CModuleBase fB = null;     // 临时记录被选中的模块
+        private Point StartPoint = new Point(0, 0);    // 临时记录拖放的起点
+        private Point CurrentPoint = new Point(0, 0);  // 临时记录拖放的当前点
+        public Point fromPoint = new Point(0, 0);      // 传感器移动的起始点
+        private Point mousePositionOnModule = new Point();  // 记录鼠标在模块的位置
+
+        private StateMachine leaveWindowLastState = new StateMachine();//临时记录要离开worklist前的状态 
+
+        private StateMachine state
+        {
+            get
+            {
+                return _state;
+            }
+
+            set
+            {
+                if (value == StateMachine.LogicFileOpening || value == StateMachine.LogicFilePreparing)
+                {
+                    _state = value;
+                }
+                else
+                {
+                    _state = value;
+                }
+            }
+        }
+
+        #endregion
+
+        // 构造函数
+        public CRootHandler(ItemsControl m_control,
+                            Rectangle rectangleSuggest,
+                            Rectangle rectangleSelect,
+                            CLineOperation cLine,
+                            CFbOperation cFb,
+                            CModCollection cMCollect)
+        {
+            this.control = m_control;
+
+            this.cLineOpration = cLine;
+            this.cFbOperation = cFb;
+            this.m_cModuleCollection = cMCollect;
+            this.m_RectangleSuggest = rectangleSuggest;
+            this.m_RectangleSelect = rectangleSelect;
+        }
+       
+        #region 貌似根本不使用
+        /// <summary>
+        /// 连接传感器和端口
+        /// </summary>
+        /// <param name="cSensor"></param>
+        private void ConnnectSensorWithInputPort(CModuleBase cSensor)
+        {
+            
+        }
+        #endregion 
+
+        /// <summary>
+        /// 新建功能块
+        /// </summary>
+        /// <param name="cMod"></param>
+        private void CreateNewItemComfirm(CModuleBase cMod, Point pt)
+        {
+
+        }
+
+        /// <summary>
+        /// 拖动传感器工作
+        /// </summary>
+        /// <param name="cSensor"></param>
+        public void RebuildSensorConnection(CModuleBase_Sensor cSensor)
+        {
+
+        }
+
+        /// <summary>
+        /// 拖动操作模块的确定
+        /// </summary>
+        /// <param name="cMod"></param>
+        /// <param name="pt"></param>
+        private void ItemDragComfirm(CModuleBase cMod, Point pt)
+        {
+
+        }
+
+        /// <summary>
+        /// 用于矩形选择功能块时
+        /// </summary>
+        /// <param name="point"></param>
+        private void SelectRectControl(Point point)
+        {
+
+        }
+
+        /// <summary>
+        /// 鼠标左键点击模块攻击
+        /// </summary>
+        /// <param name="point"></param>
+        private void VisualRectControl(Point point)
+        {
+           
+        }
+
+        private bool IsAllowDrag(CModuleBase cModuleBase)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// 用于(模块拖动时)多选拖动操作
+        /// </summary>
+        /// <param name="pt"></param>
+        private void UpdateDragSeleRect(Point pt1, Point pt2)
+        {
+            
+        }
+        
+    
+
+        #region 状态机执行
+        /// <summary>
+        /// 自动进行处理任务
+        /// </summary>
+        public void Handler()
+        {
+            switch (state)
+            {
+                #region Idle
+                case StateMachine.Idle:
+                break;
+                #endregion
+            }
+        }
+        #endregion
+
+        private void CRootHandler_EventAfter_UndoRedoCompleted(CModuleBase cMod)
+        {
+            // 如果有组件被删除, 清空"多选"的项
+            cFbOperation.m_cMultiSelectList.Clear();
+        }
+    }
+}

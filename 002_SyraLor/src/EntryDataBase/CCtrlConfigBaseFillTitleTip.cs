@@ -1,0 +1,6 @@
+namespace SyraLor.EntryDataBase
+{
+    public class CCtrlConfigBaseFillTitleTip : CCtrlConfigBase
+    {
+    }
+}

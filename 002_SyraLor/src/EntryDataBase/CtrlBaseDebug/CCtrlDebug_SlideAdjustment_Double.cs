@@ -1,0 +1,148 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
+using LocalTool.Tools;
+
+namespace SyraLor.EntryDataBase.CtrlBaseDebug
+{
+    /// <summary>
+    /// CCtrlDebug_SlideAdjustment_Double.xaml 的交互逻辑
+    /// </summary>
+    public partial class CCtrlDebug_SlideAdjustment_Double : UserControl
+    {
+        Label  haserrorLable = new Label();
+        
+        string                     m_channel;
+        BackgroundWorker           m_worker = new BackgroundWorker();
+        bool                       _bIsWaiting;
+
+        public bool m_bIsWaiting
+        {
+            get { return _bIsWaiting; }
+            set
+            {
+                _bIsWaiting = value;
+                if (value)
+                {
+                    lableSequence.Visibility = System.Windows.Visibility.Collapsed;
+                    txtBlockWaiting.Visibility = System.Windows.Visibility.Visible;
+                    btnAction.IsEnabled = false;
+                }
+                else
+                {
+                    lableSequence.Visibility = System.Windows.Visibility.Visible;
+                    txtBlockWaiting.Visibility = System.Windows.Visibility.Collapsed;
+                    btnAction.IsEnabled = true;
+                }
+            }
+        }
+
+        public CCtrlDebug_SlideAdjustment_Double(string channel)
+        {
+            InitializeComponent();
+            m_bIsWaiting                        = false;
+            txtBlockWaiting.IsEnabled           = true;
+            m_channel                           = channel;
+
+            Binding               tmpBd = new Binding("(Validation.HasError)");
+            tmpBd.Mode                = BindingMode.OneWay;
+            tmpBd.Source              = this.txtBox_sliderValue;
+            this.haserrorLable.SetBinding(Label.ContentProperty, tmpBd);
+
+            this.m_sliderobj.Value = 1;
+        }
+
+        #region usual work
+
+        private void txtBox_sliderValue_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        {
+            if (e.Key == Key.Return)
+            {
+                this.DummyBox.Focus();
+            }
+            else if (e.Key == Key.Escape)
+            {
+                this.DummyBox.Focus();    
+            }
+        }
+
+        private void m_sliderobj_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+        }
+
+        //获取校验范围，并设置校验规则
+        public void SetRangeRule(float min, float max, string errorinfo)
+        {
+            Binding tmpBd2 = new Binding("Text");
+            tmpBd2.ElementName = "txtBox_sliderValue";
+            tmpBd2.Mode = BindingMode.TwoWay;
+            tmpBd2.ValidationRules.Add(new RangeValidationRule(min, max, errorinfo));
+            this.m_sliderobj.SetBinding(Slider.ValueProperty, tmpBd2);
+        }
+
+        #region SendData
+
+        private void M_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (!e.Cancelled && e.Error != null)
+            {
+                ShowMessageTool.Show(e.Error.Message);
+            }
+
+            if (Event_CompleteDeBug != null)
+                Event_CompleteDeBug(m_channel);
+
+            this.m_worker.DoWork-= M_worker_DoWork;
+            this.m_worker.RunWorkerCompleted-= M_worker_RunWorkerCompleted;
+
+            m_bIsWaiting = false;
+        }
+
+        private void M_worker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            if (Event_StartDeBug_Thread != null)
+            {
+                Event_StartDeBug_Thread(this.m_channel);
+            }
+        }
+
+        #endregion
+
+        #endregion
+
+        #region event
+
+        //线程检查
+        public delegate void Event_Handler(string channel);
+        public event Event_Handler Event_StartDeBug_Thread;
+        public event Event_Handler Event_CompleteDeBug;
+
+        #endregion
+
+        private void BtnAction_Click(object sender, RoutedEventArgs e)
+        {
+            txtBox_sliderValue.Text = m_sliderobj.Value.ToString();
+            txtBox_sliderValue.Focus();
+            DummyBox.Focus();
+
+            if (this.haserrorLable.Content.ToString().ToLower().Equals("true"))
+                return;
+
+            m_bIsWaiting = true;
+
+            try
+            {
+                m_worker.DoWork             += M_worker_DoWork;
+                m_worker.RunWorkerCompleted += M_worker_RunWorkerCompleted;
+                m_worker.RunWorkerAsync();
+            }
+            catch (Exception ex)
+            {
+                ShowMessageTool.Show(ex.Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SyraLor.UndoRedo
+{
+    public interface UndoableAction
+    {
+        void Redo();
+        void Undo();
+    }
+}
