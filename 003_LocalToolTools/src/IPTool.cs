@@ -1,7 +1,7 @@
-using HandyControl.Tools;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -171,9 +171,10 @@ namespace LocalTool.Tools
                     {
                         IPInterfaceProperties ipProps = ni.GetIPProperties();
 
-                        if (ipProps.UnicastAddresses.Count > 0 && ipProps.UnicastAddresses[0].Address.AddressFamily == AddressFamily.InterNetwork)
+                        UnicastIPAddressInformation v6 = ipProps.UnicastAddresses.FirstOrDefault(a => a.Address.AddressFamily == AddressFamily.InterNetworkV6);
+                        if (v6 != null)
                         {
-                            ipv6Address = ipProps.UnicastAddresses[0].Address.ToString();
+                            ipv6Address = v6.Address.ToString();
                             iplist.Add(ipv6Address);
                         }
                     }

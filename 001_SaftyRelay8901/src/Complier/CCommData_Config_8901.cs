@@ -84,7 +84,7 @@ namespace SaftyRelay8901.Complier
             iSumSize += CStructBasicInfo.LENGTH_BasicInfo;
 
             // 新建CRC类实例用于计算CRC
-            BaseINotify.CStructCrc cCrc = new BaseINotify.CStructCrc();
+            LocalTool.BaseINotify.CStructCrc cCrc = new LocalTool.BaseINotify.CStructCrc();
 
             // 将8901中RAM的大小转换成byte数组
             byte[] arrayDatas = new byte[iSumSize];

@@ -10,7 +10,7 @@ using SaftyRelay8901.Database;
 
 namespace SaftyRelay8901.Complier
 {
-    public class CCommData_MonitorOperate_8901 : BaseINotify.BaseModel, CommUart.ICommData_MonitorOperate
+    public class CCommData_MonitorOperate_8901 : LocalTool.BaseINotify.BaseModel, CommUart.ICommData_MonitorOperate
     {
         public const int InCount = 6;
         public const int OutCount = 5;
@@ -135,7 +135,7 @@ namespace SaftyRelay8901.Complier
         }
 
         // DI/FBx/DO为周期刷新，不会触发事件，所以该类只在外部直接读取使用，注意空间释放地方
-        public class COperateValue : BaseINotify.BaseModel
+        public class COperateValue : LocalTool.BaseINotify.BaseModel
         {
             // 记录相关状态和图片
             private bool bValue;

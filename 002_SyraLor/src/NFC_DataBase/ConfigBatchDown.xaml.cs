@@ -9,7 +9,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using static LocalTool.BaseINotify;
+using LocalTool.BaseINotify;
 
 namespace SyraLor.NFC_DataBase
 {
