@@ -1,4 +1,3 @@
-using SyraLor.Tools.ConverterHelper;
 using LocalTool.BaseINotify;
 using LocalTool.Tools;
 using System;

@@ -10,7 +10,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using SyraLor.Tools.ValidationRule;
+using LocalTool.Tools;
 using System.IO;
 using System.ComponentModel;
 

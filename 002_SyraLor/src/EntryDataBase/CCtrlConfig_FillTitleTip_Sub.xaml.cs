@@ -1,4 +1,3 @@
-using LocalTool.PublicMethod;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;

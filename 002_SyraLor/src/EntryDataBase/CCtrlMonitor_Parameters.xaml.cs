@@ -6,7 +6,6 @@
 using System.Windows;
 
 using LocalTool.BaseINotify;
-using LocalTool.EventBus;
 namespace SyraLor.EntryDataBase
 {
     /// <summary>

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using LocalTool.BaseINotify;
-using LocalTool.EventBus;
 
 namespace SyraLor.EntryDataBase
 {

@@ -34,6 +34,7 @@ namespace SyraLor.NFC_DataBase
                 try
                 {
                     m_nFC_Tool = nFC_Tool;
+                    DataContext = m_nFC_Tool;
                     KeyEventHandler KeyIntHa = (sender, e) =>
                     {//回车检测
                         if (e.Key == Key.Return)

@@ -160,7 +160,7 @@ namespace SyraLor.TCP_Module
                         }
 
                         string totalstr = "";
-                        udpTool.SetJsonString(ref totalstr, E_CMD.CMD_SET.GetRemark());
+                        udpTool.SetJsonString(ref totalstr, E_CMD.CMD_SET.GetRemark(), m_cJsonBase);
                         udpTool.Init(ref statestr);
                         //端口异常，显示出错误
                         if (!udpTool.m_udpClientConnected)
