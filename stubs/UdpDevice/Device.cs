@@ -19,8 +19,8 @@ namespace UdpDevice
         private volatile bool stopped;
         private readonly object settingsLock = new object();
 
-        public string MN { get; set; } = "";
-        public string UN { get; set; } = "Device";
+        public string MN { get; set; } = "DEMO";
+        public string UN { get; set; } = "Device1";
         public string IP { get; set; } = "192.168.1.10";
         public string NM { get; set; } = "255.255.255.0";
         public string GW { get; set; } = "192.168.1.1";

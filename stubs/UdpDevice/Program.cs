@@ -1,5 +1,6 @@
 // Starts the UDP device stand-in (see Device.cs). Settings as name=value arguments, e.g.
 //   dotnet run --project stubs/UdpDevice -- bind=0.0.0.0 port=8088 MN=DEMO UN=Device1 IP=192.168.1.10 MAC=02-00-00-00-00-01
+// (these are the defaults)
 // Other names: NM, GW, encrypted=true. It runs until Enter is pressed (or for good without input).
 using System;
 using System.Net;

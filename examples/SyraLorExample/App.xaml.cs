@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace SyraLorExample
+{
+    public partial class App : Application
+    {
+    }
+}
