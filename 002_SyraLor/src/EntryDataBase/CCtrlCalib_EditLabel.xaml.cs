@@ -144,6 +144,21 @@ namespace SyraLor.EntryDataBase
         #region 事件及方法
 
         #region 等待标定处理流程
+        private void BtnAction_Click(object sender, RoutedEventArgs e)
+        {
+            this.m_bIsWaiting = true;
+            try
+            {
+                m_worker.DoWork += M_worker_DoWork;
+                m_worker.RunWorkerCompleted += M_worker_RunWorkerCompleted;
+                m_worker.RunWorkerAsync();
+            }
+            catch (Exception ex)
+            {
+                LocalTool.Tools.ShowMessageTool.Show(ex.Message);
+            }
+        }
+
         private void M_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             bool bFluent = true;
