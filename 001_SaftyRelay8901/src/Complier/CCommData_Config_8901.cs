@@ -6,7 +6,7 @@ using System.Windows;
 
 namespace SaftyRelay8901.Complier
 {
-    public class CCommData_Config_8901 : CommUart.ICommData_Config
+    public partial class CCommData_Config_8901 : CommUart.ICommData_Config
     {
         // 注意：因为是不同模块，专门用于串口数据结构会与数据库中的数据结构不同，因此需要手动转换
         // 这里使用的变量类型为C#语言中的直接变量表达形式，如ushort, byte等，而对应的数据结构中为16进制码形式
@@ -125,7 +125,7 @@ namespace SaftyRelay8901.Complier
         // 基本信息，用于表征芯片的通讯口令、芯片类型、芯片配置ID、MODBUS通讯地址
         // 其中「Password」和「CommAdd」为只写属性
         // 用于存储Safety基本信息的类
-        public class CStructBasicInfo
+        public partial class CStructBasicInfo
         {
             // 该存储空间的起始地址和存储空间长度
             public const ushort ADDRESS_BasicInfo = 0x0000;
@@ -303,7 +303,7 @@ namespace SaftyRelay8901.Complier
         }
 
         // 用于寄存各个传感器的类型（8901系统中会参考该结构类对应的区域仿真地板）
-        public class CStructSensorsFrame
+        public partial class CStructSensorsFrame
         {
             public byte[] m_arraySensorType;
             public byte[] m_arraySensorAddr;
@@ -505,7 +505,7 @@ namespace SaftyRelay8901.Complier
             }
         }
 
-        public class CStructArrayFBsFrame
+        public partial class CStructArrayFBsFrame
         {
             public CStructFBsFrame[] m_arrayCStructFBsFrame;
 
@@ -539,7 +539,7 @@ namespace SaftyRelay8901.Complier
             }
         } 
 
-        public class CStructFirmwareVer
+        public partial class CStructFirmwareVer
         {
             // 该存储空间的起始地址和存储空间长度
             public const ushort ADDRESS_FirmwareVer = 0x00CE;

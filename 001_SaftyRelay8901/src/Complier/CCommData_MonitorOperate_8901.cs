@@ -10,7 +10,7 @@ using SaftyRelay8901.Database;
 
 namespace SaftyRelay8901.Complier
 {
-    public class CCommData_MonitorOperate_8901 : LocalTool.BaseINotify.BaseModel, CommUart.ICommData_MonitorOperate
+    public partial class CCommData_MonitorOperate_8901 : LocalTool.BaseINotify.BaseModel, CommUart.ICommData_MonitorOperate
     {
         public const int InCount = 6;
         public const int OutCount = 5;

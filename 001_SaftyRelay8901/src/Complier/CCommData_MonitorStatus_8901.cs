@@ -6,7 +6,7 @@ using LocalTool;
 namespace SaftyRelay8901.Complier
 {
     // 运行状态，暂时没用到
-    public class CCommData_MonitorStatus_8901 : LocalTool.BaseINotify.BaseModel, CommUart.ICommData_MonitorStatus
+    public partial class CCommData_MonitorStatus_8901 : LocalTool.BaseINotify.BaseModel, CommUart.ICommData_MonitorStatus
     {
         // 准备废弃，已经用新的结构定义
         // 监控状态

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
-using System.ComponentModel.Composition.Hosting;
 using System.Windows.Media;
 
 namespace SaftyRelay8901.Database

@@ -59,9 +59,9 @@ namespace SaftyRelay8901.Database
             }
             else
             {
-                for (int i = 1; i < listSubInPin.Count; i++)
+                for (int i = 1; i < m_ListInput.Count; i++)
                 {
-                    inpin = inpin & Convert.ToInt32(listSubInPin[i].GetValue());
+                    inpin = inpin & Convert.ToInt32(m_ListInput[i].GetValue());
                 }
                 outpin = inpin;
                 cValueResult = outpin == 1 ? cValueHigh : cValueLow;

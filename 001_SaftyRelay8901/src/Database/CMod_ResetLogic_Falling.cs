@@ -64,8 +64,8 @@ namespace SaftyRelay8901.Database
             cCheckRes.nCheckFunc = (int)ECheckFunc.eFaultTime;
 
             cSubOutPin = GetSubOutPin(GetSubOutPinIndex((int)EModuleType.eResetLogic_Falling_YES));
-            if (0 == cSubOutPin.cConnectedSubInPin.Count)
-                listCheckRes.Add(cCheckRes.AddError(m_Id, ECategory.eFB, ECheckItem.eUnconnectedSubOutPin, EModuleType.eResetLogic_Falling_YES.ToString()));
+            if (0 == cSubOutPin.m_ListPinConnected.Count)
+                listCheckRes.Add(cCheckRes.AddError(m_ID, ECategory.eFB, ECheckItem.eUnconnectedSubOutPin, EModuleType.eResetLogic_Falling_YES.ToString()));
         }
         #endregion
         #endregion

@@ -54,6 +54,11 @@ namespace SaftyRelay8901.Database
             protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             {
             }
+
+            public CParam Clone()
+            {
+                return (CParam)MemberwiseClone();
+            }
         }
 
         public event EventHandler<EventArgs> OnContentDataChanged
@@ -215,6 +220,20 @@ namespace SaftyRelay8901.Database
                 return null;
             }
 
+            public void SetValue(CValue cValue)
+            {
+                m_Value = cValue;
+            }
+
+            /// <summary>
+            /// 在管脚上显示当前值
+            /// </summary>
+            public void Show()
+            {
+                if (tb_ValueText != null)
+                    tb_ValueText.Text = m_Value?.ValueText;
+            }
+
             public TextBlock tb_ValueText;
 
             private double left;
@@ -343,20 +362,28 @@ namespace SaftyRelay8901.Database
 
             private bool isNetSelected;
 
+            public CSubInPin()
+            {
+            }
+
             [MethodImpl(MethodImplOptions.NoInlining)]
             public CSubInPin(CModuleBase parent, int index)
             {
+                m_Parent = parent;
+                m_index = index;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public int AddInput(CSubOutPin cSubOutPin)
             {
+                m_cPinConnected = cSubOutPin;
                 return 0;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public int RemoveInput()
             {
+                m_cPinConnected = null;
                 return 0;
             }
 
@@ -395,25 +422,37 @@ namespace SaftyRelay8901.Database
 
         public class CSubOutPin : CSubPin
         {
-            public List<CSubInPin> m_ListPinConnected;
+            public List<CSubInPin> m_ListPinConnected = new List<CSubInPin>();
+            /// <summary>
+            /// 删除关系时保存的连接，用于恢复
+            /// </summary>
+            public List<CSubInPin> m_ListPinSaved = new List<CSubInPin>();
             private DropShadowEffect outPortShadowEffect;
 
             private bool isNetSelected;
 
+            public CSubOutPin()
+            {
+            }
+
             [MethodImpl(MethodImplOptions.NoInlining)]
             public CSubOutPin(CModuleBase parent, int index)
             {
+                m_Parent = parent;
+                m_index = index;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public int AddOutput(CSubInPin cSubInPinTgt)
             {
+                m_ListPinConnected.Add(cSubInPinTgt);
                 return 0;
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public int RemoveOutput(CSubInPin cSubInPinTgt)
             {
+                m_ListPinConnected.Remove(cSubInPinTgt);
                 return 0;
             }
 
@@ -452,6 +491,8 @@ namespace SaftyRelay8901.Database
 
         public partial class Parameter
         {
+            public delegate bool Func_CheckIfLegal(string strNewText, ref string strTrim);
+
             public string explain;
             public string unit;
             public string initValue;
@@ -521,6 +562,21 @@ namespace SaftyRelay8901.Database
             public EnumComplierRes res;
 
             public string strConsole;
+
+            public CModuleBase m_cMod;
+            public int nCheckFunc;
+
+            public CCheckRes(CModuleBase cMod)
+            {
+                m_cMod = cMod;
+            }
+
+            public CCheckRes AddError(int id, ECategory category, ECheckItem item, string strInfo)
+            {
+                res = EnumComplierRes.eError;
+                strConsole = category + " " + id + ": " + item + " " + strInfo;
+                return this;
+            }
         }
 
         public string m_TypeName
@@ -699,6 +755,8 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase()
         {
+            m_ListInput = new List<CSubInPin>();
+            m_ListOutput = new List<CSubOutPin>();
         }
 
         private bool isSelected;

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.Serialization.Formatters.Binary;
 
 namespace SaftyRelay8901.Database
 {
     public partial class CModuleBase_Sensor : CModuleBase
     {
         private bool first;
+        public delegate void EventAfter_Handler();
         public event CModuleBase_Sensor.EventAfter_Handler EventAfter_UndoRedoCompleted;
         /// <summary>
         /// 传感器删除自己的关系，并返回原本的关系
@@ -16,22 +16,17 @@ namespace SaftyRelay8901.Database
         public override List<CModuleBase> DeleteRelationship()
         {
             List<CModuleBase> listModuleInteractive = new List<CModuleBase>();
-            foreach (var outport in this.m_listOutPin)
+            foreach (var outport in this.m_ListOutput)
             {
-                foreach (var outlink in outport.listLink)
+                outport.m_ListPinSaved = outport.m_ListPinConnected.ToList();
+                foreach (var inport in outport.m_ListPinSaved)
                 {
-                    if (!listModuleInteractive.Contains(outlink.destPin.module))
-                        listModuleInteractive.Add(outlink.destPin.module);
-                    foreach (var inport in outlink.destPin.module.m_listInPin)
-                    {
-                        foreach (var link in inport.listLink.ToList())
-                        {
-                            inport.listLink.Remove(link);
-                        }
-                    }
-                    outlink.destPin.module.ValueInit();
+                    if (!listModuleInteractive.Contains(inport.m_Parent))
+                        listModuleInteractive.Add(inport.m_Parent);
+                    inport.RemoveInput();
+                    inport.m_Parent.ValueInit();
                 }
-                outport.listLink.Clear();
+                outport.m_ListPinConnected.Clear();
             }
             this.ValueInit();
             return listModuleInteractive;
@@ -43,21 +38,15 @@ namespace SaftyRelay8901.Database
         public override List<CModuleBase> RecoverRelationship()
         {
             List<CModuleBase> listModuleInteractive = new List<CModuleBase>();
-            foreach (var outport in this.m_listOutPin)
+            foreach (var outport in this.m_ListOutput)
             {
-                foreach (var outlink in outport.listSaveLink)
+                foreach (var inport in outport.m_ListPinSaved)
                 {
-                    outport.listLink.Add(outlink);
-                    if (!listModuleInteractive.Contains(outlink.destPin.module))
-                        listModuleInteractive.Add(outlink.destPin.module);
-                    foreach (var inport in outlink.destPin.module.m_listInPin)
-                    {
-                        foreach (var link in inport.listSaveLink)
-                        {
-                            inport.listLink.Add(link);
-                        }
-                    }
-                    outlink.destPin.module.ValueInit();
+                    outport.AddOutput(inport);
+                    inport.AddInput(outport);
+                    if (!listModuleInteractive.Contains(inport.m_Parent))
+                        listModuleInteractive.Add(inport.m_Parent);
+                    inport.m_Parent.ValueInit();
                 }
             }
             this.ValueInit();
@@ -89,7 +78,7 @@ namespace SaftyRelay8901.Database
         public override CSubOutPin NewSubOutPin(int index)
         {
 
-            return new CSubOutPin_Sensor();
+            return new CSubOutPin_Sensor() { m_Parent = this, m_index = index };
         }
         public override void SelfCheck(ref List<CCheckRes> listCheckRes)
         {
@@ -101,7 +90,7 @@ namespace SaftyRelay8901.Database
         /// </summary>
         public void SetInputPortParam(CValue cValue)
         {
-            this.m_listOutPin[0].Value = cValue;
+            this.m_ListOutput[0].m_Value = cValue;
         }
         /// <summary>
         /// 传感器输出管脚信息

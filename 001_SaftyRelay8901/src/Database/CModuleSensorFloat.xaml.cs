@@ -1,7 +1,6 @@
 using LocalTool;
 using System;
 using System.Collections.Generic;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -45,7 +44,7 @@ namespace SaftyRelay8901.Database
             for (int out_index = 0; out_index < outport; out_index++)
             {
                 CSubOutPin_Sensor subPin = new CSubOutPin_Sensor();
-                this.m_listOutPin.Add(subPin);
+                this.m_ListOutput.Add(subPin);
             }
         }
         private void OutPanel_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)

@@ -7,8 +7,6 @@ using System.Xml.Serialization;
 
 
 using LocalTool;
-using LocalTool.Converter;
-using LocalTool.Serialization;
 using System.Windows;
 
 
@@ -16,7 +14,6 @@ using System.Xml.Schema;
 
 
 using SafConfigExInterface;
-using SaftyRelay8901.Util;
 using SaftyRelay8901.Language;
 
 using Newtonsoft.Json;
@@ -33,8 +30,8 @@ namespace SaftyRelay8901.Database
 
             bModifiableConnectCount = false;
 
-            listSubInPin.Clear();
-            listSubOutPin.Clear();
+            m_ListInput.Clear();
+            m_ListOutput.Clear();
         }
     }
     public partial class CModuleComment : CModuleBase_Comment
@@ -82,6 +79,13 @@ namespace SaftyRelay8901.Database
         #endregion abstract   
 
         #region  details
+        private string str;
+
+        public CModuleComment() : base()
+        {
+            InitializeComponent();
+        }
+
          // 텍스트 받아서 st로 옮기기 
         public string m_strContent
         {
@@ -100,7 +104,7 @@ namespace SaftyRelay8901.Database
         #region serialize deserialize
         public override List<string> ParamTransToStringArray()
         {
-            CParam_Comment param = m_cParam as CParam_Comment;
+            CParam_Comment param = m_Param as CParam_Comment;
             List<string> listStrParam = new List<string>();
 
             listStrParam.Add(param.strComment);
@@ -111,7 +115,7 @@ namespace SaftyRelay8901.Database
 
         public override void ParamTransFromStringArray(List<string> listStrParam)
         {
-            CParam_Comment param = m_cParam as CParam_Comment;
+            CParam_Comment param = m_Param as CParam_Comment;
             int nCnt = 0;
             try
             {
@@ -120,11 +124,11 @@ namespace SaftyRelay8901.Database
             }
             catch (Exception e)
             {
-                WriteLog.instance.WriteError(DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ": " + m_Id + " parsing error: " + GetType().Name + ": " + e.Message);
+                WriteLog.instance.WriteError(DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ": " + m_ID + " parsing error: " + GetType().Name + ": " + e.Message);
             }
             if(str != null)
             param.strComment = str;
-            m_cParam = param;
+            m_Param = param;
             SetContentParam(param);
         }
         

@@ -8,8 +8,6 @@ using System.Xml.Serialization;
 
 
 using LocalTool;
-using LocalTool.Converter;
-using LocalTool.Serialization;
 using System.Windows;
 
 
@@ -18,7 +16,6 @@ using System.Collections.ObjectModel;
 
 
 using SafConfigExInterface;
-using SaftyRelay8901.Util;
 using SaftyRelay8901.Language;
 
 using Newtonsoft.Json;
@@ -42,7 +39,12 @@ namespace SaftyRelay8901.Database
         #region private
 
         /// <summary> 그리드에 들어가는 텍스트 박스들의 리스트 </summary>
-        List<TextBox> listParamTextbox;
+        List<TextBox> listParamTextbox = new List<TextBox>();
+
+        public List<TextBox> GetParamTextBox()
+        {
+            return listParamTextbox;
+        }
 
         /// <summary> 그림을 그릴 높이값 설정 </summary>
         List<int> wholeheightList;
@@ -59,13 +61,13 @@ namespace SaftyRelay8901.Database
         {
             public override CValue GetValue()
             {
-                if ((0 != cConnectedSubOutPin.Count) && (cValue == null))
+                if ((null != m_cPinConnected) && (m_Value == null))
                 {
-                    return cConnectedSubOutPin[0].GetValue();
+                    return m_cPinConnected.GetValue();
                 }
-                else if (cValue != null)
+                else if (m_Value != null)
                 {
-                    return cValue;
+                    return m_Value;
                 }
                 else
                 {
@@ -96,35 +98,27 @@ namespace SaftyRelay8901.Database
         /// <summary>     클릭한 입력요소 및 하위 요소를 연결 끊기       /// </summary>
         public override List<CModuleBase> DeleteRelationship()
         {
-            CModuleConfigEx cTopModule = GetTopModule();
-
             List<CModuleBase> listDeletedModule = new List<CModuleBase>();
 
             // 하위 요소에 있는 출력 입력 기호와 연결 끊기.
-            foreach (CSubInPin_FBControl cSubInPin in listSubInPin)
+            foreach (CSubInPin_FBControl cSubInPin in m_ListInput)
             {
-                if (0 < cSubInPin.cConnectedSubOutPin.Count)
+                if (null != cSubInPin.m_cPinConnected)
                 {
-                    for (int i = cSubInPin.cConnectedSubOutPin.Count - 1; i >= 0; i--)
-                    {
-                        cTopModule.SetEdgeInfo(cSubInModule.m_Id, cSubInPin.nId, false, cSubInPin.cConnectedSubOutPin[i].cParentModule.m_Id, cSubInPin.cConnectedSubOutPin[i].nId);
-                        bool bSup = XdrawingBoard.canvasDrawingBoard.Children.Remove(cTopModule.GetEdge(cSubInPin.cConnectedSubOutPin[i].cParentModule.m_Id, cSubInModule.m_Id, cSubInPin.cConnectedSubOutPin[i].nId, cSubInPin.nId));
-                        cSubInPin.DelConnect(cSubInPin.cConnectedSubOutPin[i]);
-                    }
+                    listDeletedModule.Add(cSubInPin.m_cPinConnected.m_Parent);
+                    cSubInPin.m_cPinConnected.RemoveOutput(cSubInPin);
+                    cSubInPin.RemoveInput();
                 }
             }
 
             // 하위 요소에 있는 출력 출력 기호와 연결 끊기.
-            foreach (CSubOutPin_FBControl cSubOutPin in listSubOutPin)
+            foreach (CSubOutPin_FBControl cSubOutPin in m_ListOutput)
             {
-                if (0 < cSubOutPin.cConnectedSubInPin.Count)
+                for (int i = cSubOutPin.m_ListPinConnected.Count - 1; i >= 0; i--)
                 {
-                    for (int i = cSubOutPin.cConnectedSubInPin.Count - 1; i >= 0; i--)
-                    {
-                        cTopModule.SetEdgeInfo(cSubInModule.m_Id, cSubOutPin.nId, false, cSubOutPin.cConnectedSubInPin[i].cParentModule.m_Id, cSubOutPin.cConnectedSubInPin[i].nId);
-                        bool bDel2 = XdrawingBoard.canvasDrawingBoard.Children.Remove(cTopModule.GetEdge(cSubInModule.m_Id, cSubOutPin.cConnectedSubInPin[i].cParentModule.m_Id, cSubOutPin.nId, cSubOutPin.cConnectedSubInPin[i].nId));
-                        cSubOutPin.DelConnect(cSubOutPin.cConnectedSubInPin[i]);
-                    }
+                    listDeletedModule.Add(cSubOutPin.m_ListPinConnected[i].m_Parent);
+                    cSubOutPin.m_ListPinConnected[i].RemoveInput();
+                    cSubOutPin.RemoveOutput(cSubOutPin.m_ListPinConnected[i]);
                 }
             }
 
@@ -153,7 +147,7 @@ namespace SaftyRelay8901.Database
         // 상속되기 때문에 virtual 함수여야 합니다.
         public override CSubInPin NewSubInPin(int index)
         {
-            return new CSubInPin_FBControl();
+            return new CSubInPin_FBControl() { m_Parent = this, m_index = index };
         }
 
 
@@ -161,7 +155,7 @@ namespace SaftyRelay8901.Database
         // 상속되기 때문에 virtual 함수여야 합니다.
         public override CSubOutPin NewSubOutPin(int index)
         {
-            return new CSubOutPin_FBControl();
+            return new CSubOutPin_FBControl() { m_Parent = this, m_index = index };
         }
 
 
@@ -174,7 +168,7 @@ namespace SaftyRelay8901.Database
         /// <summary>     파라미터 값을 버튼 뷰 뗄때 저장하기     /// </summary>
         public override List<string> ParamTransToStringArray()
         {
-            CParam_FB param = m_cParam as CParam_FB;
+            CParam_FB param = m_Param as CParam_FB;
             List<string> listStrParam = new List<string>();
 
             listStrParam.Add(param.m_ParameterValueLsit[0]);
@@ -188,7 +182,7 @@ namespace SaftyRelay8901.Database
         /// <summary>     파라미터 값을 받아서 뷰에 띄워주기     /// </summary>
         public override void ParamTransFromStringArray( List<string> listStrParam)
         {
-            CParam_FB param = m_cParam as CParam_FB;
+            CParam_FB param = m_Param as CParam_FB;
             int nCnt = 0;
             if (param != null && param.m_ParameterValueLsit == null)
                 param.m_ParameterValueLsit = new ObservableCollection<string>() { "", "", "" };
@@ -200,13 +194,13 @@ namespace SaftyRelay8901.Database
             }
             catch (Exception e)
             {
-                WriteLog.instance.WriteError(DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ": " + m_Id + " parsing error: " + GetType().Name + ": " + e.Message);
+                WriteLog.instance.WriteError(DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ": " + m_ID + " parsing error: " + GetType().Name + ": " + e.Message);
             }
 
             SafConfigExInterface.CUIParam cUIParam = new global::SafConfigExInterface.CUIParam();
 
             if (UIInit_BasicPhase != null)
-                UIInit_BasicPhase(cSubInModule.cModuleKeyValue, cUIParam);
+                UIInit_BasicPhase(fillKeyValue, cUIParam);
 
             SetContentParam(param);
         }
@@ -228,7 +222,7 @@ namespace SaftyRelay8901.Database
 
             SafConfigExInterface.CUIParam cUIParam = new global::SafConfigExInterface.CUIParam();
             if (UIInit_BasicPhase != null)
-                UIInit_BasicPhase(cSubInModule.cModuleKeyValue, cUIParam);
+                UIInit_BasicPhase(fillKeyValue, cUIParam);
             #endregion
         }
 

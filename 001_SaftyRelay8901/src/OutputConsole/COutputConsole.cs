@@ -15,6 +15,11 @@ namespace SaftyRelay8901.OutputConsole
     {
         public ObservableCollection<CConsole> m_listConsole = new ObservableCollection<CConsole>();
 
+        /// <summary>
+        /// 双击输出框中的一条，转到它指向的模块
+        /// </summary>
+        public delegate void EventAfter_DoubleClick_Handler(object sender, CModuleBase cMod);
+
         public void AddConsoleErr(string str)
         {
             CConsole cConsole = new CConsole();

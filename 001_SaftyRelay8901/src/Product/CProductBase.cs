@@ -1,4 +1,5 @@
 using LocalTool.BaseINotify;
+using SaftyRelay8901.Complier;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -1,7 +1,6 @@
 using SaftyRelay8901.Complier;
 using SaftyRelay8901.CommUart;
 using SaftyRelay8901.CommUart.Monitor;
-using SaftyRelay8901.CommUart.Monitor.Layouter;
 using SaftyRelay8901.Database;
 using SaftyRelay8901.OutputConsole;
 using SaftyRelay8901.Product;

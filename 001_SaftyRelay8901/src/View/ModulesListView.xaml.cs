@@ -18,6 +18,9 @@ namespace SaftyRelay8901.View
         {
             InitializeComponent();
             m_cCanvasEngine = cCanvasEngine;
+            SensorsList.ItemsSource = cCanvasEngine.m_cModuleCollection.m_SensorsModel;
+            FBsList.ItemsSource = cCanvasEngine.m_cModuleCollection.m_FBsModel;
+            OtherList.ItemsSource = cCanvasEngine.m_cModuleCollection.m_OtherModel;
         }
 
         private void Grid_MouseLeave(object sender, MouseEventArgs e)
@@ -48,14 +51,7 @@ namespace SaftyRelay8901.View
             {
                 if (HandlerInfo.ToolboxSelectedItem != null)
                 {
-                    if (HandlerInfo.ToolboxSelectedItem.CategoryCode == (int)ModuleType.Category.CANTrans_PDO)
-                    {
-                        new MessageWindow("Message", "CAN Bus is not support in current version!", "Close").ShowDialog();
-                    }
-                    else
-                    {
-                        m_cCanvasEngine.CenterViewMain.CreateNewModByIndex(HandlerInfo.ToolboxSelectedItem.CategoryCode);
-                    }
+                    m_cCanvasEngine.m_WorkView.CreateNewModByIndex(HandlerInfo.ToolboxSelectedItem.CategoryCode);
                 }
                 else
                 {
@@ -92,6 +88,16 @@ namespace SaftyRelay8901.View
             HandlerInfo.IsLeaveDeleteBase = false;
             HandlerInfo.IsEnterDeleteBase = true;
         }
+        private void ModulesControl_Lock()
+        {
+            m_LockMask.Visibility = Visibility.Visible;
+        }
+
+        private void ModulesControl_Unock()
+        {
+            m_LockMask.Visibility = Visibility.Hidden;
+        }
+
         //锁
         public void LockMaskSwitchFull()
         {

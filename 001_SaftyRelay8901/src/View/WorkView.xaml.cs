@@ -30,6 +30,59 @@ namespace SaftyRelay8901.View
         {
             InitializeComponent();
             m_cCanvasEngine = cCanvasEngine;
+            System.Window1.m_MainControl = this;
+        }
+
+        public CanvasType GetRelativeCurrentCanvasType()
+        {
+            return CanvasType.MAIN;
+        }
+
+        /// <summary>
+        /// 由模块列表中的类型码新建模块，放在画布左上
+        /// </summary>
+        public void CreateNewModByIndex(int categoryCode)
+        {
+            CModuleBase cMod = m_cCanvasEngine.m_cModuleCollection.CreateNewModuleByTypeCode(categoryCode);
+            if (cMod != null && !Canvas.Children.Contains(cMod))
+                Canvas.Children.Add(cMod);
+        }
+
+        /// <summary>
+        /// 缩略图中的可视框跟随画面
+        /// </summary>
+        public void MoveCursor_Handle()
+        {
+            m_ThumbNail.MoveCursor_Handle();
+        }
+
+        /// <summary>
+        /// 此画面没有放大定位器：收起属性栏
+        /// </summary>
+        public void HideLocatorBig()
+        {
+            CenterView_ModuleAttribute_Top.Opacity = 0;
+            CenterView_ModuleAttribute_Bottom.Opacity = 0;
+        }
+
+        public void LocatorBigView_DelayHide()
+        {
+            HideLocatorBig();
+        }
+
+        public void WorkView_Lock()
+        {
+            m_LockMask.Visibility = Visibility.Visible;
+        }
+
+        public void ModulesControl_Lock()
+        {
+            m_cCanvasEngine.m_ModulesListView.LockMaskSwitchFull();
+        }
+
+        public void ModulesControl_Unock()
+        {
+            m_cCanvasEngine.m_ModulesListView.LockMaskSwitchNone();
         }
 
         #region   缩放 ，移 变量声明
@@ -100,10 +153,8 @@ namespace SaftyRelay8901.View
                         sfr.CenterY = y;
                         tlt.X = thisPt.X - View_lastMousePt.X;
                         tlt.Y = thisPt.Y - View_lastMousePt.Y;
-                        m_cCanvasEngine.LeftViewMain.MoveCursor_Handle();
-                        m_cCanvasEngine.CenterViewMain.MoveCursor_Handle();
-                        Details details = null;
-                        m_cCanvasEngine.RightViewMain.OnMouseMove_Handle(details);
+                        m_ThumbNail.MoveCursor_Handle();
+                        MoveCursor_Handle();
                     }
                     else
                     {
@@ -123,7 +174,7 @@ namespace SaftyRelay8901.View
         /// </summary>
         private void Base_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (m_cCanvasEngine.CenterViewMain.m_lockMask.Visibility == Visibility.Visible)
+            if (m_LockMask.Visibility == Visibility.Visible)
             {
                 MessageWindow l_window = new MessageWindow("notice", "Device locked.", "I see");
                 l_window.ShowDialog();
@@ -139,30 +190,30 @@ namespace SaftyRelay8901.View
                             {
 
                             }
-                            else if (e.OriginalSource is Setting.Module)
+                            else if (e.OriginalSource is CModuleBase)
                             {
                                 HandlerInfo.MouseState = MouseState.DragModule_MouseMove_Over_TransGround;
-                                m_cCanvasEngine.CenterViewMain.CenterView_Buttom_Fw.Opacity = 1;
-                                (e.OriginalSource as Setting.Module).CaptureMouse();
+                                CenterView_Buttom_Fw.Opacity = 1;
+                                (e.OriginalSource as CModuleBase)?.CaptureMouse();
                             }
-                            else if (e.OriginalSource is TextBoxFMVer)
+                            else if (e.OriginalSource is TextBox)
                             {
                                 HandlerInfo.MouseState = MouseState.DragModuleAttributeArea_MouseMove_OverTransGround;
-                                (e.OriginalSource as Setting.Module).CaptureMouse();
+                                (e.OriginalSource as CModuleBase)?.CaptureMouse();
                             }
                             else if (e.OriginalSource is FrameworkElement)
                             {
-                                if (((FrameworkElement)e.OriginalSource).Parent is TextBoxFMVer)
+                                if (((FrameworkElement)e.OriginalSource).Parent is TextBox)
                                 {
                                     HandlerInfo.MouseState = MouseState.DragModuleAttributeArea_MouseMove_OverTransGround;
-                                    (e.OriginalSource as Setting.Module).CaptureMouse();
+                                    (e.OriginalSource as CModuleBase)?.CaptureMouse();
                                 }
                                 else if(((FrameworkElement)e.OriginalSource).Parent is WrapPanel)
                                 {
                                     if(((FrameworkElement)((FrameworkElement)e.OriginalSource).Parent).Parent is WrapPanel)
                                         {
                                             HandlerInfo.MouseState = MouseState.DragModuleAttributeArea_MouseMove_OverTransGround;
-                                            (e.OriginalSource as Setting.Module).CaptureMouse();
+                                            (e.OriginalSource as CModuleBase)?.CaptureMouse();
                                         }
 
                                 }
@@ -178,13 +229,13 @@ namespace SaftyRelay8901.View
         }
         private void Base_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (m_cCanvasEngine.CenterViewMain.CenterView_Buttom_Fw.Children.Contains(m_RectangleSuggest))
+            if (CenterView_Buttom_Fw.Children.Contains(m_RectangleSuggest))
             {
-                m_cCanvasEngine.CenterViewMain.CenterView_Buttom_Fw.Children.Remove(m_RectangleSuggest);
+                CenterView_Buttom_Fw.Children.Remove(m_RectangleSuggest);
             }
 
             if (e.OriginalSource is Ellipse &&
-                ((e.OriginalSource as Ellipse).DataContext as ModuleConnectorModel) != null)
+                ((e.OriginalSource as Ellipse).DataContext as CModuleBase.CSubPin) != null)
             {
             }
             else
@@ -197,14 +248,14 @@ namespace SaftyRelay8901.View
         /// </summary>
         private void SecondBase_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (m_cCanvasEngine.CenterViewMain.m_lockMask.Visibility == Visibility.Hidden)
+            if (m_LockMask.Visibility == Visibility.Hidden)
             {
                 HandlerInfo.IsLining = false;
                 HandlerInfo.IsDoubleClick = false;//去除连线
-                m_cCanvasEngine.CenterViewMain.CenterView_ModuleAttribute_Bottom.Opacity = 0.0;
-                m_cCanvasEngine.CenterViewMain.CenterView_ModuleAttribute_Top.Opacity = 0.0;
+                CenterView_ModuleAttribute_Bottom.Opacity = 0.0;
+                CenterView_ModuleAttribute_Top.Opacity = 0.0;
 
-                if (e.OriginalSource is TextBoxFMVer)
+                if (e.OriginalSource is TextBox)
                 {
 
                 }
@@ -213,9 +264,9 @@ namespace SaftyRelay8901.View
                     //删除deep-copy控件显示
                     if (e.OriginalSource is FrameworkElement)
                     {
-                        if (((FrameworkElement)e.OriginalSource) is TextBoxFMVer)
+                        if (((FrameworkElement)e.OriginalSource) is TextBox)
                         { }
-                        else if (((FrameworkElement)e.OriginalSource).Parent is TextBoxFMVer)
+                        else if (((FrameworkElement)e.OriginalSource).Parent is TextBox)
                         { }
                         else if (((FrameworkElement)e.OriginalSource).Parent is WrapPanel)
                         { }
@@ -225,9 +276,9 @@ namespace SaftyRelay8901.View
                         }
 
                     }
-                    if(!m_cCanvasEngine.CenterViewMain.CenterView_Toolbar.IsMouseOver)
+                    if(!CenterView_Toolbar.IsMouseOver)
                     {
-                        m_cCanvasEngine.CenterViewMain.HideLocatorBig();
+                        HideLocatorBig();
                     }
                 }
             }
@@ -252,7 +303,7 @@ namespace SaftyRelay8901.View
             for (DependencyObject node = hitTestResult.VisualHit as DependencyObject;
                  node != null; node = VisualTreeHelper.GetParent(node))
             {
-                if(node is Setting.Module)
+                if(node is CModuleBase)
                 {
                     e.Handled = true;
                     break;
@@ -265,7 +316,7 @@ namespace SaftyRelay8901.View
             {
                 if (e.Key == Key.Escape)
                 {
-                    if (m_cCanvasEngine.LeftViewMain.m_PriModuleList.m_LockMask.Visibility == Visibility.Visible)
+                    if (m_cCanvasEngine.m_ModulesListView.m_LockMask.Visibility == Visibility.Visible)
                     {
                         MessageWindow l_window = new MessageWindow("notice", "Device locked.", "I see");
                         l_window.ShowDialog();
@@ -283,8 +334,8 @@ namespace SaftyRelay8901.View
             ElementInit();
             LineInit();
             ElementSetting();
-            m_cCanvasEngine.CenterViewMain.ThumbNail.OnMouseDown = Thumbnail_MouseDown;
-            m_cCanvasEngine.CenterViewMain.ThumbNail.OnMouseUp = Thumbnail_MouseLeftButtonUp;
+            m_ThumbNail.OnMouseDown = Thumbnail_MouseDown;
+            m_ThumbNail.OnMouseUp = Thumbnail_MouseLeftButtonUp;
         }
         private void Thumbnail_MouseDown(object sender, MouseButtonEventArgs e)
         {
@@ -327,8 +378,8 @@ namespace SaftyRelay8901.View
             {
                 m_ZoomOut(e.GetPosition(this));
             }
-            m_cCanvasEngine.LeftViewMain.MoveCursor_Handle();
-            m_cCanvasEngine.CenterViewMain.MoveCursor_Handle();
+            m_ThumbNail.MoveCursor_Handle();
+            MoveCursor_Handle();
         }
         /// <summary>
         /// 鼠标左键按下时开始移动
@@ -413,22 +464,19 @@ namespace SaftyRelay8901.View
         /// </summary>
         private void ElementSetting()
         {
-            Setting.Module.m_CCanvasEngine = m_cCanvasEngine;
+            CModuleBase.m_CCanvasEngine = m_cCanvasEngine;
 
-            Setting.Module.m_workView = this;
+            CModuleBase.m_workView = this;
 
-            Setting.Locator.m_leftSlider = m_cCanvasEngine.LeftViewMain.m_LeftView_Main;
-            Setting.Locator.m_View = View;
-            Setting.Locator.m_workView = this;
             View.MouseLeave += delegate
             {
-                if (m_cCanvasEngine.CenterViewMain.CenterView_Toolbar.IsMouseOver)
+                if (CenterView_Toolbar.IsMouseOver)
                 {
-                    m_cCanvasEngine.CenterViewMain.HideLocatorBig();
+                    HideLocatorBig();
                 }
                 else
                 {
-                    m_cCanvasEngine.CenterViewMain.LocatorBigView_DelayHide();
+                    LocatorBigView_DelayHide();
                 }
             };
 
@@ -444,19 +492,19 @@ namespace SaftyRelay8901.View
             sfr.ScaleY = 1;
             sfr.CenterX = myGird.ActualWidth / 2;
             sfr.CenterY = myGird.ActualHeight / 2;
-            if (m_cCanvasEngine.LeftViewMain.m_LeftView_Main != null)
+            if (m_ThumbNail != null)
             {
-                m_cCanvasEngine.LeftViewMain.m_LeftView_Main.View_RectWidth = m_cCanvasEngine.LeftViewMain.m_LeftView_Main.ActualWidth / 2;
-                m_cCanvasEngine.LeftViewMain.m_LeftView_Main.View_RectHeight = m_cCanvasEngine.LeftViewMain.m_LeftView_Main.ActualHeight / 2;
+                m_ThumbNail.View_RectWidth = m_ThumbNail.ActualWidth / 2;
+                m_ThumbNail.View_RectHeight = m_ThumbNail.ActualHeight / 2;
             }
-            m_cCanvasEngine.LeftViewMain.MoveCursor_Handle();
+            m_ThumbNail.MoveCursor_Handle();
 
         }
 
         public void SetCenterByConsole(CModuleBase cMod)
         {
             //计算 中间线 = 工作面板Width/2 距离工作面版左侧的距离
-            double y = lastCenterPoint.X - cMod.X * lastScale - this.myGird.ActualWidth * 0.5;
+            double y = lastCenterPoint.X - cMod.Left * lastScale - this.myGird.ActualWidth * 0.5;
             double y2 = 0;
             if (y < 0)
             {

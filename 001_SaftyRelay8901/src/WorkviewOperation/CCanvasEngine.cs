@@ -2,8 +2,6 @@ using LocalTool.BaseINotify;
 using SaftyRelay8901.Database;
 using SaftyRelay8901.Util;
 using SaftyRelay8901.View;
-using SaftyRelay8901.ViewModel;
-using SaftyRelay8901.WorkviewOperation.State;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -5,11 +5,7 @@ using System.Windows;
 using SaftyRelay8901.Database;
 using System.Windows.Shapes;
 using System.Windows.Controls;
-using System.Management;
-using GWSecurityEditor.cs;
 using System.Windows.Documents;
-using SaftyRelay8901.Dialog;
-using Log;
 
 namespace SaftyRelay8901.WorkviewOperation
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using SaftyRelay8901.Database;
-using GWSecurityEditor.cs;
-using Log;
 
 namespace SaftyRelay8901.WorkviewOperation
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using SaftyRelay8901.Database;
-using GWSecurityEditor.cs;
 using System.Windows.Controls;
-using Log;
 
 namespace SaftyRelay8901.WorkviewOperation
 {

@@ -1,30 +1,12 @@
 using System.Windows; 
 using SaftyRelay8901.Database;
 using System.Windows.Shapes;
-using GWSecurityEditor.cs;
-using GWSecurityEditor.cs.MessageBox;
-using SaftyRelay8901.Dialog;
-using GWSecurityEditor.cs.Control;
 using Newtonsoft.Json;
 using System.Xml.Serialization;
 using System.Windows.Controls;
-using Log;
-using System.Management;
-using System.ServiceProcess;
 using System.Windows.Threading;
-using GWSecurityEditor;
 using System.Windows.Media.Effects;
-using GWSecurityEditor.cs.DirectHelper;
-using GWSecurityEditor.cs.Property;
-using System.Runtime.Remoting;
-using GWSecurityEditor.cs.Modbus;
-using GWSecurityEditor.cs.Monitor;
-using SaftyRelay8901.UserManagement;
-using SaftyRelay8901.OpenDocument;
-using SaftyRelay8901.NewDocument;
 using System.Windows.Interop;
-using SaftyRelay8901.logicProgram;
-using Letter.Form;
 namespace SaftyRelay8901.WorkviewOperation
 {
     using Application = System.Windows.Application;

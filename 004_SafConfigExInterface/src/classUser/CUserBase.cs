@@ -4,6 +4,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Collections.Generic;
 using LocalTool.BaseINotify;
 
 namespace SafConfigExInterface.classUser
@@ -47,6 +48,18 @@ namespace SafConfigExInterface.classUser
         /// A ushort, so the password must lie in the range 0 to 65535.
         /// </summary>
         public ushort m_CommPassword;
+
+        /// <summary>
+        /// The selected product's model code, palette (sensors, function blocks, others) and
+        /// channel layout, which IProduct.SetUser reads.
+        /// </summary>
+        public int ModelCode;
+        public int InputAndOutputSpacing;
+        public List<string> Listsensors;
+        public List<string> ListFBs;
+        public List<string> ListOther;
+        public int InputsNum;
+        public int OutputsNum;
 
 
     }

@@ -340,6 +340,8 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 /********************************************************************/
 namespace SaftyRelay8901.CommUart.CSerialPort
 {
+    public delegate void SerialPortEventHandler(object sender, SerialPortEventArgs e);
+
     //串口事件自定义参数
     public class SerialPortEventArgs : EventArgs
     {

@@ -6,13 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using SaftyRelay8901.CommUart.CSerialPort;
 using SaftyRelay8901.Complier;
-using SaftyRelay8901.Complier.CDownloadFormat_8901;
 using SaftyRelay8901.Database;
-using SaftyRelay8901.Platform;
 using SaftyRelay8901.Product;
 using SaftyRelay8901.Resource;
 using static SaftyRelay8901.Complier.CCommData_Monitor;
-using static SaftyRelay8901.Platform.CFuncTool;
 using Point = System.Windows.Point;
 
 

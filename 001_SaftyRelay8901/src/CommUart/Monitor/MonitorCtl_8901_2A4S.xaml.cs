@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Shapes;
 using SaftyRelay8901.Complier;
-using SaftyRelay8901.Complier.CResolveRes_8901;
 using SaftyRelay8901.Product;
 using Path = System.IO.Path;
 
