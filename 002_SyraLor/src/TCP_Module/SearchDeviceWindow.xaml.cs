@@ -240,6 +240,7 @@ namespace SyraLor.TCP_Module
             {
                 if (On_ConnectToRemote(ref statestr) == true)
                 {
+                    udpTool.DisposeUdp();
                     base.Close();
                 }
                 else
