@@ -46,6 +46,19 @@ namespace SaftyRelay8901
         }
         #endregion
 
+        /// <summary>
+        /// 右键平移结束或离开画面：恢复光标
+        /// </summary>
+        public void MainPageLock()
+        {
+            Mouse.OverrideCursor = null;
+        }
+
+        public void MainPageUnLock()
+        {
+            Mouse.OverrideCursor = null;
+        }
+
         #region 狀態條
         public void Mode_Simulate_ON()
         {

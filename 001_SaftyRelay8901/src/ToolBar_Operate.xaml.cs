@@ -67,6 +67,9 @@ namespace SaftyRelay8901
         #region 事件
         public delegate void EventAfter_Handler(object obj);
 
+        public event EventAfter_Handler EventAfter_BtnZoomOutClick;
+        public event EventAfter_Handler EventAfter_BtnZoomInClick;
+        public event EventAfter_Handler EventAfter_BtnViewResetClick;
         public event EventAfter_Handler EventAfter_BtnUndoClick;
         public event EventAfter_Handler EventAfter_BtnRedoClick;
         #endregion

@@ -61,6 +61,16 @@ namespace SaftyRelay8901
         }
         #endregion
 
+        public void SetBtnMonitorChecked(bool bChecked)
+        {
+            btnMonitor.IsChecked = bChecked;
+        }
+
+        public void SetBtnSimulateChecked(bool bChecked)
+        {
+            btnSimulateProject.IsChecked = bChecked;
+        }
+
         #region 狀態條
         /// <summary>
         /// 改變狀態條的顏色及狀態文字

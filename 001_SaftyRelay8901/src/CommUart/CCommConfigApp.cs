@@ -13,13 +13,17 @@ namespace SaftyRelay8901.CommUart
     // 与串口交互的 Configr模式 App
     public class CCommConfigApp_8901 : BaseModel ,ICommConfigApp
     {
+        // 监控状态中 LED 字的取值：设备正常、设备故障
+        public const ushort LED_STATUS_DEVICEOK = 0x0001;
+        public const ushort LED_STATUS_ERROR = 0x0002;
+
         UartProtocal.CUartCommDoubleMcu cUartCommDoubleMcu;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetCommPort(CPortApp_Uart cPort)
         {
             cUartCommDoubleMcu = new CUartCommDoubleMcu();
-            cUartCommDoubleMcu.SetCommPort(cPort);
+            cUartCommDoubleMcu.SetPort(cPort);
         }
 
         int _percent;

@@ -20,7 +20,7 @@ namespace SaftyRelay8901.CommUart
         {
             m_portApp = portApp;
             cUartCommDoubleMcu = new CUartCommDoubleMcu();
-            cUartCommDoubleMcu.SetCommPort(m_portApp);
+            cUartCommDoubleMcu.SetPort(m_portApp);
 
         }
 

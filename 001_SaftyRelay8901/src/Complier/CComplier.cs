@@ -206,9 +206,9 @@ namespace SaftyRelay8901.Complier
         private void m_AddConsoleInfo(bool isSuccess)
         {
             if (isSuccess == true)
-                m_cOutputConsole.ClearConsoleString();
+                m_cOutputConsole.ClearAllConsole();
             else
-                m_cOutputConsole.SetConsoleString("<验证失败>");
+                m_cOutputConsole.AddConsoleErr("<验证失败>");
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

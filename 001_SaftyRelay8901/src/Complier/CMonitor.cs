@@ -54,7 +54,7 @@ namespace SaftyRelay8901.Complier
             // 设置 BypassLine 显示
             foreach (var line in m_listLine)
             {
-                CLine _line = line as CLine;
+                CModuleLine _line = line as CModuleLine;
                 if (_line.IsOriginalLine())
                     _line.BypassLine();
             }
@@ -218,8 +218,8 @@ namespace SaftyRelay8901.Complier
                     m_cCommMonitor.CommMonitor(ref m_Data_MonitorStatus);
 
                     // 显示当前的监视画面
-                    foreach (var mod in m_cModCollection.m_mListModule_Interface)
-                        mod._mod_Template.SetStatus(this.m_Data_MonitorStatus);
+                    foreach (var mod in m_cModCollection.m_listModule)
+                        mod.SetStatus(this.m_Data_MonitorStatus);
 
                     // 线程阻塞设定的时间间隔
                     Thread.Sleep(500);
@@ -248,13 +248,13 @@ namespace SaftyRelay8901.Complier
         {
             for (int i = 0; i < m_listInputPort.Count - 1; i += 2)
             {
-                CInputPort cCI_1 = m_listInputPort[i] as CInputPort;
-                CInputPort cCI_2 = m_listInputPort[i + 1] as CInputPort;
+                CModuleInputPort cCI_1 = m_listInputPort[i] as CModuleInputPort;
+                CModuleInputPort cCI_2 = m_listInputPort[i + 1] as CModuleInputPort;
                 bool isConnect_1 = cCI_1.IsConnect();
                 bool isConnect_2 = cCI_2.IsConnect();
                 if (isConnect_1 == true && isConnect_2 == false)
                 {
-                    bool Isequal = CInputPort.AreEqual(cCI_1, cCI_2);
+                    bool Isequal = CModuleInputPort.AreEqual(cCI_1, cCI_2);
                     if (Isequal == false)
                     {
                         cCI_1.ConnectionFault(0);
@@ -262,6 +262,51 @@ namespace SaftyRelay8901.Complier
                     }
                 }
             }
+        }
+
+        private CModCollection m_cModCollection;
+        private Product.CProductBase m_cProduct;
+
+        /// <summary>
+        /// 监视记录：上次监视的运行时间
+        /// </summary>
+        private void ReadRecordFile()
+        {
+            string strRuntime = new CJsonFileOper(Global_Path.appGlobalPath).GetData("MonitorRuntime");
+            if (strRuntime != null)
+                Runtime = strRuntime;
+        }
+
+        private void WriteRecordFile()
+        {
+            new CJsonFileOper(Global_Path.appGlobalPath).WriteData("MonitorRuntime", Runtime);
+        }
+
+        /// <summary>
+        /// 记下各类模块，供监视时刷新
+        /// </summary>
+        private void IsInputPortCheckedConnnected(List<CModuleBase> listModule)
+        {
+            m_listLine = listModule.FindAll(m => m is CModuleLine);
+            m_listInputPort = listModule.FindAll(m => m is CModuleInputPort);
+            m_listOutputPort = listModule.FindAll(m => m is CModuleOutputPort);
+            m_listSensor = listModule.FindAll(m => m.IsSensor());
+            m_listFBs = listModule.FindAll(m => m.IsFb());
+        }
+
+        /// <summary>
+        /// 8 线串口：输入端口成对接到输出
+        /// </summary>
+        private void InputCIModulesDoubleConnectedToOutCI()
+        {
+            CheckInputPortPairs();
+        }
+
+        /// <summary>
+        /// 6 线串口：输入端口各自接到输出
+        /// </summary>
+        private void InputCIModulesConnectToOutputCIModules()
+        {
         }
 
         private enum eFsmMoniStatus

@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace SaftyRelay8901.Database
 {
-    public class CModCollection : LocalTool.BaseINotify.BaseModel
+    public partial class CModCollection : LocalTool.BaseINotify.BaseModel
     {
         public event EventHandler<EventArgs> OnModuleContentChanged;
 
@@ -46,6 +47,10 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CModCollection(Product.CProductBase cProduct)
         {
+            m_listModule = new ObservableCollection<CModuleBase>();
+            m_NumMaxFBs = cProduct.NumOfMaxFBs;
+            cModuleCreator = new CModCreator();
+            cModuleCreator.CreateModuleList(cProduct.m_ListStrSensors, cProduct.m_ListStrFBs, cProduct.m_ListStrOthers, ref m_SensorsModel, ref m_FBsModel, ref m_OtherModel);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -132,7 +137,7 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<CModuleBase> GetModuleAllSelected()
         {
-            return default(List<CModuleBase>);
+            return m_listModule.Where(m => m.IsSelected).ToList();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearIcoAllSelected()
@@ -166,7 +171,15 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public List<CModuleBase> GetModuleList_Line()
         {
-            return default(List<CModuleBase>);
+            return m_listModule.Where(m => m is CModuleLine).ToList();
+        }
+
+        /// <summary>
+        /// 擦除正在拖出的临时连线
+        /// </summary>
+        public void EraseLineTmp(CModuleLine cLineTmp)
+        {
+            m_listModule.Remove(cLineTmp);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace SaftyRelay8901.Database
         {
             this.sliderValueTextbox.Text = this.slider.Value.ToString($"F{5}");
         }
-        public override EnumStatus eStatus { get; set; } = EnumStatus.NC;
+        public override EnumStatus eStatus { get; set; } = EnumStatus.eSta_Edit;
 
         System.Windows.Media.DrawingImage _drawing;
         /// <summary>
@@ -64,7 +64,7 @@ namespace SaftyRelay8901.Database
             Grid panel = (Grid)sender;
             panel.Focus();
 
-            TextBlock textBlock_ErroInfo = (TextBlock)app.resourceManage.GetResource("TextBlock_ErroInfo");
+            TextBlock textBlock_ErroInfo = (TextBlock)TryFindResource("TextBlock_ErroInfo");
             this.ToolTip = new ToolTip();
             StackPanel stackPanel = new StackPanel();
             (textBlock_ErroInfo?.Parent as Panel)?.Children.Remove(textBlock_ErroInfo);
@@ -86,7 +86,7 @@ namespace SaftyRelay8901.Database
             if (tip != null)
             {
                 tip.Visibility = Visibility.Hidden;
-                TextBlock textBlock_ErroInfo = (TextBlock)app.resourceManage.GetResource("TextBlock_ErroInfo");
+                TextBlock textBlock_ErroInfo = (TextBlock)TryFindResource("TextBlock_ErroInfo");
                 textBlock_ErroInfo.Text = null;
             }
         }
@@ -113,17 +113,17 @@ namespace SaftyRelay8901.Database
             double n_a;//控件文本框的值
             if (!CNumCheck.IsNumber(strTrim))
             {
-                DisplayErroInfo((string)app.resourceManage.GetResource("strValueNanhuiError"));
+                DisplayErroInfo((string)TryFindResource("strValueNanhuiError"));
                 return false;
             }
             if (!double.TryParse(strTrim, out n_a))
             {
-                DisplayErroInfo((string)app.resourceManage.GetResource("strValueOutOfRange"));
+                DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return false;
             }
             if (this.slider.Maximum < n_a || this.slider.Minimum > n_a)
             {
-                DisplayErroInfo((string)app.resourceManage.GetResource("strValueOutOfRange"));
+                DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return false;
             }
             return true;
@@ -134,7 +134,7 @@ namespace SaftyRelay8901.Database
         }
         private void SliderValusHandle()
         {
-            TextBlock textBlock_ErroInfo = (TextBlock)app.resourceManage.GetResource("TextBlock_ErroInfo");
+            TextBlock textBlock_ErroInfo = (TextBlock)TryFindResource("TextBlock_ErroInfo");
             string strTrim = null;
 
             if (!CheckValue(this.sliderValueTextbox.Text, ref strTrim))
@@ -151,7 +151,7 @@ namespace SaftyRelay8901.Database
             string strHex = new CJsonData().E_JsonToByteArray(this.sliderValueTextbox.Text); 
             if (strHex.Length != 8)
             {
-                DisplayErroInfo((string)app.resourceManage.GetResource("strValueOutOfRange"));
+                DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return;
             }
 
@@ -169,7 +169,7 @@ namespace SaftyRelay8901.Database
             }
             if (n_a >= 1000 || n_a <= -1000)
             {
-                DisplayErroInfo((string)app.resourceManage.GetResource("strValueOutOfRange"));
+                DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return;
             }
             this.ValueInit();

@@ -3,7 +3,7 @@ using SafConfigExInterface.Interfaceset;
 using SafConfigExInterface.oeminterface;
 using System;
 using System.Collections.Generic;
-using System.Windows.Controls;
+using System.Linq;
 
 namespace SaftyRelay8901.Database
 {
@@ -217,6 +217,29 @@ namespace SaftyRelay8901.Database
         public bool canEqual(CValue a, CValue b)
         {
             return a != null && b != null && a.type == b.type;
+        }
+
+        public static SaftyRelay8901.WorkviewOperation.CCanvasEngine m_CCanvasEngine;
+        public static SaftyRelay8901.View.WorkView m_workView;
+
+        /// <summary>
+        /// 拖動中的模塊：位置是否合法、是否與其他模塊重疊
+        /// </summary>
+        public bool IsValid { get; private set; } = true;
+        public bool IsOverlap { get; private set; }
+
+        public void CheckCollision(ref CModCollection cModuleCollection)
+        {
+            System.Windows.Rect rect = GetRect();
+            IsOverlap = cModuleCollection.m_listModule.Any(m => m != this && m.GetRect().IntersectsWith(rect));
+            IsValid = rect.Left >= 0 && rect.Top >= 0;
+        }
+
+        /// <summary>
+        /// 监视时显示设备送来的状态
+        /// </summary>
+        public virtual void SetStatus(SaftyRelay8901.CommUart.ICommData_MonitorStatus cStatus)
+        {
         }
 
         public bool IsSensor()

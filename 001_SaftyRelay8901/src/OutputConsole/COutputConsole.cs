@@ -57,7 +57,7 @@ namespace SaftyRelay8901.OutputConsole
 
             switch (res)
             {
-                case EnumComplierRes.FunctionSucceed: { cConsole.m_strRes = EnumHelper.GetDescription(res); cConsole.m_foreground = new SolidColorBrush(Colors.Black); } break;
+                case EnumComplierRes.eNormal: { cConsole.m_strRes = EnumHelper.GetDescription(res); cConsole.m_foreground = new SolidColorBrush(Colors.Black); } break;
                 default: { cConsole.m_strRes = EnumHelper.GetDescription(res); cConsole.m_foreground = new SolidColorBrush(Colors.Red); } break;
             }
 

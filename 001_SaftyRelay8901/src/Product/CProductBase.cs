@@ -165,6 +165,26 @@ namespace SaftyRelay8901.Product
         public List<string> m_ListStrFBs;
         public List<string> m_ListStrOthers;
         public int NumOfMaxFBs;
+
+        /// <summary>
+        /// 产品信息中此产品的型号代码、模块列表与通道数，SetUser 交给用户
+        /// </summary>
+        public SafConfigExInterface.classUser.CUserBase m_cUserSetting;
+        /// <summary>
+        /// 串口协议（主 / 从）
+        /// </summary>
+        public int m_iProtoclMaster;
+        public int m_iProtoclSlave;
+        public CPlatform m_cPlatform = new CPlatform();
+        public CHostInfo m_cHostInfo = new CHostInfo();
+
+        public class CPlatform
+        {
+            /// <summary>
+            /// 硬件平台
+            /// </summary>
+            public string m_strPlatType;
+        }
         #endregion
 
         public enum ENUM_YesorNo_MbSlaveAddr
@@ -191,6 +211,14 @@ namespace SaftyRelay8901.Product
 
         public void SetUser(SafConfigExInterface.classUser.CUserBase cUser)
         {
+            cUser.ModelCode = m_cUserSetting.ModelCode;
+            cUser.InputAndOutputSpacing = m_cUserSetting.InputAndOutputSpacing;
+            cUser.Listsensors = m_cUserSetting.Listsensors;
+            cUser.ListFBs = m_cUserSetting.ListFBs;
+            cUser.ListOther = m_cUserSetting.ListOther;
+            cUser.InputsNum = m_cUserSetting.InputsNum;
+            cUser.OutputsNum = m_cUserSetting.OutputsNum;
+
             this.m_ModelCode = cUser.ModelCode;
             this.m_InputAndOutputSpacing = cUser.InputAndOutputSpacing;
             this.m_ListStrSensors = cUser.Listsensors;
@@ -248,9 +276,8 @@ namespace SaftyRelay8901.Product
         /// <returns></returns>
         public SafConfigExInterface.InterfaceProject.IProject InitProject()
         {
-            Project.CProject pj = new Project.CProject();
+            Projects.CProject pj = new Projects.CProject(this);
             this.m_MbSlaveAddr = pj.m_MbSlaveAddr;
-            pj.G_product = this;
             project = pj;
             SafConfigExInterface.oeminterface.Ioem iOem = new Database.Blocks.COEMImpl();
             ioem = iOem;
@@ -312,4 +339,18 @@ namespace SaftyRelay8901.Product
 
 
 
+
+    /// <summary>
+    /// 主机串口信息
+    /// </summary>
+    public class CHostInfo
+    {
+        public enum CUartType
+        {
+            Uart8Line,
+            Uart6G0F,
+        }
+
+        public CUartType m_cUartType;
+    }
 }

@@ -8,6 +8,9 @@ using LocalTool.BaseINotify;
 using SafConfigExInterface;
 using System.Collections.ObjectModel;
 using System.Windows.Media;
+using System;
+using System.IO;
+using Newtonsoft.Json;
 
 using System.Windows;
 using System.Windows.Controls;
@@ -21,9 +24,48 @@ namespace SaftyRelay8901.Product
     {
         //产品信息
         List<SafConfigExInterface.InterfaceProduct.IProduct> listProducts; //产品列表:存放8901、8911~
+
+        /// <summary>
+        /// 产品信息文件（插件目录下）
+        /// </summary>
+        public static string m_strPathProductInfo = Path.Combine(Path.GetDirectoryName(typeof(CProducts).Assembly.Location), "SaftyRelay8901", "ProductInfo.json");
+
+        /// <summary>
+        /// 产品信息文件中的 OEM 信息
+        /// </summary>
+        public static Ioem m_Ioem;
+
         public CProducts()
         {
+            string strJson = File.ReadAllText(m_strPathProductInfo);
+            CJsonProductInfo cJsonInfo = JsonConvert.DeserializeObject<CJsonProductInfo>(strJson);
+            m_Ioem = JsonConvert.DeserializeObject<Database.Blocks.COEMImpl>(strJson);
 
+            listProducts = new List<SafConfigExInterface.InterfaceProduct.IProduct>();
+            string strDir = Path.GetDirectoryName(m_strPathProductInfo);
+            foreach (CProductInfo info in cJsonInfo.listProductInfo)
+            {
+                CProductBase cProduct = (CProductBase)Activator.CreateInstance(Type.GetType(typeof(CProductBase).Namespace + "." + info.strProductClassName, true));
+                cProduct.m_CodeName = info.strOriginModelName;
+                cProduct.m_strModelName = info.strModelName;
+                cProduct.m_MainFormDisplayName = info.strModelName;
+                cProduct.m_strPathDrawImg = Path.Combine(strDir, info.strDrawImg);
+                cProduct.m_strPathDrawImg_US = Path.Combine(strDir, info.strDrawImg_US);
+                cProduct.m_Code_8_0 = info.strCode_8_0;
+                cProduct.m_strCodeExhibition = info.strCodeExhibition ? Visibility.Collapsed : Visibility.Visible;
+                cProduct.m_ID_String_Series = info.ID_String_Series;
+                cProduct.m_ConfigID = info.m_ConfigID;
+                cProduct.m_ConfigVer = info.strConfigVer;
+                cProduct.str_LEDlable = info.str_LEDlable;
+                cProduct.m_SubsetProducts = info.m_SubsetProducts;
+                cProduct.m_cUserSetting = info.cUserSetting;
+                cProduct.NumOfMaxFBs = info.NumOfMaxFBs;
+                cProduct.m_iProtoclMaster = info.iProtoclMaster;
+                cProduct.m_iProtoclSlave = info.iProtoclSlave;
+                cProduct.m_cPlatform.m_strPlatType = info.strPlatType;
+                cProduct.m_cHostInfo.m_cUartType = info.eUartType;
+                listProducts.Add(cProduct);
+            }
         }
 
         List<SafConfigExInterface.InterfaceProduct.IProduct> SafConfigExInterface.InterfaceProduct.IProducts.products
@@ -43,6 +85,15 @@ namespace SaftyRelay8901.Product
             public string strCode_8_0; //8.0工具 自动识别协议
             public bool strCodeExhibition; //是否去除代码显示
             public string ID_String_Series;//产品系列类型
+            public string strConfigVer; //配置版本
+
+            // 用户选此产品后读到的型号代码、模块列表与通道数（IProduct.SetUser）
+            public SafConfigExInterface.classUser.CUserBase cUserSetting;
+            public int NumOfMaxFBs; //功能块上限
+            public int iProtoclMaster; //串口协议
+            public int iProtoclSlave;
+            public string strPlatType; //硬件平台
+            public CHostInfo.CUartType eUartType; //串口类型
 
             public byte m_ConfigID;//与进度条配合使用
 
@@ -136,21 +187,21 @@ namespace SaftyRelay8901.Product
         #region 重载在线模块
         public override UserControl New_MonitorCtl(ICommData_MonitorOperate cData_Operate, ICommData_MonitorStatus cData_Status)
         {
-            return null;
+            return new CommUart.Monitor.MonitorCtl_8901_2A(this, (CCommData_MonitorOperate_8901)cData_Operate, (CCommData_MonitorStatus_8901)cData_Status);
         }
         #endregion
 
         #region new ICommData_Config
         public override ICommData_Config New_ICommConfigData()
         {
-            return null;
+            return new CCommData_Config_8901();
         }
         #endregion
 
         #region new 下载程序
         public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
         {
-            return null;
+            return new CCommConfigApp_8901();
         }
         #endregion
 
@@ -161,7 +212,7 @@ namespace SaftyRelay8901.Product
         /// <returns></returns>
         public override IComplier New_IComplier()
         {
-            return null;
+            return new CComplier_8901();
         }
 
 
@@ -173,7 +224,7 @@ namespace SaftyRelay8901.Product
         /// <returns></returns>
         public override ICheckBeforeComplie New_ICheckBeforeComplie()
         {
-            return null;
+            return new CCheckBeforeComplie_8901();
         }
 
 
@@ -181,14 +232,14 @@ namespace SaftyRelay8901.Product
         #region 在线操作数据类
         public override ICommData_MonitorOperate New_ICommData_MonitorOperate()
         {
-            return null;
+            return CCommData_MonitorOperate_8901.GetInstance_CChannelA();
         }
         #endregion
 
         #region 在线数据类
         public override ICommData_MonitorStatus New_ICommData_MonitorStatus()
         {
-            return null;
+            return CCommData_MonitorStatus_8901.GetInstance_CChannelA();
         }
         #endregion
 
@@ -209,21 +260,21 @@ namespace SaftyRelay8901.Product
         #region 重载在线模块
         public override UserControl New_MonitorCtl(ICommData_MonitorOperate cData_Operate, ICommData_MonitorStatus cData_Status)
         {
-            return null;
+            return new CommUart.Monitor.MonitorCtl_8901_2A4S(this, (CCommData_MonitorOperate_8901)cData_Operate, (CCommData_MonitorStatus_8901)cData_Status);
         }
         #endregion
 
         #region new ICommData_Config
         public override ICommData_Config New_ICommConfigData()
         {
-            return null;
+            return new CCommData_Config_8901();
         }
         #endregion
 
         #region new 下载程序
         public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
         {
-            return null;
+            return new CCommConfigApp_8901();
         }
         #endregion
 
@@ -234,7 +285,7 @@ namespace SaftyRelay8901.Product
         /// <returns></returns>
         public override IComplier New_IComplier()
         {
-            return null;
+            return new CComplier_8901();
         }
 
 
@@ -246,7 +297,7 @@ namespace SaftyRelay8901.Product
         /// <returns></returns>
         public override ICheckBeforeComplie New_ICheckBeforeComplie()
         {
-            return null;
+            return new CCheckBeforeComplie_8901();
         }
 
 
@@ -254,14 +305,14 @@ namespace SaftyRelay8901.Product
         #region 在线操作数据类
         public override ICommData_MonitorOperate New_ICommData_MonitorOperate()
         {
-            return null;
+            return CCommData_MonitorOperate_8901.GetInstance_CChannelA();
         }
         #endregion
 
         #region 在线数据类
         public override ICommData_MonitorStatus New_ICommData_MonitorStatus()
         {
-            return null;
+            return CCommData_MonitorStatus_8901.GetInstance_CChannelA();
         }
         #endregion
 
@@ -282,21 +333,21 @@ namespace SaftyRelay8901.Product
         #region 重载在线模块
         public override UserControl New_MonitorCtl(ICommData_MonitorOperate cData_Operate, ICommData_MonitorStatus cData_Status)
         {
-            return null;
+            return new CommUart.Monitor.MonitorCtl_8902_2A(this, (CCommData_MonitorOperate_8901)cData_Operate, (CCommData_MonitorStatus_8901)cData_Status);
         }
         #endregion
 
         #region new ICommData_Config
         public override ICommData_Config New_ICommConfigData()
         {
-            return null;
+            return new CCommData_Config_8901();
         }
         #endregion
 
         #region new 下载程序
         public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
         {
-            return null;
+            return new CCommConfigApp_8901();
         }
         #endregion
 
@@ -307,7 +358,7 @@ namespace SaftyRelay8901.Product
         /// <returns></returns>
         public override IComplier New_IComplier()
         {
-            return null;
+            return new CComplier_8901();
         }
 
 
@@ -319,7 +370,7 @@ namespace SaftyRelay8901.Product
         /// <returns></returns>
         public override ICheckBeforeComplie New_ICheckBeforeComplie()
         {
-            return null;
+            return new CCheckBeforeComplie_8901();
         }
 
 
@@ -327,14 +378,14 @@ namespace SaftyRelay8901.Product
         #region 在线操作数据类
         public override ICommData_MonitorOperate New_ICommData_MonitorOperate()
         {
-            return null;
+            return CCommData_MonitorOperate_8901.GetInstance_CChannelA();
         }
 
         #endregion
         #region 在线数据类
         public override ICommData_MonitorStatus New_ICommData_MonitorStatus()
         {
-            return null;
+            return CCommData_MonitorStatus_8901.GetInstance_CChannelA();
         }
         #endregion
 
@@ -355,21 +406,21 @@ namespace SaftyRelay8901.Product
         #region 重载在线模块
         public override UserControl New_MonitorCtl(ICommData_MonitorOperate cData_Operate, ICommData_MonitorStatus cData_Status)
         {
-            return null;
+            return new CommUart.Monitor.MonitorCtl_8902_2A4S(this, (CCommData_MonitorOperate_8901)cData_Operate, (CCommData_MonitorStatus_8901)cData_Status);
         }
         #endregion
 
         #region new ICommData_Config
         public override ICommData_Config New_ICommConfigData()
         {
-            return null;
+            return new CCommData_Config_8901();
         }
         #endregion
 
         #region new 下载程序
         public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
         {
-            return null;
+            return new CCommConfigApp_8901();
         }
         #endregion
 
@@ -380,7 +431,7 @@ namespace SaftyRelay8901.Product
         /// <returns></returns>
         public override IComplier New_IComplier()
         {
-            return null;
+            return new CComplier_8901();
         }
 
 
@@ -392,7 +443,7 @@ namespace SaftyRelay8901.Product
         /// <returns></returns>
         public override ICheckBeforeComplie New_ICheckBeforeComplie()
         {
-            return null;
+            return new CCheckBeforeComplie_8901();
         }
 
 
@@ -400,14 +451,14 @@ namespace SaftyRelay8901.Product
         #region 在线操作数据类
         public override ICommData_MonitorOperate New_ICommData_MonitorOperate()
         {
-            return null;
+            return CCommData_MonitorOperate_8901.GetInstance_CChannelA();
         }
         #endregion
 
         #region 在线数据类
         public override ICommData_MonitorStatus New_ICommData_MonitorStatus()
         {
-            return null;
+            return CCommData_MonitorStatus_8901.GetInstance_CChannelA();
         }
         #endregion
 

@@ -10,6 +10,7 @@ using SaftyRelay8901.WorkviewOperation;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 
 namespace SaftyRelay8901.Projects
 {
@@ -74,7 +75,7 @@ namespace SaftyRelay8901.Projects
             set
             {
 
-                main_Master.Instance.m_UControl_StatusBar.SetStatusProjectMode((int)value);
+                m_ToolBar_Project.SetStatusTheme(value == Enum_ModeStatus.eEdit ? Color.FromArgb(255, 65, 79, 76) : Color.FromArgb(255, 0, 218, 255), value.ToString().Substring(1));
                 ToolBar_Project toolbarProject = (ToolBar_Project)GetItem_ToolBarProject();
                 if (value == Enum_ModeStatus.eEdit)
                 {
@@ -121,6 +122,44 @@ namespace SaftyRelay8901.Projects
         {
         }
 
+        /// <summary>
+        /// 编辑模式：解锁各视图
+        /// </summary>
+        private void MaskControlEdit()
+        {
+            m_WorkView.LockMaskSwitchNone();
+            m_BaseInforView.ExitLockMode();
+            m_MainArea.Mode_Simulate_OFF();
+        }
+
+        /// <summary>
+        /// 在线模式：锁定编辑
+        /// </summary>
+        private void MaskControlLocking()
+        {
+            m_WorkView.LockMaskSwitchFull();
+            m_BaseInforView.EnterLockMode();
+            m_MainArea.Mode_Monitor_ON();
+        }
+
+        /// <summary>
+        /// 仿真模式：只允许操作传感器
+        /// </summary>
+        private void MaskControlUnable()
+        {
+            m_WorkView.LockMaskSwitchSensor();
+            m_BaseInforView.EnterLockMode();
+            m_MainArea.Mode_Simulate_ON();
+        }
+
+        /// <summary>
+        /// 通知主程序工程内容已变（标记未保存、自动保存）
+        /// </summary>
+        private void RaiseContentChanged()
+        {
+            OnProjectContentChanged?.Invoke(this, new LocalTool.BaseINotify.BaseEventArgs() { Message = LocalTool.BaseINotify.MessageType.ContentTreeModify });
+        }
+
 
 
         #region 构造与初始化
@@ -132,22 +171,77 @@ namespace SaftyRelay8901.Projects
 
         #region 构造函数
 
+        /// <summary>
+        /// 参数设置被禁时的通讯地址
+        /// </summary>
+        public byte m_MbSlaveAddr = 0x99;
+
         public CProject(CProductBase cProduct)
         {
+            m_cProduct = cProduct;
+            m_cProjectStatus = new CProjectStatus();
 
+            // 模块集合与画布
+            m_cModuleCollection = new CModCollection(cProduct);
+            m_cCanvasEngine = new CCanvasEngine(m_cModuleCollection);
+            m_WorkView = new WorkView(m_cCanvasEngine);
+            m_ModulesListView = new ModulesListView(m_cCanvasEngine);
+            m_BaseInforView = new BasicInforControl(cProduct);
+
+            // 输出窗口
+            m_cOutputConsole = new COutputConsole();
+            m_Window_OutputConsle = new OutputConsoleWindow(m_cOutputConsole);
+
+            // 主区域
+            m_MainArea = new MainArea(m_cCanvasEngine);
+            m_MainArea.m_WorkView.Content = m_WorkView;
+            m_MainArea.m_ModuleList.Content = m_ModulesListView;
+            m_MainArea.m_OutConsoleControl.Content = m_Window_OutputConsle;
+            m_MainArea.m_BasicInforControl.Content = m_BaseInforView;
+            m_WorkView.m_ThumbNail = m_MainArea.Thumbnail;
+            m_cCanvasEngine.m_WorkView = m_WorkView;
+            m_cCanvasEngine.m_ModulesListView = m_ModulesListView;
+            m_cCanvasEngine.MainPage = m_MainArea;
+            m_cCanvasEngine.SetupParam(m_WorkView._WorkView);
+            m_cCanvasEngine.CanvasInit(cProduct);
+
+            // 工具栏
+            m_ToolBar_Operate = new ToolBar_Operate(m_WorkView, m_cCanvasEngine);
+            m_ToolBar_Project = new ToolBar_Project(m_cProjectStatus);
+
+            // 编译前检查与在线操作
+            m_cSafComplier = cProduct.New_ICheckBeforeComplie();
+            m_cSafComplier.SetParam(m_cModuleCollection, cProduct, m_cOutputConsole);
+            m_cOnlineOperation = new COnlineOperation(m_cModuleCollection, cProduct);
+
+            // 事件
+            m_cCanvasEngine.EventAfter_CanvasOperated += CanvasEngine_EventAfter_CanvasOperated;
+            m_ToolBar_Project.EventAfter_BtnBuildClick += ToolBar_Project_EventAfter_BtnBuildClick;
+            m_ToolBar_Project.EventAfter_BtnStartSimulateClick += ToolBar_Project_EventAfter_BtnStartSimulateClick;
+            m_ToolBar_Project.EventAfter_BtnStartMonitorClick += ToolBar_Project_EventAfter_BtnStartMonitorClick;
+            m_ToolBar_Operate.EventAfter_BtnUndoClick += ToolBar_Operate_EventAfter_BtnUndoClick;
+            m_ToolBar_Operate.EventAfter_BtnRedoClick += ToolBar_Operate_EventAfter_BtnRedoClick;
+            m_ToolBar_Operate.EventAfter_BtnZoomInClick += obj => m_WorkView.ZoomIn();
+            m_ToolBar_Operate.EventAfter_BtnZoomOutClick += obj => m_WorkView.ZoomOut();
+            m_ToolBar_Operate.EventAfter_BtnViewResetClick += obj => m_WorkView.ViewDefault();
+            m_Window_OutputConsle.EventAfter_DoubleClick += OutputConsle_EventAfter_DoubleClick;
+            m_BaseInforView.EventHandler_AfterOpt += M_BaseInforView_EventHandler_AfterOpt;
+
+            m_eStatus = Enum_ModeStatus.eEdit;
         }
 
         #endregion
 
-        private void CanvasEngine_EventAfter_CanvasOperated()
+        private void CanvasEngine_EventAfter_CanvasOperated(object obj)
+        {
+            RaiseContentChanged();
+        }
+
+        private void ToolBar_Project_EventAfter_BtnStartSimulateClick(object obj)
         {
         }
 
-        private void ToolBar_Project_EventAfter_BtnStartSimulateClick()
-        {
-        }
-
-        private void ToolBar_Project_EventAfter_BtnStartMonitorClick()
+        private void ToolBar_Project_EventAfter_BtnStartMonitorClick(object obj)
         {
 
         }
@@ -190,7 +284,7 @@ namespace SaftyRelay8901.Projects
         #region ToolBar_Project
 
         #region 编译
-        private void ToolBar_Project_EventAfter_BtnBuildClick()
+        private void ToolBar_Project_EventAfter_BtnBuildClick(object obj)
         {
         }
         #endregion
@@ -198,7 +292,7 @@ namespace SaftyRelay8901.Projects
         #region ToolBar_Operate
 
         #region 重做 Redo
-        private void ToolBar_Operate_EventAfter_BtnRedoClick()
+        private void ToolBar_Operate_EventAfter_BtnRedoClick(object obj)
         {
         }
 
@@ -206,7 +300,7 @@ namespace SaftyRelay8901.Projects
         #endregion
 
         #region 撤销操作 Undo
-        private void ToolBar_Operate_EventAfter_BtnUndoClick()
+        private void ToolBar_Operate_EventAfter_BtnUndoClick(object obj)
         {
         }
         #endregion
@@ -215,15 +309,15 @@ namespace SaftyRelay8901.Projects
         #region 输出窗口的事件处理
         public UserControl GetItem_ToolBarOperate()
         {
-            return null;
+            return m_ToolBar_Operate;
         }
         public UserControl GetItem_ToolBarProject()
         {
-            return null;
+            return m_ToolBar_Project;
         }
         public UserControl GetItem_MainArea()
         {
-            return null;
+            return m_MainArea;
         }
 
         public UserControl GetItem_ToolBarProjectfile()
@@ -249,8 +343,10 @@ namespace SaftyRelay8901.Projects
             return true;
         }
 
-        private void OutputConsle_EventAfter_DoubleClick(int index)
+        private void OutputConsle_EventAfter_DoubleClick(object sender, CModuleBase cMod)
         {
+            if (cMod != null)
+                m_WorkView.SetCenterByConsole(cMod);
         }
         #endregion
         #region 内部方法
@@ -341,6 +437,7 @@ namespace SaftyRelay8901.Projects
         #region 工程基本信息发生变化
         private void M_BaseInforView_EventHandler_AfterOpt()
         {
+            RaiseContentChanged();
         }
         #endregion
 

@@ -3,8 +3,23 @@ using System.Windows.Media;
 
 namespace SaftyRelay8901.Projects
 {
+    /// <summary>
+    /// 工程所处的情形
+    /// </summary>
+    public enum EnProject
+    {
+        Edit,
+        Simulate,
+        Monitor,
+    }
+
     public class CProjectStatus : BaseModel
     {
+        /// <summary>
+        /// 当前情形：编辑、仿真或在线
+        /// </summary>
+        public EnProject m_ProjectSituation;
+
         private bool _isEnabled_BuildProject = true;
         public bool bIsEnabled_BuildProject
         {

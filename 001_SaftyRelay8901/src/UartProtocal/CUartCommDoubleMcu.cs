@@ -4,7 +4,7 @@ using System;
 
 namespace SaftyRelay8901.UartProtocal
 {
-    class CUartCommDoubleMcu
+    partial class CUartCommDoubleMcu
     {
         private CPortApp_Uart m_cPort = null;
         public void SetPort(CPortApp_Uart cPortApp)

@@ -1,6 +1,4 @@
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using SafConfigExInterface;
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -23,21 +21,14 @@ namespace SaftyRelay8901.View
         {
             InitializeComponent();
 
-            if (cProduct.m_strProductType == SafConfigExInterface.m_ProductTypeDefine.UNII_TYPE_NAME.ToString())
-            {
-                m_ProductType.Text = "UNII-8400";
-            }
-            else if (cProduct.m_strProductType == SafConfigExInterface.m_ProductTypeDefine.HF_TYPE_NAME.ToString())
-            {
-                m_ProductType.Text = "HF-8400";
-            }
-            if ((cProduct.m_strFMVer == null) || (cProduct.m_strFMVer == ""))
+            m_ProductType.Text = cProduct.m_strModelName;
+            if ((cProduct.m_StrFirmwareVer == null) || (cProduct.m_StrFirmwareVer == ""))
             {
                 m_FMVer.Text = "Ver." + "0.0";
             }
             else
             {
-                m_FMVer.Text = "Ver." + cProduct.m_strFMVer;
+                m_FMVer.Text = "Ver." + cProduct.m_StrFirmwareVer;
             }
 
         }
@@ -83,7 +74,7 @@ namespace SaftyRelay8901.View
 
         public void ControlModbusNewsletterVisibility(Product.CProductBase.ENUM_YesorNo_MbSlaveAddr YesorNo)
         {
-            if (YesorNo == Product.CProductBase.ENUM_YesorNo_MbSlaveAddr.YesMbSlaveAddr)
+            if (YesorNo == Product.CProductBase.ENUM_YesorNo_MbSlaveAddr.Yes)
             {
                 SetModbusNewsletter.Visibility = Visibility.Visible;
                 m_MbSlaveAddr.Visibility = Visibility.Visible;
@@ -250,6 +241,24 @@ namespace SaftyRelay8901.View
             if (int.TryParse(m_PulseDetectionGap.Text, out PulseDetectionGap_value) && (PulseDetectionGap_value >= 0) && (PulseDetectionGap_value <= 65535)) { }
             else { Msg = "not 0~65535"; }
             return Msg;
+        }
+
+        /// <summary>
+        /// 回车时检查输入：合法则移走焦点（提交），否则提示并恢复原值
+        /// </summary>
+        private bool TestEnterKey(TextBox textBox, TextBox nextBox, Func<string> valueCheck)
+        {
+            if (!Keyboard.IsKeyDown(Key.Enter))
+                return false;
+            string strMsg = valueCheck();
+            if (strMsg != "Yes")
+            {
+                textBox.ToolTip = strMsg;
+                textBox.Background = Brushes.MistyRose;
+                return false;
+            }
+            (nextBox ?? DummyBox).Focus();
+            return true;
         }
 
         private void Grid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -37,14 +37,14 @@ namespace SaftyRelay8901.WorkviewOperation
                 _zoomRate = value;
                 if (_zoomRate > 0)
                 {
-                    foreach (var item in m_cModuleCollection.m_listModuleCollection)
+                    foreach (var item in m_cModuleCollection.m_listModule)
                     {
-                        item.View.LayoutTransform = new ScaleTransform(_zoomRate, _zoomRate);
+                        item.LayoutTransform = new ScaleTransform(_zoomRate, _zoomRate);
                     }
 
-                    foreach (var item in m_cModuleCollection.m_listConnectCollection)
+                    foreach (var item in m_cModuleCollection.GetModuleList_Line())
                     {
-                        item.View.LayoutTransform = new ScaleTransform(_zoomRate, _zoomRate);
+                        item.LayoutTransform = new ScaleTransform(_zoomRate, _zoomRate);
                     }
                 }
             }
@@ -106,6 +106,13 @@ namespace SaftyRelay8901.WorkviewOperation
         #region 私有變量
         SaftyRelay8901.Database.CModuleBase fB;
         #endregion
+
+        #region 視圖
+        public SaftyRelay8901.Product.CProductBase cProduct;
+        public WorkView m_WorkView;
+        public ModulesListView m_ModulesListView;
+        public MainArea MainPage;
+        #endregion
         #endregion
 
         #region 建構函數
@@ -123,12 +130,12 @@ namespace SaftyRelay8901.WorkviewOperation
         private void M_cUndoRedoStack_EventAfter_UndoRedo()
         {
             ///Undo Redo操作完，重新連線
-            m_cModuleCollection.ListRefreshPolyline();
+            RefreshAllLine();
         }
 
         private void CModuleCollection_OnModuleContentChanged(object sender, EventArgs e)
         {
-            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
         public void SetupParam(ItemsControl view)
@@ -145,24 +152,13 @@ namespace SaftyRelay8901.WorkviewOperation
         public void CanvasInit(SaftyRelay8901.Product.CProductBase cProduct)
         {
             #region 內部資料
-            cLineOpration = new SaftyRelay8901.WorkviewOperation.CLineOperation();
-
-            cLineOpration.m_StatusView = m_WorkView;
-            cLineOpration.m_MoveRange = new PortAreaEntities();
-            cLineOpration.m_PortJudge = new SaftyRelay8901.Util.sensor.PortJudge();
-            cLineOpration.m_PortJudge.m_StatusModule = cLineOpration;
-            cLineOpration.m_MoveRange.m_StatusModule = cLineOpration;
-
-            //產品的名稱類型>>數量
-            cLineOpration.GetNamePortNumbers = cProduct.GetNamePortNumbers;
-            //產品的名稱類型>>連線埠字典
-            cLineOpration.GetDicPortIn = cProduct.GetDicPortIn;
-            cLineOpration.GetDicPortOut = cProduct.GetDicPortOut;
+            this.cProduct = cProduct;
+            cLineOpration = new SaftyRelay8901.WorkviewOperation.CLineOperation(m_cModuleCollection);
             cLineOpration.EventAfter_Connecting += CLineOpration_EventAfter_Connecting;
             #endregion
 
             #region Module
-            cFbOperation = new CFbOperation();
+            cFbOperation = new CFbOperation(m_cModuleCollection);
             cFbOperation.m_cUndoRedoStack = m_cUndoRedoStack;            //---!!!傳送產物件
             cFbOperation.m_WorkView = m_WorkView;
             cFbOperation.m_cModuleCollection = m_cModuleCollection;
@@ -183,7 +179,7 @@ namespace SaftyRelay8901.WorkviewOperation
         private void CLineOpration_EventAfter_Connecting(CModuleBase cLine)
         {
             EventAfter_CanvasOperated(null);
-            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
         /// <summary>
@@ -194,7 +190,7 @@ namespace SaftyRelay8901.WorkviewOperation
         private void CFbOperation_EventAfter_MoveModuleList(List<CModuleBase> listMods, List<Point> listPts)
         {
             EventAfter_CanvasOperated(null);
-            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
         /// <summary>
@@ -213,15 +209,10 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <param name="cMod"></param>
         private void CFbOperation_EventAfter_CreateNewModule(CModuleBase cMod)
         {
-            SensorInfo myInfo = cMod.InfoPorts();
-            CProcessCase newModInfoCase = new CProcessCase();
-            //---1.進行參數拷貝 (因為是index，須進行拷貝，不可以直接操作)
-            newModInfoCase.CloneModuleInfo(cProduct.myProductselect, myInfo);
-            cMod.AutoInfo(newModInfoCase);
-            cMod.InitializationView();
+            cMod.Init();
             EventAfter_CanvasOperated(null);
-            m_cModuleCollection.m_listModuleCollection.Add(cMod);
-            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+            m_cModuleCollection.m_listModule.Add(cMod);
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
         /// <summary>
@@ -231,7 +222,7 @@ namespace SaftyRelay8901.WorkviewOperation
         private void CFbOperation_EventAfter_DeleteModuleList(List<CModuleBase> listMod)
         {
             EventAfter_CanvasOperated(null);
-            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
         /// <summary>
@@ -241,7 +232,7 @@ namespace SaftyRelay8901.WorkviewOperation
         private void CFbOperation_EventAfter_DeleteModule(CModuleBase cMod)
         {
             EventAfter_CanvasOperated(null);
-            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModuleCollection.Clone(), m_cModuleCollection.m_listConnectCollection.Clone());
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
         /// <summary>
@@ -249,7 +240,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void RefreshAllLine()
         {
-            cLineOpration.RefreshAllLine(m_cModuleCollection);
+            cLineOpration.RefreshAllLine();
         }
 
         /// <summary>
@@ -257,7 +248,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void CanvasAddPorts()
         {
-            m_cModuleCollection.AddPort();
+            cFbOperation.CreatePort();
         }
 
         /// <summary>
@@ -265,7 +256,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void SensorAllVisualInit()
         {
-            cLineOpration.CLineInit(m_cModuleCollection, m_WorkView);
+            cLineOpration.RefreshAllLine();
         }
 
         #region 滑鼠事件
@@ -276,15 +267,13 @@ namespace SaftyRelay8901.WorkviewOperation
         {
             if (fB == null)
             {
-                if (cProduct.myProductselect_base != null)
+                if (HandlerInfo.ToolboxSelectedItem != null)
                 {
                     // 1.創建拖動物件
-                    fB = cProduct.myProductselect_base.CreateBlockModuleFB();
+                    fB = m_cModuleCollection.CreateNewModuleByTypeCode(HandlerInfo.ToolboxSelectedItem.CategoryCode);
                     // 2.增加拖曳物件
-                    foreach (UIElement element in fB.View2.Children)
-                    {
-                        m_WorkView.DraggingCanvas.Children.Add(element);
-                    }
+                    if (fB != null)
+                        m_WorkView.DraggingCanvas.Children.Add(fB);
                 }
             }
         }
@@ -344,15 +333,13 @@ namespace SaftyRelay8901.WorkviewOperation
         {
             if (fB == null)
             {
-                if (cProduct.myProductselect_base != null)
+                if (HandlerInfo.ToolboxSelectedItem != null)
                 {
                     // 1.創建拖動物件
-                    fB = cProduct.myProductselect_base.CreateBlockModuleFB();
+                    fB = m_cModuleCollection.CreateNewModuleByTypeCode(HandlerInfo.ToolboxSelectedItem.CategoryCode);
                     // 2.增加拖曳物件
-                    foreach (UIElement element in fB.View2.Children)
-                    {
-                        m_WorkView.DraggingCanvas.Children.Add(element);
-                    }
+                    if (fB != null)
+                        m_WorkView.DraggingCanvas.Children.Add(fB);
                 }
             }
         }
@@ -444,9 +431,8 @@ namespace SaftyRelay8901.WorkviewOperation
             {
                 if (fB != null)
                 {
-                    System.Windows.Point p = fB.LocalToBase(Mouse.GetPosition(m_WorkView.DraggingCanvas));
-                    System.Windows.Point p2 = Mouse.GetPosition(m_WorkView.DraggingCanvas);
-                    fB.BasePt = p; //--這裡會卡頓
+                    System.Windows.Point p = Mouse.GetPosition(m_WorkView.DraggingCanvas);
+                    fB.SetPosition(p.X, p.Y); //--這裡會卡頓
                 }
             }
         }
@@ -478,9 +464,8 @@ namespace SaftyRelay8901.WorkviewOperation
         {
             if (fB != null)
             {
-                System.Windows.Point p = fB.LocalToBase(Mouse.GetPosition(m_WorkView.DraggingCanvas));
-                System.Windows.Point p2 = Mouse.GetPosition(m_WorkView.DraggingCanvas);
-                fB.BasePt = p;
+                System.Windows.Point p = Mouse.GetPosition(m_WorkView.DraggingCanvas);
+                fB.SetPosition(p.X, p.Y);
 
                 fB.CheckCollision(ref m_cModuleCollection);
             }
@@ -501,8 +486,6 @@ namespace SaftyRelay8901.WorkviewOperation
         {
             if (fB != null)
             {
-                System.Windows.Point p = fB.LocalToBase(Mouse.GetPosition(m_WorkView.DraggingCanvas));
-
                 if (fB.IsValid)
                 {
                     if (fB.IsOverlap)
@@ -523,16 +506,25 @@ namespace SaftyRelay8901.WorkviewOperation
         }
 
 
+        /// <summary>
+        /// 拖動中的模塊是否已離開工作畫面
+        /// </summary>
+        private bool IsOutOfWindow()
+        {
+            Point p = Mouse.GetPosition(m_WorkView);
+            return p.X < 0 || p.Y < 0 || p.X > m_WorkView.ActualWidth || p.Y > m_WorkView.ActualHeight;
+        }
+
         private void OnKeyDown(Key key)
         {
             switch (key)
             {
                 case Key.Delete:
-                    if (m_cModuleCollection.GetSelectModuleList(m_WorkView.Canvas).Count == m_cModuleCollection.m_listModuleCollection.Count
-                     && m_cModuleCollection.m_listModuleCollection.Count != 0)
-                        m_cModuleCollection.m_listModuleCollection = new List<CModuleBase>();
+                    if (m_cModuleCollection.GetModuleAllSelected().Count == m_cModuleCollection.m_listModule.Count
+                     && m_cModuleCollection.m_listModule.Count != 0)
+                        m_cModuleCollection.m_listModule.Clear();
                     else
-                        m_cModuleCollection.DeleteModuleList(m_cModuleCollection.GetSelectModuleList(m_WorkView.Canvas));
+                        m_cModuleCollection.GetModuleAllSelected().ForEach(cMod => m_cModuleCollection.DeleteModule(cMod));
                     break;
                 default:
                     break;

@@ -23,7 +23,11 @@ namespace SaftyRelay8901.WorkviewOperation
         private Point m_fromPoint = new Point(0, 0);  // 多选mod的起始点，用来控制2
 
         // 保证数据源的时效性 (因为数据源有可能在RootHandler里被修改)
-        private CModCollection m_cModuleCollection;
+        public CModCollection m_cModuleCollection;
+        public SaftyRelay8901.UndoRedo.CUndoRedoStack m_cUndoRedoStack;
+        public SaftyRelay8901.View.WorkView m_WorkView;
+        internal CRootHandler m_CRootHandler;
+        public CLineOperation cLineOpration;
         public CFbOperation(CModCollection cModuleCollection)
         {
             m_cMultiSelectList = new CMultiSelectList();
@@ -62,10 +66,10 @@ namespace SaftyRelay8901.WorkviewOperation
         /// 功能模块换位置后发生的时间
         /// </summary>
         public event EventAfter_MoveModule_Handler EventAfter_MoveModule;
-        public delegate void EventAfter_MoveModule_Handler();
+        public delegate void EventAfter_MoveModule_Handler(Point fromPt, CModuleBase cMod);
 
         public event EventAfter_MoveModuleList_Handler EventAfter_MoveModuleList;
-        public delegate void EventAfter_MoveModuleList_Handler();
+        public delegate void EventAfter_MoveModuleList_Handler(List<CModuleBase> listMods, List<Point> listPts);
         #endregion
 
 
@@ -143,8 +147,8 @@ namespace SaftyRelay8901.WorkviewOperation
 
         public void SaveModuleLastPoint(CModuleBase cMod)
         {
-            m_LastPoint.X = cMod.m_MyViewModel.iLeft;
-            m_LastPoint.Y = cMod.m_MyViewModel.iTop;
+            m_LastPoint.X = cMod.Left;
+            m_LastPoint.Y = cMod.Top;
         }
 
 
@@ -188,16 +192,16 @@ namespace SaftyRelay8901.WorkviewOperation
         // 按下左键时检查选择框状态
         public bool VisualRectControl(ref Rectangle rectangle, Point point, CModuleBase cMod)
         {
-            var myViewModel = cMod.m_MyViewModel;
+            var myViewModel = cMod;
 
             // 最高 20 px
             // rectangle 是用于显示警示信号的备用矩形，应当让它覆盖到参照物模块上
-            rectangle.Width = myViewModel.iShowWidth / 12 > 20 ? 20 : myViewModel.iShowWidth / 12;
-            rectangle.Height = myViewModel.iShowHeight / 12 > 20 ? 20 : myViewModel.iShowHeight / 12;
+            rectangle.Width = myViewModel.ActualWidth / 12 > 20 ? 20 : myViewModel.ActualWidth / 12;
+            rectangle.Height = myViewModel.ActualHeight / 12 > 20 ? 20 : myViewModel.ActualHeight / 12;
 
 
-            Canvas.SetLeft(rectangle, myViewModel.iLeft - rectangle.Width / 2 + myViewModel.iShowWidth / 2);
-            Canvas.SetTop(rectangle, myViewModel.iTop - rectangle.Height / 2 + myViewModel.iShowHeight / 2);
+            Canvas.SetLeft(rectangle, myViewModel.Left - rectangle.Width / 2 + myViewModel.ActualWidth / 2);
+            Canvas.SetTop(rectangle, myViewModel.Top - rectangle.Height / 2 + myViewModel.ActualHeight / 2);
 
             return VisualRect(ref rectangle, point, cMod, cMod);
         }
@@ -212,54 +216,54 @@ namespace SaftyRelay8901.WorkviewOperation
         // 是否绘制 指示区域
         private bool VisualRect(ref Rectangle rectangle, Point pt, CModuleBase cMod, CModuleBase port)
         {
-            var myViewModel = cMod.m_MyViewModel;
+            var myViewModel = cMod;
 
-            var moduleCenter = PosGridManage(cMod, Canvas.GetLeft(cMod.m_MyViewModel.rectMainPanel), Canvas.GetTop(cMod.m_MyViewModel.rectMainPanel));
+            var moduleCenter = PosGridManage(cMod, Canvas.GetLeft(cMod), Canvas.GetTop(cMod));
 
 
             // 竖直方向靠近
 
-            if (!IsApproachin(cMod.m_MyViewModel.iLeft, cMod.m_MyViewModel.iTop, cMod.m_MyViewModel.iLeft + cMod.m_MyViewModel.iShowWidth, cMod.m_MyViewModel.iTop)
-                && !IsApproachin(cMod.m_MyViewModel.iLeft, cMod.m_MyViewModel.iTop + cMod.m_MyViewModel.iShowHeight, cMod.m_MyViewModel.iLeft + cMod.m_MyViewModel.iShowWidth, cMod.m_MyViewModel.iTop + cMod.m_MyViewModel.iShowHeight)
+            if (!IsApproachin(cMod.Left, cMod.Top, cMod.Left + cMod.ActualWidth, cMod.Top)
+                && !IsApproachin(cMod.Left, cMod.Top + cMod.ActualHeight, cMod.Left + cMod.ActualWidth, cMod.Top + cMod.ActualHeight)
               )
             {
                 // 水平方向两边正中间 一段的范围 (12也并非最优方案)
                 if (            
-                    pt.X <= moduleCenter.X + myViewModel.iShowWidth / 12
-                    && pt.X >= moduleCenter.X - myViewModel.iShowWidth / 12
-                    && pt.Y >= moduleCenter.Y + myViewModel.iShowHeight / 12
-                    && pt.Y <= moduleCenter.Y + myViewModel.iShowHeight - myViewModel.iShowHeight / 12
+                    pt.X <= moduleCenter.X + myViewModel.ActualWidth / 12
+                    && pt.X >= moduleCenter.X - myViewModel.ActualWidth / 12
+                    && pt.Y >= moduleCenter.Y + myViewModel.ActualHeight / 12
+                    && pt.Y <= moduleCenter.Y + myViewModel.ActualHeight - myViewModel.ActualHeight / 12
                     )
                     return true;
 
                 if (
-                    pt.X <= moduleCenter.X + myViewModel.iShowWidth / 12 + myViewModel.iShowWidth
-                    && pt.X >= moduleCenter.X - myViewModel.iShowWidth / 12 + myViewModel.iShowWidth
-                    && pt.Y >= moduleCenter.Y + myViewModel.iShowHeight / 12
-                    && pt.Y <= moduleCenter.Y + myViewModel.iShowHeight - myViewModel.iShowHeight / 12
+                    pt.X <= moduleCenter.X + myViewModel.ActualWidth / 12 + myViewModel.ActualWidth
+                    && pt.X >= moduleCenter.X - myViewModel.ActualWidth / 12 + myViewModel.ActualWidth
+                    && pt.Y >= moduleCenter.Y + myViewModel.ActualHeight / 12
+                    && pt.Y <= moduleCenter.Y + myViewModel.ActualHeight - myViewModel.ActualHeight / 12
                     )
                     return true;
             }
 
             // 水平方向靠近
 
-            if (!IsApproachin(cMod.m_MyViewModel.iLeft, cMod.m_MyViewModel.iTop, cMod.m_MyViewModel.iLeft, cMod.m_MyViewModel.iTop + cMod.m_MyViewModel.iShowHeight)
-                && !IsApproachin(cMod.m_MyViewModel.iLeft + cMod.m_MyViewModel.iShowWidth, cMod.m_MyViewModel.iTop, cMod.m_MyViewModel.iLeft + cMod.m_MyViewModel.iShowWidth, cMod.m_MyViewModel.iTop + cMod.m_MyViewModel.iShowHeight)
+            if (!IsApproachin(cMod.Left, cMod.Top, cMod.Left, cMod.Top + cMod.ActualHeight)
+                && !IsApproachin(cMod.Left + cMod.ActualWidth, cMod.Top, cMod.Left + cMod.ActualWidth, cMod.Top + cMod.ActualHeight)
               )
             {
                 if (    
-                    pt.Y <= moduleCenter.Y + myViewModel.iShowHeight / 12
-                    && pt.Y >= moduleCenter.Y - myViewModel.iShowHeight / 12
-                    && pt.X >= moduleCenter.X + myViewModel.iShowHeight / 12
-                    && pt.X <= moduleCenter.X + myViewModel.iShowWidth - myViewModel.iShowWidth / 12
+                    pt.Y <= moduleCenter.Y + myViewModel.ActualHeight / 12
+                    && pt.Y >= moduleCenter.Y - myViewModel.ActualHeight / 12
+                    && pt.X >= moduleCenter.X + myViewModel.ActualHeight / 12
+                    && pt.X <= moduleCenter.X + myViewModel.ActualWidth - myViewModel.ActualWidth / 12
                     )
                     return true;
 
                 if (
-                    pt.Y <= moduleCenter.Y + myViewModel.iShowHeight / 12 + myViewModel.iShowHeight
-                    && pt.Y >= moduleCenter.Y - myViewModel.iShowHeight / 12 + myViewModel.iShowHeight
-                    && pt.X >= moduleCenter.X + myViewModel.iShowHeight / 12
-                    && pt.X <= moduleCenter.X + myViewModel.iShowWidth - myViewModel.iShowWidth / 12
+                    pt.Y <= moduleCenter.Y + myViewModel.ActualHeight / 12 + myViewModel.ActualHeight
+                    && pt.Y >= moduleCenter.Y - myViewModel.ActualHeight / 12 + myViewModel.ActualHeight
+                    && pt.X >= moduleCenter.X + myViewModel.ActualHeight / 12
+                    && pt.X <= moduleCenter.X + myViewModel.ActualWidth - myViewModel.ActualWidth / 12
                     )
                     return true;
             }

@@ -54,7 +54,7 @@ namespace SaftyRelay8901.WorkviewOperation
                 return;
             }
 
-            m_cModCollection.EraseLineTmp();
+            m_cModCollection.EraseLineTmp(line);
          
         }
 

@@ -74,6 +74,22 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             return;
         }
 
+        private byte[] m_bytesLastRecv;
+
+        /// <summary>
+        /// 发送一帧，并收下它的应答（由 ReadData 取出）
+        /// </summary>
+        public void WriteData(byte[] bytesSend)
+        {
+            m_bytesLastRecv = null;
+            UnicastMessage(bytesSend, ref m_bytesLastRecv);
+        }
+
+        public byte[] ReadData()
+        {
+            return m_bytesLastRecv;
+        }
+
         public String PortName
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -101,7 +101,7 @@ namespace SaftyRelay8901.CommUart.Monitor
                     {
                         case 8901:
                         {
-                            switch (CGlobalDates.m_ProductModel.ModelName)
+                            switch (m_cProduct.m_Code_8_0)
                             {
                                 default:
                                 {
@@ -111,11 +111,9 @@ namespace SaftyRelay8901.CommUart.Monitor
                                     monitorControl = new MonitorCtl_8901_2A(m_cProduct,
                                         CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
                                         CCommData_MonitorStatus_8901.GetInstance_CChannelA());
-                                    m_cPortApp = new CPortApp_Uart("Monitor",
-                                        CCommData_MonitorOperate_8901.GetInstance_CChannelA());
-                                    m_cDownloadUpload = new CDownloadUpload(
-                                        CCommData_MonitorOperate_8901.GetInstance_CChannelA());
-                                    m_cMonitor = new CMonitor_8901(
+                                    m_cPortApp = new CPortApp_Uart();
+                                    m_cDownloadUpload = new CDownloadUpload(m_cProduct.New_ICommConfigApp());
+                                    m_cMonitor = new CMonitor(m_cPortApp,
                                         CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
                                         CCommData_MonitorStatus_8901.GetInstance_CChannelA());
                                 }
@@ -130,11 +128,9 @@ namespace SaftyRelay8901.CommUart.Monitor
                                         monitorControl = new MonitorCtl_8901_2A4S(m_cProduct,
                                             CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
                                             CCommData_MonitorStatus_8901.GetInstance_CChannelA());
-                                        m_cPortApp = new CPortApp_Uart("Monitor",
-                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA());
-                                        m_cDownloadUpload = new CDownloadUpload(
-                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA());
-                                        m_cMonitor = new CMonitor_8901_2A4S(
+                                        m_cPortApp = new CPortApp_Uart();
+                                        m_cDownloadUpload = new CDownloadUpload(m_cProduct.New_ICommConfigApp());
+                                        m_cMonitor = new CMonitor(m_cPortApp,
                                             CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
                                             CCommData_MonitorStatus_8901.GetInstance_CChannelA());
                                     }
@@ -146,11 +142,9 @@ namespace SaftyRelay8901.CommUart.Monitor
                                         monitorControl = new MonitorCtl_8902_2A4S(m_cProduct,
                                             CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
                                             CCommData_MonitorStatus_8901.GetInstance_CChannelA());
-                                        m_cPortApp = new CPortApp_Uart("Monitor",
-                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA());
-                                        m_cDownloadUpload = new CDownloadUpload(
-                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA());
-                                        m_cMonitor = new CMonitor_8902_2A4S(
+                                        m_cPortApp = new CPortApp_Uart();
+                                        m_cDownloadUpload = new CDownloadUpload(m_cProduct.New_ICommConfigApp());
+                                        m_cMonitor = new CMonitor(m_cPortApp,
                                             CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
                                             CCommData_MonitorStatus_8901.GetInstance_CChannelA());
                                     }
@@ -173,8 +167,7 @@ namespace SaftyRelay8901.CommUart.Monitor
             }
 
             m_WndMonitorBar = new MonitorBar(m_cPortApp, m_cDownloadUpload);
-            m_WndMonitorBar.Owner = MainWindow.g_cMainWindow;
-            QuickWarning.Init(m_WndMonitorBar);
+            m_WndMonitorBar.Owner = Application.Current.MainWindow;
 
             m_WndMonitorBar.Closing += (sender, e) => this.OnWindowClose(); //窗口关闭事件
             m_WndMonitorBar.Event_Upload += new MonitorBar.Event_Handler_WithRes(this.Upload); //上传
@@ -248,7 +241,7 @@ namespace SaftyRelay8901.CommUart.Monitor
             {
                 if (!Function_AfterUpload())
                 {
-                    MessageBoxAuto.Show("add failure");
+                    MessageBox.Show("add failure");
                     return;
                 }
             }
@@ -259,7 +252,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void DownloadComplete()
         {
-            MessageBoxAuto.Show("write into device..."); //提示发送成功
+            MessageBox.Show("write into device..."); //提示发送成功
         }
 
         /// <summary>
@@ -295,10 +288,8 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void StartMonitor(ref string strRes)
         {
-            m_cPortApp.setTargetMac(0, 0xFF);
-            m_cDownloadUpload.PowerOn(ref strRes);
-            m_cDownloadUpload.SwitchChannelA(ref strRes); //调用模块时不确定通道是否被改变，所以先切换一次
-            m_cMonitor.Start();
+            m_cPortApp.OpenPort();
+            m_cMonitor.MonitorStart();
         }
 
         /// <summary>
@@ -306,7 +297,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void AfterMonitorAbort()
         {
-            m_cMonitor.Abort();
+            m_cMonitor.MonitorAbort();
         }
 
         /// <summary>
@@ -314,7 +305,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void StopMonitor()
         {
-            m_cDownloadUpload.PowerOff();
+            m_cPortApp.ClosePort();
         }
 
         #endregion

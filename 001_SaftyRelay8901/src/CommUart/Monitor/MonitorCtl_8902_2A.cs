@@ -30,12 +30,12 @@ namespace SaftyRelay8901.CommUart.Monitor
             BlinkAnime();
 
             // 各种控件标记数据
-            m_ProductName.Content = cProduct.m_ProductName;
+            m_ProductName.Content = cProduct.m_strModelName;
 
             // 图片
             BitmapImage image = new BitmapImage();
             image.BeginInit();
-            image.UriSource = new Uri(cProduct.m_ImagePath, UriKind.RelativeOrAbsolute);
+            image.UriSource = new Uri(cProduct.m_strPathDrawImg, UriKind.RelativeOrAbsolute);
             image.EndInit();
             m_ProductPic.Source = image;
         }
