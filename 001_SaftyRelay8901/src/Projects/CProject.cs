@@ -199,6 +199,7 @@ namespace SaftyRelay8901.Projects
             m_MainArea.m_OutConsoleControl.Content = m_Window_OutputConsle;
             m_MainArea.m_BasicInforControl.Content = m_BaseInforView;
             m_WorkView.m_ThumbNail = m_MainArea.Thumbnail;
+            m_MainArea.Adjustment_Thumbnail();
             m_cCanvasEngine.m_WorkView = m_WorkView;
             m_cCanvasEngine.m_ModulesListView = m_ModulesListView;
             m_cCanvasEngine.MainPage = m_MainArea;

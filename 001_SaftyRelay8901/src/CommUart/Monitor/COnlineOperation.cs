@@ -167,7 +167,6 @@ namespace SaftyRelay8901.CommUart.Monitor
             }
 
             m_WndMonitorBar = new MonitorBar(m_cPortApp, m_cDownloadUpload);
-            m_WndMonitorBar.Owner = Application.Current.MainWindow;
 
             m_WndMonitorBar.Closing += (sender, e) => this.OnWindowClose(); //窗口关闭事件
             m_WndMonitorBar.Event_Upload += new MonitorBar.Event_Handler_WithRes(this.Upload); //上传
