@@ -2,11 +2,9 @@ using Global;
 using LocalTool.BaseINotify;
 using SaftyRelay8901.CommUart.CSerialPort;
 using SaftyRelay8901.Complier;
-using SaftyRelay8901.Database;
 using SaftyRelay8901.UartProtocal;
 using System;
 using System.Runtime.CompilerServices;
-using SaftyRelay8901.Product;
 
 namespace SaftyRelay8901.CommUart
 {

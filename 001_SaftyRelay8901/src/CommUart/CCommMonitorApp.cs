@@ -1,11 +1,9 @@
 using SaftyRelay8901.CommUart.CSerialPort;
 using SaftyRelay8901.Complier;
-using SaftyRelay8901.Database;
 using SaftyRelay8901.UartProtocal;
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using Global;
 
 namespace SaftyRelay8901.CommUart
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 
-using LocalTool;
 using System.Windows;
 
 namespace SaftyRelay8901.Complier

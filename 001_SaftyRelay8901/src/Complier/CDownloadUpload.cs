@@ -1,8 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
-using System.Windows.Threading;
 using System.Windows;
-using SaftyRelay8901.Database;
 
 namespace SaftyRelay8901.Complier
 {

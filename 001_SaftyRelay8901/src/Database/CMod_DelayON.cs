@@ -1,5 +1,4 @@
 using System;
-using System.Xml.Serialization;
 
 
 
@@ -10,7 +9,6 @@ using System.Xml.Serialization;
 using LocalTool;
 using System.Windows;
 using System.Windows.Controls;
-using SafConfigExInterface;
 using SaftyRelay8901.Language;
 
 namespace SaftyRelay8901.Database

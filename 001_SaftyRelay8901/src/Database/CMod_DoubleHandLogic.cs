@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Xml.Serialization;
 
 
@@ -10,7 +9,6 @@ using System.Xml.Serialization;
 
 
 using LocalTool;
-using System.Windows;
 using System.Windows.Controls;
 using SafConfigExInterface;
 using SaftyRelay8901.Language;

@@ -1,4 +1,3 @@
-using LocalTool;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using LocalTool;
 using LocalTool.BaseINotify;
 using System.Windows;
 using System.Windows.Controls;

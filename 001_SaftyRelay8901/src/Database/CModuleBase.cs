@@ -1,5 +1,4 @@
 using LocalTool.BaseINotify;
-using SafConfigExInterface;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

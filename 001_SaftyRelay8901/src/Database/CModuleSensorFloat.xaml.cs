@@ -1,6 +1,5 @@
 using LocalTool;
 using System;
-using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -2,7 +2,6 @@ using SafConfigExInterface;
 using SafConfigExInterface.Interfaceset;
 using SafConfigExInterface.oeminterface;
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace SaftyRelay8901.Database

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using System.Windows.Controls;
 
 using System.Xml.Serialization;
 
 
 using LocalTool;
-using System.Windows;
 
 
 using System.Xml.Schema;

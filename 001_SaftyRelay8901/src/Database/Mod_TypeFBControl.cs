@@ -1,21 +1,17 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 using System.Windows.Controls;
 
-using System.Xml.Serialization;
 
 
 using LocalTool;
-using System.Windows;
 
 
 using System.Xml.Schema;
 using System.Collections.ObjectModel;
 
 
-using SafConfigExInterface;
 using SaftyRelay8901.Language;
 
 using Newtonsoft.Json;

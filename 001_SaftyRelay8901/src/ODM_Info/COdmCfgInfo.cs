@@ -1,4 +1,3 @@
-using Newtonsoft.Json;
 using SaftyRelay8901.Database;
 
 namespace SaftyRelay8901.ODM_Info

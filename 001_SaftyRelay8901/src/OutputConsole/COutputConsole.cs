@@ -1,9 +1,6 @@
-using LocalTool.BaseINotify;
 using SaftyRelay8901.Database;
 using System.Collections.ObjectModel;
-using System.Linq;
 using System.Text;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using static LocalTool.BaseClass;

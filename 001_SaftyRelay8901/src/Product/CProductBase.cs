@@ -2,7 +2,6 @@ using LocalTool.BaseINotify;
 using SaftyRelay8901.Complier;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Windows;
 using System.Windows.Controls;
 
 namespace SaftyRelay8901.Product

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
-using SafConfigExInterface.classProduct;
 using SafConfigExInterface.InterfaceProduct;
 using SafConfigExInterface.Interfaceset;
 using SafConfigExInterface.oeminterface;
-using LocalTool.BaseINotify;
 using SafConfigExInterface;
 using System.Collections.ObjectModel;
-using System.Windows.Media;
 using System;
 using System.IO;
 using Newtonsoft.Json;

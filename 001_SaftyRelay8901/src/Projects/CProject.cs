@@ -1,5 +1,4 @@
 using SaftyRelay8901.Complier;
-using SaftyRelay8901.CommUart;
 using SaftyRelay8901.CommUart.Monitor;
 using SaftyRelay8901.Database;
 using SaftyRelay8901.OutputConsole;
@@ -8,7 +7,6 @@ using SaftyRelay8901.Simulator;
 using SaftyRelay8901.View;
 using SaftyRelay8901.WorkviewOperation;
 using System;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 

@@ -1,4 +1,3 @@
-using SaftyRelay8901.Database;
 
 namespace SaftyRelay8901.UartProtocal
 {

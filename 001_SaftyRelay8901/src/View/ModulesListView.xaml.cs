@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using SaftyRelay8901.Database;
 using SaftyRelay8901.WorkviewOperation;

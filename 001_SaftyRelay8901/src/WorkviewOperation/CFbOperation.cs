@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using SaftyRelay8901.Database;
 using System.Windows.Shapes;
 using System.Windows.Controls;
-using System.Windows.Documents;
 
 namespace SaftyRelay8901.WorkviewOperation
 {

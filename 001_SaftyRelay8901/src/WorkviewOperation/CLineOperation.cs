@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using System.Windows;
 using SaftyRelay8901.Database;
 
 namespace SaftyRelay8901.WorkviewOperation
 {
     using Point = System.Windows.Point;
-    using Window = System.Window1;
     public class CLineOperation
     {
         private CModCollection m_cModCollection = null;

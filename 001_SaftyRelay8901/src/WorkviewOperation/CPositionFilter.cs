@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using SaftyRelay8901.Database;
-using System.Windows.Controls;
 
 namespace SaftyRelay8901.WorkviewOperation
 {

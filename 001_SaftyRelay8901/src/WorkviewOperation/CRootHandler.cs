@@ -1,15 +1,11 @@
-using System.Windows; 
 using SaftyRelay8901.Database;
 using System.Windows.Shapes;
-using Newtonsoft.Json;
 using System.Xml.Serialization;
 using System.Windows.Controls;
-using System.Windows.Threading;
 using System.Windows.Media.Effects;
 using System.Windows.Interop;
 namespace SaftyRelay8901.WorkviewOperation
 {
-    using Application = System.Windows.Application;
     using Clipboard = System.Windows.Clipboard;
     using Panel = System.Windows.Controls.Panel;
     using Point = System.Windows.Point;

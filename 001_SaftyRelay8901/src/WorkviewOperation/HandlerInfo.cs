@@ -1,6 +1,4 @@
-using SafConfigExInterface;
 using SaftyRelay8901.Database;
-using System.Windows;
 using System.Windows.Controls;
 
 namespace SaftyRelay8901.WorkviewOperation

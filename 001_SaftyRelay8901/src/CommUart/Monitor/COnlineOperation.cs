@@ -1,16 +1,13 @@
 using System;
-using System.Collections.Generic;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Threading;
 using SaftyRelay8901.CommUart.CSerialPort;
 using SaftyRelay8901.Complier;
 using SaftyRelay8901.Database;
 using SaftyRelay8901.Product;
 using SaftyRelay8901.Resource;
 using static SaftyRelay8901.Complier.CCommData_Monitor;
-using Point = System.Windows.Point;
 
 
 namespace SaftyRelay8901.CommUart.Monitor

@@ -1,7 +1,5 @@
 using System.ComponentModel;
-using System.Threading;
 using System.Windows;
-using System.Windows.Controls;
 using SaftyRelay8901.CommUart.CSerialPort;
 using SaftyRelay8901.Complier;
 

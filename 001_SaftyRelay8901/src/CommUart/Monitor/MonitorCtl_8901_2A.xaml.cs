@@ -1,11 +1,9 @@
-using System.IO;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using SaftyRelay8901.Complier;
 using SaftyRelay8901.Product;
-using Path = System.IO.Path;
 
 namespace SaftyRelay8901.CommUart.Monitor
 {

@@ -1,9 +1,7 @@
-using System.IO;
 using System.Windows;
 using System.Windows.Shapes;
 using SaftyRelay8901.Complier;
 using SaftyRelay8901.Product;
-using Path = System.IO.Path;
 
 
 namespace SaftyRelay8901.CommUart.Monitor

@@ -1,15 +1,11 @@
-using LocalTool.BaseINotify;
 using SaftyRelay8901.CommUart;
 using System;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using SaftyRelay8901.Product;
-using SaftyRelay8901.Database;
 using SaftyRelay8901.CommUart.CSerialPort;
 using Global;
 using SaftyRelay8901.Complier;
-using System.Windows.Threading;
 
 namespace SaftyRelay8901.CommUart.Monitor
 {
