@@ -42,7 +42,7 @@ namespace SaftyRelay8901.Product
             string strDir = Path.GetDirectoryName(m_strPathProductInfo);
             foreach (CProductInfo info in cJsonInfo.listProductInfo)
             {
-                CProductBase cProduct = (CProductBase)Activator.CreateInstance(Type.GetType(typeof(CProductBase).Namespace + "." + info.strProductClassName, true));
+                CProductBase cProduct = (CProductBase)Activator.CreateInstance(typeof(CProducts).Assembly.GetType(typeof(CProductBase).Namespace + "." + info.strProductClassName, true));
                 cProduct.m_CodeName = info.strOriginModelName;
                 cProduct.m_strModelName = info.strModelName;
                 cProduct.m_MainFormDisplayName = info.strModelName;
