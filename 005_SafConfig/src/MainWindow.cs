@@ -5,13 +5,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SafConfig.View;
-using SafConfig.ViewModuels;
-using Lierda.WPFHelper;
 using System.Windows.Media;
 using System.Windows.Data;
 using System.Diagnostics;
 using SafConfig.FileManage;
-using SafConfig.Algorithm;
 using SafConfig.ProductModel;
 using System.Threading;
 using System.Collections.ObjectModel;
@@ -26,7 +23,6 @@ using LocalTool.BaseINotify;
 using System.ComponentModel;
 using LocalTool.Themes;
 using LocalTool.Tools;
-using MethodTemplate;
 using LocalTool.Guide;
 using System.Windows.Shapes;
 using LocalTool.ResourceDictionary;
@@ -849,13 +845,13 @@ namespace SafConfig
             {
                 switch (LocalTool.ResourceDictionary.ThemesController.language)
                 {
-                    case LocalTool.ResourceDictionary.ThemesController.Language.CHN:
+                    case LocalTool.ResourceDictionary.ThemesController.Language.Chinese:
                         path = CSafConfig.cProduct.ioem.HelpInfo += "Manual.pdf";
                         break;
-                    case LocalTool.ResourceDictionary.ThemesController.Language.US:
+                    case LocalTool.ResourceDictionary.ThemesController.Language.English:
                         path = CSafConfig.cProduct.ioem.HelpInfo += "Manual_US.pdf";
                         break;
-                    case LocalTool.ResourceDictionary.ThemesController.Language.RU:
+                    case LocalTool.ResourceDictionary.ThemesController.Language.Russian:
                         path = CSafConfig.cProduct.ioem.HelpInfo += "Manual_RU.pdf";
                         break;
                     default:
@@ -1253,7 +1249,7 @@ namespace SafConfig
         /// </summary>
         public void SaveFile()
         {
-            if (CSafConfig.cUserManage.m_cUserCurrent.m_eAuthority == SafConfigExInterface.classUser.CUserBase.ENUM_Authority.Factory)
+            if (CSafConfig.cUserManage.m_cUserCurrent.m_eAuthority == SafConfigExInterface.classUser.CUserBase.ENUM_Authority.eFactory)
             {
                 ShowMessageToolEx.Show("工厂用户未开放此功能");
                 return;
@@ -1278,7 +1274,7 @@ namespace SafConfig
         /// </summary>
         public void SaveAsFile()
         {
-            if (CSafConfig.cUserManage.m_cUserCurrent.m_eAuthority == SafConfigExInterface.classUser.CUserBase.ENUM_Authority.Factory)
+            if (CSafConfig.cUserManage.m_cUserCurrent.m_eAuthority == SafConfigExInterface.classUser.CUserBase.ENUM_Authority.eFactory)
             {
                 ShowMessageToolEx.Show("工厂用户未开放此功能");
                 return;

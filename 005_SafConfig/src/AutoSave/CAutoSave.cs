@@ -1,15 +1,9 @@
-using SafConfig.MIDADOR_ControlDLL;
 using SafConfigExInterface;
 using SafConfigExInterface.classProduct;
-using SafConfigExInterface.ConfigBuffer;
-using SafConfigExInterface.JsonString;
 using LocalTool.Tools;
 using LocalTool.BaseINotify;
 using Newtonsoft.Json;
 using SafConfig.FileManage;
-using SafConfig.MIDADOR_ControlDLL.LanguageConvert;
-using SafConfig.MIDADOR_ControlDLL.Version;
-using SafConfig.MIDADOR_ControlDLL.CompareFile;
 using System.IO;
 using System.Threading;
 using System.Timers;

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
-using LocalTool.EncryptDeCrypt;
 
 namespace SafConfig.FileManage
 {

@@ -1,7 +1,6 @@
 using LocalTool.Tools;
 using Newtonsoft.Json;
 using SafConfig.AutoUpdate.DataBase;
-using SafConfig.Code;
 using SafConfig.UserManage;
 using SafConfig.ViewModel;
 using SafConfigExInterface;

@@ -1,4 +1,5 @@
-using _3DTools;
+using AvalonDock;
+using AvalonDock.Themes;
 using LocalTool.Themes;
 using LocalTool.Tools;
 using Newtonsoft.Json;
@@ -160,7 +161,7 @@ namespace SafConfig.ProductModel
         {
             foreach (var item in Application.Current.Resources.MergedDictionaries)
             {
-                if (item.Source.ToString().Contains("HandyControl"))
+                if (item.Source != null && item.Source.ToString().Contains("HandyControl"))
                 {
                     return;
                 }

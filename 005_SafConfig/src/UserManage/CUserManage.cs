@@ -117,7 +117,7 @@ namespace SafConfig.UserManage
             cDefault.m_StrUserName = "Default";
             cDefault.m_Password = PASSWORD_Default;
             cDefault.m_bCanBeRemoved = false;
-            cDefault.m_eAuthority = CUser.ENUM_Authority.eBasic;
+            cDefault.m_eAuthority = CUser.ENUM_Authority.eDefault;
             cDefault.m_CommPassword = PASSWORD_Default;
 
             m_cUserCollection.m_listCUser.Add(cDefault);
@@ -135,7 +135,7 @@ namespace SafConfig.UserManage
             cRD.m_StrUserName = "R&D";
             cRD.m_Password = PASSWORD_RD;
             cRD.m_bCanBeRemoved = false;
-            cRD.m_eAuthority = CUser.ENUM_Authority.eRD;
+            cRD.m_eAuthority = CUser.ENUM_Authority.eR_D;
             cRD.m_CommPassword = PASSWORD_Default;
             m_cUserCollection.m_listCUser.Add(cRD);
 
@@ -272,7 +272,7 @@ namespace SafConfig.UserManage
             cNewUser.m_StrUserName = strUserName;
             cNewUser.m_Password = newuserpassword;
             cNewUser.m_bCanBeRemoved = true;
-            cNewUser.m_eAuthority = CUser.ENUM_Authority.eUser;
+            cNewUser.m_eAuthority = CUser.ENUM_Authority.eUserDefine;
             cNewUser.m_DeleteVisibility = Visibility.Visible;
             cNewUser.m_AddVisibility = Visibility.Collapsed;
             cNewUser.m_CommPassword = newuserpassword;
@@ -308,7 +308,7 @@ namespace SafConfig.UserManage
         {
             FileSystem fileSystem = new FileSystem();
             LocalTool.Tools.FileSystem.RES_FileSystem res = fileSystem.ReadFile(STR_LocalUserPath, out byte[] bFile);
-            if (res != FileSystem.RES_FileSystem.eNoError)
+            if (res != FileSystem.RES_FileSystem.RES_OK)
             {
                 return false;
             }

@@ -1,4 +1,3 @@
-using Lierda.WPFHelper;
 using LocalTool.ResourceDictionary;
 using LocalTool.Tools;
 using SafConfig.ViewModel;
@@ -47,7 +46,7 @@ namespace SafConfig.UserManage
             {
                 this.lblCopyRight.Content = string.Format(Application.Current.FindResource("CopyRight") as string, CSafConfig.cOdmCfgInfo.m_cInfo.CompanyName);
             }
-            else if (ThemesController.language == ThemesController.Language.Russiaen)
+            else if (ThemesController.language == ThemesController.Language.Russian)
             {
                 this.lblCopyRight.Content = string.Format(Application.Current.FindResource("CopyRight") as string, CSafConfig.cOdmCfgInfo.m_cInfo.CompanyNameRus);
             }
@@ -113,7 +112,7 @@ namespace SafConfig.UserManage
         {
             CUser cUser = m_CboUserName.SelectedItem as CUser;
             CUserManage.USER_RESULT userRes = CSafConfig.cUserManage.LogIn(cUser, Password);
-            if (userRes == CUserManage.USER_RESULT.OK)
+            if (userRes == CUserManage.USER_RESULT.eNoError)
             {
                 LoginWindow win = GetLoginWindow();
                 win.Close();
@@ -295,9 +294,9 @@ namespace SafConfig.UserManage
                 App.ChooseLanguage(ThemesController.Language.Chinese);
                 this.lblCopyRight.Content = string.Format(Application.Current.FindResource("CopyRight") as string, CSafConfig.cOdmCfgInfo.m_cInfo.CompanyName);
             }
-            else if (temp == LocalTool.Tools.RemarkExtension.GetRemark(ThemesController.Language_DisplayName.Russiaen))
+            else if (temp == LocalTool.Tools.RemarkExtension.GetRemark(ThemesController.Language_DisplayName.Russian))
             {
-                App.ChooseLanguage(ThemesController.Language.Russiaen);
+                App.ChooseLanguage(ThemesController.Language.Russian);
                 this.lblCopyRight.Content = string.Format(Application.Current.FindResource("CopyRight") as string, CSafConfig.cOdmCfgInfo.m_cInfo.CompanyNameRus);
             }
             else

@@ -10,7 +10,6 @@
 using LocalTool;
 using LocalTool.Tools;
 using SafConfig.AutoUpdate;
-using SafConfig.FileModel;
 using SafConfig.ProductModel;
 using SafConfig.UserManage;
 using SafConfig.ViewModel;
@@ -839,7 +838,7 @@ namespace SafConfig.View
                 while (backgroundWorker.IsBusy) { return; }
                 // Chinese UI uses strDrawImgPath; other languages use strDrawImgPath_US, or an
                 // empty path when none is set.
-                if (LocalTool.ResourceDictionary.ThemesController.language_displayname == LocalTool.ResourceDictionary.ThemesController.Language_DisplayName.CHN.GetRemark())
+                if (LocalTool.ResourceDictionary.ThemesController.language_displayname == LocalTool.ResourceDictionary.ThemesController.Language_DisplayName.Chinese.GetRemark())
                     backgroundWorker.RunWorkerAsync(itemProduct.strDrawImgPath);
                 else if (itemProduct.strDrawImgPath_US != null)
                     backgroundWorker.RunWorkerAsync(itemProduct.strDrawImgPath_US);

@@ -1,0 +1,34 @@
+using System.Windows;
+using System.Windows.Media;
+
+namespace LocalTool.Tools
+{
+    public static class ControlQuerier
+    {
+        /// <summary>
+        /// The first element of type T with that name below the parent in the visual tree
+        /// (depth first), or null.
+        /// </summary>
+        public static T GetVisualChild<T>(DependencyObject parent, string name) where T : FrameworkElement
+        {
+            if (parent == null)
+            {
+                return null;
+            }
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
+                if (child is T element && element.Name == name)
+                {
+                    return element;
+                }
+                T found = GetVisualChild<T>(child, name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+    }
+}
