@@ -122,6 +122,7 @@ namespace SafConfig
                     if (!productSelect.LoadProjectByProductName(defaultProduct))
                     {
                         Application.Current?.Shutdown();
+                        return;
                     }
                     btnFile.Visibility = Visibility.Collapsed;
 
@@ -161,6 +162,7 @@ namespace SafConfig
                     if (!productSelect.OpenFileByStrPath(Path))
                     {
                         Application.Current?.Shutdown();
+                        return;
                     }
                     m_FileName.SetBinding(TextBox.TextProperty, new Binding("m_OpenFileName") { Source = CSafConfig.cFileManage });
                     strUser.SetBinding(TextBlock.TextProperty, new Binding("m_StrUserName") { Source = CSafConfig.cUserManage.m_cUserCurrent });
@@ -1483,34 +1485,24 @@ namespace SafConfig
         {
             if (files != null)
             {
-                if (files[0].ToString().Split('.').Last() == "scfgx")
+                if (files[0].ToString().Split('.').Last().ToLower() == "scfgx")
                 {
                     try
                     {
-                        //确认是否保存当前工程
-                        if (CSafConfig.cFileManage.bIsEnabled_SaveFile == true)
-                            if (ShowMessageToolEx.Show(Application.Current.FindResource("NotYetSave") as string, null, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
-                            {
-                                if (string.IsNullOrEmpty(CSafConfig.cFileManage.m_StrCurrentFilepath))
-                                {
-                                    string confirm = CSafConfig.cFileManage.SetFilePath();
-                                    if (!string.IsNullOrEmpty(confirm))
-                                    {
-                                        CSafConfig.cFileManage.EncryptedStorage(CSafConfig.cProject, confirm);
-                                    }
-                                }
-                                else
-                                {
-                                     CSafConfig.cFileManage.EncryptedStorage(CSafConfig.cProject, CSafConfig.cFileManage.m_StrCurrentFilepath);
-                                }
-                            }
+                        //关闭当前工程（未保存时提示是否保存），取消则不打开
+                        if (!CloseFile())
+                        {
+                            return;
+                        }
 
                         //显示加载进度条
                         LocalTool.Tools.ProcessTool.OpenSimulator("Config", "Wpf.Loading", false);
 
                         //打开工程
-                        CSafConfig.cFileManage.AppOpenFile(ref CSafConfig.cProduct, ref CSafConfig.cProject, files[0], CSafConfig.cProductManage);
-                        SetProject(CSafConfig.cProject);
+                        if (CSafConfig.cFileManage.AppOpenFile(ref CSafConfig.cProduct, ref CSafConfig.cProject, files[0], CSafConfig.cProductManage))
+                            SetProject(CSafConfig.cProject);
+                        else
+                            ClearPorject();
                     }
                     catch (Exception)
                     {
@@ -1526,6 +1518,7 @@ namespace SafConfig
                     }
 
                 }
+                m_LockMask.Visibility = Visibility.Collapsed;
                 e.Handled = true;
             }
         }

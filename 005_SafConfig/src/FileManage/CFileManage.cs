@@ -101,7 +101,7 @@ namespace SafConfig.FileManage
                 MessageWindow mw = new MessageWindow(System.Windows.Application.Current.TryFindResource("Warning") as string, System.Windows.Application.Current.TryFindResource("NotYetSave") as string, System.Windows.Application.Current.TryFindResource("Yes") as string, System.Windows.Application.Current.TryFindResource("No") as string, System.Windows.Application.Current.TryFindResource("Cancel") as string);
                 if (mw.MessageBoxResult == MessageBoxResult.OK)  //是的话，保存文件
                 {
-                    string strSaveFile = "";
+                    string strSaveFile = m_StrCurrentFilepath ?? "";
                     if (SaveFile(cProject, ref strSaveFile))
                     {
                         m_StrCurrentFilepath = strSaveFile;
@@ -175,7 +175,7 @@ namespace SafConfig.FileManage
                 {
                     string[] temp = strFilePath.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries).ToArray();
                    
-                    switch (temp.Last())
+                    switch (temp.Last().ToLower())
                     {
                         case "scfgx":
                             {//新版win执行文件                            
@@ -250,11 +250,11 @@ namespace SafConfig.FileManage
                 return false;
             }
             
-            CSafConfig.cProduct.m_MainFormDisplayName = fileObj.ProductName;
-            CSafConfig.cProduct.SetUser(CSafConfig.cUserManage.m_cUserCurrent);
-            if (CSafConfig.cProduct is IProduct_FileManage)
+            cProduct.m_MainFormDisplayName = fileObj.ProductName;
+            cProduct.SetUser(CSafConfig.cUserManage.m_cUserCurrent);
+            if (cProduct is IProduct_FileManage)
             {
-                (CSafConfig.cProduct as IProduct_FileManage).SetFileManage(CSafConfig.cFileManage);
+                (cProduct as IProduct_FileManage).SetFileManage(CSafConfig.cFileManage);
             }
 
             cProject = cProduct.InitProject();
@@ -417,7 +417,7 @@ namespace SafConfig.FileManage
                 CFileJsonShell files = new CFileJsonShell
                 {
                     CodeName = CSafConfig.cProduct.m_CodeName,
-                    ProductName = CSafConfig.cProduct.m_MainFormDisplayName,
+                    ProductName = CSafConfig.cProduct.m_strModelName,
                     ConfigVer = CSafConfig.cProduct.m_ConfigVer,
                     Json = strJson,
                 };
@@ -434,6 +434,7 @@ namespace SafConfig.FileManage
                 catch (Exception ex_WriteFile)
                 {
                     ShowMessageTool.Show(ex_WriteFile.Message);
+                    return false;
                 }
                 return true;
             }

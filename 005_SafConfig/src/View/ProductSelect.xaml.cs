@@ -209,9 +209,9 @@ namespace SafConfig.View
         /// <param name="e"></param>
         private void HistoryPathListItem_Click(object sender, MouseButtonEventArgs e)
         {
-            // Fires on PreviewMouseDown, so SelectedIndex is checked against the path list before
-            // it is used; -1 or a stale index just returns.
-            int index = this.HistoryPathList.SelectedIndex;
+            // Fires on PreviewMouseDown, before the click selects the item, so the clicked item
+            // itself is looked up in the path list; an item no longer in it just returns.
+            int index = m_cUserManage.m_cUserCurrent.m_PathList.IndexOf((sender as ListBoxItem).Content as CUser.CPath);
             if (index >= m_cUserManage.m_cUserCurrent.m_PathList.Count() || index < 0)
             {
                 return;
