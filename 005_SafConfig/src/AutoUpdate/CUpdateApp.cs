@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using SafConfig.AutoUpdate.DataBase;
 using System;
 using System.Collections.Generic;

@@ -1114,7 +1114,8 @@ namespace SafConfig.View
         #region 自动更新
         /// <summary>
         /// Runs on the worker thread; code is reset to -1 before each check and read by the
-        /// completion handler on the UI thread.
+        /// completion handler on the UI thread. An unreachable server throws here: the worker keeps
+        /// the exception in e.Error and code stays -1, so nothing is offered.
         /// </summary>
         private void updateCheck_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -1126,7 +1127,10 @@ namespace SafConfig.View
         private void updateCheck_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             if (code == 0)
+            {
                 btnUpload.Visibility = System.Windows.Visibility.Visible;
+                btnUpload.ToolTip = TryFindResource("NewVersion") + " " + cUpdateApp.listVersionData.FirstOrDefault()?.ver;
+            }
 
             // The flag is cleared before the prompt, so the auto-save offer appears only once per
             // detected file.
