@@ -848,13 +848,13 @@ namespace SafConfig
                 switch (LocalTool.ResourceDictionary.ThemesController.language)
                 {
                     case LocalTool.ResourceDictionary.ThemesController.Language.Chinese:
-                        path = CSafConfig.cProduct.ioem.HelpInfo += "Manual.pdf";
+                        path = CSafConfig.cProduct.ioem.HelpInfo + "Manual.pdf";
                         break;
                     case LocalTool.ResourceDictionary.ThemesController.Language.English:
-                        path = CSafConfig.cProduct.ioem.HelpInfo += "Manual_US.pdf";
+                        path = CSafConfig.cProduct.ioem.HelpInfo + "Manual_US.pdf";
                         break;
                     case LocalTool.ResourceDictionary.ThemesController.Language.Russian:
-                        path = CSafConfig.cProduct.ioem.HelpInfo += "Manual_RU.pdf";
+                        path = CSafConfig.cProduct.ioem.HelpInfo + "Manual_RU.pdf";
                         break;
                     default:
                         break;
@@ -1121,13 +1121,13 @@ namespace SafConfig
 
                 if (IsUrl(strNode))
                 {
-                    System.Diagnostics.Process.Start(strNode);
+                    System.Diagnostics.Process.Start(new ProcessStartInfo(strNode) { UseShellExecute = true });
                 }
                 else
                 {
                     string[] nodes = strNode.Split(';');
-                    var nameResource = this.FindResource(nodes[0]);
-                    if (nameResource == System.Windows.DependencyProperty.UnsetValue)
+                    var nameResource = this.TryFindResource(nodes[0]);
+                    if (nameResource == null)
                         MessageBox.Show(this.FindResource("ServiceTip")?.ToString() + " " + nodes[0] + " :" + nodes[1]);
                     else
                         MessageBox.Show(this.FindResource("ServiceTip")?.ToString() + " " + nameResource.ToString() + " " + nodes[1]);
@@ -1146,7 +1146,7 @@ namespace SafConfig
         /// <param name="e"></param>
         private void Web_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start(CSafConfig.cOdmCfgInfo.m_cInfo.OfficalWebInfo);
+            System.Diagnostics.Process.Start(new ProcessStartInfo(CSafConfig.cOdmCfgInfo.m_cInfo.OfficalWebInfo) { UseShellExecute = true });
         }
 
         /// <summary>
@@ -1172,7 +1172,7 @@ namespace SafConfig
                 ProcessStartInfo procStartInfo = new ProcessStartInfo()
                 {
                     UseShellExecute = true,
-                    FileName = DirectoryToolEx.GetCurrentDirectory() + CSafConfig.cOdmCfgInfo.m_cInfo.HelpInfo
+                    FileName = DirectoryToolEx.GetCurrentDirectory() + "\\" + CSafConfig.cOdmCfgInfo.m_cInfo.HelpInfo
                 };
                 Process.Start(procStartInfo);
 

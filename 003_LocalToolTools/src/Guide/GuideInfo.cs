@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Windows;
 
 namespace LocalTool.Guide
@@ -19,7 +18,7 @@ namespace LocalTool.Guide
 
     /// <summary>
     /// One step of the first-run guide: the control it points at, the text, where the text
-    /// floats and the size of the highlight when the control has none of its own.
+    /// floats and the width of the text box (0: the default width).
     /// </summary>
     public class GuideInfo
     {
@@ -27,15 +26,5 @@ namespace LocalTool.Guide
         public double defaultWH { get; set; }
         public string Content { get; set; }
         public Floating m_FloatingPosition { get; set; }
-    }
-
-    /// <summary>
-    /// The first-run guide over a window: its steps, shown in order.
-    /// </summary>
-    public class GuideVols
-    {
-        public GuideVols(Window owner, List<GuideInfo> list, bool bShow)
-        {
-        }
     }
 }
