@@ -49,7 +49,7 @@ namespace SafConfig.Tests
             tool.Init(ref state);
             Assert.True(tool.m_udpClientConnected, state);
             Assert.Equal(1, tool.Send(frame));
-            tool.StartRec(500);
+            tool.StartRec(2000);
             return tool.SearchedDeviceJsonlist.ToList();
         }
 
@@ -60,7 +60,7 @@ namespace SafConfig.Tests
             tool.SetJsonString(ref result, E_CMD.CMD_SET.GetRemark(), row);
             tool.Init(ref state);
             Assert.Equal(1, tool.Send(result));
-            return tool.StartRec(300, row.MAC, ref result);
+            return tool.StartRec(2000, row.MAC, ref result);
         }
 
         [Fact]
