@@ -1,13 +1,6 @@
-using SafConfigExInterface;
-using SafConfigExInterface.classProduct;
-using LocalTool.Tools;
-using LocalTool.BaseINotify;
-using Newtonsoft.Json;
 using SafConfig.FileManage;
 using System.IO;
-using System.Threading;
 using System.Timers;
-using System.Windows;
 
 namespace SafConfig.AutoSave
 {

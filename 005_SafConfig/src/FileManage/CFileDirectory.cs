@@ -1,7 +1,4 @@
 using System.Collections.ObjectModel;
-using System.Xml.Linq;
-using System.Xml.Serialization;
-using System.Security.Cryptography;
 
 namespace SafConfig.FileManage
 {

@@ -1,18 +1,14 @@
 using LocalTool.Tools;
 using Newtonsoft.Json;
 using SafConfig.AutoUpdate.DataBase;
-using SafConfig.UserManage;
 using SafConfig.ViewModel;
-using SafConfigExInterface;
 using SafConfigExInterface.classFileManage;
-using SafConfigExInterface.classUser;
 using SafConfigExInterface.interfaceProduct;
 using SafConfigExInterface.InterfaceProduct;
 using SafConfigExInterface.InterfaceProject;
 using System;
 using System.Linq;
 using System.Windows;
-using System.Windows.Forms;
 
 namespace SafConfig.FileManage
 {
