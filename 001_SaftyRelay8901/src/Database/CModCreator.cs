@@ -1,5 +1,7 @@
+using LocalTool.Tools;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -17,6 +19,23 @@ namespace SaftyRelay8901.Database
         private Dictionary<string, DrawingImage> DicSvgImageByName;
         private string svgPath;
 
+        /// <summary>
+        /// 各功能块的输入管脚名（未列出的功能块为两个输入）；功能块的输出管脚均为 Y（是）、X（否）
+        /// </summary>
+        private static readonly Dictionary<string, string[]> DicFBInputTitles = new Dictionary<string, string[]>
+        {
+            { "CMod_DelayON", new[] { "IN" } },
+            { "CMod_DelayOFF", new[] { "IN" } },
+            { "CMod_Not", new[] { "IN" } },
+            { "CMod_Frequency_Monitor", new[] { "IN" } },
+            { "CMod_And3", new[] { "IN1", "IN2", "IN3" } },
+            { "CMod_Or3", new[] { "IN1", "IN2", "IN3" } },
+            { "CMod_DoubleHandLogic", new[] { "H1", "H2" } },
+            { "CMod_ResetLogic_Rising", new[] { "IN", "RST", "EDM" } },
+            { "CMod_ResetLogic_Falling", new[] { "IN", "RST", "EDM" } },
+            { "CMod_ResetLogic_Automatic", new[] { "IN", "EDM" } },
+        };
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CModCreator()
         {
@@ -26,11 +45,34 @@ namespace SaftyRelay8901.Database
                 .OrderBy(t => t.Name, StringComparer.Ordinal).ToList();
             DictModuleByClassName = listType.ToDictionary(t => t.Name);
             DictModuleByTypeCode = listType.Select((t, i) => new { t, i }).ToDictionary(x => x.i, x => x.t);
+            DictModuleByTypeName = listType.ToDictionary(t => GetTypeName(t.Name));
+
+            // 按种类分组：传感器、功能块、端口、连线、其他（注释）
+            m_listDicSubClass = new List<Dictionary<string, Type>>();
+            foreach (Type typeBase in new[] { typeof(CModuleBase_Sensor), typeof(CModuleBase_FBControl), typeof(CModuleInputPort), typeof(CModuleOutputPort), typeof(CModuleLine), typeof(CModuleBase_Comment) })
+                m_listDicSubClass.Add(listType.Where(t => t.IsSubclassOf(typeBase)).ToDictionary(t => t.Name));
+
+            // 模块图标：插件目录下 SaftyRelay8901\Icons\<类名>.svg
+            svgPath = Path.Combine(Path.GetDirectoryName(typeof(CModCreator).Assembly.Location), "SaftyRelay8901", "Icons") + Path.DirectorySeparatorChar;
+            DicSvgImageByName = new Dictionary<string, DrawingImage>();
+            foreach (string className in DictModuleByClassName.Keys)
+                if (File.Exists(svgPath + className + ".svg"))
+                    DicSvgImageByName[className] = CImageTool.ReadSvgImage(svgPath, className);
+        }
+
+        /// <summary>
+        /// 类型名：类名去掉前缀 CMod_（工程文件中的 m_TypeName）
+        /// </summary>
+        public static string GetTypeName(string className)
+        {
+            return className.StartsWith("CMod_") ? className.Substring("CMod_".Length) : className;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CreateModuleList(ref ObservableCollection<ModuleModel> SensorsModel, ref ObservableCollection<ModuleModel> FBsModel, ref ObservableCollection<ModuleModel> OtherModel)
         {
+            // 不限产品：全部传感器、功能块与注释
+            CreateModuleList(m_listDicSubClass[0].Keys.ToList(), m_listDicSubClass[1].Keys.ToList(), m_listDicSubClass[5].Keys.ToList(), ref SensorsModel, ref FBsModel, ref OtherModel);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -55,6 +97,7 @@ namespace SaftyRelay8901.Database
                     ClassName = className,
                     Name = className.Replace("CMod_", ""),
                     CategoryCode = DictModuleByTypeCode.First(x => x.Value == type).Key,
+                    Icon = DicSvgImageByName.TryGetValue(className, out DrawingImage image) ? image : null,
                 });
             }
             return models;
@@ -63,20 +106,57 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase CreateModuleByTypeCode(int typeCode)
         {
-            return default(CModuleBase);
+            return DictModuleByTypeCode.TryGetValue(typeCode, out Type type) ? CreateModule(type) : null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase CreateModuleByTypeName(string typeName)
         {
-            return default(CModuleBase);
+            return typeName != null && DictModuleByTypeName.TryGetValue(typeName, out Type type) ? CreateModule(type) : null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase CreateModuleByClassName(string className)
         {
-            return default(CModuleBase);
+            return className != null && DictModuleByClassName.TryGetValue(className, out Type type) ? CreateModule(type) : null;
         }
 
+        /// <summary>
+        /// 新建一个模块：类型信息、管脚、参数的默认值与画面
+        /// </summary>
+        private CModuleBase CreateModule(Type type)
+        {
+            CModuleBase cMod = (CModuleBase)Activator.CreateInstance(type);
+            cMod.m_TypeCode = (byte)DictModuleByTypeCode.First(x => x.Value == type).Key;
+            cMod.m_TypeName = GetTypeName(type.Name);
+            cMod.m_IcoName = type.Name;
+            cMod.m_DisplayName = string.IsNullOrEmpty(cMod.fillKeyValue.sFBEngName) ? cMod.m_TypeName : cMod.fillKeyValue.sFBEngName;
+            cMod.SetImageDictionary(DicSvgImageByName);
+
+            List<string> listIn = new List<string>();
+            List<string> listOut = new List<string>();
+            if (cMod is CModuleBase_FBControl)
+            {
+                listIn.AddRange(DicFBInputTitles.TryGetValue(type.Name, out string[] titles) ? titles : new[] { "IN1", "IN2" });
+                listOut.AddRange(new[] { "Y", "X" });
+            }
+            else if (cMod is CModuleLine)
+            {
+                listIn.Add("IN");
+                listOut.Add("OUT");
+            }
+            else if (cMod is CModuleOutputPort)
+                listIn.Add("IN");
+            else if (cMod is CModuleInputPort || cMod is CModuleBase_Sensor)
+                listOut.Add("OUT");
+            // 输入管脚没有初值：其值来自所连的输出管脚
+            cMod.PinInitData(listIn.Select(s => new CModuleBase.CPinInit { title = s }).ToList(),
+                             listOut.Select(s => new CModuleBase.CPinInit { cValue = CModuleBase.cValueLow, title = s }).ToList());
+
+            cMod.ValueInit();
+            cMod.SetContentParam(null);
+            cMod.Init();
+            return cMod;
+        }
     }
 }

@@ -2,12 +2,15 @@ using LocalTool.BaseINotify;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
+using System.Windows.Shapes;
 
 namespace SaftyRelay8901.Database
 {
@@ -20,11 +23,12 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return _indexCalculate;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _indexCalculate = value;
             }
         }
 
@@ -42,16 +46,19 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 add
                 {
+                    propertyChanged += value;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 remove
                 {
+                    propertyChanged -= value;
                 }
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             {
+                propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
             }
 
             public CParam Clone()
@@ -65,16 +72,19 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
+                onContentDataChanged += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
+                onContentDataChanged -= value;
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Trigger_OnContenDataChanged(CParam e)
         {
+            onContentDataChanged?.Invoke(this, e);
         }
 
         public CParam m_Param;
@@ -82,7 +92,7 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual List<string> ParamTransToStringArray()
         {
-            return null;
+            return new List<string>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -93,18 +103,19 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void SetContentParam(CParam cParam)
         {
+            m_Param = cParam;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual CSubInPin NewSubInPin(int index)
         {
-            return null;
+            return new CSubInPin(this, index);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual CSubOutPin NewSubOutPin(int index)
         {
-            return null;
+            return new CSubOutPin(this, index);
         }
 
         public byte m_OutputPortNo;
@@ -139,16 +150,19 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 add
                 {
+                    propertyChanged += value;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 remove
                 {
+                    propertyChanged -= value;
                 }
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             {
+                propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
             }
 
             public object objValue
@@ -156,11 +170,14 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return null;
+                    return _objValue;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    _objValue = value;
+                    ValueText = value is bool ? ((bool)value ? "1" : "0") : value?.ToString();
+                    OnPropertyChanged();
                 }
             }
 
@@ -169,11 +186,13 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return null;
+                    return _valueText;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    _valueText = value;
+                    OnPropertyChanged();
                 }
             }
         }
@@ -192,11 +211,13 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return true;
+                    return isNetConnected;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    isNetConnected = value;
+                    OnPropertyChanged();
                 }
             }
 
@@ -205,18 +226,20 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return null;
+                    return title;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    title = value;
+                    OnPropertyChanged();
                 }
             }
 
             [MethodImpl(MethodImplOptions.NoInlining)]
             public virtual CValue GetValue()
             {
-                return null;
+                return m_Value;
             }
 
             public void SetValue(CValue cValue)
@@ -254,11 +277,12 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return 0;
+                    return left;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    left = value;
                 }
             }
 
@@ -267,11 +291,12 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return 0;
+                    return top;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    top = value;
                 }
             }
 
@@ -280,11 +305,12 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return 0;
+                    return width;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    width = value;
                 }
             }
 
@@ -293,11 +319,12 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return 0;
+                    return height;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    height = value;
                 }
             }
 
@@ -306,11 +333,12 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return 0;
+                    return netTag;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    netTag = value;
                 }
             }
 
@@ -319,11 +347,12 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return true;
+                    return preConnected;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    preConnected = value;
                 }
             }
 
@@ -332,11 +361,13 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return default(Visibility);
+                    return netVisibility;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    netVisibility = value;
+                    OnPropertyChanged();
                 }
             }
 
@@ -345,11 +376,13 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return null;
+                    return _netImageSource;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    _netImageSource = value;
+                    OnPropertyChanged();
                 }
             }
         }
@@ -389,7 +422,7 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             public CModuleBase GetModuleConnected()
             {
-                return null;
+                return m_cPinConnected?.m_Parent;
             }
 
             public DropShadowEffect inPortShadow
@@ -397,11 +430,12 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return null;
+                    return inPortShadowEffect;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 private set
                 {
+                    inPortShadowEffect = value;
                 }
             }
 
@@ -410,11 +444,16 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return true;
+                    return isNetSelected;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    isNetSelected = value;
+                    inPortShadow = value ? new DropShadowEffect { Color = Colors.OrangeRed, ShadowDepth = 0, BlurRadius = 8 } : null;
+                    if (cSubPinBorder != null)
+                        cSubPinBorder.Effect = inPortShadow;
+                    OnPropertyChanged();
                 }
             }
         }
@@ -460,11 +499,12 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return null;
+                    return outPortShadowEffect;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 private set
                 {
+                    outPortShadowEffect = value;
                 }
             }
 
@@ -473,11 +513,16 @@ namespace SaftyRelay8901.Database
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
-                    return true;
+                    return isNetSelected;
                 }
                 [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
+                    isNetSelected = value;
+                    outPortShadow = value ? new DropShadowEffect { Color = Colors.OrangeRed, ShadowDepth = 0, BlurRadius = 8 } : null;
+                    if (cSubPinBorder != null)
+                        cSubPinBorder.Effect = outPortShadow;
+                    OnPropertyChanged();
                 }
             }
         }
@@ -503,11 +548,43 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void PinInitData(List<CPinInit> listPinsInput, List<CPinInit> listPinsOutput)
         {
+            m_ListInput.Clear();
+            m_ListOutput.Clear();
+            for (int i = 0; i < listPinsInput.Count; i++)
+            {
+                CSubInPin cPin = NewSubInPin(i);
+                cPin.m_Value = listPinsInput[i].cValue;
+                cPin.m_title = listPinsInput[i].title;
+                m_ListInput.Add(cPin);
+            }
+            for (int i = 0; i < listPinsOutput.Count; i++)
+            {
+                CSubOutPin cPin = NewSubOutPin(i);
+                cPin.m_Value = listPinsOutput[i].cValue;
+                cPin.m_title = listPinsOutput[i].title;
+                m_ListOutput.Add(cPin);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ParameterInitData(List<Parameter> ParameterLsit)
         {
+            m_ParameterLsit = ParameterLsit;
+            foreach (Parameter cParameter in m_ParameterLsit)
+                if (cParameter.lastValue == null)
+                    cParameter.lastValue = cParameter.initValue;
+        }
+
+        /// <summary>
+        /// 整数参数的范围检查（双手同步时间、复位逻辑的参数等）
+        /// </summary>
+        public static Parameter.Func_CheckIfLegal CheckRange(int min, int max)
+        {
+            return (string strNewText, ref string strTrim) =>
+            {
+                strTrim = strNewText == null ? "" : strNewText.Trim();
+                return int.TryParse(strTrim, out int value) && value >= min && value <= max;
+            };
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -518,34 +595,65 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual List<CModuleBase> DeleteRelationship()
         {
-            return null;
+            // 断开全部管脚，返回原先相连的模块
+            List<CModuleBase> listDeletedModule = new List<CModuleBase>();
+            foreach (CSubInPin cSubInPin in m_ListInput)
+            {
+                if (cSubInPin.m_cPinConnected != null)
+                {
+                    listDeletedModule.Add(cSubInPin.m_cPinConnected.m_Parent);
+                    cSubInPin.m_cPinConnected.RemoveOutput(cSubInPin);
+                    cSubInPin.RemoveInput();
+                }
+            }
+            foreach (CSubOutPin cSubOutPin in m_ListOutput)
+            {
+                foreach (CSubInPin cSubInPin in cSubOutPin.m_ListPinConnected.ToList())
+                {
+                    listDeletedModule.Add(cSubInPin.m_Parent);
+                    cSubInPin.RemoveInput();
+                    cSubOutPin.RemoveOutput(cSubInPin);
+                }
+            }
+            return listDeletedModule;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual List<CModuleBase> RecoverRelationship()
         {
-            return null;
+            // 基类不保存被删的关系
+            return new List<CModuleBase>();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SaveModuleLastPt()
         {
+            m_ModuleLastPt = new Point(Left, Top);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void GetPosition(ref double x, ref double y)
         {
+            x = Left;
+            y = Top;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void SetPosition(double x, double y)
         {
+            Left = x;
+            Top = y;
+            SetNetPortPosition();
         }
 
+        /// <summary>
+        /// 从 SaveModuleLastPt 记下的位置拖动 (x, y)，返回是否仍在画布左上之内
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Drag(double x, double y)
         {
-            return true;
+            SetPosition(m_ModuleLastPt.X + x, m_ModuleLastPt.Y + y);
+            return Left >= 0 && Top >= 0;
         }
 
         public class CCheckRes
@@ -583,11 +691,12 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return typeName ?? GetType().Name;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                typeName = value;
             }
         }
 
@@ -598,11 +707,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return topTitlevalue;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                topTitlevalue = value;
+                OnPropertyChanged();
             }
         }
 
@@ -613,11 +724,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return bottomTitlevalue;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                bottomTitlevalue = value;
+                OnPropertyChanged();
             }
         }
 
@@ -628,11 +741,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return displayName;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                displayName = value;
+                OnPropertyChanged();
             }
         }
 
@@ -643,11 +758,14 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return true;
+                return ifAllConnected;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                ifAllConnected = value;
+                FBBackground = new SolidColorBrush(value ? color_allConnectedFB : color_basicFB);
+                OnPropertyChanged();
             }
         }
 
@@ -658,11 +776,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return true;
+                return _bValue;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _bValue = value;
+                OnPropertyChanged();
             }
         }
 
@@ -682,32 +802,42 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(EnumStatus);
+                return _eStatus;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _eStatus = value;
+                OnPropertyChanged();
             }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StatusMonitorEnter()
         {
+            eStatus = EnumStatus.eSta_Monitor;
+            ValueTextVisibility = Visibility.Visible;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StatusMonitorExit()
         {
+            eStatus = EnumStatus.eSta_Edit;
+            ValueTextVisibility = Visibility.Collapsed;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StatusSimulateEnter()
         {
+            eStatus = EnumStatus.eSta_Simulate;
+            ValueTextVisibility = Visibility.Visible;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StatusSimulateExit()
         {
+            eStatus = EnumStatus.eSta_Edit;
+            ValueTextVisibility = Visibility.Collapsed;
         }
 
         private Color color_basicFB;
@@ -724,16 +854,131 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void CheckIfConnected(ref bool bIfInputFloat, ref bool bIfOutputFloat)
         {
+            bIfInputFloat = m_ListInput.Any(p => p.m_cPinConnected == null);
+            bIfOutputFloat = m_ListOutput.Any(p => p.m_ListPinConnected.Count == 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void CheckIfConnected()
         {
+            bool bIfInputFloat = false;
+            bool bIfOutputFloat = false;
+            CheckIfConnected(ref bIfInputFloat, ref bIfOutputFloat);
+            m_bIfAllConnected = !bIfInputFloat && !bIfOutputFloat;
         }
 
+        /// <summary>
+        /// 管脚区的宽度（左侧输入、右侧输出）与管脚圆点的直径
+        /// </summary>
+        private const double PinAreaWidth = 12;
+        private const double PinSize = 10;
+
+        /// <summary>
+        /// 建立模块的画面：本体居中，输入管脚在左，输出管脚在右；连线画自己的折线
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Init()
         {
+            if (mainGrid != null)
+                return;
+            if (this is CModuleLine cLine)
+            {
+                cLine.LineInit();
+                mainGrid = Content as Grid;
+                return;
+            }
+            if (width == 0)
+                width = IsFb() ? 85 : IsSensor() ? 213 : this is CModuleBase_Comment ? 150 : 72;
+            if (height == 0)
+                height = IsFb() ? 70 : IsSensor() ? 97 : 60;
+
+            // 本体：XAML 中已有的内容（传感器、注释），没有时显示图标与文字
+            UIElement content = Content as UIElement;
+            Content = null;
+            Border body = new Border { CornerRadius = new CornerRadius(3), Child = content ?? CreateTitlePanel() };
+            body.SetBinding(Border.BackgroundProperty, new Binding(nameof(FBBackground)) { Source = this });
+            body.SetBinding(Border.BorderBrushProperty, new Binding(nameof(FBBorder)) { Source = this });
+            body.SetBinding(Border.BorderThicknessProperty, new Binding(nameof(m_BorderThickness)) { Source = this });
+            Rectangle rectHover = new Rectangle { Stroke = Brushes.DeepSkyBlue, StrokeDashArray = new DoubleCollection { 2, 2 }, Margin = new Thickness(-3), IsHitTestVisible = false };
+            rectHover.SetBinding(VisibilityProperty, new Binding(nameof(borderVisibility)) { Source = this });
+            Grid.SetColumn(body, 1);
+            Grid.SetColumn(rectHover, 1);
+
+            mainGrid = new Grid();
+            mainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(PinAreaWidth) });
+            mainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(width) });
+            mainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(PinAreaWidth) });
+            mainGrid.Children.Add(body);
+            mainGrid.Children.Add(rectHover);
+            mainGrid.Children.Add(CreatePinArea(m_ListInput.Cast<CSubPin>().ToList(), 0));
+            mainGrid.Children.Add(CreatePinArea(m_ListOutput.Cast<CSubPin>().ToList(), 2));
+            Content = mainGrid;
+            Width = width + 2 * PinAreaWidth;
+            Height = height;
+            Panel.SetZIndex(this, 1);
+
+            MouseDown += BaseMouseDown;
+            MouseEnter += BaseMouseEnter;
+            MouseLeave += BaseMouseLeave;
+            MouseDoubleClick += BaseMouseDoubleClick;
+            MouseUp += BaseMouseUp;
+
+            SetNetPortPosition();
+            UIInit();
+        }
+
+        /// <summary>
+        /// 没有 XAML 内容的模块（功能块、端口）显示的图标与文字
+        /// </summary>
+        private StackPanel CreateTitlePanel()
+        {
+            StackPanel panel = new StackPanel { VerticalAlignment = VerticalAlignment.Center };
+            DrawingImage image = GetImage(m_IcoName);
+            if (image != null)
+                panel.Children.Add(new Image { Source = image, Height = 16 });
+            string[] listName = IsFb() ? new[] { nameof(Title), nameof(strValue_Input), nameof(sDoubleHandOption) }
+                                       : new[] { nameof(m_DisplayName), nameof(m_TopTitlevalue), nameof(m_BottomTitlevalue) };
+            foreach (string name in listName)
+            {
+                TextBlock textBlock = new TextBlock { HorizontalAlignment = HorizontalAlignment.Center, TextTrimming = TextTrimming.CharacterEllipsis };
+                textBlock.SetBinding(TextBlock.TextProperty, new Binding(name) { Source = this });
+                panel.Children.Add(textBlock);
+            }
+            return panel;
+        }
+
+        /// <summary>
+        /// 一列管脚：圆点（DataContext 为管脚，连线时由它命中）与仿真、监视时显示的值
+        /// </summary>
+        private Canvas CreatePinArea(List<CSubPin> listPin, int column)
+        {
+            Canvas area = new Canvas();
+            Grid.SetColumn(area, column);
+            for (int i = 0; i < listPin.Count; i++)
+            {
+                CSubPin cPin = listPin[i];
+                double top = PinTop(i, listPin.Count);
+                cPin.cSubPinBorder = new Border
+                {
+                    CornerRadius = new CornerRadius(PinSize / 2),
+                    Child = new Ellipse { Width = PinSize, Height = PinSize, Fill = Brushes.White, Stroke = Brushes.DimGray, StrokeThickness = 1.5, DataContext = cPin, Cursor = Cursors.Cross, ToolTip = cPin.m_title },
+                };
+                Canvas.SetLeft(cPin.cSubPinBorder, (PinAreaWidth - PinSize) / 2);
+                Canvas.SetTop(cPin.cSubPinBorder, top);
+                cPin.tb_ValueText = new TextBlock { FontSize = 9, Visibility = ValueTextVisibility };
+                Canvas.SetTop(cPin.tb_ValueText, top - 11);
+                area.Children.Add(cPin.cSubPinBorder);
+                area.Children.Add(cPin.tb_ValueText);
+            }
+            return area;
+        }
+
+        /// <summary>
+        /// 第 index 个管脚（共 count 个）的圆点相对模块顶部的位置：沿高度均分
+        /// </summary>
+        private double PinTop(int index, int count)
+        {
+            return height * (index + 1) / (count + 1) - PinSize / 2;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -756,6 +1001,15 @@ namespace SaftyRelay8901.Database
         {
             m_ListInput = new List<CSubInPin>();
             m_ListOutput = new List<CSubOutPin>();
+            color_basicFB = Color.FromRgb(0xF5, 0xF7, 0xF9);
+            color_allConnectedFB = Color.FromRgb(0xE8, 0xF5, 0xEC);
+            color_basicLine = Color.FromRgb(65, 79, 76);
+            color_selectedFB = Colors.OrangeRed;
+            color_selectedLine = Colors.OrangeRed;
+            FBBackground = new SolidColorBrush(color_basicFB);
+            IsSelected = false;
+            borderVisibility = Visibility.Hidden;
+            ValueTextVisibility = Visibility.Collapsed;
         }
 
         private bool isSelected;
@@ -765,12 +1019,13 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetImageDictionary(Dictionary<string, DrawingImage> dicSvgImageByName)
         {
+            m_DicSvgImageByName = dicSvgImageByName;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DrawingImage GetImage(string name)
         {
-            return null;
+            return name != null && m_DicSvgImageByName.TryGetValue(name, out DrawingImage image) ? image : null;
         }
 
         private string icoName;
@@ -780,11 +1035,12 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return icoName;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                icoName = value;
             }
         }
 
@@ -793,11 +1049,16 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return true;
+                return isSelected;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                isSelected = value;
+                FBBorder = new SolidColorBrush(value ? color_selectedFB : color_basicLine);
+                m_BorderThickness = new Thickness(value ? 2 : 1);
+                LineBackground = new SolidColorBrush(value ? color_selectedLine : color_basicLine);
+                OnPropertyChanged();
             }
         }
 
@@ -808,11 +1069,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Thickness);
+                return borderThickness;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                borderThickness = value;
+                OnPropertyChanged();
             }
         }
 
@@ -823,11 +1086,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return fbBackground;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                fbBackground = value;
+                OnPropertyChanged();
             }
         }
 
@@ -838,11 +1103,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return lineBackground;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                lineBackground = value;
+                OnPropertyChanged();
             }
         }
 
@@ -853,11 +1120,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return fbLinearBackground;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                fbLinearBackground = value;
+                OnPropertyChanged();
             }
         }
 
@@ -868,11 +1137,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return fbBorder;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                fbBorder = value;
+                OnPropertyChanged();
             }
         }
 
@@ -883,11 +1154,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return fbIcoColor;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                fbIcoColor = value;
+                OnPropertyChanged();
             }
         }
 
@@ -898,11 +1171,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Visibility);
+                return borderVisibilityValue;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
+                borderVisibilityValue = value;
+                OnPropertyChanged();
             }
         }
 
@@ -913,11 +1188,14 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return left;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                left = value;
+                Canvas.SetLeft(this, value);
+                OnPropertyChanged();
             }
         }
 
@@ -928,11 +1206,14 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return top;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                top = value;
+                Canvas.SetTop(this, value);
+                OnPropertyChanged();
             }
         }
 
@@ -941,12 +1222,35 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Rect GetRect()
         {
-            return default(Rect);
+            // 连线：折线各点的外框
+            if (this is CModuleLine)
+            {
+                Rect rectLine = Rect.Empty;
+                foreach (Point pt in Points ?? new PointCollection())
+                    rectLine.Union(pt);
+                return rectLine;
+            }
+            return new Rect(Left, Top, double.IsNaN(Width) ? ActualWidth : Width, double.IsNaN(Height) ? ActualHeight : Height);
         }
 
+        /// <summary>
+        /// 按模块位置算出各管脚圆点在画布上的位置（连线的端点）
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetNetPortPosition()
         {
+            for (int i = 0; i < m_ListInput.Count; i++)
+                SetPinRect(m_ListInput[i], Left + (PinAreaWidth - PinSize) / 2, Top + PinTop(i, m_ListInput.Count));
+            for (int i = 0; i < m_ListOutput.Count; i++)
+                SetPinRect(m_ListOutput[i], Left + PinAreaWidth + width + (PinAreaWidth - PinSize) / 2, Top + PinTop(i, m_ListOutput.Count));
+        }
+
+        private static void SetPinRect(CSubPin cPin, double left, double top)
+        {
+            cPin.Left = left;
+            cPin.Top = top;
+            cPin.Width = PinSize;
+            cPin.Height = PinSize;
         }
 
         public double height;
@@ -958,26 +1262,39 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void BaseMouseDown(object sender, MouseButtonEventArgs e)
         {
+            // 工作面板得到焦点，Delete、Esc 才送到它
+            m_workView?.Focus();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void BaseMouseEnter(object sender, MouseEventArgs e)
         {
+            borderVisibility = Visibility.Visible;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void BaseMouseLeave(object sender, MouseEventArgs e)
         {
+            borderVisibility = Visibility.Hidden;
         }
 
+        /// <summary>
+        /// 编辑状态下双击：编辑参数（功能块的时间与选项、传感器的值、注释的文字）
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void BaseMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
+            if (eStatus != EnumStatus.eSta_Edit || m_ParameterLsit == null || m_ParameterLsit.Count == 0
+                || (m_CCanvasEngine != null && !m_CCanvasEngine.bIsEnabled))
+                return;
+            e.Handled = true;
+            new SaftyRelay8901.View.ParameterWindow(this).ShowDialog();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void BaseMouseUp(object sender, MouseButtonEventArgs e)
         {
+            ReleaseMouseCapture();
         }
 
         private Visibility _netImageVisibility;
@@ -987,11 +1304,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Visibility);
+                return _netImageVisibility;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _netImageVisibility = value;
+                OnPropertyChanged();
             }
         }
 
@@ -1004,11 +1323,16 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Visibility);
+                return _ValueTextVisibility;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _ValueTextVisibility = value;
+                foreach (CSubPin cPin in m_ListInput.Concat<CSubPin>(m_ListOutput))
+                    if (cPin.tb_ValueText != null)
+                        cPin.tb_ValueText.Visibility = value;
+                OnPropertyChanged();
             }
         }
 
@@ -1019,11 +1343,13 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _valueText;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _valueText = value;
+                OnPropertyChanged();
             }
         }
 

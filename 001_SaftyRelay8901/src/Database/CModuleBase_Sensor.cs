@@ -59,9 +59,11 @@ namespace SaftyRelay8901.Database
         }
         public override void GetPosition(ref double x, ref double y)
         {
+            base.GetPosition(ref x, ref y);
         }
         public override void SetPosition(double x, double y)
         {
+            base.SetPosition(x, y);
         }
 
         public void OnUndoRedoCompleted()

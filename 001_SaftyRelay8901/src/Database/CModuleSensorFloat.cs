@@ -73,5 +73,31 @@ namespace SaftyRelay8901.Database
         {
             Focus();
         }
+
+        /// <summary>
+        /// 传感器的参数：设定值（双击编辑，按滑块的范围检查）
+        /// </summary>
+        public override void SetContentParam(CParam cParam)
+        {
+            m_Param = cParam ?? new CParam();
+            ParameterInitData(new List<Parameter>
+            {
+                new Parameter { explain = "Value (" + slider.Minimum + "~" + slider.Maximum + ")", unit = "cm", initValue = "0", lastValue = listPinParam[0].setvalue ?? "0", FuncCheckIfLegal = CheckValue },
+            });
+        }
+
+        public override List<string> ParamTransToStringArray()
+        {
+            return new List<string> { listPinParam[0].setvalue ?? "0" };
+        }
+
+        public override void ParamTransFromStringArray(List<string> listStrParam)
+        {
+            if (listStrParam == null || listStrParam.Count == 0)
+                return;
+            sliderValueTextbox.Text = listStrParam[0];
+            SliderValusHandle();
+            SetContentParam(m_Param);
+        }
     }
 }

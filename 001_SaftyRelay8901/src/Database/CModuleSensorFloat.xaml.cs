@@ -171,6 +171,7 @@ namespace SaftyRelay8901.Database
                 DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return;
             }
+            this.slider.Value = n_a;
             this.ValueInit();
             this.OnMouseLeftButtonDownHandler();
         }

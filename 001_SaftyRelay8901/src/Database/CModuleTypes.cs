@@ -3,6 +3,7 @@ using SafConfigExInterface.Interfaceset;
 using SafConfigExInterface.oeminterface;
 using System;
 using System.Linq;
+using System.Windows.Media;
 
 namespace SaftyRelay8901.Database
 {
@@ -113,6 +114,7 @@ namespace SaftyRelay8901.Database
         public int CategoryCode { get; set; }
         public string Name { get; set; }
         public string ClassName { get; set; }
+        public ImageSource Icon { get; set; }
     }
 
     /// <summary>
@@ -230,7 +232,7 @@ namespace SaftyRelay8901.Database
         public void CheckCollision(ref CModCollection cModuleCollection)
         {
             System.Windows.Rect rect = GetRect();
-            IsOverlap = cModuleCollection.m_listModule.Any(m => m != this && m.GetRect().IntersectsWith(rect));
+            IsOverlap = cModuleCollection.m_listModule.Any(m => m != this && !(m is CModuleLine) && m.GetRect().IntersectsWith(rect));
             IsValid = rect.Left >= 0 && rect.Top >= 0;
         }
 

@@ -146,6 +146,9 @@ namespace SaftyRelay8901.Database
                 #endregion
 
             }
+            // 双击时编辑的文字
+            m_Param = cParam;
+            ParameterInitData(new List<Parameter> { new Parameter { explain = "Comment", initValue = "", lastValue = cParam.strComment } });
         }
         #endregion serialize deserialize
     }

@@ -10,6 +10,7 @@ using LocalTool;
 
 using System.Xml.Schema;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 
 using SaftyRelay8901.Language;
@@ -85,6 +86,7 @@ namespace SaftyRelay8901.Database
 
             public CParam_FB(List<string> parameterValueLsit) : base()
             {
+                m_ParameterValueLsit = new ObservableCollection<string>(parameterValueLsit);
             }
         }
         #endregion parameters
@@ -216,10 +218,65 @@ namespace SaftyRelay8901.Database
 
             }
 
+            // 값 목록: [파라미터1, 파라미터2, 제목]; 없으면 ValueInit 이 준 기본값
+            if (m_listParamIndex == null)
+                m_listParamIndex = Enumerable.Range((int)EUIParamIndex.eTimeDelayON, uParam.Length - (int)EUIParamIndex.eTimeDelayON)
+                    .Where(i => i != (int)EUIParamIndex.eBoundary1 && !string.IsNullOrEmpty(uParam[i].strCallValue)).ToList();
+            cParam.m_ParameterValueLsit = cParam.m_ParameterValueLsit != null ? new ObservableCollection<string>(cParam.m_ParameterValueLsit)
+                : new ObservableCollection<string>
+                {
+                    m_listParamIndex.Count > 0 ? uParam[m_listParamIndex[0]].strCallValue : "",
+                    m_listParamIndex.Count > 1 ? uParam[m_listParamIndex[1]].strCallValue : "",
+                    string.IsNullOrEmpty(uParam[(int)EUIParamIndex.eTitle].strCallValue) ? fillKeyValue.sFBEngName : uParam[(int)EUIParamIndex.eTitle].strCallValue,
+                };
+            m_Param = cParam;
+            for (int i = 0; i < m_listParamIndex.Count; i++)
+                uParam[m_listParamIndex[i]].strCallValue = cParam.m_ParameterValueLsit[i];
+            uParam[(int)EUIParamIndex.eTitle].strCallValue = cParam.m_ParameterValueLsit[2];
+            ParameterInitData(m_listParamIndex.Select((index, i) => NewParameter(index, cParam.m_ParameterValueLsit[i])).ToList());
+
             SafConfigExInterface.CUIParam cUIParam = new global::SafConfigExInterface.CUIParam();
             if (UIInit_BasicPhase != null)
                 UIInit_BasicPhase(fillKeyValue, cUIParam);
             #endregion
+            UIInit();
+        }
+
+        /// <summary> 이 블록의 파라미터 (ValueInit 이 기본값을 준 uParam 의 번호) </summary>
+        List<int> m_listParamIndex;
+
+        /// <summary> 파라미터 편집 항목: 설명(범위), 단위, 값과 범위 검사 </summary>
+        private Parameter NewParameter(int index, string strValue)
+        {
+            int min = 0, max = 1;
+            string strUnit = "";
+            Parameter.Func_CheckIfLegal funcCheck = null;
+            switch ((EUIParamIndex)index)
+            {
+                case EUIParamIndex.eTimeDelayON:
+                case EUIParamIndex.eTimeDelayOFF:
+                case EUIParamIndex.eDoublehandDelay:
+                    min = (int)EBoundaryInfo.eDelayRangeMin;
+                    max = (int)EBoundaryInfo.eDelayRangeMax;
+                    strUnit = "ms";
+                    if (this is CMod_DelayON cDelayOn)
+                        funcCheck = cDelayOn.CheckDalayValue;
+                    else if (this is CMod_DelayOFF cDelayOff)
+                        funcCheck = cDelayOff.CheckDalayValue;
+                    break;
+                case EUIParamIndex.eEdmTime:
+                    max = ushort.MaxValue;
+                    strUnit = "ms";
+                    break;
+            }
+            return new Parameter
+            {
+                explain = ((EUIParamIndex)index).ToString().Substring(1) + " (" + min + "~" + max + ")",
+                unit = strUnit,
+                initValue = strValue,
+                lastValue = strValue,
+                FuncCheckIfLegal = funcCheck ?? CheckRange(min, max),
+            };
         }
 
 

@@ -31,12 +31,12 @@ namespace SaftyRelay8901.Database
 
         public override System.Collections.Generic.List<CModuleBase> DeleteRelationship()
         {
-            return null;
+            return base.DeleteRelationship();
         }
 
         public override System.Collections.Generic.List<CModuleBase> RecoverRelationship()
         {
-            return null;
+            return base.RecoverRelationship();
         }
 
         public override void SelfCheck(ref System.Collections.Generic.List<CModuleBase.CCheckRes> listCheckRes) { }
@@ -44,7 +44,7 @@ namespace SaftyRelay8901.Database
 
         public override CModuleBase.CSubOutPin NewSubOutPin(int index)
         {
-            return null;
+            return new CSubOutPin_InputPort { m_Parent = this, m_index = index };
         }
 
         public override void ValueInit() { }
@@ -233,19 +233,53 @@ namespace SaftyRelay8901.Database
     {
         public string ReadStringFromFile(string strPath)
         {
-            return null;
+            return System.IO.File.Exists(strPath) ? System.IO.File.ReadAllText(strPath) : null;
         }
 
-        public void WriteStringFromFile(string strPath, string strContent) { }
+        public void WriteStringFromFile(string strPath, string strContent)
+        {
+            System.IO.File.WriteAllText(strPath, strContent);
+        }
 
+        /// <summary>
+        /// 读入工程内容：基本信息写入产品，模块重建到集合。
+        /// 返回 0 成功；-1 内容不是工程记录；-2 不是此型号的工程；正数为没能重建的模块数
+        /// </summary>
         public int RecordImportDataFromJson(string strJson, ref CModCollection cModuleCollection, ref SaftyRelay8901.Product.CProductBase cProcduct)
         {
-            return 0;
+            CJsonRecord cRecord;
+            try
+            {
+                cRecord = Newtonsoft.Json.JsonConvert.DeserializeObject<CJsonRecord>(strJson);
+            }
+            catch (Newtonsoft.Json.JsonException)
+            {
+                return -1;
+            }
+            if (cRecord == null || cRecord.m_ListJsonModule == null)
+                return -1;
+            if (cRecord.m_ModelCode != cProcduct.m_ModelCode)
+                return -2;
+            cProcduct.m_ConfigID = (byte)cRecord.m_ConfigID;
+            cProcduct.m_MbSlaveAddr = (byte)cRecord.m_MbSlaveAddr;
+            cProcduct.m_PulseDetectionGap = (byte)cRecord.m_PulseDetectionGap;
+            return cModuleCollection.TranslateFromJsonRecord(cRecord.m_ListJsonModule);
         }
 
+        /// <summary>
+        /// 工程内容写成 JSON：产品的型号与基本信息，全部模块（含连线）的记录
+        /// </summary>
         public int RecordExportDataToJson(CModCollection cModuleCollection, SaftyRelay8901.Product.CProductBase cProduct, out string strJsonText)
         {
-            strJsonText = null;
+            CJsonRecord cRecord = new CJsonRecord
+            {
+                m_ModelCode = cProduct.m_ModelCode,
+                m_ConfigID = cProduct.m_ConfigID,
+                m_MbSlaveAddr = cProduct.m_MbSlaveAddr,
+                m_PulseDetectionGap = cProduct.m_PulseDetectionGap,
+            };
+            cModuleCollection.TranslateToJsonRecord(ref cRecord.m_ListJsonModule);
+            strJsonText = Newtonsoft.Json.JsonConvert.SerializeObject(cRecord, Newtonsoft.Json.Formatting.Indented);
             return 0;
         }
 
@@ -263,7 +297,14 @@ namespace SaftyRelay8901.Database
     {
         public override System.Collections.Generic.List<CModuleBase> DeleteRelationship()
         {
-            return null;
+            // 断开两端，返回两端的模块
+            System.Collections.Generic.List<CModuleBase> listDeletedModule = new System.Collections.Generic.List<CModuleBase>();
+            if (m_ListInput[0].m_cPinConnected != null)
+                listDeletedModule.Add(m_ListInput[0].m_cPinConnected.m_Parent);
+            listDeletedModule.AddRange(m_ListOutput[0].m_ListPinConnected.Select(p => p.m_Parent));
+            DeleteRelationship_Input();
+            DeleteRelationship_Output();
+            return listDeletedModule;
         }
 
         /// <summary> 原始连线（非旁路） </summary>
@@ -272,8 +313,22 @@ namespace SaftyRelay8901.Database
         public void BypassLine() { m_bBypass = true; }
         private bool m_bBypass;
 
-        public void DeleteRelationship_Input() { }
-        public void DeleteRelationship_Output() { }
+        public void DeleteRelationship_Input()
+        {
+            CModuleBase.CSubInPin cLineIn = m_ListInput[0];
+            cLineIn.m_cPinConnected?.RemoveOutput(cLineIn);
+            cLineIn.RemoveInput();
+        }
+
+        public void DeleteRelationship_Output()
+        {
+            CModuleBase.CSubOutPin cLineOut = m_ListOutput[0];
+            foreach (CModuleBase.CSubInPin cPinTo in cLineOut.m_ListPinConnected.ToList())
+            {
+                cPinTo.RemoveInput();
+                cLineOut.RemoveOutput(cPinTo);
+            }
+        }
 
         public override System.Collections.Generic.List<CModuleBase> RecoverRelationship()
         {
@@ -286,20 +341,67 @@ namespace SaftyRelay8901.Database
 
         public override CModuleBase.CSubInPin NewSubInPin(int index)
         {
-            return null;
+            return new CSubInPin_Line { m_Parent = this, m_index = index };
         }
 
         public override CModuleBase.CSubOutPin NewSubOutPin(int index)
         {
-            return null;
+            return new CSubOutPin_Line { m_Parent = this, m_index = index };
         }
 
         public override void SelfCheck(ref System.Collections.Generic.List<CModuleBase.CCheckRes> listCheckRes) { }
         public override void UIInit() { }
-        public void LineManage() { }
+
+        /// <summary>
+        /// 按两端管脚的位置重画折线；两端未接时按已有的点画（如正在拖出的连线）
+        /// </summary>
+        public void LineManage()
+        {
+            CModuleBase.CSubOutPin cPinFrom = m_ListInput.Count > 0 ? m_ListInput[0].m_cPinConnected : null;
+            CModuleBase.CSubInPin cPinTo = m_ListOutput.Count > 0 ? m_ListOutput[0].m_ListPinConnected.FirstOrDefault() : null;
+            if (cPinFrom != null && cPinTo != null)
+                Points = CreatePoints(PinCenter(cPinFrom), PinCenter(cPinTo));
+            if (Points == null || Points.Count == 0 || ConnectLine == null)
+                return;
+            System.Windows.Media.PathFigure figure = new System.Windows.Media.PathFigure { StartPoint = Points[0] };
+            figure.Segments.Add(new System.Windows.Media.PolyLineSegment(Points.Skip(1), true));
+            System.Windows.Media.PathGeometry geometry = new System.Windows.Media.PathGeometry(new[] { figure });
+            ConnectLine.Data = geometry;
+            BorderLine.Data = geometry;
+        }
+
+        /// <summary>
+        /// 从 ptFrom 到 ptTo 的折线：水平出，在中间竖直转折，水平进
+        /// </summary>
+        public static System.Windows.Media.PointCollection CreatePoints(System.Windows.Point ptFrom, System.Windows.Point ptTo)
+        {
+            double xMid = (ptFrom.X + ptTo.X) / 2;
+            return new System.Windows.Media.PointCollection { ptFrom, new System.Windows.Point(xMid, ptFrom.Y), new System.Windows.Point(xMid, ptTo.Y), ptTo };
+        }
+
+        /// <summary>
+        /// 管脚圆点的中心（画布坐标）
+        /// </summary>
+        public static System.Windows.Point PinCenter(CModuleBase.CSubPin cPin)
+        {
+            return new System.Windows.Point(cPin.Left + cPin.Width / 2, cPin.Top + cPin.Height / 2);
+        }
 
         public CModuleLine() { }
-        public void LineInit() { }
+
+        /// <summary>
+        /// 连线的画面：细线显示，较宽的透明线便于点选；选中时变色
+        /// </summary>
+        public void LineInit()
+        {
+            InitializeComponent();
+            ConnectLine.StrokeThickness = 2;
+            ConnectLine.SetBinding(System.Windows.Shapes.Shape.StrokeProperty, new System.Windows.Data.Binding(nameof(LineBackground)) { Source = this });
+            BorderLine.Stroke = System.Windows.Media.Brushes.Transparent;
+            BorderLine.StrokeThickness = 8;
+            System.Windows.Controls.Panel.SetZIndex(this, 0);
+            LineManage();
+        }
         private void PreviewMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e) { }
 
         public class CSubOutPin_Line 
@@ -331,12 +433,12 @@ namespace SaftyRelay8901.Database
 
         public override System.Collections.Generic.List<CModuleBase> DeleteRelationship()
         {
-            return null;
+            return base.DeleteRelationship();
         }
 
         public override System.Collections.Generic.List<CModuleBase> RecoverRelationship()
         {
-            return null;
+            return base.RecoverRelationship();
         }
 
         public override void SelfCheck(ref System.Collections.Generic.List<CModuleBase.CCheckRes> listCheckRes) { }
@@ -344,7 +446,7 @@ namespace SaftyRelay8901.Database
 
         public override CModuleBase.CSubInPin NewSubInPin(int index)
         {
-            return null;
+            return new CSubInPin_OutputPort { m_Parent = this, m_index = index };
         }
 
         public override void ValueInit() { }

@@ -125,6 +125,7 @@ namespace SaftyRelay8901.Projects
         /// </summary>
         private void MaskControlEdit()
         {
+            m_cCanvasEngine.bIsEnabled = true;
             m_WorkView.LockMaskSwitchNone();
             m_BaseInforView.ExitLockMode();
             m_MainArea.Mode_Simulate_OFF();
@@ -135,6 +136,7 @@ namespace SaftyRelay8901.Projects
         /// </summary>
         private void MaskControlLocking()
         {
+            m_cCanvasEngine.bIsEnabled = false;
             m_WorkView.LockMaskSwitchFull();
             m_BaseInforView.EnterLockMode();
             m_MainArea.Mode_Monitor_ON();
@@ -145,6 +147,7 @@ namespace SaftyRelay8901.Projects
         /// </summary>
         private void MaskControlUnable()
         {
+            m_cCanvasEngine.bIsEnabled = false;
             m_WorkView.LockMaskSwitchSensor();
             m_BaseInforView.EnterLockMode();
             m_MainArea.Mode_Simulate_ON();
@@ -293,6 +296,7 @@ namespace SaftyRelay8901.Projects
         #region 重做 Redo
         private void ToolBar_Operate_EventAfter_BtnRedoClick(object obj)
         {
+            m_cCanvasEngine.Redo();
         }
 
 
@@ -301,6 +305,7 @@ namespace SaftyRelay8901.Projects
         #region 撤销操作 Undo
         private void ToolBar_Operate_EventAfter_BtnUndoClick(object obj)
         {
+            m_cCanvasEngine.Undo();
         }
         #endregion
 
@@ -327,19 +332,30 @@ namespace SaftyRelay8901.Projects
 
         public bool IfAllowed_OpenFile(ref string strRes)
         {
-            return true;
+            return IfAllowed_InEdit(ref strRes);
         }
         public bool IfAllowed_SaveFile(ref string strRes)
         {
-            return true;
+            return IfAllowed_InEdit(ref strRes);
         }
         public bool IfAllowed_SaveAsFile(ref string strRes)
         {
-            return true;
+            return IfAllowed_InEdit(ref strRes);
         }
         public bool IfAllowed_CloseFile(ref string strRes)
         {
-            return true;
+            return IfAllowed_InEdit(ref strRes);
+        }
+
+        /// <summary>
+        /// 文件操作只在编辑状态下进行；仿真或在线时说明原因
+        /// </summary>
+        private bool IfAllowed_InEdit(ref string strRes)
+        {
+            if (m_eStatus == Enum_ModeStatus.eEdit)
+                return true;
+            strRes = m_eStatus == Enum_ModeStatus.eSimulate ? "Please stop the simulation first." : "Please go offline (stop monitoring) first.";
+            return false;
         }
 
         private void OutputConsle_EventAfter_DoubleClick(object sender, CModuleBase cMod)
@@ -407,7 +423,8 @@ namespace SaftyRelay8901.Projects
         /// <returns></returns>
         public string TransToString()
         {
-            return null;
+            new CModuleJson().RecordExportDataToJson(m_cModuleCollection, m_cProduct, out string strJson);
+            return strJson;
         }
 
 
@@ -419,7 +436,12 @@ namespace SaftyRelay8901.Projects
         /// <returns></returns>
         public bool OpenProjectWithContent(string strContent)
         {
-
+            CModCollection cModCollection = m_cModuleCollection;
+            CProductBase cProduct = m_cProduct;
+            if (new CModuleJson().RecordImportDataFromJson(strContent, ref cModCollection, ref cProduct) != 0)
+                return false;
+            m_cCanvasEngine.RefreshAllLine();
+            m_cCanvasEngine.UndoRedoReset();
             return true;
         }
         #endregion
@@ -430,6 +452,9 @@ namespace SaftyRelay8901.Projects
         #region 关闭工程
         public void CloseProject()
         {
+            if (m_eStatus == Enum_ModeStatus.eMonitor)
+                OnlineExit();
+            m_cCanvasEngine.CanvasClose();
         }
         #endregion
 

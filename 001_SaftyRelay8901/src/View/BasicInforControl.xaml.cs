@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 
@@ -16,10 +17,19 @@ namespace SaftyRelay8901.View
         private string lastStr_CommPassword;
         private string lastStr_ModbusNewsletter;
         private string lastStr_PulseDetectionGap;
+        private Product.CProductBase m_cProduct;
 
         public BasicInforControl(Product.CProductBase cProduct)
         {
             InitializeComponent();
+            m_cProduct = cProduct;
+
+            // 显示产品的基本信息；产品的值变了（如打开工程）就跟着变，输入在失去焦点时检查后写回
+            ConfigID.SetBinding(TextBox.TextProperty, new Binding(nameof(cProduct.m_ConfigID)) { Source = cProduct, Mode = BindingMode.OneWay });
+            m_CommPassword.SetBinding(TextBox.TextProperty, new Binding(nameof(cProduct.m_CommPassword)) { Source = cProduct, Mode = BindingMode.OneWay });
+            m_MbSlaveAddr.SetBinding(TextBox.TextProperty, new Binding(nameof(cProduct.m_MbSlaveAddr)) { Source = cProduct, Mode = BindingMode.OneWay });
+            m_PulseDetectionGap.SetBinding(TextBox.TextProperty, new Binding(nameof(cProduct.m_PulseDetectionGap)) { Source = cProduct, Mode = BindingMode.OneWay });
+            ControlModbusNewsletterVisibility(cProduct.m_MbSlaveAddrType);
 
             m_ProductType.Text = cProduct.m_strModelName;
             if ((cProduct.m_StrFirmwareVer == null) || (cProduct.m_StrFirmwareVer == ""))
@@ -109,10 +119,12 @@ namespace SaftyRelay8901.View
         }
         private void ConfigID_LostFocus(object sender, RoutedEventArgs e)
         {
+            if (!CommitValue(ConfigID, lastStr_ConfigID, ValueCheck_ConfigId, value => m_cProduct.m_ConfigID = (byte)value))
+                return;
             if (lastStr_ConfigID != ConfigID.Text)
             {
                 ConfigID.Background = new BrushConverter().ConvertFromString("#FFC9C9FF") as Brush;
-                ConfigID.Text = ConfigID.Text.PadLeft(8, '0');
+                ConfigID.SetCurrentValue(TextBox.TextProperty, ConfigID.Text.PadLeft(8, '0'));
                 ConfigID.ToolTip = "Last Config ID: " + lastStr_ConfigID;
             }
 
@@ -126,13 +138,13 @@ namespace SaftyRelay8901.View
         /// <summary>
         /// ConfigID进行数据检查
         /// </summary>
-        /// <returns>"Yes" or "not 0~65535"</returns>
+        /// <returns>"Yes" or "not 0~255"</returns>
         private string ValueCheck_ConfigId()
         {
             string Msg = "Yes";
             int ConfigID_value = -1;
-            if (int.TryParse(ConfigID.Text, out ConfigID_value) && (ConfigID_value >= 0) && (ConfigID_value <= 65535)) { }
-            else { Msg = "not 0~65535"; }
+            if (int.TryParse(ConfigID.Text, out ConfigID_value) && (ConfigID_value >= 0) && (ConfigID_value <= 255)) { }
+            else { Msg = "not 0~255"; }
             return Msg;
         }
 
@@ -148,6 +160,8 @@ namespace SaftyRelay8901.View
 
         private void CommPassword_LostFocus(object sender, RoutedEventArgs e)
         {
+            if (!CommitValue(m_CommPassword, lastStr_CommPassword, ValueCheck_CommPassword, value => m_cProduct.m_CommPassword = (ushort)value))
+                return;
             if (lastStr_CommPassword != m_CommPassword.Text)
             {
                 m_CommPassword.Background = new BrushConverter().ConvertFromString("#FFC9C9FF") as Brush;
@@ -162,13 +176,13 @@ namespace SaftyRelay8901.View
         /// <summary>
         /// CommPassword进行数据检查
         /// </summary>
-        /// <returns>"Yes" or "not 0~999999"</returns>
+        /// <returns>"Yes" or "not 0~65535"</returns>
         private string ValueCheck_CommPassword()
         {
             string Msg = "Yes";
             int CommPassword_value = -1;
-            if (int.TryParse(m_CommPassword.Text, out CommPassword_value) && (CommPassword_value >= 0) && (CommPassword_value <= 999999)) { }
-            else { Msg = "not 0~999999"; }
+            if (int.TryParse(m_CommPassword.Text, out CommPassword_value) && (CommPassword_value >= 0) && (CommPassword_value <= 65535)) { }
+            else { Msg = "not 0~65535"; }
             return Msg;
         }
 
@@ -180,6 +194,8 @@ namespace SaftyRelay8901.View
 
         private void ModbusNewsletter_LostFocus(object sender, RoutedEventArgs e)
         {
+            if (!CommitValue(m_MbSlaveAddr, lastStr_ModbusNewsletter, ValueCheck_ModbusNewsletter, value => m_cProduct.m_MbSlaveAddr = (byte)value))
+                return;
             if (lastStr_ModbusNewsletter != m_MbSlaveAddr.Text)
             {
                 m_MbSlaveAddr.Background = new BrushConverter().ConvertFromString("#FFC9C9FF") as Brush;
@@ -211,6 +227,8 @@ namespace SaftyRelay8901.View
         }
         private void PulseDetectionGap_LostFocus(object sender, RoutedEventArgs e)
         {
+            if (!CommitValue(m_PulseDetectionGap, lastStr_PulseDetectionGap, ValueCheck_PulseDetectionGap, value => m_cProduct.m_PulseDetectionGap = (byte)value))
+                return;
             if (lastStr_PulseDetectionGap != m_PulseDetectionGap.Text)
             {
                 m_PulseDetectionGap.Background = new BrushConverter().ConvertFromString("#FFC9C9FF") as Brush;
@@ -225,7 +243,7 @@ namespace SaftyRelay8901.View
         /// <summary>
         /// PulseDetectionGap进行数据检查
         /// </summary>
-        /// <returns>"Yes" or "not 0~65535"</returns>
+        /// <returns>"Yes" or "not 0~255"</returns>
         private string ValueCheck_PulseDetectionGap()
         {
             string Msg = "Yes";
@@ -238,8 +256,8 @@ namespace SaftyRelay8901.View
 
             int PulseDetectionGap_value = -1;
 
-            if (int.TryParse(m_PulseDetectionGap.Text, out PulseDetectionGap_value) && (PulseDetectionGap_value >= 0) && (PulseDetectionGap_value <= 65535)) { }
-            else { Msg = "not 0~65535"; }
+            if (int.TryParse(m_PulseDetectionGap.Text, out PulseDetectionGap_value) && (PulseDetectionGap_value >= 0) && (PulseDetectionGap_value <= 255)) { }
+            else { Msg = "not 0~255"; }
             return Msg;
         }
 
@@ -258,6 +276,28 @@ namespace SaftyRelay8901.View
                 return false;
             }
             (nextBox ?? DummyBox).Focus();
+            return true;
+        }
+
+        /// <summary>
+        /// 失去焦点时：没改就不动；合法则写入产品；否则提示原因并恢复产品中的值
+        /// </summary>
+        private bool CommitValue(TextBox textBox, string strLast, Func<string> valueCheck, Action<int> setValue)
+        {
+            if (textBox.Text == strLast)
+                return true;
+            string strMsg = valueCheck();
+            if (strMsg != "Yes" || !int.TryParse(textBox.Text, out int value))
+            {
+                if (strMsg != "Yes")
+                {
+                    textBox.ToolTip = strMsg;
+                    new MessageWindow("notice", strMsg, "OK").ShowDialog();
+                }
+                textBox.GetBindingExpression(TextBox.TextProperty)?.UpdateTarget();
+                return false;
+            }
+            setValue(value);
             return true;
         }
 

@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -27,6 +29,32 @@ namespace SaftyRelay8901.View
             InitializeComponent();
             m_cCanvasEngine = cCanvasEngine;
             System.Window1.m_MainControl = this;
+            m_cCanvasEngine.m_cModuleCollection.m_listModule.CollectionChanged += ListModule_CollectionChanged;
+        }
+
+        /// <summary>
+        /// 画布上的模块跟随模块集合（新建、删除、撤销、打开工程）
+        /// </summary>
+        private void ListModule_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.OldItems != null)
+                foreach (CModuleBase cMod in e.OldItems)
+                    Canvas.Children.Remove(cMod);
+            if (e.NewItems != null)
+            {
+                foreach (CModuleBase cMod in e.NewItems)
+                {
+                    (cMod.Parent as Panel)?.Children.Remove(cMod);
+                    Canvas.Children.Add(cMod);
+                }
+            }
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                foreach (CModuleBase cMod in Canvas.Children.OfType<CModuleBase>().ToList())
+                    Canvas.Children.Remove(cMod);
+                foreach (CModuleBase cMod in m_cCanvasEngine.m_cModuleCollection.m_listModule)
+                    Canvas.Children.Add(cMod);
+            }
         }
 
         public CanvasType GetRelativeCurrentCanvasType()
@@ -35,13 +63,13 @@ namespace SaftyRelay8901.View
         }
 
         /// <summary>
-        /// 由模块列表中的类型码新建模块，放在画布左上
+        /// 由模块列表中的类型码新建模块，放在画布左上起第一个空位
         /// </summary>
         public void CreateNewModByIndex(int categoryCode)
         {
             CModuleBase cMod = m_cCanvasEngine.m_cModuleCollection.CreateNewModuleByTypeCode(categoryCode);
-            if (cMod != null && !Canvas.Children.Contains(cMod))
-                Canvas.Children.Add(cMod);
+            if (cMod != null && m_cCanvasEngine.bIsEnabled && m_cCanvasEngine.cFbOperation.OnCreateNewItem(new Point(100, 10), cMod))
+                m_cCanvasEngine.cFbOperation.OnCreateNewItemConfirm(new Point(cMod.Left, cMod.Top), ref cMod);
         }
 
         /// <summary>
@@ -114,6 +142,8 @@ namespace SaftyRelay8901.View
             View_isMouseRightBtnDown = true;
             lastCenterPoint = new Point(myGird.ActualWidth / 2, myGird.ActualHeight / 2);
             View_lastMousePt = e.GetPosition(this);
+            View_originOffsetX = tlt.X;
+            View_originOffsetY = tlt.Y;
             Mouse.OverrideCursor = Cursors.Hand;
         }
 
@@ -136,24 +166,35 @@ namespace SaftyRelay8901.View
             {
                 case MouseState.DragConnector_MouseMove_OverTransGround: break;
                 case MouseState.DragLinkerPin_MouseMove_OverTransGround: break;
+                case MouseState.OnMouseLeftBtnDown_MouseMove_Over_Toolbox:
+                    // 从模块列表拖进来：跟着鼠标显示将放下的模块；在别处松开了就取消
+                    if (e.LeftButton == MouseButtonState.Pressed)
+                    {
+                        m_cCanvasEngine.OnPreviewMouseLeftButtonDown_Workview();
+                        m_cCanvasEngine.OnMouseMove_Workview();
+                    }
+                    else
+                    {
+                        m_cCanvasEngine.OnMouseLeftButtonUp_Toolbox();
+                        HandlerInfo.MouseState = MouseState.Normal;
+                    }
+                    break;
                 case MouseState.Normal:
                 case MouseState.DragModuleAttributeArea_MouseMove_OverTransGround:
                 case MouseState.DragModule_MouseMove_Over_TransGround:
                     if (View_isMouseRightBtnDown)
                     {
+                        // 平移：接着按下右键时的位置移动
                         Point thisPt = e.GetPosition(this);
-                        double x, y;
-                        x = lastCenterPoint.X + thisPt.X - View_lastMousePt.X;
-                        y = lastCenterPoint.Y + thisPt.Y - View_lastMousePt.Y;
-                        sfr.CenterX = x;
-                        sfr.CenterY = y;
-                        tlt.X = thisPt.X - View_lastMousePt.X;
-                        tlt.Y = thisPt.Y - View_lastMousePt.Y;
+                        tlt.X = View_originOffsetX + thisPt.X - View_lastMousePt.X;
+                        tlt.Y = View_originOffsetY + thisPt.Y - View_lastMousePt.Y;
                         m_ThumbNail.MoveCursor_Handle();
                         MoveCursor_Handle();
                     }
                     else
                     {
+                        if (e.LeftButton == MouseButtonState.Pressed)
+                            m_cCanvasEngine.OnMouseMove_Workview();
                         Cursor cursor = Mouse.OverrideCursor;
                         if ((cursor != null) && (cursor != Cursors.Hand) && (cursor != Cursors.Arrow) &&
                             (cursor != Cursors.SizeNESW) && (cursor != Cursors.SizeNWSE))
@@ -217,6 +258,12 @@ namespace SaftyRelay8901.View
                         }
                         break;
                 }
+                // 选择、拖动、拉线、框选
+                m_cCanvasEngine.OnMouseLeftButtonDown_Workview();
+                if (!(e.OriginalSource is TextBox))
+                    Focus();
+                if (Mouse.Captured == null)
+                    myGird.CaptureMouse();
             }
         }
         private void Base_MouseEnter(object sender, MouseEventArgs e)
@@ -225,6 +272,7 @@ namespace SaftyRelay8901.View
         }
         private void Base_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            m_cCanvasEngine.OnMouseLeftButtonUp_Workview();
             if (CenterView_Buttom_Fw.Children.Contains(m_RectangleSuggest))
             {
                 CenterView_Buttom_Fw.Children.Remove(m_RectangleSuggest);
@@ -266,10 +314,6 @@ namespace SaftyRelay8901.View
                         { }
                         else if (((FrameworkElement)e.OriginalSource).Parent is WrapPanel)
                         { }
-                        else
-                        {
-                            View_isMouseRightBtnDown = true;
-                        }
 
                     }
                     if(!CenterView_Toolbar.IsMouseOver)
@@ -304,6 +348,12 @@ namespace SaftyRelay8901.View
                     e.Handled = true;
                     break;
                 }
+            }
+            // 不在模块上：以鼠标处为中心缩放
+            if (!e.Handled)
+            {
+                OnMouseWheel_WorkView(e);
+                e.Handled = true;
             }
         }
         private void Base_KeyDown(object sender, KeyEventArgs e)
@@ -488,6 +538,9 @@ namespace SaftyRelay8901.View
             sfr.ScaleY = 1;
             sfr.CenterX = myGird.ActualWidth / 2;
             sfr.CenterY = myGird.ActualHeight / 2;
+            tlt.X = tlt.Y = 0;
+            View_originOffsetX = View_originOffsetY = 0;
+            lastScale = 1;
             if (m_ThumbNail != null)
             {
                 m_ThumbNail.View_RectWidth = m_ThumbNail.ActualWidth / 2;
@@ -522,124 +575,38 @@ namespace SaftyRelay8901.View
             m_LockMask.Content = new Image() { Source = r, VerticalAlignment = VerticalAlignment.Center };
         }
 
+        /// <summary>
+        /// 缩放的倍率与上下限
+        /// </summary>
+        private const double ZoomStep = 1.5;
+        private const double ZoomMin = 0.2;
+        private const double ZoomMax = 5;
+
         private void m_ZoomIn(Point mousePos)
         {
-            //计算 中间线 = 工作面板Width/2 距离工作面版左侧的距离
-            double y = lastCenterPoint.X - mousePos.X;
-            double y2 = 0;
-            if (y < 0)
-            {
-                y2 = 0 - y;
-            }
-            else
-            {
-                y2 = y;
-            }
-            double x = y2 / (View.ActualWidth - this.myGird.ActualWidth);
-            double x2 = lastScale;
-            double newscale = lastScale * 1.5;
-            double shouldf = x * myGird.ActualWidth * (newscale - x2) / x2;
-            if (y2 == shouldf)
-            {
-                sfr.CenterX = 0;
-            }
-            else
-            {
-                double k = y / (y2 - shouldf);
-                sfr.CenterX = (lastCenterPoint.X * k + mousePos.X) / (k + 1);
-            }
-            View_originOffsetX += mousePos.X - sfr.CenterX;
-            View_originOffsetY += mousePos.Y - sfr.CenterY;
+            ZoomAt(mousePos, lastScale * ZoomStep);
         }
         private void m_ZoomOut(Point mousePos)
         {
-            double boundW = myGird.ActualWidth;
-            double boundH = myGird.ActualHeight;
-            double viewW = View.ActualWidth;
-            double viewH = View.ActualHeight;
-            double newW = viewW - boundW;
-            double newH = viewH - boundH;
-            double leftBound;
-            double rightBound;
-            double topBound;
-            double bottomBound;
-            //计算 中间线 = 工作面板Width/2 距离工作面版左侧的距离
-            double y = lastCenterPoint.X - mousePos.X;
-            double y2 = 0;
-            if (y < 0)
-            {
-                y2 = 0 - y;//工作面版中心与鼠标焦点的横向距离
-            }
-            else
-            {
-                y2 = y;
-            }
-            double x = y2 / newW;
-            double lastShouldf = x * myGird.ActualWidth * (lastScale - 1) / 1;
+            ZoomAt(mousePos, lastScale / ZoomStep);
+        }
 
-            if (HandlerInfo.MouseState == MouseState.DragConnector_MouseMove_OverTransGround)
-            {
-                sfr.ScaleX *= 0.9;
-                sfr.ScaleY *= 0.9;
-                return;
-            }
-            double x2 = viewW * sfr.ScaleX;
-            double ResultW = x2 - boundW;
-
-            double y4 = viewH * sfr.ScaleY;
-            double ResultH = y4 - boundH;
-            if (lastScale <1 )
-            {
-                lastScale =1;
-            }
-            leftBound = View_originOffsetX;
-            rightBound = ResultW - leftBound;
-            topBound = View_originOffsetY;
-            bottomBound = ResultH - topBound;
-
-            if (ResultW < boundW && ResultH < boundH)
-            {
-                double x3 = lastScale * boundH;
-                sfr.ScaleX = x3 / boundW;
-                sfr.ScaleY = x3 / boundH;
-            }
-            else
-            {
-                lastShouldf = x * myGird.ActualWidth * (lastScale - 1) / 1;
-                double y3 = 0;
-                if (y2 <= leftBound)
-                {
-                    y3 = 1 * y2 / lastShouldf;
-                }
-                else if (lastShouldf - y2 <= rightBound)
-                {
-                    y3 = 1 * (lastShouldf - y2) / lastShouldf;
-                    y3 = 1 - y3;
-                }
-                else
-                {
-                    y3 = 0.5;
-                }
-
-                if (ResultH <= 0)
-                {
-                    sfr.CenterY = boundH * 0.5;
-                }
-                else if (topBound < ResultH * y3)
-                {
-                    sfr.CenterY = sfr.CenterY - viewH / newH * topBound;
-                    sfr.CenterY -= (topBound - ResultH * y3) / ResultH * boundH;
-                }
-                else if (topBound > ResultH * y3)
-                {
-                    sfr.CenterY = sfr.CenterY + viewH / newH * (ResultH - topBound);
-                    sfr.CenterY += (ResultH * y3 - topBound - ResultH) / ResultH * boundH;
-                }
-                View_originOffsetY = sfr.CenterY - ResultH * y3;
-            }
-
-            View_lastMousePt = new Point(lastCenterPoint.X - y, sfr.CenterY);
-            View_originOffsetX += mousePos.X - sfr.CenterX;
+        /// <summary>
+        /// 缩放到 newScale，鼠标所指的画面内容留在原处：以左上为缩放中心，由平移补偿
+        /// </summary>
+        private void ZoomAt(Point mousePos, double newScale)
+        {
+            newScale = Math.Max(ZoomMin, Math.Min(ZoomMax, newScale));
+            Point ptContent = new Point((mousePos.X - tlt.X) / lastScale, (mousePos.Y - tlt.Y) / lastScale);
+            sfr.CenterX = 0;
+            sfr.CenterY = 0;
+            sfr.ScaleX = newScale;
+            sfr.ScaleY = newScale;
+            tlt.X = mousePos.X - ptContent.X * newScale;
+            tlt.Y = mousePos.Y - ptContent.Y * newScale;
+            lastScale = newScale;
+            View_originOffsetX = tlt.X;
+            View_originOffsetY = tlt.Y;
         }
 
         /// <summary>
@@ -647,11 +614,8 @@ namespace SaftyRelay8901.View
         /// </summary>
         public void LockMaskSwitchNone()
         {
-            if (m_LockMask.Content == null) { }
-            else
-            {
-                WorkView_Lock();
-            }
+            // 编辑状态：解开工作面板
+            m_LockMask.Visibility = Visibility.Hidden;
             ModulesControl_Unock();
         }
 
@@ -667,11 +631,7 @@ namespace SaftyRelay8901.View
 
         public void LockMaskSwitchFull()
         {
-            if (m_LockMask.Content == null) { }
-            else
-            {
-                WorkView_Lock();
-            }
+            WorkView_Lock();
             ModulesControl_Lock();
         }
     }

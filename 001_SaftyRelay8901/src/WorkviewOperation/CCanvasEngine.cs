@@ -134,6 +134,7 @@ namespace SaftyRelay8901.WorkviewOperation
 
         private void CModuleCollection_OnModuleContentChanged(object sender, EventArgs e)
         {
+            EventAfter_CanvasOperated?.Invoke(null);
             m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
@@ -158,6 +159,9 @@ namespace SaftyRelay8901.WorkviewOperation
 
             #region Module
             cFbOperation = new CFbOperation(m_cModuleCollection);
+            m_RectangleSuggest = new System.Windows.Shapes.Rectangle { Stroke = Brushes.Gold, StrokeDashArray = new DoubleCollection { 4, 4 } };
+            m_RectangleSelect = new System.Windows.Shapes.Rectangle { Stroke = Brushes.Red, Fill = new SolidColorBrush(Color.FromArgb(0x20, 0xFF, 0x00, 0x00)), IsHitTestVisible = false };
+            m_CRootHandler = new CRootHandler(control, m_RectangleSuggest, m_RectangleSelect, cLineOpration, cFbOperation, m_cModuleCollection);
             cFbOperation.m_cUndoRedoStack = m_cUndoRedoStack;            //---!!!傳送產物件
             cFbOperation.m_WorkView = m_WorkView;
             cFbOperation.m_cModuleCollection = m_cModuleCollection;
@@ -169,7 +173,45 @@ namespace SaftyRelay8901.WorkviewOperation
             cFbOperation.EventAfter_DeleteModuleList += CFbOperation_EventAfter_DeleteModuleList;
             cFbOperation.EventAfter_DeleteModule += CFbOperation_EventAfter_DeleteModule;
             #endregion
+
+            // 产品的输入、输出端口；其后的状态是撤销的起点
+            cFbOperation.Init(cProduct.m_listStrInputCHs ?? new List<string>(), cProduct.m_listStrOutputCHs ?? new List<string>(), cProduct.m_InputAndOutputSpacing);
+            UndoRedoReset();
+            m_WorkView.InputBindings.Add(new KeyBinding(ApplicationCommands.Undo, Key.Z, ModifierKeys.Control));
+            m_WorkView.CommandBindings.Add(new CommandBinding(ApplicationCommands.Undo, (sender, e) => Undo()));
         }
+
+        #region 撤销 重做
+        /// <summary>
+        /// 清空撤销记录，以当前画布为起点
+        /// </summary>
+        public void UndoRedoReset()
+        {
+            m_cUndoRedoStack.Clear();
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
+        }
+
+        public void Undo()
+        {
+            if (bIsEnabled && m_cUndoRedoStack.Undo(m_cModuleCollection))
+                EventAfter_CanvasOperated?.Invoke(null);
+        }
+
+        public void Redo()
+        {
+            if (bIsEnabled && m_cUndoRedoStack.Redo(m_cModuleCollection))
+                EventAfter_CanvasOperated?.Invoke(null);
+        }
+
+        /// <summary>
+        /// 关闭工程：不再响应共用的撤销栈
+        /// </summary>
+        public void CanvasClose()
+        {
+            m_cUndoRedoStack.EventAfter_UndoRedo -= M_cUndoRedoStack_EventAfter_UndoRedo;
+            m_cUndoRedoStack.Clear();
+        }
+        #endregion
 
         /// <summary>
         /// 當連線相關
@@ -177,7 +219,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <param name="cLine"></param>
         private void CLineOpration_EventAfter_Connecting(CModuleBase cLine)
         {
-            EventAfter_CanvasOperated(null);
+            EventAfter_CanvasOperated?.Invoke(null);
             m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
@@ -188,7 +230,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <param name="listPts"></param>
         private void CFbOperation_EventAfter_MoveModuleList(List<CModuleBase> listMods, List<Point> listPts)
         {
-            EventAfter_CanvasOperated(null);
+            EventAfter_CanvasOperated?.Invoke(null);
             m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
@@ -199,7 +241,8 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <param name="cMod"></param>
         private void CFbOperation_EventAfter_MoveModule(Point fromPt, CModuleBase cMod)
         {
-            EventAfter_CanvasOperated(null);
+            EventAfter_CanvasOperated?.Invoke(null);
+            m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
         /// <summary>
@@ -209,7 +252,7 @@ namespace SaftyRelay8901.WorkviewOperation
         private void CFbOperation_EventAfter_CreateNewModule(CModuleBase cMod)
         {
             cMod.Init();
-            EventAfter_CanvasOperated(null);
+            EventAfter_CanvasOperated?.Invoke(null);
             m_cModuleCollection.m_listModule.Add(cMod);
             m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
@@ -220,7 +263,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <param name="listMod"></param>
         private void CFbOperation_EventAfter_DeleteModuleList(List<CModuleBase> listMod)
         {
-            EventAfter_CanvasOperated(null);
+            EventAfter_CanvasOperated?.Invoke(null);
             m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
@@ -230,7 +273,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <param name="cMod"></param>
         private void CFbOperation_EventAfter_DeleteModule(CModuleBase cMod)
         {
-            EventAfter_CanvasOperated(null);
+            EventAfter_CanvasOperated?.Invoke(null);
             m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
@@ -298,12 +341,8 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void OnMouseLeftButtonUp_Toolbox()
         {
-
-            if (m_WorkView.DraggingCanvas.IsMouseCaptured == true)
-            {
-                if (fB != null)
-                    fB = null;
-            }
+            // 在模块列表上松开：不放置，丢弃拖动中的模块
+            fB = null;
             m_WorkView.DraggingCanvas.Children.Clear();
         }
 
@@ -330,7 +369,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void OnPreviewMouseLeftButtonDown_Workview()
         {
-            if (fB == null)
+            if (fB == null && bIsEnabled)
             {
                 if (HandlerInfo.ToolboxSelectedItem != null)
                 {
@@ -468,6 +507,8 @@ namespace SaftyRelay8901.WorkviewOperation
 
                 fB.CheckCollision(ref m_cModuleCollection);
             }
+            else if (bIsEnabled)
+                m_CRootHandler.OnMouseMove(Mouse.GetPosition(m_WorkView.Canvas));
         }
 
         /// <summary>
@@ -475,7 +516,8 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         private void OnMouseLeftButtonDown()
         {
-
+            if (bIsEnabled)
+                m_CRootHandler.OnMouseLeftButtonDown(Mouse.GetPosition(m_WorkView.Canvas));
         }
 
         /// <summary>
@@ -490,7 +532,7 @@ namespace SaftyRelay8901.WorkviewOperation
                     if (fB.IsOverlap)
                         MessageBox.Show(" 你的物件有重疊 !");
                     else
-                        control.InputBindings.Add(new KeyBinding(ApplicationCommands.Undo, Key.Z, ModifierKeys.Control));
+                        cFbOperation.OnCreateNewItemConfirm(new Point(fB.Left, fB.Top), ref fB);
                 }
                 else
                 {
@@ -501,7 +543,11 @@ namespace SaftyRelay8901.WorkviewOperation
                     }
                 }
                 fB = null; //--物件生成者 ---!!!這裡要注意，否則生成物件是有問題的
+                HandlerInfo.ToolboxSelectedItem = null;
+                HandlerInfo.MouseState = MouseState.Normal;
             }
+            else if (bIsEnabled)
+                m_CRootHandler.OnMouseLeftButtonUp(Mouse.GetPosition(m_WorkView.Canvas));
         }
 
 
@@ -519,11 +565,9 @@ namespace SaftyRelay8901.WorkviewOperation
             switch (key)
             {
                 case Key.Delete:
-                    if (m_cModuleCollection.GetModuleAllSelected().Count == m_cModuleCollection.m_listModule.Count
-                     && m_cModuleCollection.m_listModule.Count != 0)
-                        m_cModuleCollection.m_listModule.Clear();
-                    else
-                        m_cModuleCollection.GetModuleAllSelected().ForEach(cMod => m_cModuleCollection.DeleteModule(cMod));
+                    // 删除选中的模块与连线（连线随模块一起删除）
+                    if (bIsEnabled && m_cModuleCollection.GetModuleAllSelected().Count != 0)
+                        cFbOperation.DeleteModule(m_cModuleCollection.GetModuleAllSelected());
                     break;
                 default:
                     break;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using SaftyRelay8901.Database;
 using System.Windows.Shapes;
@@ -29,6 +30,7 @@ namespace SaftyRelay8901.WorkviewOperation
         public CFbOperation(CModCollection cModuleCollection)
         {
             m_cMultiSelectList = new CMultiSelectList();
+            m_cMultiSelectList.Clear();
             this.m_cModuleCollection = cModuleCollection;
         }
 
@@ -72,67 +74,161 @@ namespace SaftyRelay8901.WorkviewOperation
 
 
         //创建port
+        // 产品的输入通道依次为 CMod_Input1…，输出通道为 CMod_OutputRelay、CMod_OutputSemiconductor1…；
+        // 输入排在左侧、输出排在右侧
         public void CreatePort()
         {
+            for (int i = 0; i < m_StrListInputPortName.Count; i++)
+                CreatePort("CMod_Input" + (i + 1), m_StrListInputPortName[i], i);
+            for (int i = 0; i < m_StrListOutputPortName.Count; i++)
+                CreatePort(i == 0 ? "CMod_OutputRelay" : "CMod_OutputSemiconductor" + i, m_StrListOutputPortName[i], i);
+        }
+
+        private void CreatePort(string className, string strChannel, int index)
+        {
+            CModuleBase cPort = m_cModuleCollection.CreateNewModuleByClassName(className);
+            if (cPort == null)
+                return;
+            cPort.m_TopTitlevalue = strChannel;
+            m_cPositionFilter.PlacePort(cPort, index);
+            EventAfter_CreateNewModule?.Invoke(cPort);
+        }
+
+        // 端口由产品决定，不能删除
+        private static bool IsPort(CModuleBase cMod)
+        {
+            return cMod is CModuleInputPort || cMod is CModuleOutputPort;
         }
 
         // 删除功能模块
         public void DeleteModule(CModuleBase cMod)
         {
+            if (IsPort(cMod) || m_cModuleCollection.DeleteModule(cMod) < 0)
+                return;
+            m_cMultiSelectList.Clear();
+            EventAfter_DeleteModule?.Invoke(cMod);
         }
 
         public void DeleteModule(List<CModuleBase> listMods)
         {
+            List<CModuleBase> listDel = listMods.Where(m => !IsPort(m)).ToList();
+            if (listDel.Count == 0)
+                return;
+            foreach (CModuleBase cMod in listDel)
+                m_cModuleCollection.DeleteModule(cMod);
+            m_cMultiSelectList.Clear();
+            EventAfter_DeleteModuleList?.Invoke(listDel);
         }
 
         // 新建功能模块
         public bool CreateNewItem(string typeName, ref CModuleBase cMod)
         {
-            return true;
+            cMod = m_cModuleCollection.CreateNewModuleByTypeName(typeName);
+            return cMod != null;
         }
 
+        // 新模块放到 pt；那里放不下时找最近的空位。返回是否有位置
         public bool OnCreateNewItem(Point pt, CModuleBase cMod)
         {
-            return true;
+            m_cPositionFilter.DragModule(cMod, pt.X, pt.Y);
+            return m_cPositionFilter.TryToPlaceModule(cMod);
         }
 
         public void OnCreateNewItemCancel(CModuleBase cMod)
         {
+            (cMod?.Parent as Panel)?.Children.Remove(cMod);
         }
 
+        // 在 pt 放下新模块：功能块数未满、位置在画布内且不与其他模块重叠时加入集合
         public bool OnCreateNewItemConfirm(Point pt, ref CModuleBase cMod)
         {
+            OnCreateNewItemCancel(cMod);
+            cMod.SetPosition(pt.X, pt.Y);
+            if (cMod.IsFb())
+            {
+                m_cModuleCollection.CheckNumOfFBs();
+                if (m_cModuleCollection.m_NumFBs >= m_cModuleCollection.m_NumMaxFBs)
+                {
+                    new SaftyRelay8901.View.MessageWindow("notice", "Function blocks: " + m_cModuleCollection.m_StrNumFBs + ", no more can be placed.", "OK").ShowDialog();
+                    cMod = null;
+                    return false;
+                }
+            }
+            if (!m_cPositionFilter.CheckIfPosLegal(cMod) || m_cPositionFilter.CheckIfIntersect(cMod))
+            {
+                cMod = null;
+                return false;
+            }
+            EventAfter_CreateNewModule?.Invoke(cMod);
             return true;
         }
 
-        // 拖动功能模块
+        // 拖动功能模块：pt 为模块新的左上角
         public bool OnDrag(Point pt, CModuleBase cMod)
         {
-            return true;
+            m_cPositionFilter.DragModule(cMod, pt.X, pt.Y);
+            cLineOpration?.LineMoving(cMod);
+            return m_cPositionFilter.CheckIfPosLegal(cMod);
         }
 
+        // 松开：位置不合法时回到拖动前（SaveModuleLastPoint 记下的点）
         public bool OnDrag_Confirm(Point toPoint, CModuleBase cMod)
         {
-            return true;
+            m_cPositionFilter.DragModule(cMod, toPoint.X, toPoint.Y);
+            bool bPlaced = m_cPositionFilter.PlaceModule(m_LastPoint, cMod);
+            cLineOpration?.LineMoving(cMod);
+            if (bPlaced)
+                EventAfter_MoveModule?.Invoke(m_LastPoint, cMod);
+            return bPlaced;
         }
 
+        // 多选组新的左上角（不出画布左上）
         private Point GetPointOnMultiDrag(Point pt)
         {
-            return new Point();
+            return new Point(Math.Max(0, pt.X + m_cMultiSelectList.UnionRect.X), Math.Max(0, pt.Y + m_cMultiSelectList.UnionRect.Y));
         }
 
+        // 组中一个模块随组的左上角 pt 移动
         private bool onMultiDrag(Point pt, CModuleBase cMod)
         {
+            int index = m_cMultiSelectList.m_selectedModules.IndexOf(cMod);
+            if (index < 0)
+                return false;
+            Vector vector = m_cMultiSelectList.m_ModulesVector[index];
+            m_cPositionFilter.DragModule(cMod, pt.X + vector.X, pt.Y + vector.Y);
+            cLineOpration?.LineMoving(cMod);
             return true;
         }
 
         public bool OnMultiDrag(Point pt)
         {
-            return true;
+            Point ptGroup = GetPointOnMultiDrag(pt);
+            foreach (CModuleBase cMod in m_cMultiSelectList.m_selectedModules)
+                onMultiDrag(ptGroup, cMod);
+            return m_cMultiSelectList.m_selectedModules.Count > 0;
         }
 
+        // 松开：有模块出界或与组外模块重叠时，整组回到拖动前的位置
         public void OnMultiDrag_Confirm(Point pt)
         {
+            List<CModuleBase> listMods = m_cMultiSelectList.m_selectedModules.ToList();
+            if (listMods.Count == 0)
+                return;
+            OnMultiDrag(pt);
+            bool bLegal = listMods.All(m => m_cPositionFilter.CheckIfPosLegal(m) && !m_cPositionFilter.CheckIfIntersect(m));
+            List<Point> listPts = listMods.Select(m => m.m_ModuleLastPt).ToList();
+            if (!bLegal)
+            {
+                foreach (CModuleBase cMod in listMods)
+                {
+                    m_cPositionFilter.DragModule(cMod, cMod.m_ModuleLastPt.X, cMod.m_ModuleLastPt.Y);
+                    cLineOpration?.LineMoving(cMod);
+                }
+                m_cMultiSelectList.RefreshPosition();
+                return;
+            }
+            m_cMultiSelectList.RefreshPosition();
+            EventAfter_MoveModuleList?.Invoke(listMods, listPts);
         }
 
  
@@ -140,7 +236,7 @@ namespace SaftyRelay8901.WorkviewOperation
         //保存点击时的位置
         public void SaveLastPoint(Point point)
         {
-          
+            m_fromPoint = point;
         }
 
         public void SaveModuleLastPoint(CModuleBase cMod)
@@ -161,13 +257,15 @@ namespace SaftyRelay8901.WorkviewOperation
         //清除所有选中的组件
         public void ClearAllSelected()
         {
+            m_cModuleCollection.ClearModuleAllSelected();
+            m_cMultiSelectList.Clear();
         }
 
        
         //矩形选择时判断是否有选中的模块
         public bool IfAnyModuleSelected()
         {
-            return false;
+            return m_cModuleCollection.GetModuleAllSelected().Count > 0;
         }
     
   
@@ -176,13 +274,23 @@ namespace SaftyRelay8901.WorkviewOperation
         // 矩形选择时判断是否有选中的模块
         public bool CheckIfSelectNull()
         {
-            return true;
+            return !IfAnyModuleSelected();
         }
 
 
-        // 矩形选择时选择模块
+        // 矩形选择时选择模块：整个落在矩形内的模块与连线
         public void SelectModuleByRect(Rectangle rect)
         {
+            Rect rectSelect = new Rect(Canvas.GetLeft(rect), Canvas.GetTop(rect), rect.Width, rect.Height);
+            foreach (CModuleBase cMod in m_cModuleCollection.m_listModule)
+            {
+                Rect rectMod = cMod.GetRect();
+                if (rectMod.IsEmpty || !rectSelect.Contains(rectMod))
+                    continue;
+                cMod.IsSelected = true;
+                if (!(cMod is CModuleLine))
+                    m_cMultiSelectList.Add(cMod);
+            }
         }
 
 
@@ -283,7 +391,7 @@ namespace SaftyRelay8901.WorkviewOperation
         // 将点转成居中的中心点
         private Point PosGridManage(CModuleBase cMod, double x, double y)
         {
-            return new Point();
+            return new Point(x + cMod.ActualWidth / 2, y + cMod.ActualHeight / 2);
         }
 
 
@@ -306,18 +414,45 @@ namespace SaftyRelay8901.WorkviewOperation
 
             public void Add(CModuleBase cMod)
             {
+                if (m_selectedModules == null)
+                    Clear();
+                if (m_selectedModules.Contains(cMod))
+                    return;
+                m_selectedModules.Add(cMod);
+                if (cMod.IsSensor())
+                    m_SelectedSensors.Add(cMod);
+                RefreshPosition();
             }
 
             public void Clear()
             {
+                m_SelectedSensors = new List<CModuleBase>();
+                m_selectedModules = new List<CModuleBase>();
+                m_ModulesVector = new List<Vector>();
+                m_Left = m_Top = m_Right = m_Bottom = 0;
+                UnionRect = new Rect();
             }
 
+            // 组的外框，以及各模块相对组左上角的位置
             public void RefreshPosition()
             {
+                if (m_selectedModules == null || m_selectedModules.Count == 0)
+                    return;
+                Rect rect = m_selectedModules[0].GetRect();
+                foreach (CModuleBase cMod in m_selectedModules)
+                    rect.Union(cMod.GetRect());
+                m_Left = rect.Left;
+                m_Top = rect.Top;
+                m_Right = rect.Right;
+                m_Bottom = rect.Bottom;
+                UnionRect = rect;
+                m_ModulesVector = m_selectedModules.Select(m => new Vector(m.Left - m_Left, m.Top - m_Top)).ToList();
             }
 
             public void SaveOffsets(Point pt)
             {
+                offset_x = pt.X - m_Left;
+                offset_y = pt.Y - m_Top;
             }
         }
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using SaftyRelay8901.Database;
 
@@ -44,9 +45,9 @@ namespace SaftyRelay8901.WorkviewOperation
         // 初始化
         public void Init(int numOfInputPort, int numOfOutputPort, int m_InputAndOutputSpacing)
         {
-            //初始化worklist
-            m_CanvasWidth = Window.m_MainControl.ActualWidth;
-            m_CanvasHeight = Window.m_MainControl.ActualHeight;
+            //初始化worklist：画布的大小（界面尚未布局时 ActualWidth 为 0）
+            m_CanvasWidth = Window.m_MainControl.View.Width;
+            m_CanvasHeight = Window.m_MainControl.View.Height;
 
             for (int i = 1; i <= 10; i++)
             {
@@ -55,7 +56,7 @@ namespace SaftyRelay8901.WorkviewOperation
             }
 
             ai = m_CanvasWidth / 24;//12
-            aj = m_CanvasHeight = Window.m_MainControl.ActualHeight;
+            aj = m_CanvasHeight;
 
             heightList = new List<double>();
 
@@ -102,84 +103,108 @@ namespace SaftyRelay8901.WorkviewOperation
         //检查点是否合法
         public bool CheckIfPosLegal(CModuleBase cMod)
         {
-            return true;
+            Rect rect = cMod.GetRect();
+            return CheckXValid(cMod, rect.TopLeft) && CheckYValid(cMod, rect.TopLeft);
         }
         //移动到工作面板上后格式化对齐位置
         public bool IsEnterWorkPanel(CModuleBase cMod)
         {
-            return true;
+            SetModulePos(cMod, System.Math.Round(cMod.Left / GridStep) * GridStep, System.Math.Round(cMod.Top / GridStep) * GridStep);
+            return CheckIfPosLegal(cMod);
         }
+
+        // 对齐的格距
+        private const double GridStep = 5;
 
         //检查坐标点是否合法
         public bool CheckIfValid(CModuleBase cMod = null)//检查功能块X轴有没有重叠的，
         {
-            return true;
+            if (cMod != null)
+                return CheckIfPosLegal(cMod) && !CheckIfIntersect(cMod);
+            return m_cModuleCollection.m_listModule.Where(m => !(m is CModuleLine)).All(m => CheckIfPosLegal(m) && !CheckIfIntersect(m));
         }
         //检查功能块和障碍物是否相交。同时记录相交信息以方便计算合法相交区域。
         public bool CheckIfModIntersect(CModuleBase cMod)
         {
-            return true;
+            m_IntersectInfo = IsRectIntersect(cMod);
+            return m_IntersectInfo.IsModInterSect(cMod);
         }
         //检查坐标点的x是否合法
         //cMod参数用于绘制时排除自身障碍结构体的影响
         public bool CheckXValid(string type, Point pt, Rect rect, double offset)
         {
-            return true;
+            return pt.X - offset >= 0 && pt.X + rect.Width + offset <= m_CanvasWidth;
         }
         //检查坐标点的x是否合法
         //cMod参数用于绘制时排除自身障碍结构体的影响
         public bool CheckXValid(CModuleBase cMod, Point pt)
         {
-            return true;
+            return CheckXValid(cMod.GetType().Name, pt, cMod.GetRect(), 0);
         }
 
         //检查坐标点的y是否合法
         //cMod参数用于绘制时排除自身障碍结构体的影响
         public bool CheckYValid(Point pt, Rect rect, double offset)
         {
-            return true;
+            return pt.Y - offset >= 0 && pt.Y + rect.Height + offset <= m_CanvasHeight;
         }
         //检查坐标点的y是否合法
         //cMod参数用于绘制时排除自身障碍结构体的影响
         public bool CheckYValid(CModuleBase cMod, Point pt)
         {
-            return true;
+            return CheckYValid(pt, cMod.GetRect(), 0);
         }
         //检查移动是否是直线移动
         public bool IsDirectSpear(CModuleBase cMod, Point pt, Point last_pt, Direct direct)
         {
-            return true;
+            return direct == Direct.Horizontal ? pt.Y == last_pt.Y : pt.X == last_pt.X;
         }
 
         //移动指针的位置，用于计算cSensor的新位置。
         //特别注意，此方法只供鼠标拖拉传感器时使用，不影响方法下的cSensor对象，
         //如果需要改变此cSensor对象的数据，请使用PlacePort来替代（当然，你应当通知界面进行更新！）
         //isMove为移动时是否需要重叠的检测
+        // 当前位置不合法（出界或重叠）时回到 fromPoint，返回 false
         public bool PlaceModule(Point fromPoint, CModuleBase cMod)
         {
-            return true;
+            if (PlaceModule(cMod))
+                return true;
+            SetModulePos(cMod, fromPoint.X, fromPoint.Y);
+            return false;
         }
 
         //拖拽传感器功能。
         public void DragModule(CModuleBase cMod, double left, double top)
         {
-
+            SetModulePos(cMod, left, top);
         }
 
         private void SetModulePos(CModuleBase cMod, double left, double top)
         {
-
+            cMod.SetPosition(left, top);
         }
 
+        // 从当前位置起逐行寻找合法且不重叠的位置；找不到时留在原处，返回 false
         public bool TryToPlaceModule(CModuleBase cMod)
         {
-            return true;
+            Point ptStart = new Point(cMod.Left, cMod.Top);
+            for (double y = ptStart.Y; y + cMod.GetRect().Height <= m_CanvasHeight; y += GridStep * 2)
+            {
+                for (double x = y == ptStart.Y ? ptStart.X : 0; x + cMod.GetRect().Width <= m_CanvasWidth; x += GridStep * 2)
+                {
+                    SetModulePos(cMod, x, y);
+                    if (PlaceModule(cMod))
+                        return true;
+                }
+            }
+            SetModulePos(cMod, ptStart.X, ptStart.Y);
+            return false;
         }
         //计算cSensor的新位置。
         //isMove为移动时是否需要重叠的检测
         private bool PlaceModule(CModuleBase cMod)
         {
-            return true;
+            return CheckIfPosLegal(cMod) && !CheckIfIntersect(cMod);
         }
 
 
@@ -209,7 +234,9 @@ namespace SaftyRelay8901.WorkviewOperation
         //根据cSensor的位置信息，设定相应的cPort的位置.cPort在末尾新建
         public void PlacePort(CModuleBase port, int i)
         {
-            
+            List<Point> listPoint = port is CModuleOutputPort ? m_ListOutputPortPoint : m_ListInputPortPoint;
+            if (i < listPoint.Count)
+                SetModulePos(port, listPoint[i].X, listPoint[i].Y);
         }
         #region 判断矩形相交
 
@@ -217,7 +244,10 @@ namespace SaftyRelay8901.WorkviewOperation
         private CIntersectInfo IsRectIntersect(CModuleBase cMod)
         {
             var intersectInfo = new CIntersectInfo();
-
+            Rect rect = cMod.GetRect();
+            foreach (CModuleBase cModOther in m_cModuleCollection.m_listModule)
+                if (cModOther != cMod && !(cModOther is CModuleLine) && cModOther.GetRect().IntersectsWith(rect))
+                    intersectInfo.Add(cModOther);
             return intersectInfo;
         }
 
@@ -241,26 +271,35 @@ namespace SaftyRelay8901.WorkviewOperation
             public CModuleBase interMod;
             public Rect interRect;
 
-            private List<CModuleBase> interModsCollect;
+            private List<CModuleBase> interModsCollect = new List<CModuleBase>();
 
+            // cMod 是否与记下的任一模块相交
             public bool IsModInterSect(CModuleBase cMod)
             {
-                return true;
+                return interModsCollect.Any(m => m != cMod && isModInterSect(m) && m.GetRect().IntersectsWith(cMod.GetRect()));
             }
 
             private bool isModInterSect(CModuleBase cMod)
             {
-                return true;
+                return !(cMod is CModuleLine);
             }
 
             public void Add(CModuleBase cMod)
             {
-                
+                if (interModsCollect.Count == 0)
+                {
+                    interMod = cMod;
+                    interRect = cMod.GetRect();
+                }
+                else
+                    interRect.Union(cMod.GetRect());
+                interModsCollect.Add(cMod);
             }
 
+            // cMod 是否落在相交区域内
             public bool CheckInterSect(CModuleBase cMod)
             {
-                return true;
+                return interModsCollect.Count > 0 && interRect.IntersectsWith(cMod.GetRect());
             }
         }
         #endregion

@@ -1,4 +1,9 @@
 using SaftyRelay8901.Database;
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Xml.Serialization;
 using System.Windows.Controls;
@@ -206,7 +211,8 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <param name="pt"></param>
         private void ItemDragComfirm(CModuleBase cMod, Point pt)
         {
-
+            if (pt != StartPoint)
+                cFbOperation.OnMultiDrag_Confirm(pt);
         }
 
         /// <summary>
@@ -215,7 +221,9 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <param name="point"></param>
         private void SelectRectControl(Point point)
         {
-
+            UpdateDragSeleRect(StartPoint, point);
+            cFbOperation.SelectModuleByRect(m_RectangleSelect);
+            cFbOperation.m_WorkView.CenterView_Buttom_Fw.Children.Remove(m_RectangleSelect);
         }
 
         /// <summary>
@@ -227,9 +235,10 @@ namespace SaftyRelay8901.WorkviewOperation
            
         }
 
+        // 选中的模块可拖动，连线不能
         private bool IsAllowDrag(CModuleBase cModuleBase)
         {
-            return true;
+            return cModuleBase.IsSelected && !(cModuleBase is CModuleLine);
         }
 
         /// <summary>
@@ -238,10 +247,109 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <param name="pt"></param>
         private void UpdateDragSeleRect(Point pt1, Point pt2)
         {
-            
+            System.Windows.Controls.Canvas.SetLeft(m_RectangleSelect, Math.Min(pt1.X, pt2.X));
+            System.Windows.Controls.Canvas.SetTop(m_RectangleSelect, Math.Min(pt1.Y, pt2.Y));
+            m_RectangleSelect.Width = Math.Abs(pt2.X - pt1.X);
+            m_RectangleSelect.Height = Math.Abs(pt2.Y - pt1.Y);
+            if (m_RectangleSelect.Parent == null)
+                cFbOperation.m_WorkView.CenterView_Buttom_Fw.Children.Add(m_RectangleSelect);
         }
-        
-    
+
+        /// <summary>
+        /// 画布上 pt 处的模块与管脚（管脚圆点的 DataContext 为管脚）
+        /// </summary>
+        private void HitTest(Point pt, out CModuleBase cMod, out CModuleBase.CSubPin cSubPin)
+        {
+            cMod = null;
+            cSubPin = null;
+            System.Windows.Controls.Canvas canvas = cFbOperation.m_WorkView.Canvas;
+            HitTestResult result = VisualTreeHelper.HitTest(canvas, pt);
+            for (DependencyObject node = result?.VisualHit; node != null && node != canvas; node = VisualTreeHelper.GetParent(node))
+            {
+                if (cSubPin == null && node is Ellipse ellipse)
+                    cSubPin = ellipse.DataContext as CModuleBase.CSubPin;
+                if (node is CModuleBase cModHit)
+                {
+                    cMod = cModHit;
+                    return;
+                }
+            }
+        }
+
+        #region 鼠标操作
+        /// <summary>
+        /// 左键按下：在管脚上开始拉线，在模块上选中并准备拖动，在空白处开始框选
+        /// </summary>
+        public void OnMouseLeftButtonDown(Point pt)
+        {
+            StartPoint = CurrentPoint = pt;
+            HitTest(pt, out CModuleBase cMod, out CModuleBase.CSubPin cSubPin);
+            if (cSubPin != null)
+            {
+                cLineOpration.SetStartPin(cSubPin);
+                state = StateMachine.LineDrawing;
+            }
+            else if (cMod != null)
+            {
+                fB = cMod;
+                state = StateMachine.ItemCicked_OR_UnClicked;
+            }
+            else
+            {
+                if ((Keyboard.Modifiers & ModifierKeys.Control) == 0)
+                    cFbOperation.ClearAllSelected();
+                state = StateMachine.SelectDragging;
+            }
+            Handler();
+        }
+
+        public void OnMouseMove(Point pt)
+        {
+            CurrentPoint = pt;
+            // 松开左键的消息没有收到（如双击打开了对话框）：当作在此松开
+            if (state != StateMachine.Idle && Mouse.LeftButton != MouseButtonState.Pressed)
+            {
+                OnMouseLeftButtonUp(pt);
+                return;
+            }
+            Handler();
+        }
+
+        public void OnMouseLeftButtonUp(Point pt)
+        {
+            CurrentPoint = pt;
+            switch (state)
+            {
+                case StateMachine.ItemDragging:
+                    state = StateMachine.ItemDragComfirming;
+                    break;
+                case StateMachine.SelectDragging:
+                    state = StateMachine.SelectDragConfirming;
+                    break;
+                case StateMachine.LineDrawing:
+                    LineConnectComfirm(pt);
+                    return;
+            }
+            Handler();
+        }
+
+        /// <summary>
+        /// 拉线松开：在管脚上按规则连接，在模块上接到它第一个可接的管脚
+        /// </summary>
+        private void LineConnectComfirm(Point pt)
+        {
+            HitTest(pt, out CModuleBase cMod, out CModuleBase.CSubPin cSubPin);
+            if (cSubPin != null)
+            {
+                if (cLineOpration.SetEndPin(cSubPin))
+                    cLineOpration.CreateNewLine();
+            }
+            else if (cMod != null)
+                cLineOpration.LineConnecting(cMod);
+            cLineOpration.Line_Delete();
+            state = StateMachine.Idle;
+        }
+        #endregion
 
         #region 状态机执行
         /// <summary>
@@ -254,6 +362,59 @@ namespace SaftyRelay8901.WorkviewOperation
                 #region Idle
                 case StateMachine.Idle:
                 break;
+                #endregion
+
+                #region 点击模块：Ctrl 切换选中，否则单选（已选中的保持，以便一起拖动）
+                case StateMachine.ItemCicked_OR_UnClicked:
+                    if ((Keyboard.Modifiers & ModifierKeys.Control) != 0)
+                        fB.IsSelected = !fB.IsSelected;
+                    else if (!fB.IsSelected)
+                    {
+                        cFbOperation.ClearAllSelected();
+                        fB.IsSelected = true;
+                    }
+                    if (!IsAllowDrag(fB))
+                    {
+                        state = StateMachine.Idle;
+                        break;
+                    }
+                    cFbOperation.m_cMultiSelectList.Clear();
+                    foreach (CModuleBase cMod in m_cModuleCollection.GetModuleAllSelected().Where(IsAllowDrag))
+                    {
+                        cMod.SaveModuleLastPt();
+                        cFbOperation.m_cMultiSelectList.Add(cMod);
+                    }
+                    cFbOperation.SavePointMultiDrag(StartPoint);
+                    fromPoint = new Point(fB.Left, fB.Top);
+                    state = StateMachine.ItemDragging;
+                    break;
+                #endregion
+
+                #region 拖动
+                case StateMachine.ItemDragging:
+                    if (CurrentPoint != StartPoint)
+                        cFbOperation.OnMultiDrag(CurrentPoint);
+                    break;
+                case StateMachine.ItemDragComfirming:
+                    ItemDragComfirm(fB, CurrentPoint);
+                    state = StateMachine.Idle;
+                    break;
+                #endregion
+
+                #region 拉线
+                case StateMachine.LineDrawing:
+                    cLineOpration.LineMoving(CurrentPoint);
+                    break;
+                #endregion
+
+                #region 框选
+                case StateMachine.SelectDragging:
+                    UpdateDragSeleRect(StartPoint, CurrentPoint);
+                    break;
+                case StateMachine.SelectDragConfirming:
+                    SelectRectControl(CurrentPoint);
+                    state = StateMachine.Idle;
+                    break;
                 #endregion
             }
         }
