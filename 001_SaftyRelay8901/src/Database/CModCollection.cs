@@ -309,6 +309,9 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int TranslateFromJsonRecord(List<CJsonModuleObject> listJsonMod)
         {
+            // 端口的通道名不在记录中：取自重建前的同类端口
+            Dictionary<string, string> dicTopTitle = m_listModule.Where(m => m.m_TopTitlevalue != null)
+                .GroupBy(m => m.m_TypeName).ToDictionary(g => g.Key, g => g.First().m_TopTitlevalue);
             ClearModuleCollection();
             int nFailed = 0;
             List<Tuple<CJsonModuleObject, CModuleBase>> listMod = new List<Tuple<CJsonModuleObject, CModuleBase>>();
@@ -322,6 +325,8 @@ namespace SaftyRelay8901.Database
                     continue;
                 }
                 cMod.m_ID = cJsonMod.m_ID;
+                if (dicTopTitle.TryGetValue(cMod.m_TypeName, out string strTopTitle))
+                    cMod.m_TopTitlevalue = strTopTitle;
                 if (cJsonMod.m_listParam != null && cJsonMod.m_listParam.Count > 0)
                     cMod.ParamTransFromStringArray(cJsonMod.m_listParam);
                 cMod.SetPosition(cJsonMod.m_Left, cJsonMod.m_Top);

@@ -552,21 +552,13 @@ namespace SaftyRelay8901.View
 
         public void SetCenterByConsole(CModuleBase cMod)
         {
-            //计算 中间线 = 工作面板Width/2 距离工作面版左侧的距离
-            double y = lastCenterPoint.X - cMod.Left * lastScale - this.myGird.ActualWidth * 0.5;
-            double y2 = 0;
-            if (y < 0)
-            {
-                y2 = 0 - y;
-            }
-            else
-            {
-                y2 = y;
-            }
-            double x = y2 / (View.ActualWidth - this.myGird.ActualWidth);
-
-            sfr.CenterX = myGird.ActualWidth / 2 - x * (View.ActualWidth - this.myGird.ActualWidth);
-            sfr.CenterY = myGird.ActualHeight / 2;
+            // 按当前缩放平移，使模块位于工作面板中间
+            Rect rectMod = cMod.GetRect();
+            tlt.X = myGird.ActualWidth / 2 - (rectMod.Left + rectMod.Width / 2) * lastScale;
+            tlt.Y = myGird.ActualHeight / 2 - (rectMod.Top + rectMod.Height / 2) * lastScale;
+            View_originOffsetX = tlt.X;
+            View_originOffsetY = tlt.Y;
+            m_ThumbNail?.MoveCursor_Handle();
             RenderTargetBitmap r = new RenderTargetBitmap(
                 (int)m_LockMask.ActualWidth,
                 (int)m_LockMask.ActualHeight, 96, 96, PixelFormats.Pbgra32);

@@ -134,7 +134,8 @@ namespace SaftyRelay8901.WorkviewOperation
 
         private void CModuleCollection_OnModuleContentChanged(object sender, EventArgs e)
         {
-            EventAfter_CanvasOperated?.Invoke(null);
+            if (bIsEnabled)
+                EventAfter_CanvasOperated?.Invoke(null);
             m_cUndoRedoStack.Push(m_cModuleCollection.m_listModule.Clone(), m_cModuleCollection.GetModuleList_Line().Clone());
         }
 
