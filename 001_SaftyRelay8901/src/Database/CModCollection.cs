@@ -53,6 +53,7 @@ namespace SaftyRelay8901.Database
             m_listModule = new ObservableCollection<CModuleBase>();
             m_listModule.CollectionChanged += ListModule_CollectionChanged;
             m_NumMaxFBs = cProduct.NumOfMaxFBs;
+            m_cProduct = cProduct;
             cModuleCreator = new CModCreator();
             cModuleCreator.CreateModuleList(cProduct.m_ListStrSensors, cProduct.m_ListStrFBs, cProduct.m_ListStrOthers, ref m_SensorsModel, ref m_FBsModel, ref m_OtherModel);
         }

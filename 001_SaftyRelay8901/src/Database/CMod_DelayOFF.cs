@@ -70,8 +70,8 @@ namespace SaftyRelay8901.Database
         /// <summary>      Check입력 핀으로 들어오는 값에 따라 Delay 시간 후 내보낼 출력 핀 값.      /// </summary>
         public override void Function(int time_ms)
         {
-            cSubOutPinY = new CSubOutPin_FBControl();
-            cSubOutPinX = new CSubOutPin_FBControl();
+            cSubOutPinY = m_ListOutput[0];
+            cSubOutPinX = m_ListOutput[1];
 
             #region Initial value given
             int timeCountEnd = 0;
@@ -82,13 +82,12 @@ namespace SaftyRelay8901.Database
             }
             else
             {
-                bFallingEdge = (cSubInPin0.GetValue() == cValueHigh);
+                bFallingEdge = (cValueLast == cValueHigh);   // 由高变低
                 cValueLast = cSubInPin0.GetValue();
             }
-            if (!bLastInput0 && bFallingEdge)
+            if (bFallingEdge)
                 timeCountStart = time_ms;
 
-            bLastInput0 = bFallingEdge;
             timeCountEnd = time_ms;
             #endregion
 
@@ -117,19 +116,21 @@ namespace SaftyRelay8901.Database
 
                 if (cSubInPin0.GetValue() == cValueLow)
                 {
-                    if ((timeCountEnd - timeCountStart) >= (Convert.ToInt32(uParam[(int)EUIParamIndex.eTimeDelayOFF].strCallValue)))
-                    {
-                        cSubOutPinY.SetValue(cValueHigh);
-                        cSubOutPinX.SetValue(cValueLow);
-                    }
-                    else
+                    // 输入变低后再保持 eTimeDelayOFF 毫秒；输入从未为高时不接通
+                    if (!bLastInput0 || (timeCountEnd - timeCountStart) >= (Convert.ToInt32(uParam[(int)EUIParamIndex.eTimeDelayOFF].strCallValue)))
                     {
                         cSubOutPinY.SetValue(cValueLow);
                         cSubOutPinX.SetValue(cValueHigh);
                     }
+                    else
+                    {
+                        cSubOutPinY.SetValue(cValueHigh);
+                        cSubOutPinX.SetValue(cValueLow);
+                    }
                 }
                 else
                 {
+                    bLastInput0 = true;
                     cSubOutPinY.SetValue(cValueHigh);
                     cSubOutPinX.SetValue(cValueLow);
                     timeCountStart = 0;

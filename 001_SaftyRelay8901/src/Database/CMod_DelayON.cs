@@ -71,8 +71,8 @@ namespace SaftyRelay8901.Database
         public override void Function(int time_ms)
         {
             #region Initial value given; Differ between X and real value
-            cSubOutPinY = new CSubOutPin_FBControl();
-            cSubOutPinX = new CSubOutPin_FBControl();
+            cSubOutPinY = m_ListOutput[0];
+            cSubOutPinX = m_ListOutput[1];
 
             int timeCountEnd = 0;
             

@@ -39,7 +39,9 @@ namespace SaftyRelay8901.Database
         FSM_Button fsm2 = new FSM_Button();
         bool bLastXIn1 = false;
         bool bLastXIn2 = false;
-        private int timeCountStart = 0;
+        private int timeCountStart = 0;   // 동기 시간의 시작
+        private int timeCountStart1 = 0;  // 버튼 1, 2 디바운스의 시작
+        private int timeCountStart2 = 0;
 
         #region 초기화
         /// <summary>      생성합니다.      /// </summary>
@@ -86,215 +88,68 @@ namespace SaftyRelay8901.Database
             }
         }
 
-        /// <summary>      fsm으로 상태 바꿔주며 출력 값 보내주기     /// </summary>
+        /// <summary>      fsm으로 상태 바꿔주며 출력 값 보내주기: 두 버튼을 모두 뗀 뒤 (동기 옵션이면 eDoublehandDelay ms 안에) 둘 다 누르면 YES, 하나라도 떼면 끝     /// </summary>
         public override void Function(int time_ms)
         {
-            cSubOutPinY = new CSubOutPin_FBControl();	//출력 YES
-            cSubOutPinX = new CSubOutPin_FBControl();	//출력 NO
-			// 입력 핀 ( 버튼, 시간, 동시 or 비동시 )
-            CValue Xin1 = cSubInPin0.GetValue(); // Button 1
-            CValue Xin2 = cSubInPin1.GetValue(); // Button 2
-            int timeCountEnd = 0;
-            bool bEqual = false;
-            bEqual = canEqual(Xin1, Xin2);
-            bool bMatchFsmCheck = false; // 상태가 변했는지 체크하는 bool 값
+            cSubOutPinY = m_ListOutput[0];	//출력 YES
+            cSubOutPinX = m_ListOutput[1];	//출력 NO
+            // 버튼 1, 2 (50 ms 디바운스)
+            Debounce(IsHigh(cSubInPin0.GetValue()), ref fsm1, ref bLastXIn1, ref timeCountStart1, time_ms);
+            Debounce(IsHigh(cSubInPin1.GetValue()), ref fsm2, ref bLastXIn2, ref timeCountStart2, time_ms);
+            bool bSync = uParam[(int)EUIParamIndex.eDoublehandOption].strCallValue == "0";
+            int timeSync = Convert.ToInt32(uParam[(int)EUIParamIndex.eDoublehandDelay].strCallValue);
 
-			// Xin1이 마지막 이력 값과 다르면 출력 중단
-            if (!bEqual)
-            {
-                cSubOutPinY.SetValue(cValueLow);
-                cSubOutPinX.SetValue(cValueHigh);
-
-                cSubOutPinY.Show();
-                cSubOutPinX.Show();
-
-                return;
-            }
-
-            if (cValueLast == Xin1 && cValueLastXIn2 == Xin2)
-            {
-                Xin1 = cValueLast;
-                Xin2 = cValueLastXIn2;
-            }
-            else
-            {
-                cValueLast = Xin1;
-                cValueLastXIn2 = Xin2;
-            }
-
-			// Xin1 , Xin2를 검사해서 버튼 상태 설정. (중복된 값 검사, 버튼 값 설정)
-            bLastXIn1 = (Xin1 == cValueHigh);
-            bLastXIn2 = (Xin2 == cValueHigh);
-
-            bLastXIn1 = Xin1 == cValueHigh ? true : false;
-            bLastXIn2 = Xin2 == cValueHigh ? true : false;
-            switch (fsm1) // 이전 버튼 1이 눌렸으면 시간 눌린 시간 체크
-            {
-                case FSM_Button.eRisingEdge_ing:
-                    timeCountEnd = time_ms - timeCountStart;
-                    if (timeCountEnd >= 50)
-                    {
-                        timeCountStart = time_ms;
-                        fsm1 = FSM_Button.eFallingEdge_ing;
-						bMatchFsmCheck = true;
-                    }
-                    break;
-                case FSM_Button.eFallingEdge_ing:
-                    timeCountEnd = time_ms - timeCountStart;
-                    if (timeCountEnd == 0)
-                    {
-                        timeCountStart = time_ms;
-                    }
-                    if (timeCountEnd >= 50)
-                    {
-                        timeCountStart = time_ms;
-                        fsm1 = FSM_Button.eStandingBy;
-						bMatchFsmCheck = true;
-                    }
-                    break;
-            }
-            // 버튼 2가 눌렸으면 시간 눌린 시간 체크
-            switch (fsm2)
-            {
-                case FSM_Button.eRisingEdge_ing:
-                    timeCountEnd = time_ms - timeCountStart;
-                    if (timeCountEnd >= 50)
-                    {
-                        timeCountStart = time_ms;
-                        fsm2 = FSM_Button.eFallingEdge_ing;
-						bMatchFsmCheck = true;
-                    }
-                    break;
-                case FSM_Button.eFallingEdge_ing:
-                    timeCountEnd = time_ms - timeCountStart;
-                    if (timeCountEnd == 0)
-                    {
-                        timeCountStart = time_ms;
-                    }
-                    if (timeCountEnd >= 50)
-                    {
-                        timeCountStart = time_ms;
-                        fsm2 = FSM_Button.eStandingBy;
-						bMatchFsmCheck = true;
-                    }
-                    break;
-            }
-
-			// 입력 버튼 3가지 버튼에 따라 FSM 상태 변화
-			// eIdle, eReady, e1Down, e2Down, eOperate
             switch (fsm)
             {
-                case FSM_Doublehand.eIdle: // 처음 상태
-					// 버튼 2개중 하나라도 눌렸으면 -> Ready 상태로 바꿔줌
-                    if (bLastXIn1 == true || bLastXIn2 == true)
-                    {
+                case FSM_Doublehand.eIdle: // 두 버튼을 모두 떼야 다시 준비됨
+                    if (!bLastXIn1 && !bLastXIn2)
                         fsm = FSM_Doublehand.eReady;
-						bMatchFsmCheck = true;
-                        timeCountStart = time_ms;
-                        break;
-                    }
-					// 하나라도 true면 리턴 상태로
-                    if (Xin1 == cValueTrue || Xin2 == cValueTrue)
-                    {
-                        cSubOutPinY.SetValue(cValueLow);
-                        cSubOutPinX.SetValue(cValueHigh);
-                        cSubOutPinY.Show();
-                        cSubOutPinX.Show();
-                        return;
-                    }
                     break;
                 case FSM_Doublehand.eReady:
-					// 버튼 1,2가 눌런 상태로 바뀜.
-                    if (fsm1 == FSM_Button.eFallingEdge_ing)
+                    if (bLastXIn1 && bLastXIn2)
+                        fsm = FSM_Doublehand.eOperate;
+                    else if (bLastXIn1 || bLastXIn2)
                     {
-                        fsm = FSM_Doublehand.e1Down;
-						bMatchFsmCheck = true;
-                        timeCountStart = time_ms;
-                        break;
-                    }
-                    else if (fsm2 == FSM_Button.eFallingEdge_ing)
-                    {
-                        fsm = FSM_Doublehand.e2Down;
-						bMatchFsmCheck = true;
-                        timeCountStart = time_ms;
-                        break;
-                    }
-                    else
-                    {
-                        fsm = FSM_Doublehand.eIdle;
-						bMatchFsmCheck = true;
-                        timeCountStart = time_ms;
-                        break;
-                    }
-                case FSM_Doublehand.e1Down:
-                    if (fsm2 == FSM_Button.eRisingEdge_ing)
-                    {
-                        timeCountEnd = time_ms - timeCountStart;
-                        if (timeCountEnd <= Convert.ToInt32(uParam[(int)EUIParamIndex.eDoublehandDelay].strCallValue))
-                        {
-                            fsm = FSM_Doublehand.eOperate;
-							bMatchFsmCheck = true;
-                            break;
-                        }
-                    }
-					// 시간 측정
-                    timeCountEnd = time_ms - timeCountStart;
-                    if (timeCountEnd >= Convert.ToInt32(uParam[(int)EUIParamIndex.eDoublehandDelay].strCallValue))
-                    {
-                        fsm = FSM_Doublehand.eIdle;
-						bMatchFsmCheck = true;
+                        fsm = bLastXIn1 ? FSM_Doublehand.e1Down : FSM_Doublehand.e2Down;
                         timeCountStart = time_ms;
                     }
                     break;
+                case FSM_Doublehand.e1Down:
                 case FSM_Doublehand.e2Down:
-                    if (fsm1 == FSM_Button.eRisingEdge_ing)
-                    {
-                        timeCountEnd = time_ms - timeCountStart;
-                        if (timeCountEnd <= Convert.ToInt32(uParam[(int)EUIParamIndex.eDoublehandDelay].strCallValue))
-                        {
-                            fsm = FSM_Doublehand.eOperate;
-							bMatchFsmCheck = true;
-                            break;
-                        }
-                    }
-					// 시간 측정
-                    timeCountEnd = time_ms - timeCountStart;
-                    if (timeCountEnd >= Convert.ToInt32(uParam[(int)EUIParamIndex.eDoublehandDelay].strCallValue))
-                    {
+                    if (bLastXIn1 && bLastXIn2)
+                        fsm = (!bSync || time_ms - timeCountStart <= timeSync) ? FSM_Doublehand.eOperate : FSM_Doublehand.eIdle;
+                    else if (!bLastXIn1 && !bLastXIn2)
+                        fsm = FSM_Doublehand.eReady;
+                    else if (bSync && time_ms - timeCountStart > timeSync) // 동기 시간 초과
                         fsm = FSM_Doublehand.eIdle;
-						bMatchFsmCheck = true;
-                        timeCountStart = time_ms;
-                    }
                     break;
                 case FSM_Doublehand.eOperate:
-                    if (bLastXIn1 == false && bLastXIn2 == false)
-                    {
+                    if (!bLastXIn1 || !bLastXIn2)
                         fsm = FSM_Doublehand.eIdle;
-						bMatchFsmCheck = true;
-                        timeCountStart = time_ms;
-                        break;
-                    }
                     break;
             }
-			// 상태변경이 있으면 바꾼 상태에 맞게 출력
-            if (bMatchFsmCheck)
-            {
-                if (fsm == FSM_Doublehand.eOperate)
-                {
-                    cSubOutPinY.SetValue(cValueHigh);
-                    cSubOutPinX.SetValue(cValueLow);
-                    cSubOutPinY.Show();
-                    cSubOutPinX.Show();
-                }
-                else
-                {
-                    cSubOutPinY.SetValue(cValueLow);
-                    cSubOutPinX.SetValue(cValueHigh);
-                    cSubOutPinY.Show();
-                    cSubOutPinX.Show();
-                }
-            }
 
+            cSubOutPinY.SetValue(fsm == FSM_Doublehand.eOperate ? cValueHigh : cValueLow);
+            cSubOutPinX.SetValue(fsm == FSM_Doublehand.eOperate ? cValueLow : cValueHigh);
+            cSubOutPinY.Show();
+            cSubOutPinX.Show();
+        }
+
+        /// <summary>    버튼 상태 bStable 은 입력이 50 ms 동안 변함없이 유지되어야 바뀜       /// </summary>
+        private static void Debounce(bool bIn, ref FSM_Button fsmButton, ref bool bStable, ref int timeStart, int time_ms)
+        {
+            if (bIn == bStable)
+                fsmButton = FSM_Button.eStandingBy;
+            else if (fsmButton == FSM_Button.eStandingBy)
+            {
+                fsmButton = bIn ? FSM_Button.eRisingEdge_ing : FSM_Button.eFallingEdge_ing;
+                timeStart = time_ms;
+            }
+            else if (time_ms - timeStart >= 50)
+            {
+                bStable = bIn;
+                fsmButton = FSM_Button.eStandingBy;
+            }
         }
 
 		// 입력, 출력을 검사할 폴트 체크

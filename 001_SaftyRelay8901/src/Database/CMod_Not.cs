@@ -1,4 +1,3 @@
-using System;
 using System.Xml.Serialization;
 
 
@@ -36,10 +35,10 @@ namespace SaftyRelay8901.Database
         public override void Function(int time_ms)
         {
             #region Initial values given; difference between X and real value
-            cSubOutPinY = new CSubOutPin_FBControl();
-            cSubOutPinX = new CSubOutPin_FBControl();
+            cSubOutPinY = m_ListOutput[0];
+            cSubOutPinX = m_ListOutput[1];
 
-            int inpin = Convert.ToInt32(cSubInPin0.GetValue());
+            int inpin = ToInt(cSubInPin0.GetValue());
             int outpin = inpin;
 
             if (cValueLast == cSubInPin0.GetValue())
@@ -48,11 +47,6 @@ namespace SaftyRelay8901.Database
             }
             else
             {
-                for (int i = 1; i < m_ListInput.Count; i++)
-                {
-                    inpin = inpin | Convert.ToInt32(m_ListInput[i].GetValue());
-                }
-
                 outpin = inpin;
                 cValueResult = outpin == 1 ? cValueHigh : cValueLow;
             }

@@ -1,4 +1,3 @@
-using System;
 
 
 
@@ -35,10 +34,10 @@ namespace SaftyRelay8901.Database
         /// <summary>     입력 핀 값들의 OR 결과를 출력 핀으로 내보냅니다.      /// </summary>
         public override void Function(int time_ms)
         {
-            cSubOutPinY = new CSubOutPin_FBControl();
-            cSubOutPinX = new CSubOutPin_FBControl();
+            cSubOutPinY = m_ListOutput[0];
+            cSubOutPinX = m_ListOutput[1];
 
-            int inpin = Convert.ToInt32(cSubInPin0.GetValue());
+            int inpin = ToInt(cSubInPin0.GetValue());
             int outpin = inpin;
 
             if (cValueLast == cSubInPin0.GetValue())
@@ -49,7 +48,7 @@ namespace SaftyRelay8901.Database
             {
                 for (int i = 1; i < m_ListInput.Count; i++)
                 {
-                    inpin = inpin | Convert.ToInt32(m_ListInput[i].GetValue());
+                    inpin = inpin | ToInt(m_ListInput[i].GetValue());
                 }
 
                 outpin = inpin;

@@ -45,9 +45,10 @@ namespace SaftyRelay8901.Database
         }
 
         #region M C Use
-        /// <summary>      Mod Type ResetLogic_Automatic      /// </summary>
+        /// <summary>      Mod Type ResetLogic_Automatic：IN 为高即复位      /// </summary>
         public override void Function(int time_ms)
         {
+            ResetLogic(time_ms, true);
         }
         #endregion M C Use
 

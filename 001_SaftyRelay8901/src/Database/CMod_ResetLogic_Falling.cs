@@ -46,9 +46,12 @@ namespace SaftyRelay8901.Database
         }
 
         #region Me DO NOT
-        /// <summary>      Mod Type ResetLogic_Falling      /// </summary>
+        /// <summary>      Mod Type ResetLogic_Falling：复位键（RST）的下降沿复位      /// </summary>
         public override void Function(int time_ms)
         {
+            bool bRst = IsHigh(cSubInPin1.GetValue());
+            ResetLogic(time_ms, !bRst && bLastXStart);
+            bLastXStart = bRst;
         }
         #endregion Me DO NOT
 

@@ -45,9 +45,12 @@ namespace SaftyRelay8901.Database
         }
 
         #region Me DO NOT
-        /// <summary>      Mod Type ResetLogic_Rising       /// </summary>
+        /// <summary>      Mod Type ResetLogic_Rising：复位键（RST）的上升沿复位       /// </summary>
         public override void Function(int time_ms)
         {
+            bool bRst = IsHigh(cSubInPin1.GetValue());
+            ResetLogic(time_ms, bRst && !bLastXStart);
+            bLastXStart = bRst;
         }
         
         #endregion Me DO NOT

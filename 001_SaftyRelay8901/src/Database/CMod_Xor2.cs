@@ -1,4 +1,3 @@
-using System;
 
 
 
@@ -46,9 +45,9 @@ namespace SaftyRelay8901.Database
         public override void Function(int time_ms)
         {
             #region Initial values, X and real value exchange
-            cSubOutPinY = new CSubOutPin_FBControl();
-            cSubOutPinX = new CSubOutPin_FBControl();
-            int inpin = Convert.ToInt32(cSubInPin0.GetValue());
+            cSubOutPinY = m_ListOutput[0];
+            cSubOutPinX = m_ListOutput[1];
+            int inpin = ToInt(cSubInPin0.GetValue());
             int outpin = inpin;
 
             if (cValueLast == cSubInPin0.GetValue())
@@ -59,7 +58,7 @@ namespace SaftyRelay8901.Database
             {
                 for (int i = 1; i < m_ListInput.Count; i++)
                 {
-                    inpin = inpin ^ Convert.ToInt32(m_ListInput[i].GetValue());
+                    inpin = inpin ^ ToInt(m_ListInput[i].GetValue());
                 }
 
                 outpin = inpin;

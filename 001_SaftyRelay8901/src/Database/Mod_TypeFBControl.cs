@@ -51,7 +51,7 @@ namespace SaftyRelay8901.Database
         {
             public override CValue GetValue()
             {
-                return cValueHigh;                
+                return m_Value ?? cValueLow;
             }
         }
         public class CSubInPin_FBControl : CModuleBase.CSubInPin

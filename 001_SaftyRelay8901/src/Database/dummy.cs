@@ -337,7 +337,11 @@ namespace SaftyRelay8901.Database
 
         public void RecoverRelationshop_Input() { }
         public void RecoverRelationshop_Output() { }
-        public override void Function(int time_ms) { }
+        /// <summary> 把起点输出管脚的值送到终点（未接时为低） </summary>
+        public override void Function(int time_ms)
+        {
+            m_ListOutput[0].SetValue(m_ListInput[0].m_cPinConnected?.GetValue() ?? cValueLow);
+        }
 
         public override CModuleBase.CSubInPin NewSubInPin(int index)
         {
