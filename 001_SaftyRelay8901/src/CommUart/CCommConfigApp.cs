@@ -1,9 +1,9 @@
-using Global;
 using LocalTool.BaseINotify;
 using SaftyRelay8901.CommUart.CSerialPort;
 using SaftyRelay8901.Complier;
 using SaftyRelay8901.UartProtocal;
 using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 
 namespace SaftyRelay8901.CommUart
@@ -69,7 +69,7 @@ namespace SaftyRelay8901.CommUart
                 var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
                 ICommData_Config cTemp_2 = tmp.Item2 as CCommData_Config_8901;
             }
-            if (cOver.headFBs.total % 60 != 0)
+            if (cOver.headFBs.total % 60 != 0 || count == 0)
             {
                 Percent = 100;
                 cData_tmp.SetData(Comm_SendArrayFBsFrame(cOver.arrFBsFrame, count));
@@ -88,7 +88,7 @@ namespace SaftyRelay8901.CommUart
                 var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
                 ICommData_Config cTemp_2 = tmp.Item2 as CCommData_Config_8901;
             }
-            if (cOver.headSensors.total % 60 != 0)
+            if (cOver.headSensors.total % 60 != 0 || count == 0)
             {
                 Percent = 100;
                 cData_tmp.SetData(Comm_SendSensorsFrame(cOver.arrSensorFrame, count));
@@ -117,8 +117,7 @@ namespace SaftyRelay8901.CommUart
             ushort crc78_2 = cUartCommDoubleMcu.GetOpponentsCRC78();
             if (crc78_1 != crc78_2)
             {
-                MessageDialog.Show("有部分数据校验失败！", DialogButtons.OK);
-                return;
+                throw new IOException("有部分数据校验失败！");
             }
 
             // 8.
@@ -127,8 +126,7 @@ namespace SaftyRelay8901.CommUart
             ushort crcAll_2 = cUartCommDoubleMcu.GetOpponentsCRCALL();
             if (crcAll_1 != crcAll_2)
             {
-                MessageDialog.Show("有部分数据校验失败！", DialogButtons.OK);
-                return;
+                throw new IOException("有部分数据校验失败！");
             }
 
             // 9. 在单片机中把数据写入Flash
@@ -143,7 +141,7 @@ namespace SaftyRelay8901.CommUart
             ICommData_Config cData_tmp = new CCommData_Config_8901();
             ICommData_Config cData_tmp_1 = new CCommData_Config_8901();
 
-            CCommData_Config_8901.CStructCover cStructCover = new CCommData_Config_8901.CStructCover();
+            CCommData_Config_8901.CStructCover cStructCover = cData_tmp.GetDataStream() as CCommData_Config_8901.CStructCover;
             cData_tmp_1.SetData(cStructCover);
             
             // 1. 
@@ -157,7 +155,7 @@ namespace SaftyRelay8901.CommUart
                 cData_tmp.SetData(Comm_GetArrayFBsFrame(ref cStructCover.arrFBsFrame, ref step));
                 var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
                 cData_tmp_1 = tmp.Item2 as CCommData_Config_8901;
-            } while (cData_tmp_1.GetGraphCount() < (ushort)60 && cData_tmp_1.GetGraphCount() > 0);
+            } while (cData_tmp_1.GetGraphCount() == (ushort)60);
 
             step = 1;
             do
@@ -165,7 +163,7 @@ namespace SaftyRelay8901.CommUart
                 cData_tmp.SetData(Comm_GetSensorsFrame(ref cStructCover.arrSensorFrame, ref step));
                 var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
                 cData_tmp_1 = tmp.Item2 as CCommData_Config_8901;
-            } while (cData_tmp_1.GetGraphCount() < (ushort)60 && cData_tmp_1.GetGraphCount() > 0);
+            } while (cData_tmp_1.GetGraphCount() == (ushort)60);
 
             step = 0;
             cData_tmp.SetData(Comm_GetBasicInfo(ref cStructCover.classMainBoardBasicConfig, ref step));
@@ -183,11 +181,10 @@ namespace SaftyRelay8901.CommUart
             ushort a = 0;
             ushort b = 0;
             Comm_GetCRC(ref a, cData_tmp_1 as CCommData_Config_8901);
-            Comm_GetCRC(ref b, cData as CCommData_Config_8901);
+            b = cUartCommDoubleMcu.GetOpponentsCRC78();
             if(a != b)
             {
-                MessageDialog.Show("校验错误！", DialogButtons.OK);
-                return;
+                throw new IOException("校验错误！");
             }
 
             cData_tmp.SetData(CCommData_Config_8901.CStructCover.CRC_ALL); // 7
@@ -195,20 +192,23 @@ namespace SaftyRelay8901.CommUart
             cData_tmp = tmp_3.Item2 as CCommData_Config_8901;
             a = 0;
             b = 0;
-            Comm_GetCRC(ref a, cData_tmp_1 as CCommData_Config_8901);
-            Comm_GetCRC(ref b, cData as CCommData_Config_8901);
+            a = cStructCover.GetALLCRC();
+            b = cUartCommDoubleMcu.GetOpponentsCRCALL();
             if (a != b)
             {
-                MessageDialog.Show("校验错误！", DialogButtons.OK);
-                return;
+                throw new IOException("校验错误！");
             }
+
+            // 读出的配置交给调用者
+            cData.SetDataStream(cStructCover);
         } // end method CommDownload
         #region 通讯的内部使用
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Comm_GetPassword(ref CCommData_Config_8901.CStructPassword cStructPassword)
         {
-
+            if (cStructPassword == null)
+                cStructPassword = new CCommData_Config_8901.CStructPassword();
         } // end method Comm_GetPassword
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -224,61 +224,79 @@ namespace SaftyRelay8901.CommUart
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void Comm_SendCRC(ushort crc, CCommData_Config_8901 cData)
         {
-
+            cData.SetData(CUartCommDoubleMcu.RequestWrite(CCommData_Config_8901.ADDRESS_Crc_Write, cData.TransCRC_Uint16ToBytes(crc)));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Comm_WriteIntoFlash()
         {
-
+            if (!cUartCommDoubleMcu.WriteIntoFlash((byte)Database.CModuleBase.CMcuID.MCU1)
+                || !cUartCommDoubleMcu.WriteIntoFlash((byte)Database.CModuleBase.CMcuID.MCU2))
+                throw new IOException("写入Flash失败！");
         }
+
+        // 功能块区按页传送，每页 PAGE_COUNT 个功能块，末页到功能块区的末尾（空位为 0xFF）
+        private const int PAGE_COUNT = 60;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_GetArrayFBsFrame(ref CCommData_Config_8901.CStructArrayFBsFrame cArrayFBsFrame, ref int step)
         {
-            return null;
+            // 第 step 页（从 1 起）
+            int first = (step - 1) * PAGE_COUNT;
+            int count = Math.Min(PAGE_COUNT, CCommData_Config_8901.FBsMax - first);
+            step++;
+            return CUartCommDoubleMcu.RequestRead((ushort)(CCommData_Config_8901.CStructFBsFrame.ADDRESS_FB + first * CCommData_Config_8901.CStructFBsFrame.LENGTH_FB),
+                (byte)(count * CCommData_Config_8901.CStructFBsFrame.LENGTH_FB));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_SendArrayFBsFrame(CCommData_Config_8901.CStructArrayFBsFrame cArrayFBsFrame, int step)
         {
-            return null;
+            // 第 step 页（从 0 起）
+            int first = step * PAGE_COUNT;
+            int count = Math.Min(PAGE_COUNT, CCommData_Config_8901.FBsMax - first);
+            byte[] page = new byte[count * CCommData_Config_8901.CStructFBsFrame.LENGTH_FB];
+            Array.Copy((cArrayFBsFrame ?? new CCommData_Config_8901.CStructArrayFBsFrame()).GetAreaValue(), first * CCommData_Config_8901.CStructFBsFrame.LENGTH_FB, page, 0, page.Length);
+            return CUartCommDoubleMcu.RequestWrite((ushort)(CCommData_Config_8901.CStructFBsFrame.ADDRESS_FB + first * CCommData_Config_8901.CStructFBsFrame.LENGTH_FB), page);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_GetSensorsFrame(ref CCommData_Config_8901.CStructSensorsFrame cSensorsFrame, ref int step)
         {
-            return null;
+            // 传感器区只有一页
+            step++;
+            return CUartCommDoubleMcu.RequestRead(CCommData_Config_8901.CStructSensorsFrame.ADDRESS_Sensors, CCommData_Config_8901.CStructSensorsFrame.LENGTH_Sensors);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_SendSensorsFrame(CCommData_Config_8901.CStructSensorsFrame cSensorsFrame, int step)
         {
-            return null;
+            cSensorsFrame = cSensorsFrame ?? new CCommData_Config_8901.CStructSensorsFrame { frame = new CCommData_Config_8901.CStructSensorsFrame[0] };
+            return CUartCommDoubleMcu.RequestWrite(CCommData_Config_8901.CStructSensorsFrame.ADDRESS_Sensors, cSensorsFrame.GetValue());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_GetBasicInfo(ref CCommData_Config_8901.CStructBasicInfo cBasicInfo, ref int step)
         {
-            return null;
+            return CUartCommDoubleMcu.RequestRead(CCommData_Config_8901.CStructBasicInfo.ADDRESS_BasicInfo, CCommData_Config_8901.CStructBasicInfo.LENGTH_BasicInfo);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_SendBasicInfo(CCommData_Config_8901.CStructBasicInfo cBasicInfo, int step)
         {
-            return null;
+            return CUartCommDoubleMcu.RequestWrite(CCommData_Config_8901.CStructBasicInfo.ADDRESS_BasicInfo, (cBasicInfo ?? new CCommData_Config_8901.CStructBasicInfo()).GetValue());
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_GetVerInfo(ref CCommData_Config_8901.CStructFirmwareVer cFirmwareVer, ref int step)
         {
-            return null;
+            return CUartCommDoubleMcu.RequestRead(CCommData_Config_8901.CStructFirmwareVer.ADDRESS_FirmwareVer, CCommData_Config_8901.CStructFirmwareVer.LENGTH);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_SendVerInfo(CCommData_Config_8901.CStructFirmwareVer cFirmwareInfo, int step)
         {
-            return null;
+            return CUartCommDoubleMcu.RequestWrite(CCommData_Config_8901.CStructFirmwareVer.ADDRESS_FirmwareVer, (cFirmwareInfo ?? new CCommData_Config_8901.CStructFirmwareVer()).GetValue());
         }
         #endregion
 

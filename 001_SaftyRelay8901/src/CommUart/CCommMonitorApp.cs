@@ -12,6 +12,8 @@ namespace SaftyRelay8901.CommUart
     {
         //  串口信息 全局
         public CPortApp_Uart m_portApp;
+        // 工程编译出的配置：设备中的配置与它不同时不刷新监控状态
+        public ICommData_Config m_Data_Config;
         UartProtocal.CUartCommDoubleMcu cUartCommDoubleMcu;
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CCommMonitorApp(CPortApp_Uart portApp) // Monitor模式通讯
@@ -32,15 +34,15 @@ namespace SaftyRelay8901.CommUart
             var res = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_Operate);
             ICommData_Config cTemp_2 = res.Item2 as CCommData_Config_8901;
 
-            CCommData_Config_8901.CStructCover cStructCover = cData.GetDataStream() as CCommData_Config_8901.CStructCover;
-            return cStructCover.Get78CRC();
+            CCommData_Config_8901.CStructCover cStructCover = cData?.GetDataStream() as CCommData_Config_8901.CStructCover;
+            return cStructCover == null ? cUartCommDoubleMcu.GetOpponentsCRC78() : cStructCover.Get78CRC();
 
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CommMonitor(ref ICommData_MonitorStatus cData)
         {
-            UInt16 cCRC = CommMonitor_GetDataCRC(cData);
+            UInt16 cCRC = CommMonitor_GetDataCRC(m_Data_Config);
             UInt16 cCRC1 = cUartCommDoubleMcu.GetOpponentsCRC78();
             if (cCRC != cCRC1) // 监视过程中文件更改的话，停止监视
             {
@@ -89,7 +91,7 @@ namespace SaftyRelay8901.CommUart
             var res = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_Operate);
             CCommData_MonitorOperate_8901 cTemp_1 = res.Item2 as CCommData_MonitorOperate_8901;
 
-            cTemp_1.SetData(cTemp_1.m_CStructMonitorStatus_8901);
+            cData.SetData(cTemp_1.GetDataStream());
         } // end method CommMonitor
         
     }// end class CCommMonitorApp

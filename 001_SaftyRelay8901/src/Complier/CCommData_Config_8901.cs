@@ -23,10 +23,10 @@ namespace SaftyRelay8901.Complier
         public CStructSensorsFrame m_cSensorFrame;
         // ② 数据区，从「0x18」开始，其中包含不同大小存储空间：
         // FB 存储区域，该存储空间的操作页面模式是「随机读随机写」
-        // 「0x18」起始地址，长度为30*10byte，用于存储FB数组
+        // 「0x18」起始地址，长度为18*10byte（到「0xCC」为止），用于存储FB数组
         public CStructArrayFBsFrame m_cArrayFBsFrame;
         // ③ CRC Data Exchanging，该存储空间的操作模式是「随机读顺序写」
-        // 「0xCC」起始地址，长度为2*1byte，用于对「0x0-0xFF」区域数据CRC计算及校验
+        // 「0xCC」写入、「0xFA」读出，长度为2*1byte，用于对配置（FB数组、传感器、基本信息）CRC计算及校验
         public const ushort ADDRESS_Crc_Read = 0x00FA;          // 0xFA = 250
         public const ushort ADDRESS_Crc_Write = 0x00CC;
         public const byte LENGTH_Crc = 0x2;
@@ -232,6 +232,11 @@ namespace SaftyRelay8901.Complier
                 {
                     mbSlaveAddr = bytes[8];
                 }
+                if (bytes.Length >= 7)
+                {
+                    type = bytes[5];
+                    configID = bytes[6];
+                }
                 if (bytes.Length >= 11)
                 {
                     pulseDetectionGap = bytes[10];
@@ -322,6 +327,8 @@ namespace SaftyRelay8901.Complier
             [MethodImpl(MethodImplOptions.NoInlining)]
             public byte[] GetValue()
             {
+                if (frame != null)
+                    return GetValueOfFrames();
                 byte[] arrayByte = new byte[LENGTH_Sensors];
                 Array.Copy(m_arraySensorType, 0, arrayByte, 0, m_arraySensorType.Length);
                 Array.Copy(m_arraySensorAddr, 0, arrayByte, m_arraySensorType.Length, m_arraySensorAddr.Length);

@@ -1,14 +1,22 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace SaftyRelay8901.Complier
 {
     /// <summary>
-    /// 下载数据的整体结构（编译结果）：各段的帧头与帧体
+    /// 下载数据的整体结构（编译结果）：各段的帧头与帧体，及其在设备存储区中的字节
     /// </summary>
     public partial class CCommData_Config_8901
     {
+        // 功能块区「0x18」到写入 CRC 的「0xCC」之间可放的功能块数
+        public const int FBsMax = (ADDRESS_Crc_Write - CStructFBsFrame.ADDRESS_FB) / CStructFBsFrame.LENGTH_FB;
+        // 传感器区可放的传感器数：类型在「0-2」，地址在「3-5」
+        public const int SensorsMax = 3;
+        // 配置在存储区中的长度：「0x0」到固件版本「0xCE」
+        public const int LENGTH_Image = CStructFirmwareVer.ADDRESS_FirmwareVer + CStructFirmwareVer.LENGTH;
+
         private CStructCover m_cStructCover = new CStructCover();
         private object m_objData;
 
@@ -32,11 +40,16 @@ namespace SaftyRelay8901.Complier
         }
 
         /// <summary>
-        /// 设置本次交换的数据（请求的字节或命令）
+        /// 设置本次交换的数据：请求（口令、CRC 请求、CUartCommDoubleMcu.Request* 的字节），或读出的数据
         /// </summary>
         public void SetData(object data)
         {
             m_objData = data;
+        }
+
+        public object GetData()
+        {
+            return m_objData;
         }
 
         /// <summary>
@@ -65,14 +78,67 @@ namespace SaftyRelay8901.Complier
         {
         }
 
+        // 作为整段时，frame 为各传感器：第 i 个的类型在 frame[i].m_arraySensorType[0]，地址在 m_arraySensorAddr[0]
         public partial class CStructSensorsFrame
         {
             public CStructSensorsFrame[] frame;
+
+            private byte[] GetValueOfFrames()
+            {
+                if (frame.Length > SensorsMax)
+                    throw new InvalidOperationException("传感器数超出设备可存的 " + SensorsMax + " 个！");
+                byte[] arrayByte = new byte[LENGTH_Sensors];
+                for (int i = 0; i < SensorsMax; i++)
+                {
+                    arrayByte[i] = i < frame.Length ? frame[i].m_arraySensorType[0] : (byte)0xFF;
+                    arrayByte[SensorsMax + i] = i < frame.Length ? frame[i].m_arraySensorAddr[0] : (byte)0xFF;
+                }
+                return arrayByte;
+            }
+
+            // 由读出的传感器区得到各传感器（类型 0xFF 为空位）
+            public void SetValueOfFrames(byte[] bytes)
+            {
+                SetValue(bytes);
+                List<CStructSensorsFrame> list = new List<CStructSensorsFrame>();
+                for (int i = 0; i < SensorsMax && m_arraySensorType[i] != 0xFF; i++)
+                    list.Add(new CStructSensorsFrame { m_arraySensorType = new[] { m_arraySensorType[i] }, m_arraySensorAddr = new[] { m_arraySensorAddr[i] } });
+                frame = list.ToArray();
+            }
         }
 
         public partial class CStructArrayFBsFrame
         {
-            public CStructFBsFrame[] frame;
+            public CStructFBsFrame[] frame
+            {
+                get { return m_arrayCStructFBsFrame; }
+                set { m_arrayCStructFBsFrame = value; }
+            }
+
+            // 整个功能块区的字节，空位为 0xFF
+            public byte[] GetAreaValue()
+            {
+                int count = frame == null ? 0 : frame.Length;
+                if (count > FBsMax)
+                    throw new InvalidOperationException("功能块数超出设备可存的 " + FBsMax + " 个！");
+                byte[] area = Enumerable.Repeat((byte)0xFF, FBsMax * CStructFBsFrame.LENGTH_FB).ToArray();
+                if (count > 0)
+                    Array.Copy(GetValue(), area, count * CStructFBsFrame.LENGTH_FB);
+                return area;
+            }
+
+            // 由读出的功能块区得到各功能块，到第一个空位（类型 0xFF）为止
+            public void SetAreaValue(byte[] area)
+            {
+                List<CStructFBsFrame> list = new List<CStructFBsFrame>();
+                for (int i = 0; i + CStructFBsFrame.LENGTH_FB <= area.Length && area[i] != 0xFF; i += CStructFBsFrame.LENGTH_FB)
+                {
+                    CStructFBsFrame cFrame = new CStructFBsFrame();
+                    cFrame.SetValue(area.Skip(i).Take(CStructFBsFrame.LENGTH_FB).ToArray());
+                    list.Add(cFrame);
+                }
+                frame = list.ToArray();
+            }
         }
 
         public partial class CStructBasicInfo
@@ -88,7 +154,7 @@ namespace SaftyRelay8901.Complier
         public class CStructCover
         {
             /// <summary>
-            /// 第 7 步：78 区的 CRC；第 8 步：全部数据的 CRC
+            /// CRC 请求：第 7 步比较 MCU1 的配置 CRC，第 8 步比较全部（两个）MCU 的
             /// </summary>
             public const int CRC_78 = 7;
             public const int CRC_ALL = 8;
@@ -103,22 +169,78 @@ namespace SaftyRelay8901.Complier
             public CStructFirmwareVer verInfo;
 
             /// <summary>
-            /// 功能块与传感器两段的 CRC
+            /// 配置的 CRC，即 MCU 在「0xFA」报告的值：CalculateDataCRC 算整个功能块区、传感器区与基本信息
             /// </summary>
             public ushort Get78CRC()
             {
-                return (ushort)((headFBs?.crc ?? 0) ^ (headSensors?.crc ?? 0));
+                CCommData_Config_8901 cData = new CCommData_Config_8901();
+                byte[] area = GetFBsArea();
+                cData.m_cArrayFBsFrame = new CStructArrayFBsFrame();
+                cData.m_cArrayFBsFrame.m_arrayCStructFBsFrame = new CStructFBsFrame[FBsMax];
+                for (int i = 0; i < FBsMax; i++)
+                {
+                    cData.m_cArrayFBsFrame.m_arrayCStructFBsFrame[i] = new CStructFBsFrame();
+                    cData.m_cArrayFBsFrame.m_arrayCStructFBsFrame[i].SetValue(area.Skip(i * CStructFBsFrame.LENGTH_FB).Take(CStructFBsFrame.LENGTH_FB).ToArray());
+                }
+                cData.m_cSensorFrame = arrSensorFrame ?? new CStructSensorsFrame { frame = new CStructSensorsFrame[0] };
+                cData.m_cBasicInfo = classMainBoardBasicConfig ?? new CStructBasicInfo();
+                return cData.CalculateDataCRC();
             }
 
             /// <summary>
-            /// 全部数据（两段及基本信息、版本）的 CRC
+            /// 全部 MCU 的 CRC：两个 MCU 各存整份配置，须报告同一个值
             /// </summary>
             public ushort GetALLCRC()
             {
-                byte[] basic = classMainBoardBasicConfig?.GetValue() ?? new byte[0];
-                byte[] ver = verInfo?.GetValue() ?? new byte[0];
-                byte[] crc = BitConverter.GetBytes(Get78CRC());
-                return new LocalTool.BaseINotify.CStructCrc().CheckSum_CCITT(crc.Concat(basic).Concat(ver).ToArray());
+                return Get78CRC();
+            }
+
+            private byte[] GetFBsArea()
+            {
+                return (arrFBsFrame ?? new CStructArrayFBsFrame()).GetAreaValue();
+            }
+
+            /// <summary>
+            /// 配置在设备存储区中的字节（「0x0」至固件版本）
+            /// </summary>
+            public byte[] GetImage()
+            {
+                byte[] image = new byte[LENGTH_Image];
+                Array.Copy((classMainBoardBasicConfig ?? new CStructBasicInfo()).GetValue(), 0, image, CStructBasicInfo.ADDRESS_BasicInfo, CStructBasicInfo.LENGTH_BasicInfo);
+                Array.Copy((arrSensorFrame ?? new CStructSensorsFrame { frame = new CStructSensorsFrame[0] }).GetValue(), 0, image, CStructSensorsFrame.ADDRESS_Sensors, CStructSensorsFrame.LENGTH_Sensors);
+                byte[] area = GetFBsArea();
+                Array.Copy(area, 0, image, CStructFBsFrame.ADDRESS_FB, area.Length);
+                Array.Copy(new CCommData_Config_8901().TransCRC_Uint16ToBytes(Get78CRC()), 0, image, ADDRESS_Crc_Write, LENGTH_Crc);
+                image[CStructFirmwareVer.ADDRESS_FirmwareVer] = (verInfo ?? new CStructFirmwareVer()).m_FirmwareVer;
+                return image;
+            }
+
+            /// <summary>
+            /// 从设备读出的一段填回对应的部分
+            /// </summary>
+            public void SetValue(ushort address, byte[] data)
+            {
+                switch (address)
+                {
+                    case CStructBasicInfo.ADDRESS_BasicInfo:
+                        classMainBoardBasicConfig = new CStructBasicInfo();
+                        classMainBoardBasicConfig.SetValue(data);
+                        break;
+                    case CStructSensorsFrame.ADDRESS_Sensors:
+                        arrSensorFrame = new CStructSensorsFrame();
+                        arrSensorFrame.SetValueOfFrames(data);
+                        headSensors = new CStructHeadSensors { total = (ushort)arrSensorFrame.frame.Length };
+                        break;
+                    case CStructFBsFrame.ADDRESS_FB:
+                        arrFBsFrame = new CStructArrayFBsFrame();
+                        arrFBsFrame.SetAreaValue(data);
+                        headFBs = new CStructHeadFBs { total = (ushort)arrFBsFrame.frame.Length };
+                        break;
+                    case CStructFirmwareVer.ADDRESS_FirmwareVer:
+                        verInfo = new CStructFirmwareVer();
+                        verInfo.SetValue(data);
+                        break;
+                }
             }
         }
     }
@@ -141,9 +263,14 @@ namespace SaftyRelay8901.Complier
             return m_cStructCover;
         }
 
+        /// <summary>
+        /// 设备送来的状态：两个 MCU 的状态字节换算成温度、电压、故障与指示灯
+        /// </summary>
         public void SetDataStream(object data)
         {
             m_cStructCover = data as CStructCover;
+            SetValue_MCU1(m_cStructCover?.arrStatusMCU1);
+            SetValue_MCU2(m_cStructCover?.arrStatusMCU2);
         }
 
         public void SetData(object data)
@@ -194,6 +321,9 @@ namespace SaftyRelay8901.Complier
             public CStructHead headSensorStatus = new CStructHead();
             public CStructArrayFBsStatus classFBsStatus = new CStructArrayFBsStatus();
             public CStructArraySensorStatus classSensorStatus = new CStructArraySensorStatus();
+            // 各 MCU 的状态：结果字节 0x00，再接「0xEA」处的 LENGTH_Monitor 个字节（SetValue_MCU1/2 的格式）
+            public byte[] arrStatusMCU1;
+            public byte[] arrStatusMCU2;
         }
     }
 
@@ -201,6 +331,7 @@ namespace SaftyRelay8901.Complier
     {
         private static CCommData_MonitorOperate_8901 m_cChannelA;
         private int m_iProperty;
+        private byte[] m_bytesMonitor;
 
         /// <summary>
         /// 监控页绑定的数据
@@ -233,20 +364,34 @@ namespace SaftyRelay8901.Complier
             m_iProperty = iProperty;
         }
 
-        public object GetDataStream()
+        public int GetProperty()
         {
             return m_iProperty;
         }
 
-        public void SetDataStream(object data)
+        /// <summary>
+        /// 读出的「0xD2」处监控字节
+        /// </summary>
+        public object GetDataStream()
         {
-            SetData(data);
+            return m_bytesMonitor;
         }
 
+        public void SetDataStream(object data)
+        {
+            m_bytesMonitor = data as byte[];
+        }
+
+        /// <summary>
+        /// 设备送来的监控字节：换算成输入、功能块与输出的状态
+        /// </summary>
         public void SetData(object data)
         {
             if (data is byte[] bytes)
+            {
+                m_bytesMonitor = bytes;
                 SetValue(bytes);
+            }
         }
 
         public ushort GetGraphCount()

@@ -28,6 +28,9 @@ namespace SaftyRelay8901.Complier
         Func_AfterOpt FuncAfterWriteIntoFlash;
         Func_AfterError FuncAfterError;
 
+        // 上一次通讯的错误（FuncAfterError 时可取）
+        public System.Exception m_cError;
+
         // 定义可用的命令类型
         private enum Comm_CMD
         {
@@ -202,6 +205,17 @@ namespace SaftyRelay8901.Complier
         {
             // 设置界面下载文本全部信息
             upDownVisibility = Visibility.Hidden;
+
+            // 通讯出错（设备无应答、校验失败等）
+            m_cError = e.Error;
+            if (e.Error != null)
+            {
+                if (FuncAfterError != null)
+                {
+                    FuncAfterError();
+                }
+                return;
+            }
 
             // FBs和端口状态上传
             switch (cmd)

@@ -47,6 +47,7 @@ namespace SaftyRelay8901.Complier
         {
             m_cModCollection = cModuleCollection;
             m_Data_Config = cData_Config;
+            m_cCommMonitor.m_Data_Config = cData_Config;
 
             List<CModuleBase> cConnect = m_cModCollection.CList();
             IsInputPortCheckedConnnected(cConnect);
@@ -197,6 +198,12 @@ namespace SaftyRelay8901.Complier
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ThreadMonitorComplete(object sender, RunWorkerCompletedEventArgs e)
         {
+            StatusMonitorExit();
+
+            // 设备失去联系等异常：提示其原因
+            if (e.Error != null)
+                MessageDialog.Show(e.Error.Message, DialogButtons.OK);
+            EventHandlerThreadAbort?.Invoke(this, e);
         }
 
         // 串口监视线程  queries devices' appearance periodically  and refresh device list.
@@ -220,6 +227,10 @@ namespace SaftyRelay8901.Complier
                     // 显示当前的监视画面
                     foreach (var mod in m_cModCollection.m_listModule)
                         mod.SetStatus(this.m_Data_MonitorStatus);
+                    CCommData_MonitorOperate_8901 cOperate = m_Data_MonitorOperate as CCommData_MonitorOperate_8901;
+                    cOperate.UpdateValuesInputPort(ref m_listInputPort);
+                    cOperate.UpdateValuesFBs(ref m_listFBs);
+                    cOperate.UpdateValuesOutputPort(ref m_listOutputPort);
 
                     // 线程阻塞设定的时间间隔
                     Thread.Sleep(500);

@@ -59,15 +59,15 @@ namespace Global
     }
 
     /// <summary>
-    /// 提示框
+    /// 提示框（不带 WPF 类型的签名：串口等不显示界面的类调用它时无需加载 WPF）
     /// </summary>
     public static class MessageDialog
     {
-        public static MessageBoxResult Show(string strContent, DialogButtons buttons)
+        public static void Show(string strContent, DialogButtons buttons)
         {
             MessageBoxButton button = buttons == DialogButtons.OKCancel ? MessageBoxButton.OKCancel
                 : buttons == DialogButtons.YesNo ? MessageBoxButton.YesNo : MessageBoxButton.OK;
-            return MessageBox.Show(strContent, "SaftyRelay", button);
+            MessageBox.Show(strContent, "SaftyRelay", button);
         }
     }
 

@@ -245,23 +245,52 @@ namespace SaftyRelay8901.Projects
 
         private void ToolBar_Project_EventAfter_BtnStartMonitorClick(object obj)
         {
-
+            if (m_eStatus == Enum_ModeStatus.eMonitor)
+                OnlineExit();
+            else
+                OnlineEnter();
         }
 
         #endregion
         #region 在线操作接口
         public void OnlineEnter()
         {
+            SetMonitorControl();
+            m_cProjectStatus.m_ProjectSituation = EnProject.Monitor;
+            m_eStatus = Enum_ModeStatus.eMonitor;
+            m_cOnlineOperation.ShowMonitorBar();
         }
         #region 菜单栏窗口更新 仿真按钮链接菜单栏按钮
         public void SetMonitorControl()
         {
+            // 在线工具栏的下载、上传与监视取用本工程的配置
+            m_cOnlineOperation.Function_BeforeDownload = BuildProject;
+            m_cOnlineOperation.Function_GetData = GetDataUartConfig;
+            m_cOnlineOperation.Function_SetData = cData =>
+            {
+                string strRes = null;
+                SetDataUartConfig(cData, ref strRes);
+            };
+            m_cOnlineOperation.Function_AfterUpload = () =>
+            {
+                RaiseContentChanged();
+                return true;
+            };
+            m_cOnlineOperation.Event_OblineAbort = (sender, e) =>
+            {
+                if (m_eStatus == Enum_ModeStatus.eMonitor)
+                    OnlineExit();
+            };
         }
         #endregion
 
         #region 退出在线
         public void OnlineExit()
         {
+            m_cProjectStatus.m_ProjectSituation = EnProject.Edit;
+            m_eStatus = Enum_ModeStatus.eEdit;
+            m_ToolBar_Project.SetBtnMonitorChecked(false);
+            m_cOnlineOperation.HideMonitorBar();
         }
         #endregion
 
@@ -397,7 +426,7 @@ namespace SaftyRelay8901.Projects
         /// </summary>
         public CommUart.ICommData_Config GetDataUartConfig()
         {
-            return null;
+            return m_cProduct.New_IComplier().ComplieToUart(m_cModuleCollection, m_cProduct);
         }
 
 
@@ -407,8 +436,11 @@ namespace SaftyRelay8901.Projects
         /// <param name="cData"></param>
         public int SetDataUartConfig(CommUart.ICommData_Config cData, ref string strRes)
         {
-
-            return 0;
+            // 从设备上传的配置反编译到编辑区
+            int iRes = m_cProduct.New_IComplier().DeComplieFromUart(cData, ref m_cModuleCollection);
+            m_cCanvasEngine.RefreshAllLine();
+            m_cCanvasEngine.UndoRedoReset();
+            return iRes;
         }
         #endregion
 

@@ -1,11 +1,14 @@
 using SaftyRelay8901.CommUart.CSerialPort;
 using SaftyRelay8901.Database;
 using System;
+using System.IO;
 
 namespace SaftyRelay8901.UartProtocal
 {
     partial class CUartCommDoubleMcu
     {
+        public const string ERR_REPLY = "设备无应答或拒绝了请求！";
+
         private CPortApp_Uart m_cPort = null;
         public void SetPort(CPortApp_Uart cPortApp)
         {
@@ -32,6 +35,8 @@ namespace SaftyRelay8901.UartProtocal
 
             //处理通信返回字节序列
             rxBytes = cProcess.ParseRxBytes_Read(rxBytes);
+            if (rxBytes == null)
+                throw new IOException(ERR_REPLY);
 
             //复制到返回容器
             Array.Copy(rxBytes, dataRecv, dataRecv.Length);
@@ -52,6 +57,8 @@ namespace SaftyRelay8901.UartProtocal
 
             //处理通信返回字节序列
             rxBytes = cProcess.ParseRxBytes_Read(rxBytes);
+            if (rxBytes == null)
+                throw new IOException(ERR_REPLY);
 
             //复制到返回容器
             Array.Copy(rxBytes, dataRecv, dataRecv.Length);
@@ -72,6 +79,8 @@ namespace SaftyRelay8901.UartProtocal
 
             //处理通信返回字节序列
             rxBytes = cProcess.ParseRxBytes_Read(rxBytes);
+            if (rxBytes == null)
+                throw new IOException(ERR_REPLY);
 
             //复制到返回容器
             Array.Copy(rxBytes, dataRecv, dataRecv.Length);
@@ -89,13 +98,13 @@ namespace SaftyRelay8901.UartProtocal
         /// </summary>
         /// <param name="address"></param>
         /// <param name="dataWrite"></param>
-        public void WriteData(ushort address, byte[] dataWrite)
+        public void WriteData(ushort address, byte[] dataWrite, byte mcuID = 0x01)
         {
             byte length = (byte)dataWrite.Length;
             CProtocalProcess cProcess = new CProtocalProcess();
 
             //根据入参生成发送字节序列
-            cProcess.SetParam(0x01, address, length, 0x000);
+            cProcess.SetParam(mcuID, address, length, 0x000);
             byte[] txBytes = cProcess.GenerateTxBytes_Write(dataWrite);
 
             m_cPort.WriteData(txBytes);
@@ -104,28 +113,28 @@ namespace SaftyRelay8901.UartProtocal
             byte[] rxBytes = m_cPort.ReadData();
 
             //处理通信返回字节序列
-            cProcess.ParseRxBytes_Write(rxBytes);
+            if (!cProcess.ParseRxBytes_Write(rxBytes))
+                throw new IOException(ERR_REPLY);
         }
 
         /// <summary>
         /// 写入指定地址数据到Flash操作
         /// </summary>
-        public bool WriteIntoFlash()
+        public bool WriteIntoFlash(byte mcuID = 0x01)
         {
             CProtocalProcess cProcess = new CProtocalProcess();
 
 
             //根据入参生成发送字节序列
-            cProcess.SetParam(0x01, 0, 0, 0x000);
+            cProcess.SetParam(mcuID, 0, 0, 0x000);
             byte[] txBytes = cProcess.GenerateTxBytes_IntoFlash();
             m_cPort.WriteData(txBytes);
 
             //读取返回字节序列
             byte[] rxBytes = m_cPort.ReadData();
 
-            //处理通信返回字节序列
-            cProcess.ParseRxBytes_Write(rxBytes);
-            return true;
+            //处理通信返回字节序列：设备拒绝（CRC 不符）或无应答时为 false
+            return cProcess.ParseRxBytes_IntoFlash(rxBytes);
         }
     }
 }

@@ -3,6 +3,7 @@ using LocalTool.BaseINotify;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.IO.Ports;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -18,6 +19,10 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         private readonly object _syncLock = new object();
 
         private volatile bool IsRxBack;
+
+        // 等待应答的时限（与端口的 ReadTimeout 相同）；应答在串口上静默这么久即算收完
+        private const int ReplyTimeout = 500;
+        private const int ReplyGap = 20;
 
         private List<byte> m_listBytesRecv; 
 
@@ -41,7 +46,8 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             lock (this._syncLock)
             {
                 this.IsRxBack = false;
-                this.m_listBytesRecv.Clear();
+                lock (m_listBytesRecv)
+                    this.m_listBytesRecv.Clear();
 
                 if (this.port.Send(bytesSend) == false)
                 {
@@ -56,9 +62,19 @@ namespace SaftyRelay8901.CommUart.CSerialPort
                 }
                 var str = string.Join(" ", num_list);
 
-                do{ }while (this.IsRxBack == false);
+                // 等应答，超时则无应答（bytesRecv 为空）；应答分几次到达时收到静默为止
+                DateTime timeEnd = DateTime.Now.AddMilliseconds(ReplyTimeout);
+                while (this.IsRxBack == false && DateTime.Now < timeEnd)
+                    Thread.Sleep(1);
+                int count;
+                do
+                {
+                    count = m_listBytesRecv.Count;
+                    Thread.Sleep(ReplyGap);
+                } while (m_listBytesRecv.Count != count);
 
-                bytesRecv = m_listBytesRecv.ToArray();
+                lock (m_listBytesRecv)
+                    bytesRecv = m_listBytesRecv.ToArray();
 
                 Log.WriteLog("[send] " + str);
 
@@ -275,12 +291,12 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         {
             //↓↓↓↓---读数据---↓↓↓↓↓↓
             CJsonFileOper file_oper = new CJsonFileOper(Global.Global_Path.appGlobalPath);
-           
-            PortName = file_oper.GetData("PortName");
-            BaudRate = file_oper.GetData("BaudRate");
-            DataBits = file_oper.GetData("DataBits");
-            StopBits = file_oper.GetData("StopBits");
-            Parity = file_oper.GetData("Parity");
+            // 没有记录的项保留缺省值
+            PortName = file_oper.GetData("PortName") ?? PortName;
+            BaudRate = file_oper.GetData("BaudRate") ?? BaudRate;
+            DataBits = file_oper.GetData("DataBits") ?? DataBits;
+            StopBits = file_oper.GetData("StopBits") ?? StopBits;
+            Parity = file_oper.GetData("Parity") ?? Parity;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -294,12 +310,14 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         public bool ClosePort()
         {
             port.Close();
+            IsOpend = false;
             return true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void OpenComEvent(object sender, SerialPortEventArgs e)
         {
+            IsOpend = e.isOpend;
             if (e.isOpend == true)
             {
                 // 记录串口的一些信息
@@ -329,6 +347,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             {
                 uint len = (uint)ReDatas.Length;
 
+                lock (m_listBytesRecv)
                 while (len > 0)
                 {
                     this.m_listBytesRecv.Add(ReDatas[i]);
@@ -445,11 +464,13 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Open(String portName, String baudRate, String dataBits, String stopBits, String parity)
         {
-            int portNameI = int.Parse(portName.Replace("COM", ""));
+            // 端口名须为 COMn；非 Windows 上也可是名为 COMn 的路径（如指向串口设备的链接）
+            int portNameI = int.Parse(Path.GetFileName(portName).Replace("COM", ""));
             if (port.IsOpen)
                 port.Close();
             StopBits stopBitsValue = stopBits == "1.5" ? System.IO.Ports.StopBits.OnePointFive : (StopBits)Enum.Parse(typeof(StopBits), stopBits);
-            port = new SerialPort("COM" + portNameI, int.Parse(baudRate), (Parity)Enum.Parse(typeof(Parity), parity), int.Parse(dataBits), stopBitsValue);
+            string portPath = OperatingSystem.IsWindows() ? "COM" + portNameI : portName;
+            port = new SerialPort(portPath, int.Parse(baudRate), (Parity)Enum.Parse(typeof(Parity), parity), int.Parse(dataBits), stopBitsValue);
 
 
             //设置同步方式读取数据

@@ -105,9 +105,14 @@ namespace SaftyRelay8901.CommUart.Monitor
                                     m_cData_MonitorOperate = CCommData_MonitorOperate_8901.GetInstance_CChannelA();
                                     m_cData_MonitorStatus = CCommData_MonitorStatus_8901.GetInstance_CChannelA();
 
-                                    monitorControl = new MonitorCtl_8901_2A(m_cProduct,
-                                        CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
-                                        CCommData_MonitorStatus_8901.GetInstance_CChannelA());
+                                    if (m_cProduct.m_cPlatform.m_strPlatType == "2023")
+                                        monitorControl = new MonitorCtl_8902_2A(m_cProduct,
+                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
+                                            CCommData_MonitorStatus_8901.GetInstance_CChannelA());
+                                    else
+                                        monitorControl = new MonitorCtl_8901_2A(m_cProduct,
+                                            CCommData_MonitorOperate_8901.GetInstance_CChannelA(),
+                                            CCommData_MonitorStatus_8901.GetInstance_CChannelA());
                                     m_cPortApp = new CPortApp_Uart();
                                     m_cDownloadUpload = new CDownloadUpload(m_cProduct.New_ICommConfigApp());
                                     m_cMonitor = new CMonitor(m_cPortApp,
@@ -163,7 +168,16 @@ namespace SaftyRelay8901.CommUart.Monitor
                 p.Children.Remove(monitorControl);
             }
 
+            // 下载、上传、写入Flash 与监视都经由这个串口
+            m_cDownloadUpload.m_cCommConfigApp.SetCommPort(m_cPortApp);
+            m_cDownloadUpload.SetDelegateFuncAfterDownload(DownloadComplete);
+            m_cDownloadUpload.SetDelegateFuncAfterUpload(UploadComplete);
+            m_cDownloadUpload.SetDelegateFuncAfterWriteIntoFlash(WriteIntoFlashComplete);
+            m_cDownloadUpload.SetDelegateFuncAfterError(() => ErrorHandlerAfterOpt(m_cDownloadUpload.m_cError));
+            m_cMonitor.EventHandlerThreadAbort += (sender, e) => AfterMonitorEnd();
+
             m_WndMonitorBar = new MonitorBar(m_cPortApp, m_cDownloadUpload);
+            m_WndMonitorBar.SetMonitorControl(monitorControl);
 
             m_WndMonitorBar.Closing += (sender, e) => this.OnWindowClose(); //窗口关闭事件
             m_WndMonitorBar.Event_Upload += new MonitorBar.Event_Handler_WithRes(this.Upload); //上传
@@ -178,6 +192,23 @@ namespace SaftyRelay8901.CommUart.Monitor
             return (m_WndMonitorBar.IsVisible);
         }
 
+        /// <summary>
+        /// 进入在线：显示在线工具栏与监视画面
+        /// </summary>
+        public void ShowMonitorBar()
+        {
+            m_WndMonitorBar.Show();
+        }
+
+        /// <summary>
+        /// 退出在线：关闭在线工具栏（停止监视）
+        /// </summary>
+        public void HideMonitorBar()
+        {
+            if (m_WndMonitorBar.IsVisible)
+                m_WndMonitorBar.Close();
+        }
+
         #endregion
 
 
@@ -188,7 +219,9 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void WriteIntoFlash(ref string strRes)
         {
-            WriteIntoFlashComplete();
+            if (!InitPort(ref strRes))
+                return;
+            m_cDownloadUpload.WriteIntoFlash(); // 完成后 WriteIntoFlashComplete
         }
 
         #endregion
@@ -205,10 +238,14 @@ namespace SaftyRelay8901.CommUart.Monitor
                 if (!Function_BeforeDownload())
                 {
                     MessageBox.Show(CSysTreeResource.m_AssertionEquipmentNotExist);
+                    strRes = CSysTreeResource.m_AssertionEquipmentNotExist;
                     return;
                 }
             }
-            DownloadComplete(); //下载成功后的事件
+            if (!InitPort(ref strRes))
+                return;
+            m_cDownloadUpload.SetData(Function_GetData()); // 工程编译出的配置
+            m_cDownloadUpload.DownloadData(); // 下载成功后 DownloadComplete
         }
 
         #endregion
@@ -220,7 +257,10 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void Upload(ref string strRes)
         {
-            UploadComplete(); //上传成功后的事件
+            if (!InitPort(ref strRes))
+                return;
+            m_cDownloadUpload.SetData(m_cProduct.New_ICommConfigData()); // 读出的配置放入此处
+            m_cDownloadUpload.UploadData(); // 上传成功后 UploadComplete
         }
 
         #endregion
@@ -232,6 +272,12 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void UploadComplete()
         {
+            m_WndMonitorBar.m_EnumStatus = MonitorBar.EnumStatus.eIdle;
+
+            // 读出的配置交给工程，显示在编辑区
+            if (Function_SetData != null)
+                Function_SetData(m_cDownloadUpload.GetData());
+
             //添加新设备到系统树中
             if (Function_AfterUpload != null)
             {
@@ -248,6 +294,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void DownloadComplete()
         {
+            m_WndMonitorBar.m_EnumStatus = MonitorBar.EnumStatus.eIdle;
             MessageBox.Show("write into device..."); //提示发送成功
         }
 
@@ -256,6 +303,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void WriteIntoFlashComplete()
         {
+            m_WndMonitorBar.m_EnumStatus = MonitorBar.EnumStatus.eIdle;
         }
 
         /// <summary>
@@ -264,6 +312,8 @@ namespace SaftyRelay8901.CommUart.Monitor
         private void ErrorHandlerAfterOpt(Exception e)
         {
             m_cPortApp.ClosePort();
+            m_WndMonitorBar.m_EnumStatus = MonitorBar.EnumStatus.eIdle;
+            MessageBox.Show(e.Message);
         }
 
         #endregion
@@ -276,7 +326,16 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private bool InitPort(ref string strRes)
         {
-            return true;
+            try
+            {
+                m_cPortApp.OpenPort();
+                return true;
+            }
+            catch (Exception e)
+            {
+                strRes = e.Message;
+                return false;
+            }
         }
 
         /// <summary>
@@ -284,7 +343,9 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void StartMonitor(ref string strRes)
         {
-            m_cPortApp.OpenPort();
+            if (!InitPort(ref strRes))
+                return;
+            m_cMonitor.SetData(m_cModCollection, Function_GetData?.Invoke());
             m_cMonitor.MonitorStart();
         }
 
@@ -301,7 +362,19 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void StopMonitor()
         {
+            if (m_cMonitor.m_bEnableAbort)
+                AfterMonitorAbort(); // 监视线程结束后关闭串口
+            else
+                m_cPortApp.ClosePort();
+        }
+
+        /// <summary>
+        /// 监视线程结束（停止，或设备失去联系）
+        /// </summary>
+        private void AfterMonitorEnd()
+        {
             m_cPortApp.ClosePort();
+            m_WndMonitorBar.m_EnumStatus = MonitorBar.EnumStatus.eMonitorStop;
         }
 
         #endregion
@@ -314,6 +387,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         private void OnWindowClose()
         {
             StopMonitor();
+            Event_OblineAbort?.Invoke(this, EventArgs.Empty);
         }
 
         #endregion

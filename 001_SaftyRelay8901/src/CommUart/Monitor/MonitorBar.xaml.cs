@@ -126,6 +126,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         #region 属性变量
 
         CPortApp_Uart m_cPortApp;
+        CDownloadUpload m_cDownloadUpload;
 
         //界面运行状态
         EnumStatus _EnumStatus = EnumStatus.eIdle;
@@ -138,6 +139,38 @@ namespace SaftyRelay8901.CommUart.Monitor
         {
             InitializeComponent();
             m_cPortApp = cPortApp;
+            m_cDownloadUpload = cDownloadUpload;
+
+            // 串口参数（打开成功后记入记录文件，下次启动时读回）
+            DataContext = cPortApp;
+            portName.ItemsSource = cPortApp.PortNameCollect;
+            baudRate.ItemsSource = cPortApp.BaudRateCollect;
+            dataBits.ItemsSource = cPortApp.DataBitsCollect;
+            stopBits.ItemsSource = cPortApp.StopBitsCollect;
+            parity.ItemsSource = cPortApp.ParityCollect;
+            UPDownProgress.SetBinding(System.Windows.Controls.Primitives.RangeBase.ValueProperty,
+                new System.Windows.Data.Binding("Percent") { Source = cDownloadUpload.m_cCommConfigApp });
+            m_EnumStatus = EnumStatus.eIdle;
+        }
+
+        /// <summary>
+        /// 产品的监视画面放在工具栏下方
+        /// </summary>
+        public void SetMonitorControl(System.Windows.Controls.UserControl monitorControl)
+        {
+            m_MonitorPanel.Children.Add(monitorControl);
+        }
+
+        /// <summary>
+        /// 发起一项操作：界面进入该状态，直到操作结束；操作没能开始时回到待机并提示原因
+        /// </summary>
+        private void StartOperation(Event_Handler_WithRes eventHandler, EnumStatus eStatus)
+        {
+            string strRes = null;
+            eventHandler?.Invoke(ref strRes);
+            m_EnumStatus = strRes == null ? eStatus : EnumStatus.eIdle;
+            if (strRes != null)
+                CommState.Text = strRes;
         }
 
         #endregion
@@ -149,7 +182,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void Btn_Upload_Click(object sender, RoutedEventArgs e)
         {
-
+            StartOperation(m_EventUpload, EnumStatus.eUploading);
         }
 
         /// <summary>
@@ -157,7 +190,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void Btn_Download_Click(object sender, RoutedEventArgs e)
         {
-
+            StartOperation(m_EventDownload, EnumStatus.eDownloading);
         }
 
         /// <summary>
@@ -165,7 +198,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void Btn_WriteIntoFlash_Click(object sender, RoutedEventArgs e)
         {
-
+            StartOperation(m_EventConfirm, EnumStatus.eWriteIntoFlash);
         }
 
         /// <summary>
@@ -173,7 +206,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void Btn_StartMonitor_Click(object sender, RoutedEventArgs e)
         {
-
+            StartOperation(m_EventStartMonitor, EnumStatus.eMonitorRunning);
         }
 
         /// <summary>
@@ -181,7 +214,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void Btn_StopMonitor_Click(object sender, RoutedEventArgs e)
         {
-
+            m_EventStopMonitor?.Invoke(); // 监视线程结束后状态为 eMonitorStop
         }
 
         #endregion
@@ -193,7 +226,10 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-
+            // 只是隐藏，再次进入在线时重新显示
+            e.Cancel = true;
+            Hide();
+            m_EventCloseWindow?.Invoke();
         }
 
         /// <summary>
@@ -201,7 +237,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void BtnClose_Click(object sender, RoutedEventArgs e)
         {
-
+            Close();
         }
         #endregion  --> 窗口事件
 
@@ -210,7 +246,18 @@ namespace SaftyRelay8901.CommUart.Monitor
         public EnumStatus m_EnumStatus
         {
             get { return _EnumStatus; }
-            set { return; }
+            set
+            {
+                _EnumStatus = value;
+
+                // 下载、上传、写入或监视中只能等它结束（监视可停止）
+                bool bIdle = value == EnumStatus.eIdle || value == EnumStatus.eMonitorStop;
+                btn_Upload.IsEnabled = btn_Download.IsEnabled = btn_WriteIntoFlash.IsEnabled = btn_StartMonitor.IsEnabled = bIdle;
+                portName.IsEnabled = baudRate.IsEnabled = dataBits.IsEnabled = stopBits.IsEnabled = parity.IsEnabled = bIdle;
+                btn_StopMonitor.IsEnabled = value == EnumStatus.eMonitorRunning;
+                UPDownText.Text = bIdle || value == EnumStatus.eMonitorRunning ? "" : m_cDownloadUpload.UPDownMode;
+                CommState.Text = value.ToString().Substring(1);
+            }
         }
         #endregion
 

@@ -2,6 +2,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
+using LocalTool.Tools;
 using SaftyRelay8901.Complier;
 using SaftyRelay8901.Product;
 
@@ -28,6 +29,11 @@ namespace SaftyRelay8901.CommUart.Monitor
         {
             InitializeComponent();
             m_cProduct = cProduct;
+
+            // 产品名称与图片，监控数据
+            m_ProductName.Content = cProduct.m_strModelName;
+            m_ProductPic.Source = CImageTool.ReadSvgImage(cProduct.m_strPathDrawImg);
+            CMonitorCtlBinding.Bind(this, cData_Operate, cData_Status);
         }
 
     }

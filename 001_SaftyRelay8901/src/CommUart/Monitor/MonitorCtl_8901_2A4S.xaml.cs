@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Shapes;
+using LocalTool.Tools;
 using SaftyRelay8901.Complier;
 using SaftyRelay8901.Product;
 
@@ -20,6 +21,11 @@ namespace SaftyRelay8901.CommUart.Monitor
         {
             InitializeComponent();
             m_cProduct = cProduct;
+
+            // 产品名称与图片，监控数据
+            m_ProductName.Content = cProduct.m_strModelName;
+            m_ProductPic.Source = CImageTool.ReadSvgImage(cProduct.m_strPathDrawImg);
+            CMonitorCtlBinding.Bind(this, cData_Operate, cData_Status);
         }
 
     }

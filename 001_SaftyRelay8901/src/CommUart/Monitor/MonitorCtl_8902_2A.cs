@@ -1,7 +1,6 @@
 using SaftyRelay8901.CommUart;
-using System;
 using System.Windows.Controls;
-using System.Windows.Media.Imaging;
+using LocalTool.Tools;
 using SaftyRelay8901.Product;
 using SaftyRelay8901.CommUart.CSerialPort;
 using Global;
@@ -28,12 +27,11 @@ namespace SaftyRelay8901.CommUart.Monitor
             // 各种控件标记数据
             m_ProductName.Content = cProduct.m_strModelName;
 
-            // 图片
-            BitmapImage image = new BitmapImage();
-            image.BeginInit();
-            image.UriSource = new Uri(cProduct.m_strPathDrawImg, UriKind.RelativeOrAbsolute);
-            image.EndInit();
-            m_ProductPic.Source = image;
+            // 图片（SVG）
+            m_ProductPic.Source = CImageTool.ReadSvgImage(cProduct.m_strPathDrawImg);
+
+            // 监控数据
+            CMonitorCtlBinding.Bind(this, cData_Operate, cData_Status);
         }
 
         void BlinkAnime()
