@@ -2,10 +2,10 @@ using SaftyRelay8901.CommUart;
 using SaftyRelay8901.Database;
 using System;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Linq;
 using SaftyRelay8901.Product;
+using static SaftyRelay8901.Database.CModuleBase.CCheckRes;
 
 namespace SaftyRelay8901.Complier
 {
@@ -40,8 +40,9 @@ namespace SaftyRelay8901.Complier
                 CModuleBase temp = listAllOutputPort.OrderBy(front => front.GetAddr()).Where(s => s.IsFb()).Last();
                 // 此Fb对应的为哪几个outputPort
                 // 紧急情况功能是谁的OutputPort
-                int index = listAllOutputPort.OrderBy(front => front.GetAddr()).Where(s => s.IsFb()).ToList().LastIndexOf(temp); 
-                cModuleCollection.ConnectAbConnector(cOutputAdd, listAllOutputPort[index]._mod_conn01);
+                List<CModuleBase> listFB = listAllOutputPort.OrderBy(front => front.GetAddr()).Where(s => s.IsFb()).ToList();
+                int index = listFB.LastIndexOf(temp); 
+                cModuleCollection.ConnectAbConnector(cOutputAdd, listFB[index]._mod_conn01);
             }
         }
 
@@ -51,6 +52,7 @@ namespace SaftyRelay8901.Complier
             #region,初始化所有的数据包
             CCommData_Config_8901.CStructCover cStructCover = new CCommData_Config_8901.CStructCover();
             cStructCover.headPassword = new CCommData_Config_8901.CStructPassword();
+            cStructCover.headPassword.m_Password = m_cProduct.m_CommPassword;
             cStructCover.arrFBsFrame = new CCommData_Config_8901.CStructArrayFBsFrame();
             cStructCover.headFBs = new CCommData_Config_8901.CStructHeadFBs();
             cStructCover.arrSensorFrame = new CCommData_Config_8901.CStructSensorsFrame();
@@ -89,10 +91,10 @@ namespace SaftyRelay8901.Complier
             #endregion
 
             #region,计算所有的长度
-            cStructCover.headSensors.len = (ushort)(listSensor.Count() * Marshal.SizeOf(typeof(CCommData_Config_8901.CStructSensorsFrame)));
-            cStructCover.headFBs.len = (ushort)(listFB.Count() * Marshal.SizeOf(typeof(CCommData_Config_8901.CStructFBsFrame)));
-            cStructCover.classMainBoardBasicConfig.len = (ushort)Marshal.SizeOf(typeof(CCommData_Config_8901.CStructBasicInfo));
-            cStructCover.verInfo.len = (ushort)Marshal.SizeOf(typeof(CCommData_Config_8901.CStructFirmwareVer));
+            cStructCover.headSensors.len = (ushort)MemAppHelper.sStructSerializeTool.StructToBytes(cStructCover.arrSensorFrame).Length;
+            cStructCover.headFBs.len = (ushort)MemAppHelper.sStructSerializeTool.StructToBytes(cStructCover.arrFBsFrame).Length;
+            cStructCover.classMainBoardBasicConfig.len = CCommData_Config_8901.CStructBasicInfo.LENGTH_BasicInfo;
+            cStructCover.verInfo.len = CCommData_Config_8901.CStructFirmwareVer.LENGTH;
             #endregion 
 
             #region,计填入CRC
@@ -103,15 +105,89 @@ namespace SaftyRelay8901.Complier
             return new CCommData_Config_8901(cStructCover);
         }// end method ComplieToUart()
         
+        /// <summary>
+        /// 由设备的配置重建模块集合：输入、输出端口留下，其余按传感器帧、功能块帧重建并连线。
+        /// 返回没能重建的模块数；不是本型号的配置时返回 -1
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int DeComplieFromUart(ICommData_Config cData, ref CModCollection cModuleCollection)
         {
-            return 0;
+            CCommData_Config_8901.CStructCover cStructCover = cData?.GetDataStream() as CCommData_Config_8901.CStructCover;
+            if (cStructCover == null)
+                return -1;
+            foreach (CModuleBase cMod in cModuleCollection.m_listModule.Where(m => !(m is CModuleInputPort) && !(m is CModuleOutputPort)).ToList())
+                if (cModuleCollection.m_listModule.Contains(cMod))
+                    cModuleCollection.DeleteModule(cMod);
+            int nFailed = 0;
+
+            // 传感器：帧中没有位置，排成一列
+            CCommData_Config_8901.CStructSensorsFrame[] arrSensorFrame = cStructCover.arrSensorFrame?.frame ?? new CCommData_Config_8901.CStructSensorsFrame[0];
+            for (int i = 0; i < arrSensorFrame.Length; i++)
+            {
+                CModuleBase cSensor = cModuleCollection.CreateNewModuleByTypeCode(arrSensorFrame[i].m_arraySensorType[0]);
+                if (cSensor == null || !cSensor.IsSensor())
+                {
+                    nFailed++;
+                    continue;
+                }
+                cSensor.SetPosition(120, 20 + 110 * i);
+                cModuleCollection.m_listModule.Add(cSensor);
+            }
+
+            // 功能块：先接好输入再放进集合，计算顺序（再编译时帧的顺序）即帧的顺序；接自后面功能块的输入最后接
+            List<Tuple<CCommData_Config_8901.CStructFBsFrame, CModuleBase>> listFB = new List<Tuple<CCommData_Config_8901.CStructFBsFrame, CModuleBase>>();
+            List<Tuple<byte, CModuleBase.CSubInPin>> listLater = new List<Tuple<byte, CModuleBase.CSubInPin>>();
+            foreach (CCommData_Config_8901.CStructFBsFrame cFrame in cStructCover.arrFBsFrame?.frame ?? new CCommData_Config_8901.CStructFBsFrame[0])
+            {
+                CModuleBase cFB = cModuleCollection.CreateNewModuleByTypeCode(cFrame.m_TypeCode);
+                if (cFB == null || !cFB.IsFb())
+                {
+                    nFailed++;
+                    continue;
+                }
+                cFB.SetPosition(cFrame.m_PositionX, cFrame.m_PositionY);
+                byte[] arrayIn = { cFrame.m_IndexIn1, cFrame.m_IndexIn2, cFrame.m_IndexIn3, cFrame.m_IndexIn4 };
+                for (int i = 0; i < cFB.m_ListInput.Count && i < arrayIn.Length; i++)
+                    if (arrayIn[i] != CModCollection.ADDR_None && !cModuleCollection.ConnectAbConnector(arrayIn[i], cFB.m_ListInput[i]))
+                        listLater.Add(Tuple.Create(arrayIn[i], cFB.m_ListInput[i]));
+                cModuleCollection.m_listModule.Add(cFB);
+                listFB.Add(Tuple.Create(cFrame, cFB));
+            }
+            foreach (Tuple<byte, CModuleBase.CSubInPin> cLater in listLater)
+                cModuleCollection.ConnectAbConnector(cLater.Item1, cLater.Item2);
+
+            // 输出端口接功能块的 Y 输出
+            List<CModuleBase> listOutputPort = cModuleCollection.GetAllOutputPort();
+            for (int i = 0; i < listFB.Count; i++)
+            {
+                if (listFB[i].Item1.m_IndexOut >= listOutputPort.Count)
+                    continue;
+                CModuleBase cOutputPort = listOutputPort[listFB[i].Item1.m_IndexOut];
+                cOutputPort._mod_itpl = eModItpl.OutputPort;
+                cOutputPort._mod_conn01 = cOutputPort.m_ListInput[0];
+                DeComplier_ConnectToOutputPort(cOutputPort, (byte)(CModCollection.ADDR_FB + i), listOutputPort, cModuleCollection);
+            }
+            return nFailed;
         } // end method DeComplie()
 
+        /// <summary>
+        /// 设备配置中的基本信息与固件版本写回产品；不是本型号的配置时返回 -1
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int DeComplieFromUart(ICommData_Config cData, CProductBase m_cProduct)
         {
+            CCommData_Config_8901.CStructCover cStructCover = cData?.GetDataStream() as CCommData_Config_8901.CStructCover;
+            if (cStructCover == null)
+                return -1;
+            if (cStructCover.classMainBoardBasicConfig != null)
+            {
+                m_cProduct.m_CommPassword = cStructCover.classMainBoardBasicConfig.m_Password;
+                m_cProduct.m_ConfigID = cStructCover.classMainBoardBasicConfig.m_ConfigId;
+                m_cProduct.m_MbSlaveAddr = cStructCover.classMainBoardBasicConfig.m_MbSlaveAddr;
+                m_cProduct.m_PulseDetectionGap = cStructCover.classMainBoardBasicConfig.m_pulseDetectionGap;
+            }
+            if (cStructCover.verInfo != null)
+                m_cProduct.m_FirmwareVer = cStructCover.verInfo.m_FirmwareVer;
             return 0;
         } // end method DeComplie()
 
@@ -136,10 +212,18 @@ namespace SaftyRelay8901.Complier
             m_cOutputConsole = cOutputConsole;
         }
 
+        /// <summary>
+        /// 各模块自检，问题逐条列在输出框
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SelfCheck() // 自检
         {
-            return true;
+            List<CModuleBase.CCheckRes> listCheckRes = new List<CModuleBase.CCheckRes>();
+            foreach (CModuleBase cMod in m_cModCollection.m_listModule)
+                cMod.SelfCheck(ref listCheckRes);
+            foreach (CModuleBase.CCheckRes cCheckRes in listCheckRes)
+                m_cOutputConsole.AddConsole(cCheckRes.strConsole, cCheckRes.res, cCheckRes.m_cMod);
+            return !listCheckRes.Any(r => r.res == CModuleBase.CCheckRes.EnumComplierRes.eError);
         }
        // 检查是否有空空如也
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -147,55 +231,60 @@ namespace SaftyRelay8901.Complier
         {
         }
 
+        /// <summary>
+        /// 逐项检查，每个问题连同其模块列在输出框（双击转到该模块）；全部通过时返回 true
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool StartCheck()
         {
-            bool isSuccess = false;
+            m_cOutputConsole.ClearAllConsole();
 
             // SelfCheck
-            isSuccess = this.SelfCheck();
-            if (isSuccess == false)
-            {
-                m_AddConsoleInfo(isSuccess);
-                return isSuccess;
-            }
-                
+            bool isSuccess = this.SelfCheck();
 
             // "各模块的联接是否符合规矩"
-            isSuccess = m_cModCollection.CheckDiversity(out _, out List<CModuleBase> _, out List<CModuleBase> _);
-            if (isSuccess == false)
+            if (!m_cModCollection.CheckDiversity(out List<string> listErr, out List<CModuleBase> listErrFrom, out List<CModuleBase> listErrTo))
             {
-                m_AddConsoleInfo(isSuccess);
-                return isSuccess;
+                isSuccess = false;
+                for (int i = 0; i < listErr.Count; i++)
+                    m_cOutputConsole.AddConsole(listErr[i] + ": " + listErrTo[i].GetSimpleString(), EnumComplierRes.eError, listErrFrom[i]);
             }
 
-
             // 检查安全矩阵是否为空
-            isSuccess = m_cModCollection.CheckSafetyMat(out List<string> _);
-            if (isSuccess == false)
+            if (!m_cModCollection.CheckSafetyMat(out List<string> listErrMat))
             {
-                m_AddConsoleInfo(isSuccess);
-                return isSuccess;
+                isSuccess = false;
+                listErrMat.ForEach(str => m_cOutputConsole.AddConsole(str, EnumComplierRes.eError, null));
             }
 
             // 各线路带超时的话就必须有超时时间
-            isSuccess = this.m_cModCollection.CheckIfTimeoutEmpty(out List<CModuleBase> _);
-            if (isSuccess == false)
+            if (!this.m_cModCollection.CheckIfTimeoutEmpty(out List<CModuleBase> listErrTimeout))
             {
-                m_AddConsoleInfo(isSuccess);
-                return isSuccess;
+                isSuccess = false;
+                listErrTimeout.ForEach(cMod => m_cOutputConsole.AddConsole("The time value is empty", EnumComplierRes.eError, cMod));
             }
 
             if (m_cProduct.m_cHostInfo.m_cUartType == Product.CHostInfo.CUartType.Uart8Line)
             {
                 // 单片机编译端口的配对禁止与运动时编译端口配对
-                isSuccess = this.m_cModCollection.CheckIfInputPortHaveDiffCI(out List<CModuleBase> _);
-                if (isSuccess == false)
+                if (!this.m_cModCollection.CheckIfInputPortHaveDiffCI(out List<CModuleBase> listErrCI))
                 {
-                    m_AddConsoleInfo(isSuccess);
-                    return isSuccess;
+                    isSuccess = false;
+                    listErrCI.ForEach(cMod => m_cOutputConsole.AddConsole("The two channels of a dual input go to different blocks", EnumComplierRes.eError, cMod));
                 }
+            }
 
+            // 功能块、传感器的数量不超过产品与设备可存的
+            m_cModCollection.CheckNumOfFBs();
+            if (m_cModCollection.m_NumFBs > Math.Min(m_cModCollection.m_NumMaxFBs, CCommData_Config_8901.FBsMax))
+            {
+                isSuccess = false;
+                m_cOutputConsole.AddConsole("Too many function blocks: " + m_cModCollection.m_NumFBs + "/" + Math.Min(m_cModCollection.m_NumMaxFBs, CCommData_Config_8901.FBsMax), EnumComplierRes.eError, null);
+            }
+            if (m_cModCollection.GetModuleList_Sensor().Count > CCommData_Config_8901.SensorsMax)
+            {
+                isSuccess = false;
+                m_cOutputConsole.AddConsole("Too many sensors: " + m_cModCollection.GetModuleList_Sensor().Count + "/" + CCommData_Config_8901.SensorsMax, EnumComplierRes.eError, null);
             }
 
             m_AddConsoleInfo(isSuccess);

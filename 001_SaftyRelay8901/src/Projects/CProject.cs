@@ -241,6 +241,10 @@ namespace SaftyRelay8901.Projects
 
         private void ToolBar_Project_EventAfter_BtnStartSimulateClick(object obj)
         {
+            if (m_eStatus == Enum_ModeStatus.eSimulate)
+                debugBarWindow?.Close();
+            else
+                StartSimulate();
         }
 
         private void ToolBar_Project_EventAfter_BtnStartMonitorClick(object obj)
@@ -302,11 +306,29 @@ namespace SaftyRelay8901.Projects
         #region 开始模拟，打开仿真工具栏
         public void StartSimulate()
         {
+            // 通过编译前检查才仿真
+            if (m_eStatus != Enum_ModeStatus.eEdit || !m_cSafComplier.StartCheck())
+            {
+                m_ToolBar_Project.SetBtnSimulateChecked(false);
+                return;
+            }
+            m_CSimulator = new CSimulator(m_cModuleCollection);
+            m_cProjectStatus.m_ProjectSituation = EnProject.Simulate;
+            m_eStatus = Enum_ModeStatus.eSimulate;
+            m_CSimulator.Start();
+            debugBarWindow = new SimulatorBar { Owner = System.Windows.Window.GetWindow(m_MainArea) };
+            debugBarWindow.Event_OnEndSimulator += DebugBarWindow_Event_OnEndSimulator;
+            debugBarWindow.Show();
         }
         #endregion
         #region 退出模拟
         private void DebugBarWindow_Event_OnEndSimulator()
         {
+            debugBarWindow = null;
+            m_CSimulator.Stop();
+            m_cProjectStatus.m_ProjectSituation = EnProject.Edit;
+            m_eStatus = Enum_ModeStatus.eEdit;
+            m_ToolBar_Project.SetBtnSimulateChecked(false);
         }
         #endregion
         #endregion
@@ -317,6 +339,16 @@ namespace SaftyRelay8901.Projects
         #region 编译
         private void ToolBar_Project_EventAfter_BtnBuildClick(object obj)
         {
+            // 仿真、在线时不编译；那时按下的仿真、在线按钮回到当前的状态
+            string strRes = null;
+            if (!IfAllowed_InEdit(ref strRes))
+            {
+                m_ToolBar_Project.SetBtnSimulateChecked(m_eStatus == Enum_ModeStatus.eSimulate);
+                m_ToolBar_Project.SetBtnMonitorChecked(m_eStatus == Enum_ModeStatus.eMonitor);
+                m_cOutputConsole.AddConsoleInfo(strRes);
+                return;
+            }
+            BuildProject();
         }
         #endregion
         #endregion
@@ -395,9 +427,16 @@ namespace SaftyRelay8901.Projects
         #endregion
         #region 内部方法
         #region 编译
+        /// <summary>
+        /// 编译前检查（问题列在输出框），通过后编译并报告结果
+        /// </summary>
         public bool BuildProject()
         {
-
+            if (!m_cSafComplier.StartCheck())
+                return false;
+            CCommData_Config_8901.CStructCover cStructCover = GetDataUartConfig().GetDataStream() as CCommData_Config_8901.CStructCover;
+            m_cOutputConsole.AddConsoleInfo("Build succeeded" + (cStructCover == null ? "" : ": " + cStructCover.headFBs.total + " function blocks, "
+                + cStructCover.headSensors.total + " sensors, CRC 0x" + cStructCover.Get78CRC().ToString("X4")));
             return true;
         }
         #endregion
@@ -486,6 +525,8 @@ namespace SaftyRelay8901.Projects
         {
             if (m_eStatus == Enum_ModeStatus.eMonitor)
                 OnlineExit();
+            if (m_eStatus == Enum_ModeStatus.eSimulate)
+                debugBarWindow?.Close();
             m_cCanvasEngine.CanvasClose();
         }
         #endregion
