@@ -477,6 +477,7 @@ namespace SaftyRelay8901.Projects
         {
             // 从设备上传的配置反编译到编辑区
             int iRes = m_cProduct.New_IComplier().DeComplieFromUart(cData, ref m_cModuleCollection);
+            m_cProduct.New_IComplier().DeComplieFromUart(cData, m_cProduct);
             m_cCanvasEngine.RefreshAllLine();
             m_cCanvasEngine.UndoRedoReset();
             return iRes;
