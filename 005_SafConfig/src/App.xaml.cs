@@ -32,6 +32,8 @@ namespace SafConfig
 
         private void Application_Startup(object sender, StartupEventArgs e)
         {
+            // A project named on the command line is found from the folder the program was started in.
+            string path = e.Args.Length > 0 ? Path.GetFullPath(e.Args[0]) : null;
             // The data files are named relative to the program's folder, also when a double-clicked
             // project file starts the program elsewhere.
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
@@ -68,9 +70,9 @@ namespace SafConfig
 
             MainWindow mainWindow = new MainWindow();
             mainWindow.Closed += (s, args) => Shutdown();
-            if (e.Args.Length > 0)
+            if (path != null)
             {
-                mainWindow.OpenFile(e.Args[0]);
+                mainWindow.OpenFile(path);
             }
             else if (defaultSetting.m_cInfo.bifDonotShowSelect)
             {

@@ -266,7 +266,7 @@ namespace SafConfig.UserManage
                     return USER_RESULT.eUserNameAlreadyExist;
                 }
             }
-            // Added accounts are removable, get eUser authority and show a delete button in the
+            // Added accounts are removable, get eUserDefine authority and show a delete button in the
             // list; the comm password is set to the login password.
             CUser cNewUser = new CUser();
             cNewUser.m_StrUserName = strUserName;
