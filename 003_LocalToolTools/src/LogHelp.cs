@@ -21,7 +21,12 @@ namespace LocalTool
 
         public static void WriteErrorLog(Exception ex)
         {
-            Write(LogError_DefaultFile, "Error.log", ex.ToString());
+            WriteErrorLog(ex.ToString());
+        }
+
+        public static void WriteErrorLog(string strError)
+        {
+            Write(LogError_DefaultFile, "Error.log", strError);
         }
 
         private static void Write(string strFolder, string strFileName, string strText)
