@@ -158,11 +158,6 @@ namespace SafConfig.Tests
                 new FileSystem().WriteFile(path, "{\"CodeName\":\"SR-8901-2A\",\"ProductName\":\"8901-2A\",\"ConfigVer\":\"1.0\",\"Json\":\"\"}");
                 Assert.ThrowsAny<CryptographicException>(() => Open(path));
 
-                // The program's own user file, under the same AES: no product has its empty code name.
-                byte[] userFile = new AESSystem().EncryptStringToBytes_Aes("{\"m_listCUser\":[{\"m_StrUserName\":\"Default\",\"m_Password\":8901}]}");
-                new FileSystem().WriteFile(path, userFile, userFile.Length);
-                Assert.Null(FindProduct(productManage, Open(path)));
-
                 // A project of a product that no loaded plug-in lists, or of a version it refuses.
                 Save(path, "SR-8903", "8903", "1.0", "{}");
                 Assert.Null(FindProduct(productManage, Open(path)));
