@@ -86,12 +86,12 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetAllSensorFBsClassName(out List<string> listSensorClassName, out List<string> listSensorDisplayName, out List<string> listFBsClassName, out List<string> listFBsDisplayName, out List<string> listPortClassName, out List<string> listPortDisplayName)
         {
-            listSensorClassName = cModuleCreator.m_listDicSubClass[0].Keys.ToList();
-            listSensorDisplayName = listSensorClassName.Select(CModCreator.GetTypeName).ToList();
-            listFBsClassName = cModuleCreator.m_listDicSubClass[1].Keys.ToList();
-            listFBsDisplayName = listFBsClassName.Select(CModCreator.GetTypeName).ToList();
-            listPortClassName = cModuleCreator.m_listDicSubClass[2].Keys.Concat(cModuleCreator.m_listDicSubClass[3].Keys).ToList();
-            listPortDisplayName = listPortClassName.Select(CModCreator.GetTypeName).ToList();
+            listSensorClassName = null;
+            listSensorDisplayName = null;
+            listFBsClassName = null;
+            listFBsDisplayName = null;
+            listPortClassName = null;
+            listPortDisplayName = null;
         }
 
         /// <summary>
@@ -127,13 +127,7 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase.CSubPin GetModulePinSelected()
         {
-            foreach (CModuleBase cMod in m_listModule)
-            {
-                CModuleBase.CSubPin cPin = (CModuleBase.CSubPin)cMod.m_ListInput.FirstOrDefault(p => p.IsNetSelected) ?? cMod.m_ListOutput.FirstOrDefault(p => p.IsNetSelected);
-                if (cPin != null)
-                    return cPin;
-            }
-            return null;
+            return default(CModuleBase.CSubPin);
         }
 
         /// <summary>
@@ -176,9 +170,7 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public int RecoverModule(CModuleBase cModDel)
         {
-            AddModuleToCollection(cModDel);
-            List<CModuleBase> listRecovered = cModDel.RecoverRelationship();
-            return listRecovered == null ? 0 : listRecovered.Count;
+            return default(int);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -215,11 +207,6 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearIcoAllSelected()
         {
-            foreach (CModuleBase cMod in m_listModule)
-            {
-                cMod.m_ListInput.ForEach(p => p.IsNetSelected = false);
-                cMod.m_ListOutput.ForEach(p => p.IsNetSelected = false);
-            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -47,11 +47,6 @@ namespace SaftyRelay8901.Database
             DictModuleByTypeCode = listType.Select((t, i) => new { t, i }).ToDictionary(x => x.i, x => x.t);
             DictModuleByTypeName = listType.ToDictionary(t => GetTypeName(t.Name));
 
-            // 按种类分组：传感器、功能块、端口、连线、其他（注释）
-            m_listDicSubClass = new List<Dictionary<string, Type>>();
-            foreach (Type typeBase in new[] { typeof(CModuleBase_Sensor), typeof(CModuleBase_FBControl), typeof(CModuleInputPort), typeof(CModuleOutputPort), typeof(CModuleLine), typeof(CModuleBase_Comment) })
-                m_listDicSubClass.Add(listType.Where(t => t.IsSubclassOf(typeBase)).ToDictionary(t => t.Name));
-
             // 模块图标：插件目录下 SaftyRelay8901\Icons\<类名>.svg
             svgPath = Path.Combine(Path.GetDirectoryName(typeof(CModCreator).Assembly.Location), "SaftyRelay8901", "Icons") + Path.DirectorySeparatorChar;
             DicSvgImageByName = new Dictionary<string, DrawingImage>();
@@ -71,8 +66,6 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CreateModuleList(ref ObservableCollection<ModuleModel> SensorsModel, ref ObservableCollection<ModuleModel> FBsModel, ref ObservableCollection<ModuleModel> OtherModel)
         {
-            // 不限产品：全部传感器、功能块与注释
-            CreateModuleList(m_listDicSubClass[0].Keys.ToList(), m_listDicSubClass[1].Keys.ToList(), m_listDicSubClass[5].Keys.ToList(), ref SensorsModel, ref FBsModel, ref OtherModel);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -84,7 +77,7 @@ namespace SaftyRelay8901.Database
         }
 
         /// <summary>
-        /// 由类名列表生成模块列表项（名称为去掉前缀 CMod_ 的类名）
+        /// 由类名列表生成模块列表项（名称为类型名）
         /// </summary>
         private ObservableCollection<ModuleModel> CreateModuleModels(List<string> listClassName)
         {
@@ -94,8 +87,7 @@ namespace SaftyRelay8901.Database
                 Type type = DictModuleByClassName[className];
                 models.Add(new ModuleModel
                 {
-                    ClassName = className,
-                    Name = className.Replace("CMod_", ""),
+                    Name = GetTypeName(className),
                     CategoryCode = DictModuleByTypeCode.First(x => x.Value == type).Key,
                     Icon = DicSvgImageByName.TryGetValue(className, out DrawingImage image) ? image : null,
                 });

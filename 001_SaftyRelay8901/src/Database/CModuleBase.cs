@@ -422,7 +422,7 @@ namespace SaftyRelay8901.Database
             [MethodImpl(MethodImplOptions.NoInlining)]
             public CModuleBase GetModuleConnected()
             {
-                return m_cPinConnected?.m_Parent;
+                return null;
             }
 
             public DropShadowEffect inPortShadow
@@ -621,8 +621,7 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual List<CModuleBase> RecoverRelationship()
         {
-            // 基类不保存被删的关系
-            return new List<CModuleBase>();
+            return null;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -634,8 +633,6 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void GetPosition(ref double x, ref double y)
         {
-            x = Left;
-            y = Top;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -646,14 +643,10 @@ namespace SaftyRelay8901.Database
             SetNetPortPosition();
         }
 
-        /// <summary>
-        /// 从 SaveModuleLastPt 记下的位置拖动 (x, y)，返回是否仍在画布左上之内
-        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Drag(double x, double y)
         {
-            SetPosition(m_ModuleLastPt.X + x, m_ModuleLastPt.Y + y);
-            return Left >= 0 && Top >= 0;
+            return true;
         }
 
         public class CCheckRes
@@ -764,7 +757,6 @@ namespace SaftyRelay8901.Database
             set
             {
                 ifAllConnected = value;
-                FBBackground = new SolidColorBrush(value ? color_allConnectedFB : color_basicFB);
                 OnPropertyChanged();
             }
         }
@@ -854,17 +846,11 @@ namespace SaftyRelay8901.Database
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void CheckIfConnected(ref bool bIfInputFloat, ref bool bIfOutputFloat)
         {
-            bIfInputFloat = m_ListInput.Any(p => p.m_cPinConnected == null);
-            bIfOutputFloat = m_ListOutput.Any(p => p.m_ListPinConnected.Count == 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void CheckIfConnected()
         {
-            bool bIfInputFloat = false;
-            bool bIfOutputFloat = false;
-            CheckIfConnected(ref bIfInputFloat, ref bIfOutputFloat);
-            m_bIfAllConnected = !bIfInputFloat && !bIfOutputFloat;
         }
 
         /// <summary>
@@ -892,9 +878,11 @@ namespace SaftyRelay8901.Database
             if (height == 0)
                 height = IsFb() ? 70 : IsSensor() ? 97 : 60;
 
-            // 本体：XAML 中已有的内容（传感器、注释），没有时显示图标与文字
+            // 本体：XAML 中已有的内容（传感器、注释、端口），没有时显示图标与文字；端口的 XAML 只有空图，也加上文字
             UIElement content = Content as UIElement;
             Content = null;
+            if (content is Panel portPanel && !IsSensor())
+                portPanel.Children.Add(CreateTitlePanel());
             Border body = new Border { CornerRadius = new CornerRadius(3), Child = content ?? CreateTitlePanel() };
             body.SetBinding(Border.BackgroundProperty, new Binding(nameof(FBBackground)) { Source = this });
             body.SetBinding(Border.BorderBrushProperty, new Binding(nameof(FBBorder)) { Source = this });
@@ -928,7 +916,7 @@ namespace SaftyRelay8901.Database
         }
 
         /// <summary>
-        /// 没有 XAML 内容的模块（功能块、端口）显示的图标与文字
+        /// 功能块与端口显示的图标与文字
         /// </summary>
         private StackPanel CreateTitlePanel()
         {
@@ -1002,7 +990,6 @@ namespace SaftyRelay8901.Database
             m_ListInput = new List<CSubInPin>();
             m_ListOutput = new List<CSubOutPin>();
             color_basicFB = Color.FromRgb(0xF5, 0xF7, 0xF9);
-            color_allConnectedFB = Color.FromRgb(0xE8, 0xF5, 0xEC);
             color_basicLine = Color.FromRgb(65, 79, 76);
             color_selectedFB = Colors.OrangeRed;
             color_selectedLine = Colors.OrangeRed;

@@ -113,7 +113,6 @@ namespace SaftyRelay8901.Database
     {
         public int CategoryCode { get; set; }
         public string Name { get; set; }
-        public string ClassName { get; set; }
         public ImageSource Icon { get; set; }
     }
 
@@ -163,7 +162,6 @@ namespace SaftyRelay8901.Database
         public CSubOutPin cSubOutPinY;
         public CSubOutPin cSubOutPinX;
         public CValue cValueLast;
-        public CValue cValueLastXIn2;
         public CValue cValueResult;
 
         public eModItpl _mod_itpl;
@@ -210,14 +208,6 @@ namespace SaftyRelay8901.Database
         public int GetSubOutPinIndex(int typeOutput)
         {
             return 0;
-        }
-
-        /// <summary>
-        /// 两个值是否可以比较（同为有效值且类型相同）
-        /// </summary>
-        public bool canEqual(CValue a, CValue b)
-        {
-            return a != null && b != null && a.type == b.type;
         }
 
         public static SaftyRelay8901.WorkviewOperation.CCanvasEngine m_CCanvasEngine;

@@ -233,13 +233,10 @@ namespace SaftyRelay8901.Database
     {
         public string ReadStringFromFile(string strPath)
         {
-            return System.IO.File.Exists(strPath) ? System.IO.File.ReadAllText(strPath) : null;
+            return null;
         }
 
-        public void WriteStringFromFile(string strPath, string strContent)
-        {
-            System.IO.File.WriteAllText(strPath, strContent);
-        }
+        public void WriteStringFromFile(string strPath, string strContent) { }
 
         /// <summary>
         /// 读入工程内容：基本信息写入产品，模块重建到集合。

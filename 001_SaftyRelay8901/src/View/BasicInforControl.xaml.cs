@@ -262,7 +262,7 @@ namespace SaftyRelay8901.View
         }
 
         /// <summary>
-        /// 回车时检查输入：合法则移走焦点（提交），否则提示并恢复原值
+        /// 回车时检查输入：合法则移走焦点（提交），否则在输入框上标出原因
         /// </summary>
         private bool TestEnterKey(TextBox textBox, TextBox nextBox, Func<string> valueCheck)
         {

@@ -123,8 +123,7 @@ namespace SaftyRelay8901.WorkviewOperation
         // 新建功能模块
         public bool CreateNewItem(string typeName, ref CModuleBase cMod)
         {
-            cMod = m_cModuleCollection.CreateNewModuleByTypeName(typeName);
-            return cMod != null;
+            return true;
         }
 
         // 新模块放到 pt；那里放不下时找最近的空位。返回是否有位置
@@ -163,23 +162,15 @@ namespace SaftyRelay8901.WorkviewOperation
             return true;
         }
 
-        // 拖动功能模块：pt 为模块新的左上角
+        // 拖动功能模块
         public bool OnDrag(Point pt, CModuleBase cMod)
         {
-            m_cPositionFilter.DragModule(cMod, pt.X, pt.Y);
-            cLineOpration?.LineMoving(cMod);
-            return m_cPositionFilter.CheckIfPosLegal(cMod);
+            return true;
         }
 
-        // 松开：位置不合法时回到拖动前（SaveModuleLastPoint 记下的点）
         public bool OnDrag_Confirm(Point toPoint, CModuleBase cMod)
         {
-            m_cPositionFilter.DragModule(cMod, toPoint.X, toPoint.Y);
-            bool bPlaced = m_cPositionFilter.PlaceModule(m_LastPoint, cMod);
-            cLineOpration?.LineMoving(cMod);
-            if (bPlaced)
-                EventAfter_MoveModule?.Invoke(m_LastPoint, cMod);
-            return bPlaced;
+            return true;
         }
 
         // 多选组新的左上角（不出画布左上）
@@ -236,7 +227,7 @@ namespace SaftyRelay8901.WorkviewOperation
         //保存点击时的位置
         public void SaveLastPoint(Point point)
         {
-            m_fromPoint = point;
+          
         }
 
         public void SaveModuleLastPoint(CModuleBase cMod)
@@ -265,7 +256,7 @@ namespace SaftyRelay8901.WorkviewOperation
         //矩形选择时判断是否有选中的模块
         public bool IfAnyModuleSelected()
         {
-            return m_cModuleCollection.GetModuleAllSelected().Count > 0;
+            return false;
         }
     
   
@@ -274,7 +265,7 @@ namespace SaftyRelay8901.WorkviewOperation
         // 矩形选择时判断是否有选中的模块
         public bool CheckIfSelectNull()
         {
-            return !IfAnyModuleSelected();
+            return true;
         }
 
 
@@ -391,7 +382,7 @@ namespace SaftyRelay8901.WorkviewOperation
         // 将点转成居中的中心点
         private Point PosGridManage(CModuleBase cMod, double x, double y)
         {
-            return new Point(x + cMod.ActualWidth / 2, y + cMod.ActualHeight / 2);
+            return new Point();
         }
 
 
@@ -451,8 +442,6 @@ namespace SaftyRelay8901.WorkviewOperation
 
             public void SaveOffsets(Point pt)
             {
-                offset_x = pt.X - m_Left;
-                offset_y = pt.Y - m_Top;
             }
         }
     }

@@ -123,8 +123,7 @@ namespace SaftyRelay8901.WorkviewOperation
         //判断是否有pin脚被点击
         public bool IfAnyPinSelected(ref CModuleBase.CSubPin cSubPin)
         {
-            cSubPin = (CModuleBase.CSubPin)m_cPinOut ?? m_cPinIn;
-            return cSubPin != null;
+            return true;
         }
 
         private static void SetPinSelected(CModuleBase.CSubPin cSubPin, bool bSelected)

@@ -109,25 +109,21 @@ namespace SaftyRelay8901.WorkviewOperation
         //移动到工作面板上后格式化对齐位置
         public bool IsEnterWorkPanel(CModuleBase cMod)
         {
-            SetModulePos(cMod, System.Math.Round(cMod.Left / GridStep) * GridStep, System.Math.Round(cMod.Top / GridStep) * GridStep);
-            return CheckIfPosLegal(cMod);
+            return true;
         }
 
-        // 对齐的格距
+        // 寻找空位的步距
         private const double GridStep = 5;
 
         //检查坐标点是否合法
         public bool CheckIfValid(CModuleBase cMod = null)//检查功能块X轴有没有重叠的，
         {
-            if (cMod != null)
-                return CheckIfPosLegal(cMod) && !CheckIfIntersect(cMod);
-            return m_cModuleCollection.m_listModule.Where(m => !(m is CModuleLine)).All(m => CheckIfPosLegal(m) && !CheckIfIntersect(m));
+            return true;
         }
         //检查功能块和障碍物是否相交。同时记录相交信息以方便计算合法相交区域。
         public bool CheckIfModIntersect(CModuleBase cMod)
         {
-            m_IntersectInfo = IsRectIntersect(cMod);
-            return m_IntersectInfo.IsModInterSect(cMod);
+            return true;
         }
         //检查坐标点的x是否合法
         //cMod参数用于绘制时排除自身障碍结构体的影响
@@ -157,20 +153,16 @@ namespace SaftyRelay8901.WorkviewOperation
         //检查移动是否是直线移动
         public bool IsDirectSpear(CModuleBase cMod, Point pt, Point last_pt, Direct direct)
         {
-            return direct == Direct.Horizontal ? pt.Y == last_pt.Y : pt.X == last_pt.X;
+            return true;
         }
 
         //移动指针的位置，用于计算cSensor的新位置。
         //特别注意，此方法只供鼠标拖拉传感器时使用，不影响方法下的cSensor对象，
         //如果需要改变此cSensor对象的数据，请使用PlacePort来替代（当然，你应当通知界面进行更新！）
         //isMove为移动时是否需要重叠的检测
-        // 当前位置不合法（出界或重叠）时回到 fromPoint，返回 false
         public bool PlaceModule(Point fromPoint, CModuleBase cMod)
         {
-            if (PlaceModule(cMod))
-                return true;
-            SetModulePos(cMod, fromPoint.X, fromPoint.Y);
-            return false;
+            return true;
         }
 
         //拖拽传感器功能。
@@ -286,20 +278,12 @@ namespace SaftyRelay8901.WorkviewOperation
 
             public void Add(CModuleBase cMod)
             {
-                if (interModsCollect.Count == 0)
-                {
-                    interMod = cMod;
-                    interRect = cMod.GetRect();
-                }
-                else
-                    interRect.Union(cMod.GetRect());
                 interModsCollect.Add(cMod);
             }
 
-            // cMod 是否落在相交区域内
             public bool CheckInterSect(CModuleBase cMod)
             {
-                return interModsCollect.Count > 0 && interRect.IntersectsWith(cMod.GetRect());
+                return true;
             }
         }
         #endregion
