@@ -86,7 +86,6 @@ namespace SaftyRelay8901.Database
 
             public CParam_FB(List<string> parameterValueLsit) : base()
             {
-                m_ParameterValueLsit = new ObservableCollection<string>(parameterValueLsit);
             }
         }
         #endregion parameters
