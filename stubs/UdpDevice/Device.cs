@@ -9,7 +9,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
-using System.Threading.Tasks;
+using System.Threading;
 
 namespace UdpDevice
 {
@@ -33,7 +33,7 @@ namespace UdpDevice
         public void Start(IPAddress address, int port)
         {
             udp = new UdpClient(new IPEndPoint(address, port)) { EnableBroadcast = true };
-            Task.Run(Listen);
+            new Thread(Listen) { IsBackground = true }.Start();
         }
 
         public void Dispose()
@@ -65,12 +65,7 @@ namespace UdpDevice
 
         private byte[] Answer(byte[] data)
         {
-            if (Encrypted)
-            {
-                using (Aes aes = CreateAes())
-                    data = aes.DecryptCbc(data, new byte[16]);
-            }
-            var frame = JsonSerializer.Deserialize<Dictionary<string, string>>(Encoding.UTF8.GetString(data));
+            var frame = JsonSerializer.Deserialize<Dictionary<string, string>>(Encoding.UTF8.GetString(Crypt(data, false)));
             if (!frame.TryGetValue("CMD", out string cmd) || !frame.TryGetValue("MN", out string mn) || mn != MN)
                 return null;
 
@@ -99,21 +94,19 @@ namespace UdpDevice
                 {
                     ["CMD"] = answerCmd, ["MN"] = MN, ["UN"] = UN, ["IP"] = IP, ["NM"] = NM, ["GW"] = GW, ["MAC"] = MAC,
                 };
-                data = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(answer));
+                return Crypt(Encoding.UTF8.GetBytes(JsonSerializer.Serialize(answer)), true);
             }
-            if (Encrypted)
-            {
-                using (Aes aes = CreateAes())
-                    data = aes.EncryptCbc(data, new byte[16]);
-            }
-            return data;
         }
 
-        private Aes CreateAes()
+        private byte[] Crypt(byte[] data, bool encrypt)
         {
-            Aes aes = Aes.Create();
-            aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(MN));
-            return aes;
+            if (!Encrypted)
+                return data;
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(MN));
+                return encrypt ? aes.EncryptCbc(data, new byte[16]) : aes.DecryptCbc(data, new byte[16]);
+            }
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using LocalTool.BaseINotify;
 using LocalTool.Tools;
 using SyraLor.UndoRedo;
@@ -15,12 +14,6 @@ namespace SafConfig.Tests
 {
     public class SyraLorTests
     {
-        private static int FreePort()
-        {
-            using (var socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-                return ((IPEndPoint)socket.Client.LocalEndPoint).Port;
-        }
-
         private static Device StartDevice(bool encrypted = false)
         {
             var device = new Device
@@ -32,12 +25,15 @@ namespace SafConfig.Tests
             return device;
         }
 
-        /// <summary>The tool as SearchDeviceWindow sets it up, pointed at the stand-in on loopback.</summary>
+        /// <summary>
+        /// The tool as SearchDeviceWindow sets it up, pointed at the stand-in on loopback; it listens
+        /// on a port the system picks.
+        /// </summary>
         private static UdpCollectionOperation ToolFor(Device device)
         {
             return new UdpCollectionOperation("DEMO")
             {
-                m_RemotIP = "127.0.0.1", m_RemotePort = device.Port, m_ListenIP = "127.0.0.1", m_ListenPort = FreePort(),
+                m_RemotIP = "127.0.0.1", m_RemotePort = device.Port, m_ListenIP = "127.0.0.1", m_ListenPort = 0,
             };
         }
 
@@ -108,7 +104,7 @@ namespace SafConfig.Tests
                 Assert.NotEqual("", result);
                 Assert.Equal("192.168.1.10", device.IP);
 
-                var sameListenPort = new UdpCollectionOperation("DEMO") { m_ListenIP = "127.0.0.1", m_ListenPort = tool.m_ListenPort };
+                var sameListenPort = new UdpCollectionOperation("DEMO") { m_ListenIP = "127.0.0.1", m_ListenPort = device.Port };
                 string state = "";
                 sameListenPort.Init(ref state);
                 Assert.False(sameListenPort.m_udpClientConnected);

@@ -100,7 +100,7 @@ namespace UDPSearch
         {
             try
             {
-                byte[] data = Encode(json);
+                byte[] data = Crypt(Encoding.UTF8.GetBytes(json), true);
                 m_udpClient.Send(data, data.Length, new IPEndPoint(IPAddress.Parse(m_RemotIP), m_RemotePort));
                 return 1;
             }
@@ -168,7 +168,7 @@ namespace UDPSearch
                     return false;
                 IPEndPoint from = null;
                 byte[] data = m_udpClient.Receive(ref from);
-                answer = JsonSerializer.Deserialize<CJsonData>(Decode(data));
+                answer = JsonSerializer.Deserialize<CJsonData>(Encoding.UTF8.GetString(Crypt(data, false)));
             }
             catch (JsonException)
             {
@@ -186,30 +186,19 @@ namespace UDPSearch
             return true;
         }
 
-        private byte[] Encode(string json)
+        /// <summary>
+        /// With FACTORY_TOOL_DEFAULT a frame is AES-CBC encrypted (encrypt) or decrypted, with the
+        /// key SHA-256(MN) and a zero IV; otherwise it stays as it is.
+        /// </summary>
+        private byte[] Crypt(byte[] data, bool encrypt)
         {
-            byte[] data = Encoding.UTF8.GetBytes(json);
             if (m_encryptionMode != E_EncryptionMode.FACTORY_TOOL_DEFAULT)
                 return data;
-            using (Aes aes = CreateAes())
-                return aes.EncryptCbc(data, new byte[16]);
-        }
-
-        private string Decode(byte[] data)
-        {
-            if (m_encryptionMode == E_EncryptionMode.FACTORY_TOOL_DEFAULT)
+            using (Aes aes = Aes.Create())
             {
-                using (Aes aes = CreateAes())
-                    data = aes.DecryptCbc(data, new byte[16]);
+                aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(m_MN ?? ""));
+                return encrypt ? aes.EncryptCbc(data, new byte[16]) : aes.DecryptCbc(data, new byte[16]);
             }
-            return Encoding.UTF8.GetString(data);
-        }
-
-        private Aes CreateAes()
-        {
-            Aes aes = Aes.Create();
-            aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(m_MN ?? ""));
-            return aes;
         }
     }
 }
