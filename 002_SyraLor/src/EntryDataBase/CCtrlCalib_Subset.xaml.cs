@@ -120,7 +120,7 @@ namespace SyraLor.EntryDataBase
                 lb.Content = strLable;
                 WrapContent.Children.Add(lb);
             }
-            tb.Style = (this.Resources["ErrTipsInputStyle"] as Style);
+            tb.Style = (this.TryFindResource("ErrTipsInputStyle") as Style);
             MouseButtonEventHandler _OnPreviewMouseDown = (sender, e) => { (e.Source as TextBox).Focus(); e.Handled = true; };
 
             RoutedEventHandler _OnLostFocus = (sender, e) => { (e.Source as TextBox).PreviewMouseDown += _OnPreviewMouseDown; };

@@ -109,7 +109,7 @@ namespace SyraLor.EntryDataBase
                 label.Content = strLable;
                 WrapContent.Children.Add(label);
             }
-            box.Style = this.Resources["ErrTipsInputStyle"] as Style;
+            box.Style = this.TryFindResource("ErrTipsInputStyle") as Style;
 
 
             var brush = Application.Current.TryFindResource("DefaultColor18");

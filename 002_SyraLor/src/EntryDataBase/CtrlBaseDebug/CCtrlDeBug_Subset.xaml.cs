@@ -76,7 +76,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
                 this.WrapContent.Children.Add(newLabel);
             }
             //  引用TextBox模板
-            txtNew.Style = this.Resources["ErrTipsInputStyle"] as Style;
+            txtNew.Style = this.TryFindResource("ErrTipsInputStyle") as Style;
             //  输入框添加鼠标左键点击事件
             MouseButtonEventHandler MouseLfBtnDownHander = new MouseButtonEventHandler((sender, e) =>
             {
