@@ -32,6 +32,8 @@ namespace SafConfig.Tests
             // must not starve (two cores here: two pool threads to start with)
             ThreadPool.GetMinThreads(out int workers, out int ports);
             ThreadPool.SetMinThreads(Math.Max(workers, 16), ports);
+            // a loaded machine may keep the stand-in's answer for seconds: only a missing one waits this long
+            CPortApp_Uart.ReplyTimeout = 10000;
             Directory.CreateDirectory(dir);
             Global_Path.appGlobalPath = Path.Combine(dir, "record.json");
         }
@@ -106,8 +108,8 @@ namespace SafConfig.Tests
             ICommData_Config back = new CCommData_Config_8901();
             CMD_EditDevice._CMD_UploadConfigAll(app, ref back);
 
-            byte[] bytes = Cover(image).GetImage();
-            Assert.Equal(bytes, Cover(back).GetImage());
+            byte[] bytes = SaftyRelayCompilerTests.DeviceImage(Cover(image));
+            Assert.Equal(bytes, SaftyRelayCompilerTests.DeviceImage(Cover(back)));
             Assert.Equal(3, Cover(back).headFBs.total);
             Assert.Equal(2, Cover(back).headSensors.total);
             Assert.Equal(7, Cover(back).classMainBoardBasicConfig.m_ConfigId);
@@ -157,6 +159,7 @@ namespace SafConfig.Tests
             // frames for an MCU id the device does not have are not answered
             var mcu = new CUartCommDoubleMcu();
             mcu.SetPort(port);
+            CPortApp_Uart.ReplyTimeout = 500;
             var watch = Stopwatch.StartNew();
             Assert.Equal(CUartCommDoubleMcu.ERR_REPLY, Assert.Throws<IOException>(() => mcu.WriteData(0x00CE, new byte[] { 1 }, 9)).Message);
             Assert.InRange(watch.ElapsedMilliseconds, 400, 3000);

@@ -20,8 +20,8 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
         private volatile bool IsRxBack;
 
-        // 等待应答的时限（与端口的 ReadTimeout 相同）；应答在串口上静默这么久即算收完
-        private const int ReplyTimeout = 500;
+        // 等待应答的时限（毫秒，缺省与端口的 ReadTimeout 相同）；应答在串口上静默 ReplyGap 即算收完
+        public static int ReplyTimeout = 500;
         private const int ReplyGap = 20;
 
         private List<byte> m_listBytesRecv; 
