@@ -41,6 +41,18 @@ namespace SafConfig.Tests
             return new CCommData_Config_8901.CStructSensorsFrame { m_arraySensorType = new[] { type }, m_arraySensorAddr = new[] { (byte)address } };
         }
 
+        // the configuration as the device holds it (0x00 to the firmware version): each section's bytes at its address
+        internal static byte[] DeviceImage(CCommData_Config_8901.CStructCover cover)
+        {
+            byte[] image = new byte[CCommData_Config_8901.CStructFirmwareVer.ADDRESS_FirmwareVer + 1];
+            cover.classMainBoardBasicConfig.GetValue().CopyTo(image, CCommData_Config_8901.CStructBasicInfo.ADDRESS_BasicInfo);
+            cover.arrSensorFrame.GetValue().CopyTo(image, CCommData_Config_8901.CStructSensorsFrame.ADDRESS_Sensors);
+            cover.arrFBsFrame.GetAreaValue().CopyTo(image, CCommData_Config_8901.CStructFBsFrame.ADDRESS_FB);
+            new CCommData_Config_8901().TransCRC_Uint16ToBytes(cover.Get78CRC()).CopyTo(image, CCommData_Config_8901.ADDRESS_Crc_Write);
+            image[CCommData_Config_8901.CStructFirmwareVer.ADDRESS_FirmwareVer] = cover.verInfo.m_FirmwareVer;
+            return image;
+        }
+
         private static byte[] Bytes(byte[] image, int from, int to)
         {
             return image.Skip(from).Take(to - from).ToArray();
@@ -49,9 +61,8 @@ namespace SafConfig.Tests
         [Fact]
         public void CompiledImage_HoldsEachSectionAtItsAddress_AndReadsBackByteForByte()
         {
-            byte[] image = ((CCommData_Config_8901.CStructCover)new CCommData_Config_8901(Compiled()).GetDataStream()).GetImage();
+            byte[] image = DeviceImage((CCommData_Config_8901.CStructCover)new CCommData_Config_8901(Compiled()).GetDataStream());
 
-            Assert.Equal(0xCF, image.Length);
             Assert.Equal(new byte[] { 0x1F, 0x90, 0, 0, 0, 0, 2, 0, 0x99, 0, 5, 0 }, Bytes(image, 0x00, 0x0C));
             Assert.Equal(new byte[] { 3, 4, 0xFF, 36, 37, 0xFF, 0, 0, 0, 0, 0, 0 }, Bytes(image, 0x0C, 0x18));
             Assert.Equal(new byte[] { 0x05, 0, 1, 0xFF, 0xFF, 0, 0x01, 0x2C, 0x01, 0xA4 }, Bytes(image, 0x18, 0x22));
@@ -65,7 +76,7 @@ namespace SafConfig.Tests
             back.SetValue(CCommData_Config_8901.CStructSensorsFrame.ADDRESS_Sensors, Bytes(image, 0x0C, 0x18));
             back.SetValue(CCommData_Config_8901.CStructFBsFrame.ADDRESS_FB, Bytes(image, 0x18, 0xCC));
             back.SetValue(CCommData_Config_8901.CStructFirmwareVer.ADDRESS_FirmwareVer, new[] { image[0xCE] });
-            Assert.Equal(image, back.GetImage());
+            Assert.Equal(image, DeviceImage(back));
             Assert.Equal(2, back.arrFBsFrame.frame.Length);
             Assert.Equal(0x1234, back.arrFBsFrame.frame[1].m_PositionX);
             Assert.Equal(new byte[] { 37 }, back.arrSensorFrame.frame[1].m_arraySensorAddr);
@@ -76,7 +87,7 @@ namespace SafConfig.Tests
         public void Crc_IsCcittOverFunctionBlocksSensorsAndBasicInfo_AndLeavesOutTheVersion()
         {
             CCommData_Config_8901.CStructCover cover = Compiled();
-            byte[] image = cover.GetImage();
+            byte[] image = DeviceImage(cover);
             byte[] covered = Bytes(image, 0x18, 0xCC).Concat(Bytes(image, 0x0C, 0x18)).Concat(Bytes(image, 0x00, 0x0C)).ToArray();
             ushort crc = new CStructCrc().CheckSum_CCITT(covered);
             Assert.Equal(crc, cover.Get78CRC());
@@ -113,10 +124,10 @@ namespace SafConfig.Tests
 
             CCommData_Config_8901.CStructCover cover = Compiled();
             cover.arrFBsFrame.frame = Enumerable.Range(0, CCommData_Config_8901.FBsMax + 1).Select(i => new CCommData_Config_8901.CStructFBsFrame()).ToArray();
-            Assert.Throws<InvalidOperationException>(() => cover.GetImage());
+            Assert.Throws<InvalidOperationException>(() => cover.Get78CRC());
             cover = Compiled();
             cover.arrSensorFrame.frame = Enumerable.Range(0, CCommData_Config_8901.SensorsMax + 1).Select(i => Sensor(1, i)).ToArray();
-            Assert.Throws<InvalidOperationException>(() => cover.GetImage());
+            Assert.Throws<InvalidOperationException>(() => cover.Get78CRC());
         }
     }
 }

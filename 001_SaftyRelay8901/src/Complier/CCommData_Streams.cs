@@ -14,8 +14,6 @@ namespace SaftyRelay8901.Complier
         public const int FBsMax = (ADDRESS_Crc_Write - CStructFBsFrame.ADDRESS_FB) / CStructFBsFrame.LENGTH_FB;
         // 传感器区可放的传感器数：类型在「0-2」，地址在「3-5」
         public const int SensorsMax = 3;
-        // 配置在存储区中的长度：「0x0」到固件版本「0xCE」
-        public const int LENGTH_Image = CStructFirmwareVer.ADDRESS_FirmwareVer + CStructFirmwareVer.LENGTH;
 
         private CStructCover m_cStructCover = new CStructCover();
         private object m_objData;
@@ -174,7 +172,7 @@ namespace SaftyRelay8901.Complier
             public ushort Get78CRC()
             {
                 CCommData_Config_8901 cData = new CCommData_Config_8901();
-                byte[] area = GetFBsArea();
+                byte[] area = (arrFBsFrame ?? new CStructArrayFBsFrame()).GetAreaValue();
                 cData.m_cArrayFBsFrame = new CStructArrayFBsFrame();
                 cData.m_cArrayFBsFrame.m_arrayCStructFBsFrame = new CStructFBsFrame[FBsMax];
                 for (int i = 0; i < FBsMax; i++)
@@ -193,26 +191,6 @@ namespace SaftyRelay8901.Complier
             public ushort GetALLCRC()
             {
                 return Get78CRC();
-            }
-
-            private byte[] GetFBsArea()
-            {
-                return (arrFBsFrame ?? new CStructArrayFBsFrame()).GetAreaValue();
-            }
-
-            /// <summary>
-            /// 配置在设备存储区中的字节（「0x0」至固件版本）
-            /// </summary>
-            public byte[] GetImage()
-            {
-                byte[] image = new byte[LENGTH_Image];
-                Array.Copy((classMainBoardBasicConfig ?? new CStructBasicInfo()).GetValue(), 0, image, CStructBasicInfo.ADDRESS_BasicInfo, CStructBasicInfo.LENGTH_BasicInfo);
-                Array.Copy((arrSensorFrame ?? new CStructSensorsFrame { frame = new CStructSensorsFrame[0] }).GetValue(), 0, image, CStructSensorsFrame.ADDRESS_Sensors, CStructSensorsFrame.LENGTH_Sensors);
-                byte[] area = GetFBsArea();
-                Array.Copy(area, 0, image, CStructFBsFrame.ADDRESS_FB, area.Length);
-                Array.Copy(new CCommData_Config_8901().TransCRC_Uint16ToBytes(Get78CRC()), 0, image, ADDRESS_Crc_Write, LENGTH_Crc);
-                image[CStructFirmwareVer.ADDRESS_FirmwareVer] = (verInfo ?? new CStructFirmwareVer()).m_FirmwareVer;
-                return image;
             }
 
             /// <summary>
@@ -275,8 +253,6 @@ namespace SaftyRelay8901.Complier
 
         public void SetData(object data)
         {
-            if (data is byte[] bytes)
-                SetValue_MCU1(bytes);
         }
 
         public ushort GetGraphCount()

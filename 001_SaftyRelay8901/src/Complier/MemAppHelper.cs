@@ -1,7 +1,5 @@
 using LocalTool.BaseINotify;
 using System;
-using System.Reflection;
-using System.Runtime.InteropServices;
 
 namespace SaftyRelay8901.Complier
 {
@@ -13,25 +11,11 @@ namespace SaftyRelay8901.Complier
         public static class sStructSerializeTool
         {
             /// <summary>
-            /// 对象的字节形式：有 GetValue() 的数据类取其值，结构体按内存布局
+            /// 数据类的字节形式：其 GetValue() 的值
             /// </summary>
             public static byte[] StructToBytes(object obj)
             {
-                MethodInfo getValue = obj.GetType().GetMethod("GetValue", Type.EmptyTypes);
-                if (getValue != null && getValue.ReturnType == typeof(byte[]))
-                    return (byte[])getValue.Invoke(obj, null);
-                byte[] bytes = new byte[Marshal.SizeOf(obj)];
-                IntPtr ptr = Marshal.AllocHGlobal(bytes.Length);
-                try
-                {
-                    Marshal.StructureToPtr(obj, ptr, false);
-                    Marshal.Copy(ptr, bytes, 0, bytes.Length);
-                }
-                finally
-                {
-                    Marshal.FreeHGlobal(ptr);
-                }
-                return bytes;
+                return (byte[])obj.GetType().GetMethod("GetValue", Type.EmptyTypes).Invoke(obj, null);
             }
 
             public static ushort GetCRCFromBytes(byte[] bytes)
