@@ -1,5 +1,6 @@
 using LocalTool.BaseINotify;
 using System;
+using System.Reflection;
 
 namespace SaftyRelay8901.Complier
 {
@@ -15,7 +16,7 @@ namespace SaftyRelay8901.Complier
             /// </summary>
             public static byte[] StructToBytes(object obj)
             {
-                return (byte[])obj.GetType().GetMethod("GetValue", Type.EmptyTypes).Invoke(obj, null);
+                return (byte[])obj.GetType().GetMethod("GetValue", Type.EmptyTypes).Invoke(obj, BindingFlags.DoNotWrapExceptions, null, null, null);
             }
 
             public static ushort GetCRCFromBytes(byte[] bytes)

@@ -343,9 +343,17 @@ namespace SaftyRelay8901.CommUart.Monitor
         /// </summary>
         private void StartMonitor(ref string strRes)
         {
+            try
+            {
+                m_cMonitor.SetData(m_cModCollection, Function_GetData?.Invoke());
+            }
+            catch (InvalidOperationException e) // 工程超出设备可存的传感器数（编译前检查会列出）
+            {
+                strRes = e.Message;
+                return;
+            }
             if (!InitPort(ref strRes))
                 return;
-            m_cMonitor.SetData(m_cModCollection, Function_GetData?.Invoke());
             m_cMonitor.MonitorStart();
         }
 
