@@ -144,7 +144,7 @@ namespace SaftyRelay8901.Database
         /// <summary>      유아이 입력 값     /// </summary>
         public override void ValueInit()
         {
-            InitUIValue((int)EUIParamIndex.eTimeDelayON, "1500");
+            InitUIValue((int)EUIParamIndex.eTimeDelayON, "999");
         }
 
         #endregion 함수, 입력 값
