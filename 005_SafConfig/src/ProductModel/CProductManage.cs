@@ -127,7 +127,7 @@ namespace SafConfig.ProductModel
             listIThemeInterface = new List<IThemeInterface>();
             try
             {
-                Assembly assembly = Assembly.LoadFile(AppDomain.CurrentDomain.BaseDirectory + "ProgramThemeStyle.dll");
+                Assembly assembly = Assembly.LoadFrom(AppDomain.CurrentDomain.BaseDirectory + "ProgramThemeStyle.dll");
 
                 foreach (var type in assembly.GetExportedTypes())
                 {
@@ -197,7 +197,7 @@ namespace SafConfig.ProductModel
             {
                 try
                 { 
-                    Assembly assembly = Assembly.LoadFile(strfilePath);
+                    Assembly assembly = Assembly.LoadFrom(strfilePath);
 
                     foreach (var type in assembly.GetExportedTypes())
                     {
