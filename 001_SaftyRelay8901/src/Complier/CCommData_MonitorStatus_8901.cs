@@ -255,9 +255,9 @@ namespace SaftyRelay8901.Complier
             // 显示相关状态的背景框（目前不重要，可以不显示）
             m_Err1LedStatus = 0;
             m_Err2LedStatus = 0;
-            if (status_LED_MCU1 != CommUart.CCommConfigApp_8901.LED_STATUS_DEVICEOK)
+            if (status_LED_MCU1 != CommUart.CCommConfigApp_8901.LED_STATUS_ERROR)
             {
-                if (status_LED_MCU1 == CommUart.CCommConfigApp_8901.LED_STATUS_ERROR)
+                if (status_LED_MCU1 == CommUart.CCommConfigApp_8901.LED_STATUS_DEVICEOK)
                 {
                     m_ERR1ONVisibility = System.Windows.Visibility.Hidden;
                     m_Err1LedStatus = 0;
@@ -274,9 +274,9 @@ namespace SaftyRelay8901.Complier
                 m_Err1LedStatus = 1;
             }
 
-            if (status_LED_MCU2 != CommUart.CCommConfigApp_8901.LED_STATUS_DEVICEOK)
+            if (status_LED_MCU2 != CommUart.CCommConfigApp_8901.LED_STATUS_ERROR)
             {
-                if (status_LED_MCU2 == CommUart.CCommConfigApp_8901.LED_STATUS_ERROR)
+                if (status_LED_MCU2 == CommUart.CCommConfigApp_8901.LED_STATUS_DEVICEOK)
                 {
                     m_ERR2ONVisibility = System.Windows.Visibility.Hidden;
                     m_Err2LedStatus = 0;

@@ -120,7 +120,7 @@ namespace SaftyRelay8901.Product
         }
 
         /// <summary>
-        /// 参数设置被禁时，通讯地址,默认为0x99
+        /// 参数设置被禁时，通讯地址
         /// </summary>
         private byte mbSlaveAddr;
 

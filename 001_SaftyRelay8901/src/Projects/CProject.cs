@@ -173,9 +173,9 @@ namespace SaftyRelay8901.Projects
         #region 构造函数
 
         /// <summary>
-        /// 参数设置被禁时的通讯地址
+        /// 新建工程的通讯地址（基本信息中可填 0~127）
         /// </summary>
-        public byte m_MbSlaveAddr = 0x99;
+        public byte m_MbSlaveAddr = 1;
 
         public CProject(CProductBase cProduct)
         {
