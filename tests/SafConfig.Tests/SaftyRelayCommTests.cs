@@ -22,7 +22,7 @@ namespace SafConfig.Tests
     /// </summary>
     public class SaftyRelayCommTests : IDisposable
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "SafConfigComm_" + Guid.NewGuid().ToString("N"));
+        private readonly TempFolder temp = new TempFolder();
         private Relay relay;
         private CPortApp_Uart port;
 
@@ -34,21 +34,20 @@ namespace SafConfig.Tests
             ThreadPool.SetMinThreads(Math.Max(workers, 16), ports);
             // a loaded machine may keep the stand-in's answer for seconds: only a missing one waits this long
             CPortApp_Uart.ReplyTimeout = 10000;
-            Directory.CreateDirectory(dir);
-            Global_Path.appGlobalPath = Path.Combine(dir, "record.json");
+            Global_Path.appGlobalPath = Path.Combine(temp.Path, "record.json");
         }
 
         // (CPortApp_Uart.ClosePort names MessageBox: the port is left to the stand-in's end closing)
         public void Dispose()
         {
             relay?.Dispose();
-            Directory.Delete(dir, true);
+            temp.Dispose();
         }
 
-        // the stand-in on a pseudo-terminal linked as <dir>/COM9, and the plug-in's port opened on it
+        // the stand-in on a pseudo-terminal linked as <temp>/COM9, and the plug-in's port opened on it
         private string StartRelay()
         {
-            string link = Path.Combine(dir, "COM9");
+            string link = Path.Combine(temp.Path, "COM9");
             relay = new Relay();
             relay.ServePty(link);
             port = new CPortApp_Uart();
