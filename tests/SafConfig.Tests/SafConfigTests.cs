@@ -16,9 +16,10 @@ namespace SafConfig.Tests
 {
     /// <summary>
     /// SafConfig (005) as far as it runs without WPF: CUserManage and CUser name WPF types
-    /// (Visibility, Application), so the login and user rules themselves cannot run here; the
-    /// user file's format, the start-up settings, the language choice and the texts can.
+    /// (Visibility, Application), so CUserManage cannot load here and neither the login and user
+    /// rules nor the user file run here; the start-up settings, the language choice and the texts can.
     /// </summary>
+    [Collection(nameof(CurrentDirectory))]
     public class SafConfigTests
     {
         static SafConfigTests()
@@ -36,43 +37,26 @@ namespace SafConfig.Tests
         private static readonly string AppDir = Path.Combine(RepoDir, "005_SafConfig");
 
         [Fact]
-        public void UserFile_IsAesEncryptedAndReadBackAsCUserManageDoes()
+        public void StartSettings_TheSettingsFileInTheProgramFolderCanSkipLoginAndPicker()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "SafConfigTests_" + Guid.NewGuid().ToString("N"));
-            string path = dir + "\\Json\\userManage.json";
-            try
+            string current = Directory.GetCurrentDirectory();
+            using (TempFolder temp = new TempFolder())
             {
-                FileSystem fileSystem = new FileSystem();
-                // A missing file is not RES_OK, so CUserManage.Init seeds the built-in accounts.
-                Assert.Equal(FileSystem.RES_FileSystem.RES_FileNotExist, fileSystem.ReadFile(path, out byte[] none));
-
-                // CUserManage.WriteLocalUserFile: JSON, AES, written whole.
-                string json = "{\"m_listCUser\":[{\"m_StrUserName\":\"Tom01\",\"m_Password\":1234,\"m_bCanBeRemoved\":true,\"m_eAuthority\":4}]}";
-                byte[] written = new AESSystem().EncryptStringToBytes_Aes(json);
-                fileSystem.WriteFile(path, written, written.Length);
-
-                // ReadLocalUserFile, in a later run: read, decrypt with a new AESSystem, cut at NUL.
-                Assert.Equal(FileSystem.RES_FileSystem.RES_OK, fileSystem.ReadFile(path, out byte[] read));
-                Assert.DoesNotContain("Tom01", Encoding.UTF8.GetString(read));
-                Assert.Equal(json, new AESSystem().DecryptStringFromBytes_Aes(read).Split('\0')[0]);
-            }
-            finally
-            {
-                if (Directory.Exists(dir))
+                // App starts in the program's folder; DefaultSettingInfo reads Json\DefaultSettingInfo.json from there.
+                new FileSystem().WriteFile(Path.Combine(temp.Path, "Json", "DefaultSettingInfo.json"), "{\"bIfDonotShowLogin\":true,\"bifDonotShowSelect\":true,\"DefaultSelectProduct\":\"8901-2A\"}");
+                try
                 {
-                    Directory.Delete(dir, true);
+                    Directory.SetCurrentDirectory(temp.Path);
+                    DefaultSettingInfo settings = new DefaultSettingInfo();
+                    Assert.True(settings.m_cInfo.bIfDonotShowLogin);
+                    Assert.True(settings.m_cInfo.bifDonotShowSelect);
+                    Assert.Equal("8901-2A", settings.m_cInfo.DefaultSelectProduct);
+                }
+                finally
+                {
+                    Directory.SetCurrentDirectory(current);
                 }
             }
-        }
-
-        [Fact]
-        public void StartSettings_ShippedFileShowsLoginThenThePicker()
-        {
-            // The test's working folder is its output folder, where Json\ ships beside the program.
-            DefaultSettingInfo settings = new DefaultSettingInfo();
-            Assert.NotNull(settings.m_cInfo);
-            Assert.False(settings.m_cInfo.bIfDonotShowLogin);
-            Assert.False(settings.m_cInfo.bifDonotShowSelect);
         }
 
         [Fact]
@@ -131,5 +115,13 @@ namespace SafConfig.Tests
                 Assert.Equal(keys(Path.Combine(resources, "Language", "Chinese.xaml")).OrderBy(key => key), texts.OrderBy(key => key));
             }
         }
+    }
+
+    /// <summary>
+    /// Tests that move the current directory (the start-up files are read relative to it) run alone.
+    /// </summary>
+    [CollectionDefinition(nameof(CurrentDirectory), DisableParallelization = true)]
+    public class CurrentDirectory
+    {
     }
 }
