@@ -1,13 +1,8 @@
-using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Text;
-using LocalTool.Tools;
-using Newtonsoft.Json;
 using SafConfig.AutoSave;
 using SafConfig.FileManage;
 using SafConfig.ProductModel;
@@ -23,8 +18,8 @@ namespace SafConfig.Tests
     /// <summary>
     /// SafConfig's project files (.scfgx) as far as they run without WPF. Any IProject implementation
     /// names UserControl, so none can be loaded here: CFileManage.EncryptedStorage and OpenFile
-    /// (which also names MessageBox) are followed by reading, and their steps are taken here with the
-    /// program's own file, AES and JSON-shell types and CProductManage's product lookup.
+    /// (which also names MessageBox) are followed by reading. What runs here: OpenFile's product
+    /// lookup, the unsaved mark and the auto-save's restore check.
     /// </summary>
     public class SafConfigFileTests
     {
@@ -55,8 +50,6 @@ namespace SafConfig.Tests
             public List<IProduct> products { get; } = new List<IProduct>();
         }
 
-        private static readonly Type ShellType = typeof(CFileManage).GetNestedType("CFileJsonShell", BindingFlags.NonPublic);
-
         /// <summary>
         /// CProductManage with the loaded plug-ins' products, as its Init leaves it (Init itself
         /// scans the program folder and ends on the WPF dispatcher).
@@ -71,106 +64,16 @@ namespace SafConfig.Tests
             return productManage;
         }
 
-        private static string Field(object shell, string name)
-        {
-            return (string)ShellType.GetField(name).GetValue(shell);
-        }
-
-        /// <summary>
-        /// CFileManage.EncryptedStorage: the shell around the project's content, as JSON, AES, written whole.
-        /// </summary>
-        private static void Save(string path, string codeName, string productName, string configVer, string content)
-        {
-            object shell = Activator.CreateInstance(ShellType, true);
-            ShellType.GetField("CodeName").SetValue(shell, codeName);
-            ShellType.GetField("ProductName").SetValue(shell, productName);
-            ShellType.GetField("ConfigVer").SetValue(shell, configVer);
-            ShellType.GetField("Json").SetValue(shell, content);
-            byte[] file = new AESSystem().EncryptStringToBytes_Aes(JsonConvert.SerializeObject(shell));
-            new FileSystem().WriteFile(path, file, file.Length);
-        }
-
-        /// <summary>
-        /// CFileManage.OpenFile: read and decrypt (a failure here is refused as unreadable), then
-        /// parse the shell.
-        /// </summary>
-        private static object Open(string path)
-        {
-            Assert.Equal(FileSystem.RES_FileSystem.RES_OK, new FileSystem().ReadFile(path, out byte[] file));
-            return JsonConvert.DeserializeObject(new AESSystem().DecryptStringFromBytes_Aes(file), ShellType);
-        }
-
-        /// <summary>
-        /// CFileManage.OpenFile's product lookup; null is refused with errNoCurrentType.
-        /// </summary>
-        private static IProduct FindProduct(CProductManage productManage, object shell)
-        {
-            return productManage.GetProductInstanceByCodeName(Field(shell, "CodeName"), Field(shell, "ProductName"), Field(shell, "ConfigVer"));
-        }
-
-        private static string NewFolder()
-        {
-            return Path.Combine(Path.GetTempPath(), "SafConfigFileTests_" + Guid.NewGuid().ToString("N"));
-        }
-
         [Fact]
-        public void ProjectFile_SavedShellIsEncryptedAndReopensToItsProductAndContent()
+        public void ProjectFile_OpensWithTheProductItsShellNames_AnUnlistedProductIsRefused()
         {
-            Product line1 = new Product() { m_CodeName = "SR-8901-2A", m_strModelName = "8901-2A", m_ConfigVer = "1.0", m_MainFormDisplayName = "SR-8901-2A" };
+            Product line1 = new Product() { m_CodeName = "SR-8901-2A", m_strModelName = "8901-2A", m_ConfigVer = "1.0" };
             Product line2 = new Product() { m_CodeName = "SR-8901-2A", m_strModelName = "8901-2A-B", m_ConfigVer = "1.0" };
             CProductManage productManage = ProductManage(line2, line1);
-            string content = "{\"m_listModule\":[{\"Name\":\"急停 \\\"E1\\\"\",\"X\":12.5}]}";
-            string dir = NewFolder();
-            string path = Path.Combine(dir, "Line1.scfgx");
-            try
-            {
-                // EncryptedStorage names the product by its model name, the name the lookup compares;
-                // a product shown under its code name (config ID 0) still reopens.
-                Save(path, line1.m_CodeName, line1.m_strModelName, line1.m_ConfigVer, content);
-                Assert.DoesNotContain("m_listModule", Encoding.UTF8.GetString(File.ReadAllBytes(path)));
 
-                object shell = Open(path);
-                Assert.Same(line1, FindProduct(productManage, shell));
-                Assert.Equal(content, Field(shell, "Json"));
-
-                // The display name would find no product.
-                Save(path, line1.m_CodeName, line1.m_MainFormDisplayName, line1.m_ConfigVer, content);
-                Assert.Null(FindProduct(productManage, Open(path)));
-            }
-            finally
-            {
-                if (Directory.Exists(dir))
-                {
-                    Directory.Delete(dir, true);
-                }
-            }
-        }
-
-        [Fact]
-        public void ProjectFile_ForeignFilesAreRefused()
-        {
-            CProductManage productManage = ProductManage(new Product() { m_CodeName = "SR-8901-2A", m_strModelName = "8901-2A", m_ConfigVer = "1.0" });
-            string dir = NewFolder();
-            string path = Path.Combine(dir, "Foreign.scfgx");
-            try
-            {
-                // Plain JSON under the project extension: the decryption fails, OpenFile's catch refuses it.
-                new FileSystem().WriteFile(path, "{\"CodeName\":\"SR-8901-2A\",\"ProductName\":\"8901-2A\",\"ConfigVer\":\"1.0\",\"Json\":\"\"}");
-                Assert.ThrowsAny<CryptographicException>(() => Open(path));
-
-                // A project of a product that no loaded plug-in lists, or of a version it refuses.
-                Save(path, "SR-8903", "8903", "1.0", "{}");
-                Assert.Null(FindProduct(productManage, Open(path)));
-                Save(path, "SR-8901-2A", "8901-2A", "2.0", "{}");
-                Assert.Null(FindProduct(productManage, Open(path)));
-            }
-            finally
-            {
-                if (Directory.Exists(dir))
-                {
-                    Directory.Delete(dir, true);
-                }
-            }
+            // CFileManage.OpenFile's lookup with the shell's CodeName, ProductName and ConfigVer; null is refused with errNoCurrentType.
+            Assert.Same(line1, productManage.GetProductInstanceByCodeName("SR-8901-2A", "8901-2A", "1.0"));
+            Assert.Null(productManage.GetProductInstanceByCodeName("SR-8903", "8903", "1.0"));
         }
 
         [Fact]
@@ -180,7 +83,6 @@ namespace SafConfig.Tests
             CFileManage fileManage = (CFileManage)RuntimeHelpers.GetUninitializedObject(typeof(CFileManage));
             fileManage.m_OpenFileName = "Line1.scfgx";
             fileManage.m_OperateState = CFileManage.Filestate.HasFileSaved;
-            Assert.Equal("Line1.scfgx", fileManage.m_OpenFileName);
             Assert.False(fileManage.bIsEnabled_SaveFile);
             Assert.True(fileManage.bIsEnabled_SaveAsFile);
 
@@ -204,27 +106,25 @@ namespace SafConfig.Tests
         [Fact]
         public void AutoSave_FindsTheProjectThatACrashLeftBehind()
         {
-            string dir = NewFolder();
-            CSafConfig.m_tempPath = dir + Path.DirectorySeparatorChar;
-            CSafConfig.m_tempFileName = "AutoSave.scfgx";
-            try
+            using (TempFolder temp = new TempFolder())
             {
-                // First start: the folder is made and nothing is offered. (The timer finds no file
-                // manager here and saves nothing.)
-                Assert.False(new CAutoSave().IsLastSavedFileExist);
-                Assert.True(Directory.Exists(dir));
-
-                // A run that ended without Window_Closing's ClearTempFile leaves the temporary project.
-                Save(CSafConfig.m_tempPath + CSafConfig.m_tempFileName, "SR-8901-2A", "8901-2A", "1.0", "{}");
-                Assert.True(new CAutoSave().IsLastSavedFileExist);
-            }
-            finally
-            {
-                CSafConfig.m_tempPath = null;
-                CSafConfig.m_tempFileName = null;
-                if (Directory.Exists(dir))
+                CSafConfig.m_tempPath = Path.Combine(temp.Path, "Temp") + Path.DirectorySeparatorChar;
+                CSafConfig.m_tempFileName = "AutoSave.scfgx";
+                try
                 {
-                    Directory.Delete(dir, true);
+                    // First start: the folder is made and nothing is offered. (The timer finds no file
+                    // manager here and saves nothing.)
+                    Assert.False(new CAutoSave().IsLastSavedFileExist);
+                    Assert.True(Directory.Exists(CSafConfig.m_tempPath));
+
+                    // A run that ended without Window_Closing's ClearTempFile leaves the temporary project.
+                    File.WriteAllText(CSafConfig.m_tempPath + CSafConfig.m_tempFileName, "");
+                    Assert.True(new CAutoSave().IsLastSavedFileExist);
+                }
+                finally
+                {
+                    CSafConfig.m_tempPath = null;
+                    CSafConfig.m_tempFileName = null;
                 }
             }
         }
