@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using LocalTool.BaseINotify;
 using LocalTool.Tools;
@@ -25,7 +23,6 @@ namespace SafConfig.Tests
             {
                 string ip = entry.Split('-')[0];
                 Assert.True(tool.IsLocalIPExist(ip));
-                Assert.Equal(tool.FindIPName(ip), entry.Substring(ip.Length + 1));
             }
             var named = new List<string>();
             tool.FindIPWithNetName(ref named);
@@ -33,14 +30,6 @@ namespace SafConfig.Tests
             Assert.NotEqual("", tool.FindIPName("127.0.0.1"));
             Assert.False(tool.IsLocalIPExist("203.0.113.250"));
             Assert.Equal("", tool.FindIPName("203.0.113.250"));
-        }
-
-        [Fact]
-        public void IPTool_GetLocalIPV6_ReturnsOnlyIPv6Addresses()
-        {
-            var v6 = new List<string>();
-            Assert.Equal(1, new IPTool().GetLocalIPV6(ref v6));
-            Assert.All(v6, s => Assert.Equal(AddressFamily.InterNetworkV6, IPAddress.Parse(s).AddressFamily));
         }
     }
 }

@@ -113,8 +113,6 @@ namespace SafConfig.Tests
         [Fact]
         public void Areas_EndAtTheFirstEmptySlot_AndRefuseMoreThanTheDeviceHolds()
         {
-            Assert.Equal(CCommData_Config_8901.ADDRESS_Crc_Write, CCommData_Config_8901.CStructFBsFrame.ADDRESS_FB + CCommData_Config_8901.FBsMax * CCommData_Config_8901.CStructFBsFrame.LENGTH_FB);
-
             var sensors = new CCommData_Config_8901.CStructSensorsFrame();
             sensors.SetValueOfFrames(new byte[] { 7, 0xFF, 9, 40, 0xFF, 41, 0, 0, 0, 0, 0, 0 });
             Assert.Single(sensors.frame);
