@@ -11,9 +11,9 @@ using System.Threading;
 
 namespace SerialRelayDevice
 {
-    public static class Program
+    internal static class Program
     {
-        public static void Main(string[] args)
+        private static void Main(string[] args)
         {
             var relay = new Relay();
             string link = "/tmp/SafConfig/COM9", port = null;

@@ -15,21 +15,21 @@ namespace SerialRelayDevice
     public class Relay : IDisposable
     {
         // memory map of each MCU (see the data classes in 001_SaftyRelay8901/src/Complier)
-        public const int SIZE = 0x100;
-        public const int ADDRESS_BasicInfo = 0x00, ADDRESS_Sensors = 0x0C, ADDRESS_FBs = 0x18;
-        public const int ADDRESS_CrcWrite = 0xCC, ADDRESS_Operate = 0xD2, ADDRESS_Status = 0xEA, ADDRESS_CrcRead = 0xFA;
+        private const int SIZE = 0x100;
+        private const int ADDRESS_BasicInfo = 0x00, ADDRESS_Sensors = 0x0C, ADDRESS_FBs = 0x18;
+        private const int ADDRESS_CrcWrite = 0xCC, ADDRESS_Operate = 0xD2, ADDRESS_Status = 0xEA, ADDRESS_CrcRead = 0xFA;
 
         // frames
-        public const byte HEAD_TX = 0xA5, HEAD_RX = 0x5A;
-        public const byte FUNC_Read = 0x00, FUNC_Write = 0x01, FUNC_WriteIntoFlash = 0x02;
-        public const ushort RES_OK = 0, RES_FrameCrc = 1, RES_Address = 2, RES_FlashCrc = 3;
+        private const byte HEAD_TX = 0xA5, HEAD_RX = 0x5A;
+        private const byte FUNC_Read = 0x00, FUNC_Write = 0x01, FUNC_WriteIntoFlash = 0x02;
+        private const ushort RES_OK = 0, RES_FrameCrc = 1, RES_Address = 2, RES_FlashCrc = 3;
 
         /// <summary>Working memory of MCU1 and MCU2.</summary>
         public readonly byte[][] Ram = { new byte[SIZE], new byte[SIZE] };
         /// <summary>What each MCU committed to flash (the configuration area below 0xD2).</summary>
         public readonly byte[][] Flash = { new byte[ADDRESS_Operate], new byte[ADDRESS_Operate] };
         /// <summary>A file the flash is kept in between runs (none: it lives as long as the program).</summary>
-        public string FlashFile { get; set; }
+        internal string FlashFile { get; set; }
 
         private Stream line;
         private Thread thread;
@@ -48,7 +48,7 @@ namespace SerialRelayDevice
         }
 
         /// <summary>Answers the frames that arrive on the line, on a thread of its own.</summary>
-        public void Serve(Stream stream)
+        internal void Serve(Stream stream)
         {
             if (FlashFile != null && File.Exists(FlashFile))
             {
@@ -122,7 +122,7 @@ namespace SerialRelayDevice
         }
 
         /// <summary>The answer to one frame, or null when it is for another MCU.</summary>
-        public byte[] Answer(byte[] frame)
+        private byte[] Answer(byte[] frame)
         {
             byte func = frame[1], mcuId = frame[2];
             int address = frame[6] << 8 | frame[7], length = frame[8];
@@ -176,7 +176,7 @@ namespace SerialRelayDevice
         /// The MCU's CRC of its configuration, kept at 0xFA: the FB area, then the sensors, then the
         /// basic information.
         /// </summary>
-        public static void Calculate(byte[] mcu)
+        private static void Calculate(byte[] mcu)
         {
             byte[] data = new byte[ADDRESS_CrcWrite];
             Array.Copy(mcu, ADDRESS_FBs, data, 0, ADDRESS_CrcWrite - ADDRESS_FBs);
@@ -205,7 +205,7 @@ namespace SerialRelayDevice
         }
 
         /// <summary>CRC-16/CCITT: polynomial 0x1021, initial value 0xFFFF, no reflection.</summary>
-        public static ushort Crc(byte[] data, int offset, int count)
+        private static ushort Crc(byte[] data, int offset, int count)
         {
             ushort crc = 0xFFFF;
             for (int i = offset; i < offset + count; i++)
