@@ -4,8 +4,7 @@ using System.Text;
 namespace LocalTool.Tools
 {
     /// <summary>
-    /// AES-256-CBC with PKCS7 padding and the program's fixed key and IV: the format of the user
-    /// file and the project files. Text is UTF-8.
+    /// AES-256-CBC 加密，PKCS7 填充，使用程序固定的密钥和 IV：用户文件和工程文件的格式。文本为 UTF-8。
     /// </summary>
     public class AESSystem
     {

@@ -5,14 +5,14 @@ using System.Reflection;
 namespace LocalTool
 {
     /// <summary>
-    /// Small helpers shared by the parts (imported with `using static LocalTool.BaseClass`).
+    /// 各部分共用的小工具（以 `using static LocalTool.BaseClass` 引入）。
     /// </summary>
     public static class BaseClass
     {
         public static class EnumHelper
         {
             /// <summary>
-            /// The enum member's [Description] text, or its name when it has none.
+            /// 枚举成员的 [Description] 文本；没有时返回成员名。
             /// </summary>
             public static string GetDescription(Enum value)
             {

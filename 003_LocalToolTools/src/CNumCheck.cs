@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 namespace LocalTool
 {
     /// <summary>
-    /// Checks that a text is a plain decimal number: optional sign, digits, optional fraction.
+    /// 检查文本是否为普通十进制数：可选的符号、数字、可选的小数部分。
     /// </summary>
     public static class CNumCheck
     {

@@ -6,8 +6,7 @@ namespace LocalTool.Tools
     public static class ControlQuerier
     {
         /// <summary>
-        /// The first element of type T with that name below the parent in the visual tree
-        /// (depth first), or null.
+        /// 可视树中 parent 之下（深度优先）第一个该名称的 T 类型元素，没有则返回 null。
         /// </summary>
         public static T GetVisualChild<T>(DependencyObject parent, string name) where T : FrameworkElement
         {

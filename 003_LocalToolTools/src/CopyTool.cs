@@ -5,7 +5,7 @@ using System.Reflection;
 namespace LocalTool.Tools
 {
     /// <summary>
-    /// Deep copies of [Serializable] models, such as the parameters the config rows keep for undo.
+    /// 深拷贝 [Serializable] 模型，如配置行为撤销保存的参数。
     /// </summary>
     public static class CopyTool
     {
@@ -13,8 +13,8 @@ namespace LocalTool.Tools
             typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         /// <summary>
-        /// Copies the object and everything its fields reach; [NonSerialized] fields (event
-        /// handlers) are left empty in the copy, as serialization leaves them.
+        /// 复制对象及其字段引用到的全部对象；[NonSerialized] 字段（事件处理程序）
+        /// 在副本中置空，与序列化的结果相同。
         /// </summary>
         public static T DeepCopy<T>(T obj)
         {

@@ -5,7 +5,7 @@ namespace LocalTool.Tools
     public static class DirectoryToolEx
     {
         /// <summary>
-        /// The current directory, without a trailing separator.
+        /// 当前目录，末尾不带分隔符。
         /// </summary>
         public static string GetCurrentDirectory()
         {

@@ -7,9 +7,8 @@ namespace LocalTool.Tools
     public static class EventTool
     {
         /// <summary>
-        /// Detaches every handler from the object, so that nothing it raises keeps its
-        /// subscribers alive: the routed-event handlers of a UIElement and the delegates behind
-        /// its plain events.
+        /// 移除对象上的全部事件处理程序，使其事件不再让订阅者保持存活：
+        /// 包括 UIElement 的路由事件处理程序和普通事件背后的委托。
         /// </summary>
         public static void RemoveAllEvent(object obj)
         {

@@ -5,8 +5,8 @@ using System.Text;
 namespace LocalTool.Tools
 {
     /// <summary>
-    /// Reads and writes whole files, asks for open/save paths and clears old files and folders.
-    /// Paths may be relative to the current directory and use '\' as the separator.
+    /// 读写整个文件，选择打开/保存路径，清理旧文件和文件夹。
+    /// 路径可相对于当前目录，可用 '\' 作分隔符。
     /// </summary>
     public class FileSystem
     {
@@ -42,7 +42,7 @@ namespace LocalTool.Tools
         }
 
         /// <summary>
-        /// Reads the file as UTF-8 text; a missing file gives "".
+        /// 按 UTF-8 文本读取文件；文件不存在时得到 ""。
         /// </summary>
         public RES_FileSystem ReadFile(string strPath, ref string strContent)
         {
@@ -101,8 +101,7 @@ namespace LocalTool.Tools
         }
 
         /// <summary>
-        /// Deletes the files directly in the folder that were last written more than the given
-        /// number of days ago.
+        /// 删除该文件夹下（不含子文件夹）最后写入时间早于指定天数的文件。
         /// </summary>
         public void DeleteFile(string strDir, int days)
         {
@@ -121,7 +120,7 @@ namespace LocalTool.Tools
         }
 
         /// <summary>
-        /// Deletes the sub-folders that were last written more than the given number of days ago.
+        /// 删除最后写入时间早于指定天数的子文件夹。
         /// </summary>
         public void DeleFolder(string strDir, int days)
         {
@@ -140,7 +139,7 @@ namespace LocalTool.Tools
         }
 
         /// <summary>
-        /// The chosen path, or "" when the dialog is cancelled.
+        /// 所选路径；取消对话框时为 ""。
         /// </summary>
         public string OpenFileDialog(string strInitialDirectory, string strFilter, string strTitle)
         {
@@ -154,7 +153,7 @@ namespace LocalTool.Tools
         }
 
         /// <summary>
-        /// The chosen path, or "" when the dialog is cancelled.
+        /// 所选路径；取消对话框时为 ""。
         /// </summary>
         public string SaveFileDialog(string strInitialDirectory, string strFilter, string strTitle, string strDefaultName)
         {

@@ -4,8 +4,7 @@ using System.IO;
 namespace LocalTool
 {
     /// <summary>
-    /// Info and error logs beside the program: one folder a day under Log\Info and Log\Error,
-    /// each holding that day's log file.
+    /// 程序目录下的信息日志和错误日志：Log\Info 和 Log\Error 下每天一个文件夹，存放当天的日志文件。
     /// </summary>
     public static class LogHelp
     {

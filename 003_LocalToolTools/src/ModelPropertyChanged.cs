@@ -3,7 +3,7 @@ namespace LocalTool
     public static class ModelPropertyChanged
     {
         /// <summary>
-        /// The name under which a model raises PropertyChanged for its property.
+        /// 模型为该属性触发 PropertyChanged 时使用的名称。
         /// </summary>
         public static string GetPropertyName(string propertyName)
         {

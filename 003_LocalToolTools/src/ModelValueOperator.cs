@@ -5,8 +5,7 @@ using System.Reflection;
 namespace LocalTool.Tools
 {
     /// <summary>
-    /// Reads and writes a model's property by its name, for views that know their model only as an
-    /// object (the batch-download window, the config rows behind a binding).
+    /// 按属性名读写模型的属性，供只以 object 持有模型的视图使用（批量下载窗口、绑定背后的配置行）。
     /// </summary>
     public static class ModelValueOperator
     {
@@ -16,8 +15,7 @@ namespace LocalTool.Tools
         }
 
         /// <summary>
-        /// Sets the property, converting the value to the property's type when it is another one
-        /// (the text of an edit box written to a number).
+        /// 设置属性；值的类型不同时先转换为属性的类型（如编辑框的文本写入数值属性）。
         /// </summary>
         public static void SetModelValue(string propertyName, object value, object model)
         {

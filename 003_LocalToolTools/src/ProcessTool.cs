@@ -5,14 +5,13 @@ using System.IO;
 namespace LocalTool.Tools
 {
     /// <summary>
-    /// Starts the helper programs that ship beside the program (a folder under the program's
-    /// folder, or its parent folder) and closes them by process name.
+    /// 启动随程序发布的辅助程序（位于程序目录下的文件夹或程序的上级目录），并按进程名关闭它们。
     /// </summary>
     public static class ProcessTool
     {
         /// <summary>
-        /// Starts strFolder\strExeName.exe under the program's folder with the argument; a helper
-        /// that is not installed is skipped. bWaitForExit blocks until it ends.
+        /// 带参数启动程序目录下的 strFolder\strExeName.exe；未安装的辅助程序跳过。
+        /// bWaitForExit 为 true 时等待其结束。
         /// </summary>
         public static void OpenExe(string strFolder, string strExeName, bool bWaitForExit, string strArguments)
         {
@@ -34,7 +33,7 @@ namespace LocalTool.Tools
         }
 
         /// <summary>
-        /// Starts strExeName.exe from the program's parent folder; throws when it cannot be started.
+        /// 从程序的上级目录启动 strExeName.exe；无法启动时抛出异常。
         /// </summary>
         public static void OpenParentSimulator(string strExeName, bool bWaitForExit)
         {
@@ -48,7 +47,7 @@ namespace LocalTool.Tools
         }
 
         /// <summary>
-        /// Ends every process of that name (without ".exe").
+        /// 结束该名称（不含 ".exe"）的所有进程。
         /// </summary>
         public static void CloseSimulator(string strProcessName)
         {

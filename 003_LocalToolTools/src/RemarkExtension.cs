@@ -4,7 +4,7 @@ using System.Reflection;
 namespace LocalTool.Tools
 {
     /// <summary>
-    /// The text an enum member carries beside its name.
+    /// 枚举成员在名称之外附带的文本。
     /// </summary>
     [AttributeUsage(AttributeTargets.Field)]
     public class RemarkAttribute : Attribute
@@ -20,7 +20,7 @@ namespace LocalTool.Tools
     public static class RemarkExtension
     {
         /// <summary>
-        /// The member's [Remark] text, or its name when it has none.
+        /// 成员的 [Remark] 文本；没有时返回成员名。
         /// </summary>
         public static string GetRemark(this Enum value)
         {

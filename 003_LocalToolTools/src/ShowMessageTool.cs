@@ -3,7 +3,7 @@ using System.Windows;
 namespace LocalTool.Tools
 {
     /// <summary>
-    /// Modal message prompts, as MessageBox.Show.
+    /// 模态消息提示，同 MessageBox.Show。
     /// </summary>
     public static class ShowMessageTool
     {

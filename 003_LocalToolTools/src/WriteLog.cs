@@ -1,7 +1,7 @@
 namespace LocalTool
 {
     /// <summary>
-    /// The error log as the plug-ins write it: LogHelp's error log.
+    /// 插件写入的错误日志：即 LogHelp 的错误日志。
     /// </summary>
     public class WriteLog
     {

@@ -15,8 +15,8 @@ namespace SyraLor.EntryDataBase
     }
 
     /// <summary>
-    /// Config row for an IPv4 address. The caller binds ipAddressCtrl's Text to the model; each
-    /// changed address is recorded on CParameterChangeEngine's stack when focus leaves the boxes.
+    /// IPv4 地址配置行。调用方把 ipAddressCtrl 的 Text 绑定到模型；
+    /// 焦点离开输入框时，改变的地址记录到 CParameterChangeEngine 的栈中。
     /// </summary>
     public partial class CCtrlConfig_IPEdit : CCtrlConfigBaseIPEdit, ICtrlConfig_IPEdit
     {

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace SyraLor.EntryDataBase
 {
     /// <summary>
-    /// The check a config edit box applies to its input; the caller adds it to the box's binding.
+    /// 配置编辑框对输入的校验；由调用方加入输入框的绑定。
     /// </summary>
     public class InputDataRuleResult : ValidationRule
     {

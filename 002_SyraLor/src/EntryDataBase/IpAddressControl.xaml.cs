@@ -5,7 +5,7 @@ using System.Windows.Controls;
 namespace SyraLor.EntryDataBase
 {
     /// <summary>
-    /// Four boxes of an IPv4 address; Text holds the address as "a.b.c.d".
+    /// IPv4 地址的四个输入框；Text 以 "a.b.c.d" 形式保存地址。
     /// </summary>
     public partial class IpAddressControl : UserControl
     {

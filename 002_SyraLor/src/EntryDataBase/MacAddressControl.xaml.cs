@@ -5,8 +5,8 @@ using System.Windows.Controls;
 namespace SyraLor.EntryDataBase
 {
     /// <summary>
-    /// Six hex boxes of a MAC address, bound to a MacAddressViewModel; while the user types, focus
-    /// moves on to the next box once one is filled.
+    /// MAC 地址的六个十六进制输入框，绑定到 MacAddressViewModel；
+    /// 用户输入时，一个框填满后焦点移到下一个框。
     /// </summary>
     public partial class MacAddressControl : UserControl
     {

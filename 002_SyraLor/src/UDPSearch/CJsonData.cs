@@ -5,8 +5,8 @@ using System.Text.Json.Serialization;
 namespace UDPSearch.DataBase
 {
     /// <summary>
-    /// One device as its search answer names it; a row of SearchDeviceWindow's table, whose IP,
-    /// NM and GW cells the user edits before a CMD_SET.
+    /// 搜索应答所描述的一台设备；SearchDeviceWindow 表格中的一行，
+    /// 用户在 CMD_SET 之前编辑其 IP、NM 和 GW 单元格。
     /// </summary>
     public class CJsonData : INotifyPropertyChanged
     {
@@ -22,19 +22,19 @@ namespace UDPSearch.DataBase
         private bool notRepeat = true;
         private string repeatErr = "";
 
-        /// <summary>Place in the search result, from "1".</summary>
+        /// <summary>在搜索结果中的序号，从 "1" 开始。</summary>
         [JsonIgnore]
         public string Index { get => index; set => Set(ref index, value); }
-        /// <summary>Device name.</summary>
+        /// <summary>设备名称。</summary>
         public string UN { get => un; set => Set(ref un, value); }
         public string IP { get => ip; set => Set(ref ip, value); }
-        /// <summary>Subnet mask.</summary>
+        /// <summary>子网掩码。</summary>
         public string NM { get => nm; set => Set(ref nm, value); }
-        /// <summary>Gateway.</summary>
+        /// <summary>网关。</summary>
         public string GW { get => gw; set => Set(ref gw, value); }
         public string MAC { get => mac; set => Set(ref mac, value); }
         public string CMD { get => cmd; set => Set(ref cmd, value); }
-        /// <summary>False while another listed device has the same IP.</summary>
+        /// <summary>列表中有其他设备的 IP 与之相同时为 false。</summary>
         [JsonIgnore]
         public bool isNotRepeat { get => notRepeat; set => Set(ref notRepeat, value); }
         [JsonIgnore]

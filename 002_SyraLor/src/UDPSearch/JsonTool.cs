@@ -3,13 +3,13 @@ using System.Net;
 namespace UDPSearch
 {
     /// <summary>
-    /// Checks of the addresses typed into SearchDeviceWindow's table.
+    /// 检查在 SearchDeviceWindow 表格中输入的地址。
     /// </summary>
     public static class JsonTool
     {
         /// <summary>
-        /// The address in its plain dotted form ("192.168.001.010 " gives "192.168.1.10"); text
-        /// that is not four numbers comes back trimmed and otherwise unchanged.
+        /// 地址的普通点分形式（"192.168.001.010 " 得到 "192.168.1.10"）；
+        /// 不是四个数字的文本只去掉首尾空白，其余不变。
         /// </summary>
         public static string PostalAddressCheck(string address)
         {
@@ -27,7 +27,7 @@ namespace UDPSearch
         }
 
         /// <summary>
-        /// The IPv4 address written as four dotted numbers of 0 to 255, or null.
+        /// 写成四个 0 到 255 点分数字的 IPv4 地址，否则为 null。
         /// </summary>
         public static IPAddress Ipv4Ok(string address)
         {

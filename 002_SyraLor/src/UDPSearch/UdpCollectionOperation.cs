@@ -1,12 +1,10 @@
 /*
- * Device search over UDP for SearchDeviceWindow. Each frame is one JSON object whose "CMD" names
- * the command:
- *   CMD_SEARCH  tool -> device (broadcast): {"CMD","MN"}; each device of model MN answers to the
- *               sender with {"CMD":"CMD_SEARCH","MN","UN","IP","NM","GW","MAC"}.
- *   CMD_SET     tool -> device: {"CMD","MN","UN","IP","NM","GW","MAC"}; the device whose MAC it is
- *               takes UN, IP, NM and GW and answers {"CMD":"CMD_SET_ACK", ...its new settings}.
- * With E_EncryptionMode.FACTORY_TOOL_DEFAULT every frame is AES-CBC encrypted with the key
- * SHA-256(MN) and a zero IV.
+ * SearchDeviceWindow 的 UDP 设备搜索。每帧为一个 JSON 对象，"CMD" 为命令名：
+ *   CMD_SEARCH  工具 -> 设备（广播）：{"CMD","MN"}；型号为 MN 的每台设备向发送方应答
+ *               {"CMD":"CMD_SEARCH","MN","UN","IP","NM","GW","MAC"}。
+ *   CMD_SET     工具 -> 设备：{"CMD","MN","UN","IP","NM","GW","MAC"}；MAC 相符的设备
+ *               采用其中的 UN、IP、NM 和 GW，并应答 {"CMD":"CMD_SET_ACK", ...其新设置}。
+ * E_EncryptionMode.FACTORY_TOOL_DEFAULT 模式下，每帧以密钥 SHA-256(MN)、全零 IV 做 AES-CBC 加密。
  */
 using System;
 using System.Collections.Generic;
@@ -42,25 +40,25 @@ namespace UDPSearch
         private UdpClient m_udpClient;
         private readonly List<CJsonData> m_SearchedDevices = new List<CJsonData>();
 
-        /// <summary>Where the frames go: the broadcast address, or one device.</summary>
+        /// <summary>帧的目的地址：广播地址或某台设备。</summary>
         public string m_RemotIP { get; set; }
         public int m_RemotePort { get; set; }
-        /// <summary>The local address and port the answers come back to.</summary>
+        /// <summary>接收应答的本机地址和端口。</summary>
         public string m_ListenIP { get; set; }
         public int m_ListenPort { get; set; }
         public E_EncryptionMode m_encryptionMode { get; set; }
         public bool m_udpClientConnected { get; private set; }
-        /// <summary>The devices that answered the last search, numbered from "1" in Index.</summary>
+        /// <summary>上次搜索中应答的设备，Index 从 "1" 开始编号。</summary>
         public IEnumerable<CJsonData> SearchedDeviceJsonlist => m_SearchedDevices;
 
-        /// <param name="MN">The model the search asks for.</param>
+        /// <param name="MN">要搜索的设备型号。</param>
         public UdpCollectionOperation(string MN)
         {
             m_MN = MN;
         }
 
         /// <summary>
-        /// Builds the frame for cmd; a CMD_SET frame carries the settings of device.
+        /// 生成 cmd 命令的帧；CMD_SET 帧带上 device 的设置。
         /// </summary>
         public void SetJsonString(ref string json, string cmd, CJsonData device = null)
         {
@@ -77,8 +75,8 @@ namespace UDPSearch
         }
 
         /// <summary>
-        /// Opens the socket on m_ListenIP:m_ListenPort (closing any earlier one); on failure
-        /// m_udpClientConnected is false and state tells why.
+        /// 在 m_ListenIP:m_ListenPort 上打开套接字（先关闭已有的）；
+        /// 失败时 m_udpClientConnected 为 false，state 给出原因。
         /// </summary>
         public void Init(ref string state)
         {
@@ -95,7 +93,7 @@ namespace UDPSearch
             }
         }
 
-        /// <returns>1 when the frame went out, 0 otherwise.</returns>
+        /// <returns>帧已发出返回 1，否则返回 0。</returns>
         public int Send(string json)
         {
             try
@@ -111,7 +109,7 @@ namespace UDPSearch
         }
 
         /// <summary>
-        /// Collects the search answers that arrive within ms milliseconds.
+        /// 收集 ms 毫秒内到达的搜索应答。
         /// </summary>
         public void StartRec(int ms)
         {
@@ -128,9 +126,9 @@ namespace UDPSearch
         }
 
         /// <summary>
-        /// Waits up to ms milliseconds for the CMD_SET_ACK of the device with this MAC.
+        /// 最多等待 ms 毫秒，接收该 MAC 设备的 CMD_SET_ACK。
         /// </summary>
-        /// <returns>1 with the answer in result; 0 with the reason in result.</returns>
+        /// <returns>1：result 为应答；0：result 为原因。</returns>
         public int StartRec(int ms, string mac, ref string result)
         {
             DateTime end = DateTime.Now.AddMilliseconds(ms);
@@ -155,8 +153,8 @@ namespace UDPSearch
         }
 
         /// <summary>
-        /// Takes the next frame before end; answer is null for a frame that is not a device's
-        /// JSON. False once the time is up or the socket is closed.
+        /// 在 end 之前接收下一帧；不是设备 JSON 的帧，answer 为 null。
+        /// 超时或套接字已关闭时返回 false。
         /// </summary>
         private bool Receive(DateTime end, out CJsonData answer)
         {
@@ -187,8 +185,8 @@ namespace UDPSearch
         }
 
         /// <summary>
-        /// With FACTORY_TOOL_DEFAULT a frame is AES-CBC encrypted (encrypt) or decrypted, with the
-        /// key SHA-256(MN) and a zero IV; otherwise it stays as it is.
+        /// FACTORY_TOOL_DEFAULT 模式下以密钥 SHA-256(MN)、全零 IV 对帧做 AES-CBC 加密（encrypt）或解密；
+        /// 其他模式原样返回。
         /// </summary>
         private byte[] Crypt(byte[] data, bool encrypt)
         {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace SyraLor.UndoRedo
 {
     /// <summary>
-    /// The undo/redo stack that the config rows record their edits on.
+    /// 配置行记录其编辑的撤销/重做栈。
     /// </summary>
     public static class CParameterChangeEngine
     {
@@ -16,8 +16,8 @@ namespace SyraLor.UndoRedo
         private readonly Stack<UndoableAction> redoStack = new Stack<UndoableAction>();
 
         /// <summary>
-        /// Does the action and records it for undo; a new record drops what could be redone.
-        /// An action that fails is not recorded.
+        /// 执行操作并记录以便撤销；新记录会清空可重做的内容。
+        /// 执行失败的操作不记录。
         /// </summary>
         public void AddNewRecord(UndoableAction action)
         {
@@ -46,7 +46,7 @@ namespace SyraLor.UndoRedo
     }
 
     /// <summary>
-    /// Several actions undone and redone as one edit.
+    /// 作为一次编辑一起撤销和重做的多个操作。
     /// </summary>
     public class CActionBlock : UndoableAction
     {

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 namespace LocalTool.BaseINotify
 {
     /// <summary>
-    /// Base of every view model: raises PropertyChanged for the bindings.
+    /// 所有视图模型的基类：为绑定触发 PropertyChanged。
     /// </summary>
     [Serializable]
     public class BaseModel : INotifyPropertyChanged
@@ -24,7 +24,7 @@ namespace LocalTool.BaseINotify
         }
 
         /// <summary>
-        /// Tells the bindings that every property may have changed.
+        /// 通知绑定：所有属性都可能已改变。
         /// </summary>
         protected void OnAfterRefreshDisplayHandler()
         {

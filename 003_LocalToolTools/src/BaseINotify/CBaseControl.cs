@@ -5,7 +5,7 @@ using System.Windows.Controls;
 namespace LocalTool.BaseINotify
 {
     /// <summary>
-    /// Base of the user controls that bind to their own properties.
+    /// 绑定自身属性的用户控件的基类。
     /// </summary>
     public class CBaseControl : UserControl, INotifyPropertyChanged
     {

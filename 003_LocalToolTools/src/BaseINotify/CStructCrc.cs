@@ -1,8 +1,8 @@
 namespace LocalTool.BaseINotify
 {
     /// <summary>
-    /// CRC-16/CCITT-FALSE: polynomial 0x1021, initial value 0xFFFF, no reflection, no final XOR
-    /// (check value of "123456789" is 0x29B1).
+    /// CRC-16/CCITT-FALSE：多项式 0x1021，初值 0xFFFF，不反转，结果不异或
+    /// （"123456789" 的校验值为 0x29B1）。
     /// </summary>
     public class CStructCrc
     {

@@ -3,7 +3,7 @@ using System.Windows;
 namespace LocalTool.Guide
 {
     /// <summary>
-    /// Where a guide step's text floats relative to the control it points at.
+    /// 引导步骤的文字相对于所指控件的浮动位置。
     /// </summary>
     public enum Floating
     {
@@ -17,8 +17,7 @@ namespace LocalTool.Guide
     }
 
     /// <summary>
-    /// One step of the first-run guide: the control it points at, the text, where the text
-    /// floats and the width of the text box (0: the default width).
+    /// 首次运行引导的一个步骤：所指控件、文字、文字浮动位置和文字框宽度（0：默认宽度）。
     /// </summary>
     public class GuideInfo
     {

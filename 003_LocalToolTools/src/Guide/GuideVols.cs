@@ -8,9 +8,8 @@ using System.Windows.Media;
 namespace LocalTool.Guide
 {
     /// <summary>
-    /// The first-run guide over a window: its steps, shown in order. Each step dims the window
-    /// except its control and shows its text beside the control with Skip and Next buttons; Next
-    /// after the last step, or Skip, ends the guide.
+    /// 窗口上的首次运行引导：按顺序显示各步骤。每一步将窗口中所指控件以外的部分变暗，
+    /// 在控件旁显示文字及“跳过”、“下一步”按钮；最后一步后点“下一步”或点“跳过”结束引导。
     /// </summary>
     public class GuideVols
     {
@@ -19,7 +18,7 @@ namespace LocalTool.Guide
         private GuideAdorner m_adorner;
         private int m_index = -1;
 
-        /// <param name="bShow">true: show the first step at once.</param>
+        /// <param name="bShow">true：立即显示第一步。</param>
         public GuideVols(Window owner, List<GuideInfo> list, bool bShow)
         {
             m_list = list;
@@ -43,7 +42,7 @@ namespace LocalTool.Guide
         }
 
         /// <summary>
-        /// Goes on to the next step whose control is in the window; after the last step, ends.
+        /// 转到下一个控件在窗口中的步骤；最后一步之后结束引导。
         /// </summary>
         public void Next()
         {
@@ -74,8 +73,8 @@ namespace LocalTool.Guide
     }
 
     /// <summary>
-    /// Draws one guide step over the window: the dimmed mask with a hole around the step's
-    /// control and the text box placed as the step's Floating says, kept inside the window.
+    /// 在窗口上绘制一个引导步骤：在步骤控件周围留空的变暗遮罩，
+    /// 以及按步骤的 Floating 放置、不超出窗口的文字框。
     /// </summary>
     internal class GuideAdorner : Adorner
     {

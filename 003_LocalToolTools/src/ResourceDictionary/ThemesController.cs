@@ -6,8 +6,8 @@ using LocalTool.Tools;
 namespace LocalTool.ResourceDictionary
 {
     /// <summary>
-    /// The program's current language and the names the language choice shows for each language.
-    /// The program swaps its text dictionary when it changes the language.
+    /// 程序的当前语言，以及语言选择中各语言显示的名称。
+    /// 切换语言时程序更换其文本字典。
     /// </summary>
     public static class ThemesController
     {
@@ -19,7 +19,7 @@ namespace LocalTool.ResourceDictionary
         }
 
         /// <summary>
-        /// The name each language is shown and configured under, member for member as Language.
+        /// 各语言显示和配置时使用的名称，成员与 Language 一一对应。
         /// </summary>
         public enum Language_DisplayName
         {

@@ -1,13 +1,12 @@
 namespace LocalTool.Themes
 {
     /// <summary>
-    /// A theme plug-in (ProgramThemeStyle.dll beside the program): a docking theme that also
-    /// names the control-style theme dictionary to merge.
+    /// 主题插件（程序目录下的 ProgramThemeStyle.dll）：停靠主题，同时给出要合并的控件样式主题字典。
     /// </summary>
     public interface IThemeInterface
     {
         /// <summary>
-        /// Relative pack URI of the control-style colour dictionary.
+        /// 控件样式颜色字典的相对 pack URI。
         /// </summary>
         string HandyControlThemesName();
     }
