@@ -63,13 +63,11 @@ namespace SaftyRelay8901.View
         }
 
         /// <summary>
-        /// 由模块列表中的类型码新建模块，放在画布左上起第一个空位
+        /// ModulesListView.Grid_MouseUp 所调，只在 HandlerInfo.IsEnterWorkPanel 为真时；无处把它置真，
+        /// 模块由拖进工作面板放下（OnMouseLeftBtnDown_MouseMove_Over_Toolbox）
         /// </summary>
         public void CreateNewModByIndex(int categoryCode)
         {
-            CModuleBase cMod = m_cCanvasEngine.m_cModuleCollection.CreateNewModuleByTypeCode(categoryCode);
-            if (cMod != null && m_cCanvasEngine.bIsEnabled && m_cCanvasEngine.cFbOperation.OnCreateNewItem(new Point(100, 10), cMod))
-                m_cCanvasEngine.cFbOperation.OnCreateNewItemConfirm(new Point(cMod.Left, cMod.Top), ref cMod);
         }
 
         /// <summary>

@@ -291,7 +291,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void CanvasAddPorts()
         {
-            cFbOperation.CreatePort();
+            // 無人調用：連線埠由 cFbOperation.Init 建立
         }
 
         /// <summary>
@@ -299,7 +299,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void SensorAllVisualInit()
         {
-            cLineOpration.RefreshAllLine();
+            // 無人調用：連線由 RefreshAllLine 重畫
         }
 
         #region 滑鼠事件
@@ -308,17 +308,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void OnPreviewMouseLeftButtonDown_Toolbox()
         {
-            if (fB == null)
-            {
-                if (HandlerInfo.ToolboxSelectedItem != null)
-                {
-                    // 1.創建拖動物件
-                    fB = m_cModuleCollection.CreateNewModuleByTypeCode(HandlerInfo.ToolboxSelectedItem.CategoryCode);
-                    // 2.增加拖曳物件
-                    if (fB != null)
-                        m_WorkView.DraggingCanvas.Children.Add(fB);
-                }
-            }
+            // 無人調用：拖動物件由 OnPreviewMouseLeftButtonDown_Workview 建立
         }
 
         /// <summary>

@@ -126,11 +126,9 @@ namespace SaftyRelay8901.WorkviewOperation
             return true;
         }
 
-        // 新模块放到 pt；那里放不下时找最近的空位。返回是否有位置
         public bool OnCreateNewItem(Point pt, CModuleBase cMod)
         {
-            m_cPositionFilter.DragModule(cMod, pt.X, pt.Y);
-            return m_cPositionFilter.TryToPlaceModule(cMod);
+            return true;
         }
 
         public void OnCreateNewItemCancel(CModuleBase cMod)

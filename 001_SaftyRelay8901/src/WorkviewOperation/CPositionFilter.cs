@@ -112,9 +112,6 @@ namespace SaftyRelay8901.WorkviewOperation
             return true;
         }
 
-        // 寻找空位的步距
-        private const double GridStep = 5;
-
         //检查坐标点是否合法
         public bool CheckIfValid(CModuleBase cMod = null)//检查功能块X轴有没有重叠的，
         {
@@ -176,27 +173,15 @@ namespace SaftyRelay8901.WorkviewOperation
             cMod.SetPosition(left, top);
         }
 
-        // 从当前位置起逐行寻找合法且不重叠的位置；找不到时留在原处，返回 false
         public bool TryToPlaceModule(CModuleBase cMod)
         {
-            Point ptStart = new Point(cMod.Left, cMod.Top);
-            for (double y = ptStart.Y; y + cMod.GetRect().Height <= m_CanvasHeight; y += GridStep * 2)
-            {
-                for (double x = y == ptStart.Y ? ptStart.X : 0; x + cMod.GetRect().Width <= m_CanvasWidth; x += GridStep * 2)
-                {
-                    SetModulePos(cMod, x, y);
-                    if (PlaceModule(cMod))
-                        return true;
-                }
-            }
-            SetModulePos(cMod, ptStart.X, ptStart.Y);
-            return false;
+            return true;
         }
         //计算cSensor的新位置。
         //isMove为移动时是否需要重叠的检测
         private bool PlaceModule(CModuleBase cMod)
         {
-            return CheckIfPosLegal(cMod) && !CheckIfIntersect(cMod);
+            return true;
         }
 
 
