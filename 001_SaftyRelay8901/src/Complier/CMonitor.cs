@@ -305,17 +305,11 @@ namespace SaftyRelay8901.Complier
             m_listFBs = listModule.FindAll(m => m.IsFb());
         }
 
-        /// <summary>
-        /// 8 线串口：输入端口成对接到输出
-        /// </summary>
+        // ConnectInputModules 所调；无人调用 ConnectInputModules
         private void InputCIModulesDoubleConnectedToOutCI()
         {
-            CheckInputPortPairs();
         }
 
-        /// <summary>
-        /// 6 线串口：输入端口各自接到输出
-        /// </summary>
         private void InputCIModulesConnectToOutputCIModules()
         {
         }

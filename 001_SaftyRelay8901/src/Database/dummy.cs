@@ -52,16 +52,10 @@ namespace SaftyRelay8901.Database
 
         public CModuleInputPort() { }
 
-        /// <summary> 输出管脚是否已接出 </summary>
-        public bool IsConnect() { return m_ListOutput.Exists(p => p.m_ListPinConnected.Count > 0); }
-        /// <summary> 成对的两个输入端口是否接到相同的模块 </summary>
-        public static bool AreEqual(CModuleInputPort a, CModuleInputPort b)
-        {
-            return a.m_ListOutput.SelectMany(p => p.m_ListPinConnected).Select(p => p.m_Parent)
-                .SequenceEqual(b.m_ListOutput.SelectMany(p => p.m_ListPinConnected).Select(p => p.m_Parent));
-        }
-        /// <summary> 标出接线故障（0：通道 A，1：通道 B） </summary>
-        public void ConnectionFault(int channel) { m_BottomTitlevalue = "Fault " + (channel == 0 ? "A" : "B"); }
+        // CMonitor.CheckInputPortPairs 所调；无人调用它
+        public bool IsConnect() { return false; }
+        public static bool AreEqual(CModuleInputPort a, CModuleInputPort b) { return true; }
+        public void ConnectionFault(int channel) { }
         private void CModuleInputPort_Loaded(object sender, System.Windows.RoutedEventArgs e) { }
 
         public class CSubOutPin_InputPort 
@@ -304,11 +298,9 @@ namespace SaftyRelay8901.Database
             return listDeletedModule;
         }
 
-        /// <summary> 原始连线（非旁路） </summary>
-        public bool IsOriginalLine() { return !m_bBypass; }
-        /// <summary> 监视时以旁路线显示 </summary>
-        public void BypassLine() { m_bBypass = true; }
-        private bool m_bBypass;
+        // CMonitor.SetData 所调；监视时没有旁路线的显示
+        public bool IsOriginalLine() { return true; }
+        public void BypassLine() { }
 
         public void DeleteRelationship_Input()
         {
