@@ -4,40 +4,22 @@ using System.Windows.Media.Imaging;
 namespace SaftyRelay8901
 {
     /// <summary>
-    /// 工具栏图片（附加属性）：ToolBar_Operate 的缩放图标
+    /// 工具栏图片：ToolBar_Operate 交来缩放图标；界面上没有显示它的地方
     /// </summary>
     public static class BitmapImageZoom
     {
-        public static readonly DependencyProperty ImageProperty =
-            DependencyProperty.RegisterAttached("Image", typeof(BitmapImage), typeof(BitmapImageZoom));
-
         public static void SetImage(DependencyObject element, BitmapImage value)
         {
-            element.SetValue(ImageProperty, value);
-        }
-
-        public static BitmapImage GetImage(DependencyObject element)
-        {
-            return (BitmapImage)element.GetValue(ImageProperty);
         }
     }
 
     /// <summary>
-    /// 工具栏图片（附加属性）：ToolBar_Project 的工程图标
+    /// 工具栏图片：ToolBar_Project 交来工程图标；界面上没有显示它的地方
     /// </summary>
     public static class BitmapImageProject
     {
-        public static readonly DependencyProperty ImageProperty =
-            DependencyProperty.RegisterAttached("Image", typeof(BitmapImage), typeof(BitmapImageProject));
-
         public static void SetImage(DependencyObject element, BitmapImage value)
         {
-            element.SetValue(ImageProperty, value);
-        }
-
-        public static BitmapImage GetImage(DependencyObject element)
-        {
-            return (BitmapImage)element.GetValue(ImageProperty);
         }
     }
 }
