@@ -6,7 +6,8 @@ using System.Windows.Controls;
 namespace SaftyRelay8901.Database
 {
     /// <summary>
-    /// 模拟量传感器的设定值：文本、十六进制字节（小端，空格分隔）
+    /// 模拟量传感器的设定值：文本 setvalue；E_JsonToByteArray 把它换成 32 位浮点的 8 位十六进制数字（高位在前，不分隔）；
+    /// Input 为这些数字倒序、以两个空格分隔（SliderValusHandle 写入，无处读取）
     /// </summary>
     public class CJsonData
     {
