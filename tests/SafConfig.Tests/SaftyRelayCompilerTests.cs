@@ -84,6 +84,14 @@ namespace SafConfig.Tests
         }
 
         [Fact]
+        public void BasicInfo_ClearData_LeavesAllZero()
+        {
+            CCommData_Config_8901.CStructBasicInfo basicInfo = Compiled().classMainBoardBasicConfig;
+            basicInfo.ClearData();
+            Assert.Equal(new byte[CCommData_Config_8901.CStructBasicInfo.LENGTH_BasicInfo], basicInfo.GetValue());
+        }
+
+        [Fact]
         public void Crc_IsCcittOverFunctionBlocksSensorsAndBasicInfo_AndLeavesOutTheVersion()
         {
             CCommData_Config_8901.CStructCover cover = Compiled();

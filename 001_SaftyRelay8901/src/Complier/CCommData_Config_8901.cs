@@ -140,7 +140,7 @@ namespace SaftyRelay8901.Complier
             // 两个脉冲检测的周期
             private byte pulseDetectionGap;
             // 定义字节数组，用于收发解析
-            private byte[] byteData;
+            private byte[] byteData = new byte[LENGTH_BasicInfo];
 
             // 「R-W」读写方式，芯片配置密码，该密码由外部设为「0x0」--> 「0xFFFF」，出厂时为「0x0」
             // 在已知密码时才可重新设定密码
@@ -218,6 +218,7 @@ namespace SaftyRelay8901.Complier
             public void ClearData()
             {
                 Array.Clear(byteData, 0, byteData.Length);
+                SetValue(byteData);
             }
 
             // 用于将外部执行byte更新CStructBasicInfo类
