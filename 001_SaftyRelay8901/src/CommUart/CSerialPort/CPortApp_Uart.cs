@@ -439,7 +439,8 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             }
             catch
             {
-                port.Read(comArg.receivedBytes, 0, 12);
+                // 串口已关闭或读取失败：本次没有可取的数据
+                return;
             }
 
             //触发接收数据事件
