@@ -60,26 +60,38 @@ namespace SaftyRelay8901.View
         {
             add
             {
-                MyMaterialCode.MouseLeftButtonDown +=new MouseButtonEventHandler( delegate{ value(); });
-                ConfigInfo.MouseLeftButtonDown += new MouseButtonEventHandler(delegate { value(); });
-                m_MbSlaveAddr.MouseLeftButtonDown += new MouseButtonEventHandler(delegate { value(); });
-                SetModbusNewsletter.MouseLeftButtonDown += new MouseButtonEventHandler(delegate { value(); });
-                ConfigID.LostFocus += new RoutedEventHandler(delegate { value(); });
-                m_CommPassword.LostFocus += new RoutedEventHandler(delegate { value(); });
-                m_MbSlaveAddr.TextChanged += new TextChangedEventHandler(delegate { value(); });
-                m_PulseDetectionGap.LostFocus += new RoutedEventHandler(delegate { value(); });
+                if (m_AfterModify == null)
+                {
+                    MyMaterialCode.MouseLeftButtonDown += AfterModify;
+                    ConfigInfo.MouseLeftButtonDown += AfterModify;
+                    m_MbSlaveAddr.MouseLeftButtonDown += AfterModify;
+                    SetModbusNewsletter.MouseLeftButtonDown += AfterModify;
+                    ConfigID.LostFocus += AfterModify;
+                    m_CommPassword.LostFocus += AfterModify;
+                    m_MbSlaveAddr.TextChanged += AfterModify;
+                    m_PulseDetectionGap.LostFocus += AfterModify;
+                }
+                m_AfterModify += value;
             }
             remove
             {
-                MyMaterialCode.MouseLeftButtonDown -= new MouseButtonEventHandler(delegate { value(); });
-                ConfigInfo.MouseLeftButtonDown -= new MouseButtonEventHandler(delegate { value(); });
-                m_MbSlaveAddr.MouseLeftButtonDown -= new MouseButtonEventHandler(delegate { value(); });
-                SetModbusNewsletter.MouseLeftButtonDown -= new MouseButtonEventHandler(delegate { value(); });
-                ConfigID.LostFocus -= new RoutedEventHandler(delegate { value(); });
-                m_CommPassword.LostFocus -= new RoutedEventHandler(delegate { value(); });
-                m_MbSlaveAddr.TextChanged -= new TextChangedEventHandler(delegate { value(); });
-                m_PulseDetectionGap.LostFocus -= new RoutedEventHandler(delegate { value(); });
+                m_AfterModify -= value;
+                if (m_AfterModify == null)
+                {
+                    MyMaterialCode.MouseLeftButtonDown -= AfterModify;
+                    ConfigInfo.MouseLeftButtonDown -= AfterModify;
+                    m_MbSlaveAddr.MouseLeftButtonDown -= AfterModify;
+                    SetModbusNewsletter.MouseLeftButtonDown -= AfterModify;
+                    ConfigID.LostFocus -= AfterModify;
+                    m_CommPassword.LostFocus -= AfterModify;
+                    m_MbSlaveAddr.TextChanged -= AfterModify;
+                    m_PulseDetectionGap.LostFocus -= AfterModify;
+                }
             }
+        }
+        private void AfterModify(object sender, EventArgs e)
+        {
+            m_AfterModify?.Invoke();
         }
 
         public void ControlModbusNewsletterVisibility(Product.CProductBase.ENUM_YesorNo_MbSlaveAddr YesorNo)
