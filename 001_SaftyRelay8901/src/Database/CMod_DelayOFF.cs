@@ -95,12 +95,12 @@ namespace SaftyRelay8901.Database
             if (uParam[(int)EUIParamIndex.eBoundary1].bCheckValue)			// Range Boundary
             {
 
-                if ((timeCountEnd - timeCountStart) < (int)EBoundaryInfo.eDelayRangeMin)
+                if (Convert.ToInt32(uParam[(int)EUIParamIndex.eTimeDelayOFF].strCallValue) < (int)EBoundaryInfo.eDelayRangeMin)
                 {
                     uParam[(int)EUIParamIndex.eBoundary1].bCheckValue = false;
                     uParam[(int)EUIParamIndex.eTimeDelayOFF].strCallValue = ((int)EBoundaryInfo.eDelayRangeMin).ToString("000");
                 }
-                else if ((timeCountEnd - timeCountStart) > (int)(EBoundaryInfo.eDelayRangeMax))
+                else if (Convert.ToInt32(uParam[(int)EUIParamIndex.eTimeDelayOFF].strCallValue) > (int)(EBoundaryInfo.eDelayRangeMax))
                 {
                     uParam[(int)EUIParamIndex.eBoundary1].bCheckValue = false;
                     uParam[(int)EUIParamIndex.eTimeDelayOFF].strCallValue = ((int)EBoundaryInfo.eDelayRangeMax).ToString("000");
