@@ -305,6 +305,7 @@ namespace SaftyRelay8901
             {
                 Width2 = Work.ActualWidth;
                 Width3 = m_OutConsoleControl.ActualWidth;
+                Width4 = m_BasicInforControl.ActualWidth;
             }
 
             if (Width2 > 0 && Width3 > 0)
