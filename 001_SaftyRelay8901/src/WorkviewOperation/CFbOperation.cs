@@ -349,7 +349,7 @@ namespace SaftyRelay8901.WorkviewOperation
                 if (    
                     pt.Y <= moduleCenter.Y + myViewModel.ActualHeight / 12
                     && pt.Y >= moduleCenter.Y - myViewModel.ActualHeight / 12
-                    && pt.X >= moduleCenter.X + myViewModel.ActualHeight / 12
+                    && pt.X >= moduleCenter.X + myViewModel.ActualWidth / 12
                     && pt.X <= moduleCenter.X + myViewModel.ActualWidth - myViewModel.ActualWidth / 12
                     )
                     return true;
@@ -357,7 +357,7 @@ namespace SaftyRelay8901.WorkviewOperation
                 if (
                     pt.Y <= moduleCenter.Y + myViewModel.ActualHeight / 12 + myViewModel.ActualHeight
                     && pt.Y >= moduleCenter.Y - myViewModel.ActualHeight / 12 + myViewModel.ActualHeight
-                    && pt.X >= moduleCenter.X + myViewModel.ActualHeight / 12
+                    && pt.X >= moduleCenter.X + myViewModel.ActualWidth / 12
                     && pt.X <= moduleCenter.X + myViewModel.ActualWidth - myViewModel.ActualWidth / 12
                     )
                     return true;
