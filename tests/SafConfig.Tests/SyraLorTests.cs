@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using LocalTool.BaseINotify;
 using LocalTool.Tools;
+using SyraLor.EntryDataBase;
 using SyraLor.UndoRedo;
 using UDPSearch;
 using UDPSearch.DataBase;
@@ -122,6 +123,16 @@ namespace SafConfig.Tests
             Assert.Equal(IPAddress.Parse("10.0.0.255"), JsonTool.Ipv4Ok("10.0.0.255"));
             foreach (string bad in new[] { "10.0.0.256", "10.0.0", "10.0.0.1.2", "10..0.1", "10.0.0.-1", "1a.0.0.1", "", null })
                 Assert.Null(JsonTool.Ipv4Ok(bad));
+        }
+
+        [Fact]
+        public void MacAddressViewModel_SetAddress_IgnoresAnAddressOfFewerThanSixParts()
+        {
+            var mac = new MacAddressViewModel();
+            mac.SetAddress("02:00:00:00:00:01");
+            Assert.Equal("0-0-0-0-0-0", mac.AddressText);
+            mac.SetAddress("2-0-0-0-0-a1");
+            Assert.Equal("02-00-00-00-00-A1", mac.AddressText);
         }
 
         private class Model : BaseModel

@@ -211,6 +211,10 @@ namespace SyraLor.EntryDataBase
             }
 
             string[] parts = address.Split('-');
+            if (parts.Length < 6)
+            {
+                return;
+            }
 
             int part1;
             if (int.TryParse(parts[0], NumberStyles.HexNumber, null, out part1))
