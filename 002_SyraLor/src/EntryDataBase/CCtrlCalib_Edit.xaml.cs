@@ -75,7 +75,7 @@ namespace SyraLor.EntryDataBase
                 Duration = new Duration(TimeSpan.FromSeconds(1))
             };
             Storyboard.SetTargetName(colorSetAnimation, "btnAction");
-            Storyboard.SetTargetProperty(colorSetAnimation, new PropertyPath(SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetProperty(colorSetAnimation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
             Storyboard borgotFocusAnimation = new Storyboard();
             borgotFocusAnimation.Children.Add(colorSetAnimation);
             //失去焦点时的颜色动画
@@ -87,7 +87,7 @@ namespace SyraLor.EntryDataBase
                 Duration = new Duration(TimeSpan.FromSeconds(1))
             };
             Storyboard.SetTargetName(colorResetAnimation, "btnAction");
-            Storyboard.SetTargetProperty(colorResetAnimation, new PropertyPath(SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetProperty(colorResetAnimation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
             Storyboard borrestFocusAnimation = new Storyboard();
             borrestFocusAnimation.Children.Add(colorResetAnimation);
 

@@ -85,7 +85,7 @@ namespace SyraLor.EntryDataBase
             animation_GotFocus.Duration = new Duration(TimeSpan.FromSeconds(1));
 
             Storyboard.SetTargetName(animation_GotFocus, "btnAction");
-            Storyboard.SetTargetProperty(animation_GotFocus, new PropertyPath(SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetProperty(animation_GotFocus, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
 
             Storyboard storyboard_GotFocus = new Storyboard();
             storyboard_GotFocus.Children.Add(animation_GotFocus);
@@ -104,7 +104,7 @@ namespace SyraLor.EntryDataBase
             animation1.Duration = new Duration(TimeSpan.FromSeconds(1));
 
             Storyboard.SetTargetName(animation1, "btnAction");
-            Storyboard.SetTargetProperty(animation1, new PropertyPath(SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetProperty(animation1, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
 
             Storyboard storyboard = new Storyboard();
             storyboard.Children.Add(animation1);

@@ -103,7 +103,7 @@ namespace SyraLor.EntryDataBase
             colorAnimation.Duration = new Duration(TimeSpan.FromSeconds(1));
             Storyboard.SetTargetName(colorAnimation, "btnAction");
             Storyboard.SetTargetProperty(colorAnimation,
-                                         new PropertyPath(SolidColorBrush.ColorProperty));
+                                         new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
 
             Storyboard stbStart = new Storyboard();
             stbStart.Children.Add(colorAnimation);
@@ -116,7 +116,7 @@ namespace SyraLor.EntryDataBase
             colorAnimationReverse.Duration = new Duration(TimeSpan.FromSeconds(1));
             Storyboard.SetTargetName(colorAnimationReverse, "btnAction");
             Storyboard.SetTargetProperty(colorAnimationReverse,
-                                         new PropertyPath(SolidColorBrush.ColorProperty));
+                                         new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
 
             Storyboard stbStartReverse = new Storyboard();
             stbStartReverse.Children.Add(colorAnimationReverse);

@@ -137,7 +137,7 @@ namespace SyraLor.EntryDataBase
             colorAnimation.To = (Color)ColorConverter.ConvertFromString("#FFFFFFFF");
             colorAnimation.Duration = TimeSpan.FromSeconds(1);
             Storyboard.SetTargetName(colorAnimation, "btnAction");
-            Storyboard.SetTargetProperty(colorAnimation, new PropertyPath(SolidColorBrush.ColorProperty));//指定动画类型
+            Storyboard.SetTargetProperty(colorAnimation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));//指定动画类型
 
             Storyboard ds = new Storyboard();
             ds.Children.Add(colorAnimation);
@@ -147,7 +147,7 @@ namespace SyraLor.EntryDataBase
             colorAnimation1.To = (Color)ColorConverter.ConvertFromString(co);
             colorAnimation1.Duration = TimeSpan.FromSeconds(1);
             Storyboard.SetTargetName(colorAnimation1, "btnAction");
-            Storyboard.SetTargetProperty(colorAnimation1, new PropertyPath(SolidColorBrush.ColorProperty));//指定动画类型
+            Storyboard.SetTargetProperty(colorAnimation1, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));//指定动画类型
 
             Storyboard ds1 = new Storyboard();
             ds1.Children.Add(colorAnimation1);

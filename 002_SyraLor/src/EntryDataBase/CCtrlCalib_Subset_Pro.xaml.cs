@@ -210,7 +210,7 @@ namespace SyraLor.EntryDataBase
             };
             colorAnimation.SetValue(Storyboard.TargetNameProperty, "btnAction");
             colorAnimation.SetValue(Storyboard.TargetPropertyProperty,
-                                    new PropertyPath(SolidColorBrush.ColorProperty));
+                                    new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
 
             Storyboard storyboard = new Storyboard();
             storyboard.Children.Add(colorAnimation);
@@ -225,7 +225,7 @@ namespace SyraLor.EntryDataBase
             };
             Storyboard.SetTargetName(colorAnimation2, "btnAction");
             Storyboard.SetTargetProperty(colorAnimation2,
-                                    new PropertyPath(SolidColorBrush.ColorProperty));
+                                    new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
 
             Storyboard storyboard2 = new Storyboard();
             storyboard2.Children.Add(colorAnimation2);

@@ -124,7 +124,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             colorFrontAnimation.To = (Color)ColorConverter.ConvertFromString("#FFFFFF");
             colorFrontAnimation.Duration = new Duration(TimeSpan.FromSeconds(1.0));
             Storyboard.SetTargetName(colorFrontAnimation, "btnAction");
-            Storyboard.SetTargetProperty(colorFrontAnimation, new PropertyPath(SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetProperty(colorFrontAnimation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
             Storyboard board_F = new Storyboard();
             board_F.Children.Add(colorFrontAnimation);
             
@@ -133,7 +133,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             colorRearAnimation.To = (Color)ColorConverter.ConvertFromString(sRefresh_Content);
             colorRearAnimation.Duration = new Duration(TimeSpan.FromSeconds(1.0));
             Storyboard.SetTargetName(colorRearAnimation, "btnAction");
-            Storyboard.SetTargetProperty(colorRearAnimation, new PropertyPath(SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetProperty(colorRearAnimation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
             Storyboard board_R = new Storyboard();
             board_R.Children.Add(colorRearAnimation);
 

@@ -125,7 +125,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             animation.To = (Color)ColorConverter.ConvertFromString("#FFFFFF");
             animation.Duration = new Duration(new TimeSpan(0, 0, 0, 1));
             Storyboard.SetTargetName(animation, "btnAction");
-            Storyboard.SetTargetProperty(animation, new PropertyPath(System.Windows.Media.SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)", Button.BackgroundProperty, System.Windows.Media.SolidColorBrush.ColorProperty));
             Storyboard storyboard = new Storyboard();
             storyboard.Children.Add(animation);
 
@@ -134,7 +134,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             animation2.To = (Color)ColorConverter.ConvertFromString(originpropertyvalue);
             animation2.Duration = new Duration(new TimeSpan(0, 0, 0, 1));
             Storyboard.SetTargetName(animation2, "btnAction");
-            Storyboard.SetTargetProperty(animation2, new PropertyPath(System.Windows.Media.SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetProperty(animation2, new PropertyPath("(0).(1)", Button.BackgroundProperty, System.Windows.Media.SolidColorBrush.ColorProperty));
             Storyboard storyboard2 = new Storyboard();
             storyboard2.Children.Add(animation2);
 
