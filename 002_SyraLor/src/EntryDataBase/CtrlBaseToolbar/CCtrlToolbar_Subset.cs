@@ -140,6 +140,8 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                     }
                     else
                     {
+                        if (++floatCount > Precision)
+                            break;
                         tmpFloat = tmpFloat / 10;
                         value += num * tmpFloat;
                     }
@@ -152,18 +154,17 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                     isFloat = true;
                     bIsFirstChar = true;
                     tmpFloat = 1;
-                    floatCount++;
                 }
 
                 var signedValue = isNegative ? -value : value;
-                //判断值范围，非法值截断为上一合法值
-                if (signedValue < MinValue || signedValue > MaxValue)
+                //判断值范围，越过数字增长方向上的边界时截断为上一合法值；未到另一边界的部分值不截断，后续数字可使其合法
+                if (isNegative ? signedValue < MinValue : signedValue > MaxValue)
                 {
                     m_txtBoxContent.Text = last_value.ToString(CultureInfo.InvariantCulture);    
                     m_txtBoxContent.SelectionStart = m_txtBoxContent.Text.Length;
                     return;
                 }
-                else
+                else if (signedValue >= MinValue && signedValue <= MaxValue)
                     last_value = signedValue;
             }
 
