@@ -105,7 +105,7 @@ namespace SyraLor.EntryDataBase
 
             this.IcoName_TextBlock.SetBinding(TextBlock.TextProperty, new Binding("m_IcoName") { Source = this });
             this.Title_TextBlock.SetBinding(TextBlock.TextProperty, new Binding("txtBlockTitle") { Source = this });
-            this.Comment_TextBlock.SetBinding(TextBlock.TextProperty, new Binding("txtBlockComment") { Source = this });
+            this.Comment_TextBlock.SetBinding(TextBlock.TextProperty, new Binding() { Path = new PropertyPath(typeof(CCtrlConfigBase).GetProperty("txtBlockComment")), Source = this });
 
 
             base.m_ParamChanged += CCtrlConfig_ComboBox_m_ParamChanged;

@@ -82,7 +82,7 @@ namespace SyraLor.EntryDataBase
 
             this.IcoName_TextBlock.SetBinding(TextBlock.TextProperty, new Binding("m_IcoName") { Source = this });
             this.Title_TextBlock.SetBinding(TextBlock.TextProperty, new Binding("txtBlockTitle") { Source = this });
-            this.Comment_TextBlock.SetBinding(TextBlock.TextProperty, new Binding("txtBlockComment") { Source = this });
+            this.Comment_TextBlock.SetBinding(TextBlock.TextProperty, new Binding() { Path = new PropertyPath(typeof(CCtrlConfigBase).GetProperty("txtBlockComment")), Source = this });
 
             m_ipAddressCtrl.IsKeyboardFocusWithinChanged += m_ipAddressCtrl_IsKeyboardFocusWithinChanged;
             this.m_ParamChanged += () => ModelValueOperator.SetModelValue(name, ((CParam_ConfigIPEdit)this.m_Param).Value, cDataConfig);
