@@ -110,6 +110,8 @@ namespace SyraLor.EntryDataBase
             timer.Interval = TimeSpan.FromSeconds(1);
             timer.Tick += this.timer_Tick;
             timer.Start();
+            this.Loaded += (sender, e) => timer.Start();
+            this.Unloaded += (sender, e) => timer.Stop();
         }
 
         void timer_Tick(object sender, EventArgs e)
