@@ -167,6 +167,7 @@ namespace SyraLor.EntryDataBase
                     Math.Abs(new_offset_y) > SystemParameters.MinimumVerticalDragDistance)
                 {
                     Mouse.OverrideCursor = Cursors.ScrollAll;     // 修改鼠标光标
+                    FirstBase.CaptureMouse();                     // 捕获鼠标，在控件外松开右键也能收到
                     double left = Canvas.GetLeft(SecondBase);
                     Canvas.SetLeft(SecondBase, left + new_offset_x);
                     View_originOffsetX += new_offset_x;           //保存在鼠标右击拖动时修改Canvas的Left值
@@ -194,6 +195,7 @@ namespace SyraLor.EntryDataBase
                 e.Handled = true;
             Mouse.OverrideCursor = null;                 // 重置鼠标光标
             m_View_isMouseRightBtnDown = false;          // 取消右键按下
+            FirstBase.ReleaseMouseCapture();             // 释放鼠标捕获
         }
 
         //增大
