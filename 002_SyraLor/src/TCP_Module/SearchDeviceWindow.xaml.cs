@@ -149,7 +149,7 @@ namespace SyraLor.TCP_Module
                         //检查本机网卡是否已存在相同IP
                         for (int i = 0; i < m_CMacIp.Count; i++)
                         {
-                            if (string.Equals(m_CMacIp[i].MacAddress, m_cJsonBase.MAC, StringComparison.CurrentCultureIgnoreCase) && m_CMacIp[i].IpAddress == m_cJsonBase.IP)
+                            if (!string.Equals(m_CMacIp[i].MacAddress, m_cJsonBase.MAC, StringComparison.CurrentCultureIgnoreCase) && m_CMacIp[i].IpAddress == m_cJsonBase.IP)
                             {
                                 MessageBoxResult result = ShowMessageTool.Show(Application.Current.TryFindResource("NetWorkExistIp") as string + "：" + m_CMacIp[i].IpAddress + "，\rMAC：" + m_CMacIp[i].MacAddress + "，\r\n" + Application.Current.TryFindResource("IsContinueConfiIP"), Application.Current.TryFindResource("Tip") as string, MessageBoxButton.YesNo);
                                 if (result != MessageBoxResult.Yes)
@@ -197,8 +197,9 @@ namespace SyraLor.TCP_Module
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    TextState.Text = Application.Current.TryFindResource("SetParameteFail") as string + "：" + ex.Message;
                 }
 
             }
@@ -277,13 +278,17 @@ namespace SyraLor.TCP_Module
             if (e.Error != null)
             {
                 _ = ShowMessageTool.Show(e.Error.Message, Application.Current.TryFindResource("UnkownError") as string);
+                BtnFindDevice.IsEnabled = true;
+                Waiting.IsEnabled = false;
+                Waiting.Visibility = Visibility.Hidden;
             }
             else
             {
                 foreach (var item in udpTool.SearchedDeviceJsonlist)
                 {
 
-                    jsonlist.Add(item);
+                    //表格行为副本，udpTool 中的对象保存各行上次合法的设置，供 Checkdata 还原
+                    jsonlist.Add(new CJsonData { Index = item.Index, UN = item.UN, IP = item.IP, NM = item.NM, GW = item.GW, MAC = item.MAC, CMD = item.CMD });
                 }
                 //显示搜索信息
                 if (jsonlist.Count != 0)
@@ -292,7 +297,7 @@ namespace SyraLor.TCP_Module
                 }
                 else
                 {
-                    TextState.Text = Application.Current.TryFindResource("SearchNoDevice") as string;
+                    TextState.Text = udpTool.m_udpClientConnected ? Application.Current.TryFindResource("SearchNoDevice") as string : statestr;
                 }
                 BtnFindDevice.IsEnabled = true;
                 Waiting.IsEnabled = false;
@@ -361,7 +366,7 @@ namespace SyraLor.TCP_Module
             }
             DataGridRow row = parent as DataGridRow;
             CJsonData cSetParameter = (row.DataContext as CJsonData);
-            m_cJsonBase = jsonlist[Convert.ToInt32(cSetParameter.Index) - 1];
+            m_cJsonBase = udpTool.SearchedDeviceJsonlist.ElementAt(Convert.ToInt32(cSetParameter.Index) - 1);
             string ip = JsonTool.PostalAddressCheck(cSetParameter.IP);
             string nm = JsonTool.PostalAddressCheck(cSetParameter.NM);
             string gw = JsonTool.PostalAddressCheck(cSetParameter.GW);
@@ -392,6 +397,9 @@ namespace SyraLor.TCP_Module
             cSetParameter.IP = ip;
             cSetParameter.NM = nm;
             cSetParameter.GW = gw;
+            m_cJsonBase.IP = ip;
+            m_cJsonBase.NM = nm;
+            m_cJsonBase.GW = gw;
             row.DataContext = cSetParameter;
 
             if (string.IsNullOrEmpty(hh.Text) || hh.Text.Length == ((Application.Current.TryFindResource("Device") as string) + "<<" + cSetParameter.UN + ">>").Length)
