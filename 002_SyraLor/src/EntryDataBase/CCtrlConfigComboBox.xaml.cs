@@ -304,8 +304,9 @@ namespace SyraLor.EntryDataBase
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ShowMessageTool.Show(ex.Message);
             }
         }
     }

@@ -163,7 +163,7 @@ namespace SyraLor.EntryDataBase
                                             )));                        
                     }
                 }
-                catch (Exception) { }
+                catch (Exception ex) { ShowMessageTool.Show(ex.Message); }
             };
             // Selects all text, lets later clicks act normally, and records the starting text for
             // the change check in LostFocus.

@@ -36,6 +36,7 @@ namespace SyraLor.EntryDataBase
                     // done, so notices can be requested from any thread.
                     Application.Current.Dispatcher.Invoke(() =>
                     {
+                        if (_dialogs.Count >= 6) return;
                         NotificationWindow information = new NotificationWindow()
                         {
                             m_Title = title,

@@ -159,6 +159,7 @@ namespace SyraLor.NFC_DataBase
             CycleProcessBar cycle = (sender as CycleProcessBar);
             string[] strTemp = args.NewValue.ToString().Split('/');
             double angle = (Convert.ToSingle(strTemp[0]) / Convert.ToSingle(strTemp[1])) * 360;
+            if (Convert.ToSingle(strTemp[1]) == 0) angle = 0;//总数为0时不显示进度
             double r = 14;//圆半径14
             double ox = 17;//圆中心点
             double oy = 3;//圆中心点

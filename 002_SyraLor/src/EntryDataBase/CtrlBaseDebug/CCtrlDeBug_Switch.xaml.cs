@@ -74,8 +74,9 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
                 m_worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(M_worker_RunWorkerCompleted);
                 m_worker.RunWorkerAsync();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LocalTool.Tools.ShowMessageTool.Show(ex.Message);
             }
         }
 
