@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Text;
 using LocalTool.BaseINotify;
 using LocalTool.Tools;
@@ -30,6 +34,17 @@ namespace SafConfig.Tests
             Assert.NotEqual("", tool.FindIPName("127.0.0.1"));
             Assert.False(tool.IsLocalIPExist("203.0.113.250"));
             Assert.Equal("", tool.FindIPName("203.0.113.250"));
+        }
+
+        [Fact]
+        public void IPTool_GetLocalIPV6_GivesTheEthernetAdaptersIPv6Addresses()
+        {
+            var v6 = new List<string>();
+            new IPTool().GetLocalIPV6(ref v6);
+            Assert.All(v6, a => Assert.Equal(AddressFamily.InterNetworkV6, IPAddress.Parse(a).AddressFamily));
+            bool anyV6 = NetworkInterface.GetAllNetworkInterfaces().Any(ni => ni.NetworkInterfaceType == NetworkInterfaceType.Ethernet
+                && ni.GetIPProperties().UnicastAddresses.Any(a => a.Address.AddressFamily == AddressFamily.InterNetworkV6));
+            Assert.Equal(anyV6, v6.Count > 0);
         }
     }
 }
