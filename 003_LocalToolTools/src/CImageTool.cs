@@ -74,7 +74,7 @@ namespace LocalTool.Tools
             FileStream fs = null;
             try
             {
-                fs = new FileStream(path, FileMode.Open);
+                fs = new FileStream(path, FileMode.Open, FileAccess.Read);
                 byte[] bytes = new byte[fs.Length];
                 fs.Read(bytes, 0, (int)fs.Length);
                 var bitmapImage = new BitmapImage();
