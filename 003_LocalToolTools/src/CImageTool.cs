@@ -327,7 +327,7 @@ namespace LocalTool.Tools
                 item.UpdateLayout();
                 Size desiredSize = RetrieveDesiredSize(item);
                 Rect rect = new Rect(0.0, 0.0, desiredSize.Width, desiredSize.Height);
-                if (rect.Top > 0.0)
+                if (rect.Width >= 1.0 && rect.Height >= 1.0)
                 {
                     RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)desiredSize.Width, (int)desiredSize.Height, dpi, dpi, PixelFormats.Pbgra32);
                     item.Arrange(rect);
