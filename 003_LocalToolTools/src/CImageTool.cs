@@ -384,7 +384,7 @@ namespace LocalTool.Tools
                             new Rect(0.0, 0.0, num, num2));
                     }
                     drawingContext.DrawRectangle(new VisualBrush(ui), null,
-                        new Rect(0.0, 0.0, num, num2));
+                        new Rect(0.0, 0.0, bigX, BigY));
                 }
 
                 renderTarget.Render(drawingVisual);
@@ -667,8 +667,8 @@ namespace LocalTool.Tools
                         using (DrawingContext drawingContext = vBitmapSource.RenderOpen())
                         {
                             // 设置偏移量，将vectorVisual绘制到指定位置
-                            drawingContext.PushTransform(new TranslateTransform(-offsetX,-offsetY));
-                            drawingContext.DrawRectangle(new VisualBrush(item), null, new Rect(new System.Windows.Size(totalWidth, totalHeight)));
+                            drawingContext.PushTransform(new TranslateTransform(-offsetX * 96.0 / dpi, -offsetY * 96.0 / dpi));
+                            drawingContext.DrawRectangle(new VisualBrush(item), null, new Rect(new System.Windows.Size(totalWidth * 96.0 / dpi, totalHeight * 96.0 / dpi)));
                         }
                         renderTargetBitmap.Render(vBitmapSource);
 
