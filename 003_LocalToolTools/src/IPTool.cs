@@ -26,7 +26,7 @@ namespace LocalTool.Tools
             try
             {
                 List<CMacIp> cip = new List<CMacIp>();
-                Process pProcess = new Process();
+                using Process pProcess = new Process();
                 pProcess.StartInfo.FileName = "arp";
                 pProcess.StartInfo.Arguments = "-a ";
                 pProcess.StartInfo.UseShellExecute = false;
