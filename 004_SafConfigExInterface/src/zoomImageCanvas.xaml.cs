@@ -364,6 +364,8 @@ namespace SafConfigExInterface
             // scale center is left as it is because it has no effect at scale 1.
             Canvas.SetLeft(this.m_ImgBox_baseFirst, this.InitialPT.X);
             Canvas.SetTop(this.m_ImgBox_baseFirst, this.InitialPT.Y);
+            View_originOffsetX = 0;
+            View_originOffsetY = 0;
             ttf.X = 0;
             ttf.Y = 0;
             stf.ScaleX = 1;
