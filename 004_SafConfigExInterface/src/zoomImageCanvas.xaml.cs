@@ -71,7 +71,7 @@ namespace SafConfigExInterface
 
             // Records the starting offset, 0 and 0 from the XAML, so ResetImgPosition can return
             // the canvas to it.
-            double ImgX = Canvas.GetTop(m_ImgBox_baseFirst);
+            double ImgX = Canvas.GetLeft(m_ImgBox_baseFirst);
             double ImgY = Canvas.GetTop(m_ImgBox_baseFirst);
 
             this.InitialPT = new Point()
