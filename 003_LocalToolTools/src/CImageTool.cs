@@ -74,7 +74,7 @@ namespace LocalTool.Tools
             FileStream fs = null;
             try
             {
-                fs = new FileStream(path, FileMode.Open);
+                fs = new FileStream(path, FileMode.Open, FileAccess.Read);
                 byte[] bytes = new byte[fs.Length];
                 fs.Read(bytes, 0, (int)fs.Length);
                 var bitmapImage = new BitmapImage();
@@ -327,7 +327,7 @@ namespace LocalTool.Tools
                 item.UpdateLayout();
                 Size desiredSize = RetrieveDesiredSize(item);
                 Rect rect = new Rect(0.0, 0.0, desiredSize.Width, desiredSize.Height);
-                if (rect.Top > 0.0)
+                if (rect.Width >= 1.0 && rect.Height >= 1.0)
                 {
                     RenderTargetBitmap renderTarget = new RenderTargetBitmap((int)desiredSize.Width, (int)desiredSize.Height, dpi, dpi, PixelFormats.Pbgra32);
                     item.Arrange(rect);
@@ -384,7 +384,7 @@ namespace LocalTool.Tools
                             new Rect(0.0, 0.0, num, num2));
                     }
                     drawingContext.DrawRectangle(new VisualBrush(ui), null,
-                        new Rect(0.0, 0.0, num, num2));
+                        new Rect(0.0, 0.0, bigX, BigY));
                 }
 
                 renderTarget.Render(drawingVisual);
@@ -667,8 +667,8 @@ namespace LocalTool.Tools
                         using (DrawingContext drawingContext = vBitmapSource.RenderOpen())
                         {
                             // 设置偏移量，将vectorVisual绘制到指定位置
-                            drawingContext.PushTransform(new TranslateTransform(-offsetX,-offsetY));
-                            drawingContext.DrawRectangle(new VisualBrush(item), null, new Rect(new System.Windows.Size(totalWidth, totalHeight)));
+                            drawingContext.PushTransform(new TranslateTransform(-offsetX * 96.0 / dpi, -offsetY * 96.0 / dpi));
+                            drawingContext.DrawRectangle(new VisualBrush(item), null, new Rect(new System.Windows.Size(totalWidth * 96.0 / dpi, totalHeight * 96.0 / dpi)));
                         }
                         renderTargetBitmap.Render(vBitmapSource);
 

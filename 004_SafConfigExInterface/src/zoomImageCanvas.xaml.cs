@@ -71,7 +71,7 @@ namespace SafConfigExInterface
 
             // Records the starting offset, 0 and 0 from the XAML, so ResetImgPosition can return
             // the canvas to it.
-            double ImgX = Canvas.GetTop(m_ImgBox_baseFirst);
+            double ImgX = Canvas.GetLeft(m_ImgBox_baseFirst);
             double ImgY = Canvas.GetTop(m_ImgBox_baseFirst);
 
             this.InitialPT = new Point()
@@ -364,6 +364,8 @@ namespace SafConfigExInterface
             // scale center is left as it is because it has no effect at scale 1.
             Canvas.SetLeft(this.m_ImgBox_baseFirst, this.InitialPT.X);
             Canvas.SetTop(this.m_ImgBox_baseFirst, this.InitialPT.Y);
+            View_originOffsetX = 0;
+            View_originOffsetY = 0;
             ttf.X = 0;
             ttf.Y = 0;
             stf.ScaleX = 1;
