@@ -1083,7 +1083,7 @@ namespace SafConfig.View
             }
             else if (cSubProduct != null)//有子集产品时，选择子产品
             {
-                CProductManage.ItemProduct value = new CProductManage.ItemProduct() { strNameDisplay = cSubProduct.m_CodeName, CodeName = cSubProduct.m_DisplayName };
+                CProductManage.ItemProduct value = new CProductManage.ItemProduct() { strNameDisplay = cSubProduct.m_DisplayName, CodeName = cSubProduct.m_CodeName };
                 LoadProject(value, -1, -1);
                 // Cleared after loading so a second click cannot reuse the same sub-product.
                 cSubProduct = null;
