@@ -811,12 +811,15 @@ namespace SafConfig.View
             if (scrollViewer != null)
             {
                 totalDistance = getScrollDistance(targetIndex, scrollViewer); //计算偏移值
+                // Only the part the scroll range allows counts, so a target that cannot reach the
+                // magnifier centre (at either end of the list) also ends the animation.
+                totalDistance = Math.Max(0, Math.Min(scrollViewer.ScrollableWidth, scrollViewer.HorizontalOffset + totalDistance)) - scrollViewer.HorizontalOffset;
                 double scrollDistance = totalDistance * 0.1;//控制方渐变的速度
                 this.UpdateLayout();
                 scrollViewer.ScrollToHorizontalOffset(scrollDistance + scrollViewer.HorizontalOffset);
             }
-            // Unregisters itself once less than 0.05 remains; if the container is not generated,
-            // the distance stays 0 and it also stops.
+            // Unregisters itself once less than 0.05 of scrollable distance remains; if the
+            // container is not generated, the distance stays 0 and it also stops.
             if (Math.Abs(totalDistance) < 0.05)
             {
                 CompositionTarget.Rendering -= CompositionTarget_Rendering;
