@@ -535,7 +535,6 @@ namespace SafConfig.View
                     CSafConfig.m_MainWindow[0].SetProject(CSafConfig.cProject);
                     #endregion
                 }
-                Mouse.OverrideCursor = null;
                 #endregion
             }
             catch (Exception)
@@ -544,6 +543,7 @@ namespace SafConfig.View
             }
             finally
             {
+                Mouse.OverrideCursor = null;
                 ProcessTool.CloseSimulator("Wpf.Loading");
             }
         }
