@@ -91,22 +91,21 @@ namespace SafConfig.UserManage
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
                         // Only whole components are compared. At 5 or more days the short date is
-                        // shown. For 1 day 5 hours, Days is 1, which is not over 1, so it falls
-                        // through to Hours and shows 5 hours ago. For 90 seconds, Minutes is 1 and
-                        // JustNow is shown.
+                        // shown; otherwise the largest whole unit of at least one: 1 day 5 hours
+                        // shows 1 day, 90 seconds 1 minute, and under a minute JustNow.
                         if (timeSpan.Days > 4)
                         {
                             item.m_TimeInterval = dateTime.ToShortDateString().ToString();
                         }
-                        else if (timeSpan.Days > 1)
+                        else if (timeSpan.Days >= 1)
                         {
                             item.m_TimeInterval = timeSpan.Days.ToString() + Application.Current.TryFindResource("DaysAgo")?.ToString();
                         }
-                        else if (timeSpan.Hours > 1)
+                        else if (timeSpan.Hours >= 1)
                         {
                             item.m_TimeInterval = timeSpan.Hours.ToString() + Application.Current.TryFindResource("HoursAgo")?.ToString();
                         }
-                        else if (timeSpan.Minutes > 1)
+                        else if (timeSpan.Minutes >= 1)
                         {
                             item.m_TimeInterval = timeSpan.Minutes.ToString() + Application.Current.TryFindResource("MinutesAgo")?.ToString();
                         }
