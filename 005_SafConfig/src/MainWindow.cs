@@ -1127,7 +1127,9 @@ namespace SafConfig
                 {
                     string[] nodes = strNode.Split(';');
                     var nameResource = this.TryFindResource(nodes[0]);
-                    if (nameResource == null)
+                    if (nodes.Length < 2)
+                        MessageBox.Show(this.FindResource("ServiceTip")?.ToString() + " " + strNode);
+                    else if (nameResource == null)
                         MessageBox.Show(this.FindResource("ServiceTip")?.ToString() + " " + nodes[0] + " :" + nodes[1]);
                     else
                         MessageBox.Show(this.FindResource("ServiceTip")?.ToString() + " " + nameResource.ToString() + " " + nodes[1]);
