@@ -86,7 +86,7 @@ namespace SafConfig.AutoUpdate
                 progressInfo.UseShellExecute = false;
                 Process.Start(progressInfo);
             }
-            catch(Exception ex) { }
+            catch(Exception ex) { throw; }
         }
     }
 }
