@@ -535,7 +535,6 @@ namespace SafConfig.View
                     CSafConfig.m_MainWindow[0].SetProject(CSafConfig.cProject);
                     #endregion
                 }
-                Mouse.OverrideCursor = null;
                 #endregion
             }
             catch (Exception)
@@ -544,6 +543,7 @@ namespace SafConfig.View
             }
             finally
             {
+                Mouse.OverrideCursor = null;
                 ProcessTool.CloseSimulator("Wpf.Loading");
             }
         }
@@ -811,12 +811,15 @@ namespace SafConfig.View
             if (scrollViewer != null)
             {
                 totalDistance = getScrollDistance(targetIndex, scrollViewer); //计算偏移值
+                // Only the part the scroll range allows counts, so a target that cannot reach the
+                // magnifier centre (at either end of the list) also ends the animation.
+                totalDistance = Math.Max(0, Math.Min(scrollViewer.ScrollableWidth, scrollViewer.HorizontalOffset + totalDistance)) - scrollViewer.HorizontalOffset;
                 double scrollDistance = totalDistance * 0.1;//控制方渐变的速度
                 this.UpdateLayout();
                 scrollViewer.ScrollToHorizontalOffset(scrollDistance + scrollViewer.HorizontalOffset);
             }
-            // Unregisters itself once less than 0.05 remains; if the container is not generated,
-            // the distance stays 0 and it also stops.
+            // Unregisters itself once less than 0.05 of scrollable distance remains; if the
+            // container is not generated, the distance stays 0 and it also stops.
             if (Math.Abs(totalDistance) < 0.05)
             {
                 CompositionTarget.Rendering -= CompositionTarget_Rendering;
@@ -1083,7 +1086,7 @@ namespace SafConfig.View
             }
             else if (cSubProduct != null)//有子集产品时，选择子产品
             {
-                CProductManage.ItemProduct value = new CProductManage.ItemProduct() { strNameDisplay = cSubProduct.m_CodeName, CodeName = cSubProduct.m_DisplayName };
+                CProductManage.ItemProduct value = new CProductManage.ItemProduct() { strNameDisplay = cSubProduct.m_DisplayName, CodeName = cSubProduct.m_CodeName };
                 LoadProject(value, -1, -1);
                 // Cleared after loading so a second click cannot reuse the same sub-product.
                 cSubProduct = null;
