@@ -111,7 +111,7 @@ namespace SyraLor.EntryDataBase
                     CParameterChangeEngine.m_cUndoRedoStack.AddNewRecord(new CActionBlock(m_actionCreator.NewEditorAction(param, this)));
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex) { ShowMessageTool.Show(ex.Message); }
         }
     }
 }
