@@ -1,6 +1,6 @@
 // Stand-in for the 8901/8902 safety relay that the SaftyRelay8901 plug-in downloads to, uploads from
 // and monitors over a serial line (no such device here). It keeps the memory of its two MCUs and
-// answers the frames documented at the top of 001_SaftyRelay8901/src/UartProtocal/CProtocalProcess.cs:
+// answers the frames documented at the top of SaftyRelay8901/src/UartProtocal/CProtocalProcess.cs:
 // a read returns the bytes at the address, a write stores them and the MCU recalculates the CRC of its
 // configuration, a write into flash commits the configuration when the CRC written at 0xCC is the
 // one the MCU calculated. Monitor data (0xD2 operate, 0xEA status) is served from memory; the
@@ -14,7 +14,7 @@ namespace SerialRelayDevice
 {
     public class Relay : IDisposable
     {
-        // memory map of each MCU (see the data classes in 001_SaftyRelay8901/src/Complier)
+        // memory map of each MCU (see the data classes in SaftyRelay8901/src/Complier)
         private const int SIZE = 0x100;
         private const int ADDRESS_BasicInfo = 0x00, ADDRESS_Sensors = 0x0C, ADDRESS_FBs = 0x18;
         private const int ADDRESS_CrcWrite = 0xCC, ADDRESS_Operate = 0xD2, ADDRESS_Status = 0xEA, ADDRESS_CrcRead = 0xFA;

@@ -1,7 +1,7 @@
 // Stand-in for a network device that SyraLor's SearchDeviceWindow finds and configures over UDP
 // (no such device here). It listens on one UDP port; to a CMD_SEARCH frame for its model it answers
 // with its own settings, and a CMD_SET frame that names its MAC it applies and answers with
-// CMD_SET_ACK. Frames: see 002_SyraLor/src/UDPSearch/UdpCollectionOperation.cs.
+// CMD_SET_ACK. Frames: see SyraLor/src/UDPSearch/UdpCollectionOperation.cs.
 using System;
 using System.Collections.Generic;
 using System.Net;

@@ -3,7 +3,7 @@
 //   GET api/upgrades/check?name=&version=&starter_ver=&dev=
 // from the version list it keeps: the versions of that program newer than the asked one, newest
 // first, with code "0"; code "1" and an empty result when there is none. Versions marked beta count
-// only when dev is 0x80. Reply shape: 005_SafConfig/src/AutoUpdate/DataBase/CUpdateData.cs.
+// only when dev is 0x80. Reply shape: SafConfig/src/AutoUpdate/DataBase/CUpdateData.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -34,7 +34,7 @@ namespace SafConfig.Tests
         }
 
         private static readonly string RepoDir = Path.GetFullPath(Path.Combine(SourceDir(), "..", ".."));
-        private static readonly string AppDir = Path.Combine(RepoDir, "005_SafConfig");
+        private static readonly string AppDir = Path.Combine(RepoDir, "SafConfig");
 
         [Fact]
         public void StartSettings_TheSettingsFileInTheProgramFolderCanSkipLoginAndPicker()
@@ -93,7 +93,7 @@ namespace SafConfig.Tests
             HashSet<string> styles = keys(Path.Combine(resources, "Styles.xaml"));
 
             HashSet<string> used = new HashSet<string>();
-            foreach (string part in new[] { "004_SafConfigExInterface", "005_SafConfig" })
+            foreach (string part in new[] { "SafConfigExInterface", "SafConfig" })
             {
                 foreach (string file in Directory.GetFiles(Path.Combine(RepoDir, part), "*.*", SearchOption.AllDirectories).Where(f => f.EndsWith(".cs") || f.EndsWith(".xaml")))
                 {
