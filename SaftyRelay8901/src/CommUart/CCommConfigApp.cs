@@ -4,7 +4,6 @@ using SaftyRelay8901.Complier;
 using SaftyRelay8901.UartProtocal;
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 
 namespace SaftyRelay8901.CommUart
 {
@@ -17,7 +16,6 @@ namespace SaftyRelay8901.CommUart
 
         UartProtocal.CUartCommDoubleMcu cUartCommDoubleMcu;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetCommPort(CPortApp_Uart cPort)
         {
             cUartCommDoubleMcu = new CUartCommDoubleMcu();
@@ -27,12 +25,10 @@ namespace SaftyRelay8901.CommUart
         int _percent;
         public int Percent
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._percent;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._percent = value;
@@ -41,7 +37,6 @@ namespace SaftyRelay8901.CommUart
         }
 
         // 与相关Control的数据交互和串口交互
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void CommUpload(ref ICommData_Config cData)
         {
             ICommData_Config cData_tmp = new CCommData_Config_8901();
@@ -135,7 +130,6 @@ namespace SaftyRelay8901.CommUart
 
         } // end method CommUpload
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void CommDownload(ICommData_Config cData)
         {
             ICommData_Config cData_tmp = new CCommData_Config_8901();
@@ -204,14 +198,12 @@ namespace SaftyRelay8901.CommUart
         } // end method CommDownload
         #region 通讯的内部使用
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Comm_GetPassword(ref CCommData_Config_8901.CStructPassword cStructPassword)
         {
             if (cStructPassword == null)
                 cStructPassword = new CCommData_Config_8901.CStructPassword();
         } // end method Comm_GetPassword
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Comm_GetCRC(ref UInt16 crc, CCommData_Config_8901 cData)
         {
             crc = 0;
@@ -221,13 +213,11 @@ namespace SaftyRelay8901.CommUart
 
         } // end method Comm_GetCRC
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Comm_SendCRC(ushort crc, CCommData_Config_8901 cData)
         {
             cData.SetData(CUartCommDoubleMcu.RequestWrite(CCommData_Config_8901.ADDRESS_Crc_Write, cData.TransCRC_Uint16ToBytes(crc)));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Comm_WriteIntoFlash()
         {
             if (!cUartCommDoubleMcu.WriteIntoFlash((byte)Database.CModuleBase.CMcuID.MCU1)
@@ -238,7 +228,6 @@ namespace SaftyRelay8901.CommUart
         // 功能块区按页传送，每页 PAGE_COUNT 个功能块，末页到功能块区的末尾（空位为 0xFF）
         private const int PAGE_COUNT = 60;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_GetArrayFBsFrame(ref CCommData_Config_8901.CStructArrayFBsFrame cArrayFBsFrame, ref int step)
         {
             // 第 step 页（从 1 起）
@@ -249,7 +238,6 @@ namespace SaftyRelay8901.CommUart
                 (byte)(count * CCommData_Config_8901.CStructFBsFrame.LENGTH_FB));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_SendArrayFBsFrame(CCommData_Config_8901.CStructArrayFBsFrame cArrayFBsFrame, int step)
         {
             // 第 step 页（从 0 起）
@@ -260,7 +248,6 @@ namespace SaftyRelay8901.CommUart
             return CUartCommDoubleMcu.RequestWrite((ushort)(CCommData_Config_8901.CStructFBsFrame.ADDRESS_FB + first * CCommData_Config_8901.CStructFBsFrame.LENGTH_FB), page);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_GetSensorsFrame(ref CCommData_Config_8901.CStructSensorsFrame cSensorsFrame, ref int step)
         {
             // 传感器区只有一页
@@ -268,32 +255,27 @@ namespace SaftyRelay8901.CommUart
             return CUartCommDoubleMcu.RequestRead(CCommData_Config_8901.CStructSensorsFrame.ADDRESS_Sensors, CCommData_Config_8901.CStructSensorsFrame.LENGTH_Sensors);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_SendSensorsFrame(CCommData_Config_8901.CStructSensorsFrame cSensorsFrame, int step)
         {
             cSensorsFrame = cSensorsFrame ?? new CCommData_Config_8901.CStructSensorsFrame { frame = new CCommData_Config_8901.CStructSensorsFrame[0] };
             return CUartCommDoubleMcu.RequestWrite(CCommData_Config_8901.CStructSensorsFrame.ADDRESS_Sensors, cSensorsFrame.GetValue());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_GetBasicInfo(ref CCommData_Config_8901.CStructBasicInfo cBasicInfo, ref int step)
         {
             return CUartCommDoubleMcu.RequestRead(CCommData_Config_8901.CStructBasicInfo.ADDRESS_BasicInfo, CCommData_Config_8901.CStructBasicInfo.LENGTH_BasicInfo);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_SendBasicInfo(CCommData_Config_8901.CStructBasicInfo cBasicInfo, int step)
         {
             return CUartCommDoubleMcu.RequestWrite(CCommData_Config_8901.CStructBasicInfo.ADDRESS_BasicInfo, (cBasicInfo ?? new CCommData_Config_8901.CStructBasicInfo()).GetValue());
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_GetVerInfo(ref CCommData_Config_8901.CStructFirmwareVer cFirmwareVer, ref int step)
         {
             return CUartCommDoubleMcu.RequestRead(CCommData_Config_8901.CStructFirmwareVer.ADDRESS_FirmwareVer, CCommData_Config_8901.CStructFirmwareVer.LENGTH);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte[] Comm_SendVerInfo(CCommData_Config_8901.CStructFirmwareVer cFirmwareInfo, int step)
         {
             return CUartCommDoubleMcu.RequestWrite(CCommData_Config_8901.CStructFirmwareVer.ADDRESS_FirmwareVer, (cFirmwareInfo ?? new CCommData_Config_8901.CStructFirmwareVer()).GetValue());

@@ -2,7 +2,6 @@ using SaftyRelay8901.CommUart.CSerialPort;
 using SaftyRelay8901.Complier;
 using SaftyRelay8901.UartProtocal;
 using System;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace SaftyRelay8901.CommUart
@@ -15,7 +14,6 @@ namespace SaftyRelay8901.CommUart
         // 工程编译出的配置：设备中的配置与它不同时不刷新监控状态
         public ICommData_Config m_Data_Config;
         UartProtocal.CUartCommDoubleMcu cUartCommDoubleMcu;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CCommMonitorApp(CPortApp_Uart portApp) // Monitor模式通讯
         {
             m_portApp = portApp;
@@ -24,7 +22,6 @@ namespace SaftyRelay8901.CommUart
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public UInt16 CommMonitor_GetDataCRC(ICommData_Config cData)
         {
            
@@ -39,7 +36,6 @@ namespace SaftyRelay8901.CommUart
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void CommMonitor(ref ICommData_MonitorStatus cData)
         {
             UInt16 cCRC = CommMonitor_GetDataCRC(m_Data_Config);
@@ -82,7 +78,6 @@ namespace SaftyRelay8901.CommUart
 
         } // end method CommMonitor
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void CommMonitor(ref ICommData_MonitorOperate cData)
         {
             CCommData_MonitorOperate_8901 cData_Operate = new CCommData_MonitorOperate_8901();

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 
 using System.Windows;
 
@@ -33,31 +32,26 @@ namespace SaftyRelay8901.Complier
         // 「0xCE」起始地址，长度为1byte，Safety芯片的固件版本
         public CStructFirmwareVer m_cFirmwareVer;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ushort GetAddress_CRC_Read()
         {
             return ADDRESS_Crc_Read;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ushort GetAddress_CRC_Write()
         {
             return ADDRESS_Crc_Write;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte GetLength_CRC()
         {
             return LENGTH_Crc;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ushort TransCRC_BytesToUint16(byte[] bytes)
         {
             return (ushort)(bytes[0] << 8 | bytes[1]);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte[] TransCRC_Uint16ToBytes(ushort crc)
         {
             byte[] arrayByte = new byte[LENGTH_Crc];
@@ -67,7 +61,6 @@ namespace SaftyRelay8901.Complier
         }
 
         // 实时计算系统中数据的CRC值（8901系统中存储的CRC值为「0x0-0xFF」区域数据的值）
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ushort CalculateDataCRC()
         {
             // 寄存器组总大小
@@ -115,7 +108,6 @@ namespace SaftyRelay8901.Complier
             return cCrc.CheckSum_CCITT(arrayDatas);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearData()
         {
 
@@ -146,12 +138,10 @@ namespace SaftyRelay8901.Complier
             // 在已知密码时才可重新设定密码
             public ushort m_Password
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return password;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     password = value;
@@ -160,12 +150,10 @@ namespace SaftyRelay8901.Complier
             // 「R」只读方式，芯片类型
             public byte m_Type
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return type;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     type = value;
@@ -174,12 +162,10 @@ namespace SaftyRelay8901.Complier
             // 「R」只读方式， 芯片配置 ID
             public byte m_ConfigId
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return configID;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     configID = value;
@@ -188,12 +174,10 @@ namespace SaftyRelay8901.Complier
             // 「R」只读方式， ModbusRTU地址
             public byte m_MbSlaveAddr
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return mbSlaveAddr;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     mbSlaveAddr = value;
@@ -202,19 +186,16 @@ namespace SaftyRelay8901.Complier
             // 「R-W」读写方式，芯片脉冲检测周期
             public byte m_pulseDetectionGap
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return pulseDetectionGap;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     pulseDetectionGap = value;
                 }
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void ClearData()
             {
                 Array.Clear(byteData, 0, byteData.Length);
@@ -222,7 +203,6 @@ namespace SaftyRelay8901.Complier
             }
 
             // 用于将外部执行byte更新CStructBasicInfo类
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void SetValue(byte[] bytes)
             {
                 // 将数组「0-1」
@@ -245,7 +225,6 @@ namespace SaftyRelay8901.Complier
             }
 
             // 用于将CStructBasicInfo类内变量转换为数据存储形式
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public byte[] GetValue()
             {
                 byte[] arrayByte = new byte[LENGTH_BasicInfo];
@@ -275,12 +254,10 @@ namespace SaftyRelay8901.Complier
             // 在已知密码时才可重新设定密码
             public ushort m_Password
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return password;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     password = value;
@@ -288,7 +265,6 @@ namespace SaftyRelay8901.Complier
             }
 
             // 用于将外部执行byte更新CStructPassword类
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void SetValue(byte[] bytes)
             {
                 // 将数组「0-1」
@@ -297,7 +273,6 @@ namespace SaftyRelay8901.Complier
             }
 
             // 用于将CStructPassword类内变量转换为数据存储形式
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public byte[] GetValue()
             {
                 byte[] arrayByte = new byte[LENGTH];
@@ -317,7 +292,6 @@ namespace SaftyRelay8901.Complier
             public const byte LENGTH_Sensors = 12;
 
             // 清空全部数据
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void ClearData()
             {
                 m_arraySensorType = new byte[] { 0xFF, 0xFF, 0xFF };
@@ -325,7 +299,6 @@ namespace SaftyRelay8901.Complier
             }
 
             // 属性方法：用于返回代表对象类值的byte数组
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public byte[] GetValue()
             {
                 if (frame != null)
@@ -336,7 +309,6 @@ namespace SaftyRelay8901.Complier
                 return arrayByte;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void SetValue(byte[] bytes)
             {
                 m_arraySensorType = new byte[3];
@@ -373,12 +345,10 @@ namespace SaftyRelay8901.Complier
 
             public byte m_TypeCode
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return typeCode;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     typeCode = value;
@@ -386,12 +356,10 @@ namespace SaftyRelay8901.Complier
             }
             public byte m_IndexIn1
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return indexIn1;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     indexIn1 = value;
@@ -399,12 +367,10 @@ namespace SaftyRelay8901.Complier
             }
             public byte m_IndexIn2
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return indexIn2;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     indexIn2 = value;
@@ -412,12 +378,10 @@ namespace SaftyRelay8901.Complier
             }
             public byte m_IndexIn3
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return indexIn3;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     indexIn3 = value;
@@ -425,12 +389,10 @@ namespace SaftyRelay8901.Complier
             }
             public byte m_IndexIn4
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return indexIn4;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     indexIn4 = value;
@@ -438,12 +400,10 @@ namespace SaftyRelay8901.Complier
             }
             public byte m_IndexOut
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return indexOut;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     indexOut = value;
@@ -451,12 +411,10 @@ namespace SaftyRelay8901.Complier
             }
             public ushort m_PositionX
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return positionX;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     positionX = value;
@@ -464,12 +422,10 @@ namespace SaftyRelay8901.Complier
             }
             public ushort m_PositionY
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return positionY;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     positionY = value;
@@ -477,7 +433,6 @@ namespace SaftyRelay8901.Complier
             }
 
             // 用于将外部执行byte更新CStructFBsFrame类
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void SetValue(byte[] bytes)
             {
                 //写入
@@ -494,7 +449,6 @@ namespace SaftyRelay8901.Complier
             }
 
             // 用于将CStructFBsFrame类内变量转换为数据存储形式
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public byte[] GetValue()
             {
                 byte[] arrayByte = new byte[LENGTH_FB];
@@ -517,7 +471,6 @@ namespace SaftyRelay8901.Complier
             public CStructFBsFrame[] m_arrayCStructFBsFrame;
 
             // 清空全部数据
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void ClearData()
             {
                 for (int i = 0; i < m_arrayCStructFBsFrame.Length; i++)
@@ -534,7 +487,6 @@ namespace SaftyRelay8901.Complier
             }
 
             // 属性方法：用于返回代表对象类值的byte数组
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public byte[] GetValue()
             {
                 byte[] arrayByte = new byte[m_arrayCStructFBsFrame.Length * CStructFBsFrame.LENGTH_FB];
@@ -561,12 +513,10 @@ namespace SaftyRelay8901.Complier
             // 「R-W」读写方式，设置固件版本号
             public byte m_FirmwareVer
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return firmwareVer;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     firmwareVer = value;
@@ -574,7 +524,6 @@ namespace SaftyRelay8901.Complier
             }
 
             // 用于将外部执行byte更新CStructFirmwareVer类
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public void SetValue(byte[] bytes)
             {
                 // 将数组「0」
@@ -583,7 +532,6 @@ namespace SaftyRelay8901.Complier
             }
 
             // 用于将CStructFirmwareVer类内变量转换为数据存储形式
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public byte[] GetValue()
             {
                 byte[] arrayByte = new byte[LENGTH];

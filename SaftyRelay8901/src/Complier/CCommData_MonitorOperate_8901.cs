@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Windows.Media;
 using System.Collections.ObjectModel;
 
@@ -24,19 +23,16 @@ namespace SaftyRelay8901.Complier
         public const ushort ADDRESS_Monitor = 0x00D2;
         public const byte LENGTH_Monitor = 24;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ushort GetDataAddress()
         {
             return ADDRESS_Monitor;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte GetDataLength()
         {
             return LENGTH_Monitor;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CCommData_MonitorOperate_8901()
         {
             // DI和FBx的状态
@@ -51,7 +47,6 @@ namespace SaftyRelay8901.Complier
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetValue(byte[] bytes)
         {
             if(bytes==null||bytes.Length<LENGTH_Monitor)
@@ -70,7 +65,6 @@ namespace SaftyRelay8901.Complier
             DataConvert(statusDI, statusDO, statusMCU1Fault);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateValuesInputPort(ref List<CModuleBase> m_listInputPort)
         {
             for (int i = 0; i < cInValues.Count; i++)
@@ -81,7 +75,6 @@ namespace SaftyRelay8901.Complier
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateValuesFBs(ref List<CModuleBase> m_listFBs)
         {
             for (int i = 0; i < bValueFunc.Length; i++)
@@ -92,7 +85,6 @@ namespace SaftyRelay8901.Complier
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateValuesOutputPort(ref List<CModuleBase> m_listOutputPort)
         {
             for (int i = 0; i < cOutValues.Count; i++)
@@ -103,7 +95,6 @@ namespace SaftyRelay8901.Complier
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DataConvert(ushort statusDI, ushort statusDO, ushort statusFault)
         {
             for (int i = 0; i < bValueFunc.Length; i++)
@@ -144,12 +135,10 @@ namespace SaftyRelay8901.Complier
 
             public bool m_bValue
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return bValue;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     bValue = value;
@@ -161,12 +150,10 @@ namespace SaftyRelay8901.Complier
             }
             public string m_strValue
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return strValue;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     strValue = value;
@@ -177,12 +164,10 @@ namespace SaftyRelay8901.Complier
             }
             public string m_strStatus
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return strStatus;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     strStatus = value;
@@ -202,9 +187,7 @@ namespace SaftyRelay8901.Complier
 
             public SolidColorBrush m_PicBackground
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get { return picBackground; }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     picBackground = value;
@@ -214,9 +197,7 @@ namespace SaftyRelay8901.Complier
 
             public SolidColorBrush m_LEDBackground
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get { return ledBackground; }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     ledBackground = value;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 
 using LocalTool;
 
@@ -65,19 +64,16 @@ namespace SaftyRelay8901.Complier
         private System.Windows.Media.SolidColorBrush _err1Background = System.Windows.Media.Brushes.Gray;
         private System.Windows.Media.SolidColorBrush _err2Background = System.Windows.Media.Brushes.Gray;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ushort GetDataAddress()
         {
             return ADDRESS_Monitor;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public byte GetDataLength()
         {
             return LENGTH_Monitor;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetValue_MCU1(byte[] bytes)
         {
             if (bytes == null || bytes.Length < LENGTH_Monitor + 1)
@@ -127,7 +123,6 @@ namespace SaftyRelay8901.Complier
             ConvertValue();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetValue_MCU2(byte[] bytes)
         {
             if (bytes == null || bytes.Length < LENGTH_Monitor + 1)
@@ -177,7 +172,6 @@ namespace SaftyRelay8901.Complier
             ConvertValue();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ConvertValue()
         {
             double temper_Vsense;
@@ -307,7 +301,6 @@ namespace SaftyRelay8901.Complier
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CCommData_MonitorStatus_8901()
         {
             for (int i = 0; i < 8; i++)
@@ -319,9 +312,7 @@ namespace SaftyRelay8901.Complier
         // 内阻测试功能的界面操作交互
         public double V_PWR_In
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _v_PWR_In; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _v_PWR_In = value;
@@ -330,9 +321,7 @@ namespace SaftyRelay8901.Complier
         }
         public double V_PWR_Coil
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _v_PWR_Coil; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _v_PWR_Coil = value;
@@ -341,57 +330,47 @@ namespace SaftyRelay8901.Complier
         }
         public double T2
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _t2 = value;
                 RaisePropertyChanged(ModelPropertyChanged.GetPropertyName("T2"));
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _t2; }
         }
         public double T1
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _t1 = value;
                 RaisePropertyChanged(ModelPropertyChanged.GetPropertyName("T1"));
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _t1; }
         }
 
         // 人机交互状态
         public string m_strFaultMCU1
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 strFaultMCU1 = value;
                 RaisePropertyChanged(ModelPropertyChanged.GetPropertyName("m_strFaultMCU1"));
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return strFaultMCU1; }
         }
         public string m_strFaultMCU2
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 strFaultMCU2 = value;
                 RaisePropertyChanged(ModelPropertyChanged.GetPropertyName("m_strFaultMCU2"));
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return strFaultMCU2; }
         }
 
         // 用于判断下位机是否已经连接
         public bool m_isConnected
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _isConnected; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _isConnected = value;
@@ -402,9 +381,7 @@ namespace SaftyRelay8901.Complier
         // 电源指示灯
         public System.Windows.Media.SolidColorBrush m_PWRBackground
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _pwrBackground; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _pwrBackground = value;
@@ -414,9 +391,7 @@ namespace SaftyRelay8901.Complier
 
         public System.Windows.Media.SolidColorBrush m_ERR1Background
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _err1Background; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _err1Background = value;
@@ -426,9 +401,7 @@ namespace SaftyRelay8901.Complier
 
         public System.Windows.Media.SolidColorBrush m_ERR2Background
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _err2Background; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _err2Background = value;
@@ -438,9 +411,7 @@ namespace SaftyRelay8901.Complier
 
         public System.Windows.Visibility m_ERR1ONVisibility
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _err1OnVisibility; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _err1OnVisibility = value;
@@ -450,9 +421,7 @@ namespace SaftyRelay8901.Complier
 
         public System.Windows.Visibility m_ERR2ONVisibility
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _err2OnVisibility; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _err2OnVisibility = value;
@@ -462,12 +431,10 @@ namespace SaftyRelay8901.Complier
 
         private int m_Err1LedStatus
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return _Err1LedStatus;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _Err1LedStatus = value;
@@ -477,12 +444,10 @@ namespace SaftyRelay8901.Complier
 
         private int m_Err2LedStatus
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return _Err2LedStatus;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _Err2LedStatus = value;

@@ -1,7 +1,6 @@
 using SaftyRelay8901.CommUart;
 using SaftyRelay8901.Database;
 using System;
-using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Linq;
 using SaftyRelay8901.Product;
@@ -12,20 +11,17 @@ namespace SaftyRelay8901.Complier
     // 安全板单元编译器
     public class CComplier_8901 : SaftyRelay8901.Complier.IComplier
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Complier_TransformFromCModToFrameFBs(CModuleBase cMod, ref CCommData_Config_8901.CStructFBsFrame cStructFBs)
         {
             
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private byte Complier_GetOutputPortAddr(CModuleBase cMod)
         {
             byte cOutputPortAddr = 0;
             return cOutputPortAddr;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DeComplier_ConnectToOutputPort(CModuleBase cMod, byte cOutputAdd, List<CModuleBase> listAllOutputPort, CModCollection cModuleCollection)
         {
             // 紧急情况功能块为outputPort的情况
@@ -46,7 +42,6 @@ namespace SaftyRelay8901.Complier
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public ICommData_Config ComplieToUart(CModCollection cModuleCollection ,CProductBase m_cProduct)
         {
             #region,初始化所有的数据包
@@ -109,7 +104,6 @@ namespace SaftyRelay8901.Complier
         /// 由设备的配置重建模块集合：输入、输出端口留下，其余按传感器帧、功能块帧重建并连线。
         /// 返回没能重建的模块数；不是本型号的配置时返回 -1
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int DeComplieFromUart(ICommData_Config cData, ref CModCollection cModuleCollection)
         {
             CCommData_Config_8901.CStructCover cStructCover = cData?.GetDataStream() as CCommData_Config_8901.CStructCover;
@@ -173,7 +167,6 @@ namespace SaftyRelay8901.Complier
         /// <summary>
         /// 设备配置中的基本信息与固件版本写回产品；不是本型号的配置时返回 -1
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int DeComplieFromUart(ICommData_Config cData, CProductBase m_cProduct)
         {
             CCommData_Config_8901.CStructCover cStructCover = cData?.GetDataStream() as CCommData_Config_8901.CStructCover;
@@ -204,7 +197,6 @@ namespace SaftyRelay8901.Complier
         CProductBase m_cProduct;
         SaftyRelay8901.OutputConsole.COutputConsole m_cOutputConsole;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetParam(CModCollection cModuleCollection , CProductBase cProduct , SaftyRelay8901.OutputConsole.COutputConsole cOutputConsole)
         {
             m_cModCollection = cModuleCollection;
@@ -215,7 +207,6 @@ namespace SaftyRelay8901.Complier
         /// <summary>
         /// 各模块自检，问题逐条列在输出框
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool SelfCheck() // 自检
         {
             List<CModuleBase.CCheckRes> listCheckRes = new List<CModuleBase.CCheckRes>();
@@ -226,7 +217,6 @@ namespace SaftyRelay8901.Complier
             return !listCheckRes.Any(r => r.res == CModuleBase.CCheckRes.EnumComplierRes.eError);
         }
        // 检查是否有空空如也
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CheckIfEmpty()
         {
         }
@@ -234,7 +224,6 @@ namespace SaftyRelay8901.Complier
         /// <summary>
         /// 逐项检查，每个问题连同其模块列在输出框（双击转到该模块）；全部通过时返回 true
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool StartCheck()
         {
             m_cOutputConsole.ClearAllConsole();
@@ -291,7 +280,6 @@ namespace SaftyRelay8901.Complier
             return isSuccess;
         } // end method StartCheck()
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_AddConsoleInfo(bool isSuccess)
         {
             if (isSuccess == true)
@@ -300,7 +288,6 @@ namespace SaftyRelay8901.Complier
                 m_cOutputConsole.AddConsoleErr("<验证失败>");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void CheckIfSafetyMatExist()
         {
 

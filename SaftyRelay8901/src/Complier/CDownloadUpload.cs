@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using System.Windows;
 
@@ -39,12 +38,10 @@ namespace SaftyRelay8901.Complier
 
         public string UPDownMode
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return upDownMode;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 upDownMode = value;
@@ -52,12 +49,10 @@ namespace SaftyRelay8901.Complier
         }
         public System.Windows.Visibility UPDownVisibility
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return upDownVisibility;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 upDownVisibility = value;
@@ -66,14 +61,12 @@ namespace SaftyRelay8901.Complier
 
 
         // 构造函数（外部调用的唯一接口）
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CDownloadUpload(CommUart.ICommConfigApp cCommConfigApp)
         {
             m_cCommConfigApp = cCommConfigApp;
         }
 
         // 设置内部用于上载下载数据的数据指针
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool SetData(CommUart.ICommData_Config cData)
         {
             m_Data = cData;
@@ -82,7 +75,6 @@ namespace SaftyRelay8901.Complier
         }
 
         // 获得内部用于上载下载数据的数据指针中数据
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CommUart.ICommData_Config GetData()
         {
             return m_Data;
@@ -90,28 +82,24 @@ namespace SaftyRelay8901.Complier
 
         // 定义委托动作
         // （1）通讯出错之后
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDelegateFuncAfterError(Func_AfterError func)
         {
             FuncAfterError = func;
         }
 
         // （2）配置写入串口设备Flash之后
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDelegateFuncAfterWriteIntoFlash(Func_AfterOpt func)
         {
             FuncAfterWriteIntoFlash = func;
         }
 
         // （3）公共数据区下载到串口设备之后
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDelegateFuncAfterDownload(Func_AfterOpt func)
         {
             FuncAfterDownload = func;
         }
 
         // （4）串口设备上载到公共数据区之后
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDelegateFuncAfterUpload(Func_AfterOpt func)
         {
             FuncAfterUpload = func;
@@ -122,7 +110,6 @@ namespace SaftyRelay8901.Complier
         // （2）设置通信类型为上载
         // （3）调用子线程开始异步上载
         // 注意：对子线程的直接引用将导致主线程挂起
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool UploadData()
         {
             // 设置开始上载标志
@@ -149,7 +136,6 @@ namespace SaftyRelay8901.Complier
         // （2）设置通信类型为下载
         // （3）调用子线程开始异步下载
         // 注意：对子线程的直接引用将导致主线程挂起
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool DownloadData()
         {
             // 设置开始下载标志
@@ -176,7 +162,6 @@ namespace SaftyRelay8901.Complier
         // （2）设置通信类型为写入Flash
         // （3）调用子线程开始异步写入
         // 注意：对子线程的直接引用将导致主线程挂起
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool WriteIntoFlash()
         {
             // 设置开始写入标志
@@ -200,7 +185,6 @@ namespace SaftyRelay8901.Complier
         }
 
         // 异步子线程执行完毕，回调函数
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void M_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // 设置界面下载文本全部信息
@@ -247,7 +231,6 @@ namespace SaftyRelay8901.Complier
         }
 
         // 异步子线程：执行_worker.RunWorkerAsync()活动要执行的操作。
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void M_worker_DoWork(object sender, DoWorkEventArgs e)
         {
             switch (cmd)

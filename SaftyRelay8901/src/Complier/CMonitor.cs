@@ -6,7 +6,6 @@ using SaftyRelay8901.Database;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Threading;
 
 namespace SaftyRelay8901.Complier
@@ -33,7 +32,6 @@ namespace SaftyRelay8901.Complier
         public event Event_Exception EventHandlerThreadAbort;
         BackgroundWorker m_worker;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CMonitor(CPortApp_Uart portApp,ICommData_MonitorOperate cDataUartMonitor , ICommData_MonitorStatus cDataUartMonitor_Status)
         {
             m_cCommMonitor = new CCommMonitorApp(portApp);
@@ -42,7 +40,6 @@ namespace SaftyRelay8901.Complier
             Init();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetData(CModCollection cModuleCollection, ICommData_Config cData_Config)
         {
             m_cModCollection = cModuleCollection;
@@ -64,11 +61,11 @@ namespace SaftyRelay8901.Complier
         // 按键状态机
         private eFsmMoniStatus m_efsmStatus 
         { 
-            [MethodImpl(MethodImplOptions.NoInlining)] get
+            get
             {
                 return this.efsmStatus;
             } 
-            [MethodImpl(MethodImplOptions.NoInlining)] set
+            set
             {
                 this.efsmStatus = value;
                 switch (this.efsmStatus)
@@ -96,12 +93,10 @@ namespace SaftyRelay8901.Complier
 
         public bool m_bEnableStart
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._bEnableStart;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._bEnableStart = value;
@@ -111,12 +106,10 @@ namespace SaftyRelay8901.Complier
 
         public string Runtime
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._runtime;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._runtime = value;
@@ -129,13 +122,11 @@ namespace SaftyRelay8901.Complier
 
         public delegate void Func_AfterError();
         Func_AfterError FuncAfterError;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetDelegateFuncAfterError(Func_AfterError func)
         {
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Init()
         {
             // 监视信息状态机
@@ -153,7 +144,6 @@ namespace SaftyRelay8901.Complier
         /// <summary>
         /// 进入监视状态
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void StatusMonitorEnter()
         {
             m_efsmStatus = eFsmMoniStatus.Operate;
@@ -162,7 +152,6 @@ namespace SaftyRelay8901.Complier
         /// <summary>
         /// 退出监视状态
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void StatusMonitorExit()
         {
             m_efsmStatus = eFsmMoniStatus.Ready;
@@ -171,7 +160,6 @@ namespace SaftyRelay8901.Complier
         /// <summary>
         /// 下达监视命令
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void MonitorStart()
         {
             this.StatusMonitorEnter();
@@ -182,7 +170,6 @@ namespace SaftyRelay8901.Complier
         }
 
         // 强行终止线程
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void MonitorAbort()
         {
             if (m_worker != null && m_worker.WorkerSupportsCancellation == true)
@@ -195,7 +182,6 @@ namespace SaftyRelay8901.Complier
         }
 
         // 监视线程结束
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ThreadMonitorComplete(object sender, RunWorkerCompletedEventArgs e)
         {
             StatusMonitorExit();
@@ -207,7 +193,6 @@ namespace SaftyRelay8901.Complier
         }
 
         // 串口监视线程  queries devices' appearance periodically  and refresh device list.
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ThreadMonitor(object sender, DoWorkEventArgs e)
         {
             // 一直监视，直到取消
@@ -238,14 +223,12 @@ namespace SaftyRelay8901.Complier
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisableStartAndAbort()
         {
             m_bEnableStart = false;
             m_bEnableAbort = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ConnectInputModules()
         {
             if (m_cProduct.m_cHostInfo.m_cUartType == Product.CHostInfo.CUartType.Uart8Line)
@@ -254,7 +237,6 @@ namespace SaftyRelay8901.Complier
                 this.InputCIModulesConnectToOutputCIModules();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CheckInputPortPairs()
         {
             for (int i = 0; i < m_listInputPort.Count - 1; i += 2)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
-using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
@@ -47,7 +46,6 @@ namespace SaftyRelay8901.Database
         public ObservableCollection<ModuleModel> m_FBsModel;
         public ObservableCollection<ModuleModel> m_OtherModel;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CModCollection(Product.CProductBase cProduct)
         {
             m_listModule = new ObservableCollection<CModuleBase>();
@@ -83,7 +81,6 @@ namespace SaftyRelay8901.Database
             OnModuleContentChanged?.Invoke(sender, e);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetAllSensorFBsClassName(out List<string> listSensorClassName, out List<string> listSensorDisplayName, out List<string> listFBsClassName, out List<string> listFBsDisplayName, out List<string> listPortClassName, out List<string> listPortDisplayName)
         {
             listSensorClassName = null;
@@ -97,7 +94,6 @@ namespace SaftyRelay8901.Database
         /// <summary>
         /// 检查功能模块数量
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string CheckNumOfFBs()
         {
             // 刷新功能块数，返回“数量/上限”
@@ -106,25 +102,21 @@ namespace SaftyRelay8901.Database
             return m_StrNumFBs;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase CreateNewModuleByTypeCode(int typeCode)
         {
             return cModuleCreator.CreateModuleByTypeCode(typeCode);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase CreateNewModuleByTypeName(string typeName)
         {
             return cModuleCreator.CreateModuleByTypeName(typeName);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase CreateNewModuleByClassName(string className)
         {
             return cModuleCreator.CreateModuleByClassName(className);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase.CSubPin GetModulePinSelected()
         {
             return default(CModuleBase.CSubPin);
@@ -134,7 +126,6 @@ namespace SaftyRelay8901.Database
         /// 用连线 cLine 把输出管脚接到输入管脚：输出 → 连线输入，连线输出 → 输入；
         /// 输入管脚已被占用时不接，返回 -1
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int CreateNewRelationship(CModuleBase cLine, CModuleBase.CSubOutPin cPinOut, CModuleBase.CSubInPin cPinIn)
         {
             if (cLine == null || cPinOut == null || cPinIn == null || cPinIn.m_cPinConnected != null)
@@ -153,7 +144,6 @@ namespace SaftyRelay8901.Database
         /// <summary>
         /// 删除模块，与它相连的连线一并删除；返回删除的模块数，不在集合中时返回 -1
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int DeleteModule(CModuleBase cModDel)
         {
             if (!m_listModule.Contains(cModDel))
@@ -167,25 +157,21 @@ namespace SaftyRelay8901.Database
             return nDeleted;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int RecoverModule(CModuleBase cModDel)
         {
             return default(int);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool DeleteModuleFromCollection(CModuleBase cModDel)
         {
             return m_listModule.Remove(cModDel);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddModuleToCollection(CModuleBase cModAdd)
         {
             if (!m_listModule.Contains(cModAdd))
                 m_listModule.Add(cModAdd);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearModuleCollection()
         {
             foreach (CModuleBase cMod in m_listModule)
@@ -193,47 +179,39 @@ namespace SaftyRelay8901.Database
             m_listModule.Clear();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearModuleAllSelected()
         {
             foreach (CModuleBase cMod in m_listModule)
                 cMod.IsSelected = false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<CModuleBase> GetModuleAllSelected()
         {
             return m_listModule.Where(m => m.IsSelected).ToList();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearIcoAllSelected()
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<CModuleBase> GetModuleList_FBs()
         {
             return m_listModule.Where(m => m.IsFb()).ToList();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<CModuleBase> GetModuleList_Sensor()
         {
             return m_listModule.Where(m => m.IsSensor()).ToList();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<CModuleBase> GetModuleList_OutputPort()
         {
             return m_listModule.Where(m => m is CModuleOutputPort).ToList();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<CModuleBase> GetModuleList_InputPort()
         {
             return m_listModule.Where(m => m is CModuleInputPort).ToList();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<CModuleBase> GetModuleList_Line()
         {
             return m_listModule.Where(m => m is CModuleLine).ToList();
@@ -251,7 +229,6 @@ namespace SaftyRelay8901.Database
         /// <summary>
         /// 刷新ModuleIndex序号
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void RefreshIndexCalculate()
         {
             // 计算顺序：输入都已算过的模块在前（端口、传感器最先）；环路中的模块按集合顺序排在最后
@@ -278,13 +255,11 @@ namespace SaftyRelay8901.Database
                 listOrder[i].m_IndexCalculate = (byte)i;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<CModuleBase> GetAllInputPort()
         {
             return GetModuleList_InputPort().OrderBy(m => m.m_ID).ToList();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public List<CModuleBase> GetAllOutputPort()
         {
             return GetModuleList_OutputPort().OrderBy(m => m.m_ID).ToList();
@@ -294,7 +269,6 @@ namespace SaftyRelay8901.Database
         /// 按记录重建全部模块（编号、参数、位置），再按各输入管脚的记录恢复连接；
         /// 返回没能重建的模块数
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int TranslateFromJsonRecord(List<CJsonModuleObject> listJsonMod)
         {
             // 端口的通道名不在记录中：取自重建前的同类端口
@@ -349,7 +323,6 @@ namespace SaftyRelay8901.Database
         /// <summary>
         /// 全部模块（含连线）的记录；返回记录数
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public int TranslateToJsonRecord(ref List<CJsonModuleObject> listJsonMod)
         {
             listJsonMod = m_listModule.Select(TransModuleToJson).ToList();

@@ -2,7 +2,6 @@ using LocalTool.Tools;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media;
@@ -36,7 +35,6 @@ namespace SaftyRelay8901.Database
             { "CMod_ResetLogic_Automatic", new[] { "IN", "EDM" } },
         };
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CModCreator()
         {
             // 本程序集中所有可创建的模块类；类型码为其在按类名排序后的序号
@@ -63,12 +61,10 @@ namespace SaftyRelay8901.Database
             return className.StartsWith("CMod_") ? className.Substring("CMod_".Length) : className;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void CreateModuleList(ref ObservableCollection<ModuleModel> SensorsModel, ref ObservableCollection<ModuleModel> FBsModel, ref ObservableCollection<ModuleModel> OtherModel)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void CreateModuleList(List<string> listModuleList_Sensors, List<string> listModuleList_FBsModel, List<string> listModuleList_OtherModel, ref ObservableCollection<ModuleModel> SensorsModel, ref ObservableCollection<ModuleModel> FBsModel, ref ObservableCollection<ModuleModel> OtherModel)
         {
             SensorsModel = CreateModuleModels(listModuleList_Sensors);
@@ -95,19 +91,16 @@ namespace SaftyRelay8901.Database
             return models;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase CreateModuleByTypeCode(int typeCode)
         {
             return DictModuleByTypeCode.TryGetValue(typeCode, out Type type) ? CreateModule(type) : null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase CreateModuleByTypeName(string typeName)
         {
             return typeName != null && DictModuleByTypeName.TryGetValue(typeName, out Type type) ? CreateModule(type) : null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase CreateModuleByClassName(string className)
         {
             return className != null && DictModuleByClassName.TryGetValue(className, out Type type) ? CreateModule(type) : null;

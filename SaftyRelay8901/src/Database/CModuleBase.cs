@@ -20,12 +20,10 @@ namespace SaftyRelay8901.Database
 
         public byte m_IndexCalculate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return _indexCalculate;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _indexCalculate = value;
@@ -43,19 +41,16 @@ namespace SaftyRelay8901.Database
 
             public event PropertyChangedEventHandler PropertyChanged
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 add
                 {
                     propertyChanged += value;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 remove
                 {
                     propertyChanged -= value;
                 }
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             {
                 propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
@@ -69,19 +64,16 @@ namespace SaftyRelay8901.Database
 
         public event EventHandler<EventArgs> OnContentDataChanged
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
                 onContentDataChanged += value;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
                 onContentDataChanged -= value;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Trigger_OnContenDataChanged(CParam e)
         {
             onContentDataChanged?.Invoke(this, e);
@@ -89,30 +81,25 @@ namespace SaftyRelay8901.Database
 
         public CParam m_Param;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual List<string> ParamTransToStringArray()
         {
             return new List<string>();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void ParamTransFromStringArray(List<string> listStrParam)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void SetContentParam(CParam cParam)
         {
             m_Param = cParam;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual CSubInPin NewSubInPin(int index)
         {
             return new CSubInPin(this, index);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual CSubOutPin NewSubOutPin(int index)
         {
             return new CSubOutPin(this, index);
@@ -147,19 +134,16 @@ namespace SaftyRelay8901.Database
 
             public event PropertyChangedEventHandler PropertyChanged
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 add
                 {
                     propertyChanged += value;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 remove
                 {
                     propertyChanged -= value;
                 }
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             {
                 propertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
@@ -167,12 +151,10 @@ namespace SaftyRelay8901.Database
 
             public object objValue
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return _objValue;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     _objValue = value;
@@ -183,12 +165,10 @@ namespace SaftyRelay8901.Database
 
             public string ValueText
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return _valueText;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     _valueText = value;
@@ -208,12 +188,10 @@ namespace SaftyRelay8901.Database
 
             public bool IsNetConnected
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return isNetConnected;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     isNetConnected = value;
@@ -223,12 +201,10 @@ namespace SaftyRelay8901.Database
 
             public string m_title
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return title;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     title = value;
@@ -236,7 +212,6 @@ namespace SaftyRelay8901.Database
                 }
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public virtual CValue GetValue()
             {
                 return m_Value;
@@ -274,12 +249,10 @@ namespace SaftyRelay8901.Database
 
             public double Left
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return left;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     left = value;
@@ -288,12 +261,10 @@ namespace SaftyRelay8901.Database
 
             public double Top
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return top;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     top = value;
@@ -302,12 +273,10 @@ namespace SaftyRelay8901.Database
 
             public double Width
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return width;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     width = value;
@@ -316,12 +285,10 @@ namespace SaftyRelay8901.Database
 
             public double Height
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return height;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     height = value;
@@ -330,12 +297,10 @@ namespace SaftyRelay8901.Database
 
             public int NetTag
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return netTag;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     netTag = value;
@@ -344,12 +309,10 @@ namespace SaftyRelay8901.Database
 
             public bool PreConnected
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return preConnected;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     preConnected = value;
@@ -358,12 +321,10 @@ namespace SaftyRelay8901.Database
 
             public Visibility NetVisibility
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return netVisibility;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     netVisibility = value;
@@ -373,12 +334,10 @@ namespace SaftyRelay8901.Database
 
             public ImageSource NetImageSource
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return _netImageSource;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     _netImageSource = value;
@@ -398,28 +357,24 @@ namespace SaftyRelay8901.Database
             {
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public CSubInPin(CModuleBase parent, int index)
             {
                 m_Parent = parent;
                 m_index = index;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public int AddInput(CSubOutPin cSubOutPin)
             {
                 m_cPinConnected = cSubOutPin;
                 return 0;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public int RemoveInput()
             {
                 m_cPinConnected = null;
                 return 0;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public CModuleBase GetModuleConnected()
             {
                 return null;
@@ -427,12 +382,10 @@ namespace SaftyRelay8901.Database
 
             public DropShadowEffect inPortShadow
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return inPortShadowEffect;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 private set
                 {
                     inPortShadowEffect = value;
@@ -441,12 +394,10 @@ namespace SaftyRelay8901.Database
 
             public bool IsNetSelected
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return isNetSelected;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     isNetSelected = value;
@@ -473,21 +424,18 @@ namespace SaftyRelay8901.Database
             {
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public CSubOutPin(CModuleBase parent, int index)
             {
                 m_Parent = parent;
                 m_index = index;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public int AddOutput(CSubInPin cSubInPinTgt)
             {
                 m_ListPinConnected.Add(cSubInPinTgt);
                 return 0;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public int RemoveOutput(CSubInPin cSubInPinTgt)
             {
                 m_ListPinConnected.Remove(cSubInPinTgt);
@@ -496,12 +444,10 @@ namespace SaftyRelay8901.Database
 
             public DropShadowEffect outPortShadow
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return outPortShadowEffect;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 private set
                 {
                     outPortShadowEffect = value;
@@ -510,12 +456,10 @@ namespace SaftyRelay8901.Database
 
             public bool IsNetSelected
             {
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 get
                 {
                     return isNetSelected;
                 }
-                [MethodImpl(MethodImplOptions.NoInlining)]
                 set
                 {
                     isNetSelected = value;
@@ -545,7 +489,6 @@ namespace SaftyRelay8901.Database
             public Parameter.Func_CheckIfLegal FuncCheckIfLegal;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void PinInitData(List<CPinInit> listPinsInput, List<CPinInit> listPinsOutput)
         {
             m_ListInput.Clear();
@@ -566,7 +509,6 @@ namespace SaftyRelay8901.Database
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ParameterInitData(List<Parameter> ParameterLsit)
         {
             m_ParameterLsit = ParameterLsit;
@@ -587,12 +529,10 @@ namespace SaftyRelay8901.Database
             };
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void Function(int time_ms)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual List<CModuleBase> DeleteRelationship()
         {
             // 断开全部管脚，返回原先相连的模块
@@ -618,24 +558,20 @@ namespace SaftyRelay8901.Database
             return listDeletedModule;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual List<CModuleBase> RecoverRelationship()
         {
             return null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SaveModuleLastPt()
         {
             m_ModuleLastPt = new Point(Left, Top);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void GetPosition(ref double x, ref double y)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void SetPosition(double x, double y)
         {
             Left = x;
@@ -643,7 +579,6 @@ namespace SaftyRelay8901.Database
             SetNetPortPosition();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Drag(double x, double y)
         {
             return true;
@@ -681,12 +616,10 @@ namespace SaftyRelay8901.Database
 
         public string m_TypeName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return typeName ?? GetType().Name;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 typeName = value;
@@ -697,12 +630,10 @@ namespace SaftyRelay8901.Database
 
         public string m_TopTitlevalue
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return topTitlevalue;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 topTitlevalue = value;
@@ -714,12 +645,10 @@ namespace SaftyRelay8901.Database
 
         public string m_BottomTitlevalue
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return bottomTitlevalue;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 bottomTitlevalue = value;
@@ -731,12 +660,10 @@ namespace SaftyRelay8901.Database
 
         public string m_DisplayName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return displayName;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 displayName = value;
@@ -748,12 +675,10 @@ namespace SaftyRelay8901.Database
 
         public bool m_bIfAllConnected
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return ifAllConnected;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 ifAllConnected = value;
@@ -765,12 +690,10 @@ namespace SaftyRelay8901.Database
 
         public bool m_LinBackground
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return _bValue;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _bValue = value;
@@ -791,12 +714,10 @@ namespace SaftyRelay8901.Database
 
         public virtual EnumStatus eStatus
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return _eStatus;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _eStatus = value;
@@ -804,28 +725,24 @@ namespace SaftyRelay8901.Database
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StatusMonitorEnter()
         {
             eStatus = EnumStatus.eSta_Monitor;
             ValueTextVisibility = Visibility.Visible;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StatusMonitorExit()
         {
             eStatus = EnumStatus.eSta_Edit;
             ValueTextVisibility = Visibility.Collapsed;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StatusSimulateEnter()
         {
             eStatus = EnumStatus.eSta_Simulate;
             ValueTextVisibility = Visibility.Visible;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void StatusSimulateExit()
         {
             eStatus = EnumStatus.eSta_Edit;
@@ -843,12 +760,10 @@ namespace SaftyRelay8901.Database
         private LinearGradientBrush brush_basicFB;
         private LinearGradientBrush brush_selectedFB;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void CheckIfConnected(ref bool bIfInputFloat, ref bool bIfOutputFloat)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected virtual void CheckIfConnected()
         {
         }
@@ -862,7 +777,6 @@ namespace SaftyRelay8901.Database
         /// <summary>
         /// 建立模块的画面：本体居中，输入管脚在左，输出管脚在右；连线画自己的折线
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Init()
         {
             if (mainGrid != null)
@@ -969,22 +883,18 @@ namespace SaftyRelay8901.Database
             return height * (index + 1) / (count + 1) - PinSize / 2;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void ValueInit()
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void UIInit()
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public virtual void SelfCheck(ref List<CCheckRes> listCheckRes)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CModuleBase()
         {
             m_ListInput = new List<CSubInPin>();
@@ -1003,13 +913,11 @@ namespace SaftyRelay8901.Database
 
         private static Dictionary<string, DrawingImage> m_DicSvgImageByName = new Dictionary<string, DrawingImage>();
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetImageDictionary(Dictionary<string, DrawingImage> dicSvgImageByName)
         {
             m_DicSvgImageByName = dicSvgImageByName;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DrawingImage GetImage(string name)
         {
             return name != null && m_DicSvgImageByName.TryGetValue(name, out DrawingImage image) ? image : null;
@@ -1019,12 +927,10 @@ namespace SaftyRelay8901.Database
 
         public string m_IcoName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return icoName;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 icoName = value;
@@ -1033,12 +939,10 @@ namespace SaftyRelay8901.Database
 
         public bool IsSelected
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return isSelected;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 isSelected = value;
@@ -1053,12 +957,10 @@ namespace SaftyRelay8901.Database
 
         public Thickness m_BorderThickness
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return borderThickness;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
                 borderThickness = value;
@@ -1070,12 +972,10 @@ namespace SaftyRelay8901.Database
 
         public SolidColorBrush FBBackground
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return fbBackground;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
                 fbBackground = value;
@@ -1087,12 +987,10 @@ namespace SaftyRelay8901.Database
 
         public SolidColorBrush LineBackground
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return lineBackground;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
                 lineBackground = value;
@@ -1104,12 +1002,10 @@ namespace SaftyRelay8901.Database
 
         public LinearGradientBrush FBLinearBackground
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return fbLinearBackground;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
                 fbLinearBackground = value;
@@ -1121,12 +1017,10 @@ namespace SaftyRelay8901.Database
 
         public SolidColorBrush FBBorder
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return fbBorder;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
                 fbBorder = value;
@@ -1138,12 +1032,10 @@ namespace SaftyRelay8901.Database
 
         public SolidColorBrush FBIcoColor
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return fbIcoColor;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
                 fbIcoColor = value;
@@ -1155,12 +1047,10 @@ namespace SaftyRelay8901.Database
 
         public Visibility borderVisibility
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return borderVisibilityValue;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set
             {
                 borderVisibilityValue = value;
@@ -1172,12 +1062,10 @@ namespace SaftyRelay8901.Database
 
         public double Left
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return left;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 left = value;
@@ -1190,12 +1078,10 @@ namespace SaftyRelay8901.Database
 
         public double Top
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return top;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 top = value;
@@ -1206,7 +1092,6 @@ namespace SaftyRelay8901.Database
 
         public RectangleGeometry rectangleGeometry;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Rect GetRect()
         {
             // 连线：折线各点的外框
@@ -1223,7 +1108,6 @@ namespace SaftyRelay8901.Database
         /// <summary>
         /// 按模块位置算出各管脚圆点在画布上的位置（连线的端点）
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetNetPortPosition()
         {
             for (int i = 0; i < m_ListInput.Count; i++)
@@ -1246,20 +1130,17 @@ namespace SaftyRelay8901.Database
 
         public Point m_ModuleLastPt;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void BaseMouseDown(object sender, MouseButtonEventArgs e)
         {
             // 工作面板得到焦点，Delete、Esc 才送到它
             m_workView?.Focus();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void BaseMouseEnter(object sender, MouseEventArgs e)
         {
             borderVisibility = Visibility.Visible;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void BaseMouseLeave(object sender, MouseEventArgs e)
         {
             borderVisibility = Visibility.Hidden;
@@ -1268,7 +1149,6 @@ namespace SaftyRelay8901.Database
         /// <summary>
         /// 编辑状态下双击：编辑参数（功能块的时间与选项、传感器的值、注释的文字）
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void BaseMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             if (eStatus != EnumStatus.eSta_Edit || m_ParameterLsit == null || m_ParameterLsit.Count == 0
@@ -1278,7 +1158,6 @@ namespace SaftyRelay8901.Database
             new SaftyRelay8901.View.ParameterWindow(this).ShowDialog();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void BaseMouseUp(object sender, MouseButtonEventArgs e)
         {
             ReleaseMouseCapture();
@@ -1288,12 +1167,10 @@ namespace SaftyRelay8901.Database
 
         public Visibility NetImageVisibility
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return _netImageVisibility;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _netImageVisibility = value;
@@ -1307,12 +1184,10 @@ namespace SaftyRelay8901.Database
 
         public Visibility ValueTextVisibility
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return _ValueTextVisibility;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _ValueTextVisibility = value;
@@ -1327,12 +1202,10 @@ namespace SaftyRelay8901.Database
 
         public string ValueText
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return _valueText;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _valueText = value;

@@ -2,7 +2,6 @@ using SaftyRelay8901.CommUart;
 using SaftyRelay8901.Complier;
 using SaftyRelay8901.Database;
 using System;
-using System.Runtime.CompilerServices;
 
 namespace SaftyRelay8901.UartProtocal
 {
@@ -109,7 +108,6 @@ namespace SaftyRelay8901.UartProtocal
         /// <summary>
         /// 两个 MCU 的状态（「0xEA」），前面各加结果字节 0x00
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ICommData_Config ReadStatus()
         {
             CCommData_MonitorStatus_8901.CStructCover cStatus = new CCommData_MonitorStatus_8901.CStructCover();

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
 
@@ -40,7 +39,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
         public bool IsOpend = false;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void UnicastMessage(byte[] bytesSend, ref byte[] bytesRecv)
         {
             lock (this._syncLock)
@@ -108,12 +106,10 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
         public String PortName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._portName;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._portName = value;
@@ -123,12 +119,10 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
         public String BaudRate
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._baudRate;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._baudRate = value;
@@ -138,12 +132,10 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
         public String DataBits
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._dataBits;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._dataBits = value;
@@ -153,12 +145,10 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
         public String StopBits
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._stopBits;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._stopBits = value;
@@ -168,12 +158,10 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
         public String Parity
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return this._parity;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 this._parity = value;
@@ -181,7 +169,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public CPortApp_Uart()
         {
             PortNameCollect = new ObservableCollection<string>();
@@ -203,7 +190,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             UpdatePortName();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitCommParam()
         {
 
@@ -237,7 +223,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             ReadRecordFile();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdatePortName()
 		{
             String[] portNameArray = SerialPort.GetPortNames();
@@ -274,7 +259,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             }
 		}
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void WriteRecordFile()
         {
             //↓↓↓↓---写数据---↓↓↓↓↓↓
@@ -286,7 +270,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             file_oper.WriteData("Parity", Parity);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReadRecordFile()
         {
             //↓↓↓↓---读数据---↓↓↓↓↓↓
@@ -299,14 +282,12 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             Parity = file_oper.GetData("Parity") ?? Parity;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool OpenPort()
         {
             port.Open(PortName, BaudRate, DataBits, StopBits, Parity);
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool ClosePort()
         {
             port.Close();
@@ -314,7 +295,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OpenComEvent(object sender, SerialPortEventArgs e)
         {
             IsOpend = e.isOpend;
@@ -327,7 +307,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CloseComEvent(object sender, SerialPortEventArgs e)
         {
             if (e.isOpend == true)
@@ -336,7 +315,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ComReceiveDataEvent(object sender, SerialPortEventArgs e)
         {
             byte[] ReDatas = e.receivedBytes;
@@ -447,7 +425,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             this.comRecEventHandler(this, comArg);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Send(byte[] bytes)
         {
             if (port.IsOpen)
@@ -462,7 +439,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Open(String portName, String baudRate, String dataBits, String stopBits, String parity)
         {
             // 端口名须为 COMn；非 Windows 上也可是名为 COMn 的路径（如指向串口设备的链接）
@@ -490,7 +466,6 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             this.comOpenEventHandler(this, SerialPortEventdtArgs);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool Close()
         {
             try
