@@ -21,7 +21,6 @@ namespace SaftyRelay8901.UartProtocal
     //   9+n   2     CRC：LocalTool CStructCrc.CheckSum_CCITT（多项式 0x1021，初值 0xFFFF），覆盖此前全部字节
     // 每个 MCU 的存储区见 Complier 中的数据类：基本信息 0x00、传感器 0x0C、功能块 0x18（18 个 × 10 字节）、
     // 写入的 CRC 0xCC、固件版本 0xCE、监控操作 0xD2、监控状态 0xEA、MCU 算出的配置 CRC 0xFA。
-    // 设备替身：stubs/SerialRelayDevice。
     public class CProtocalProcess
     {
         public const byte HEAD_TX = 0xA5;
