@@ -39,87 +39,80 @@ namespace SaftyRelay8901.CommUart
         // 与相关Control的数据交互和串口交互
         public void CommUpload(ref ICommData_Config cData)
         {
-            ICommData_Config cData_tmp = new CCommData_Config_8901();
-            CCommData_Config_8901.CStructCover cOver = cData.GetDataStream() as CCommData_Config_8901.CStructCover;
+            ICommData_Config cRequest = new CCommData_Config_8901();
+            CCommData_Config_8901.CStructCover cStructCover = cData.GetDataStream() as CCommData_Config_8901.CStructCover;
 
             // 1. 
             cUartCommDoubleMcu.CommStartSafeMcu();
 
             // 2.
             this.Percent = 100;
-            Comm_GetPassword(ref cOver.headPassword);
-            cData_tmp.SetData(cOver.headPassword);
-            var res = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-            ICommData_Config cTemp_1 = res.Item2 as CCommData_Config_8901;
+            Comm_GetPassword(ref cStructCover.headPassword);
+            cRequest.SetData(cStructCover.headPassword);
+            cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
 
             // 3.
-            this.Percent = ((int)cOver.headFBs.total / 60) / (1000 / 60);
-            int count = (int)cOver.headFBs.total / 60;
+            this.Percent = ((int)cStructCover.headFBs.total / 60) / (1000 / 60);
+            int count = (int)cStructCover.headFBs.total / 60;
             for (int i = 0; i < count; i++) 
             {
-                int percent = (int)(Math.Round(1.0* (i+1) * 60 *60 / cOver.headFBs.total *100));
+                int percent = (int)(Math.Round(1.0* (i+1) * 60 *60 / cStructCover.headFBs.total *100));
                 Percent = (int)percent;
 
-                cData_tmp.SetData(Comm_SendArrayFBsFrame(cOver.arrFBsFrame, i));
-                var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-                ICommData_Config cTemp_2 = tmp.Item2 as CCommData_Config_8901;
+                cRequest.SetData(Comm_SendArrayFBsFrame(cStructCover.arrFBsFrame, i));
+                cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
             }
-            if (cOver.headFBs.total % 60 != 0 || count == 0)
+            if (cStructCover.headFBs.total % 60 != 0 || count == 0)
             {
                 Percent = 100;
-                cData_tmp.SetData(Comm_SendArrayFBsFrame(cOver.arrFBsFrame, count));
-                cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+                cRequest.SetData(Comm_SendArrayFBsFrame(cStructCover.arrFBsFrame, count));
+                cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
             }
 
             // 4.
-            this.Percent = (int)((int)cOver.headSensors.total / 60);
-            count = (int)cOver.headSensors.total / 60;
+            this.Percent = (int)((int)cStructCover.headSensors.total / 60);
+            count = (int)cStructCover.headSensors.total / 60;
             for (int i = 0; i < count; i++)
             {
-                int percent = (int)(Math.Round(1.0 * (i + 1) * 60 * 60 / cOver.headSensors.total * 100));
+                int percent = (int)(Math.Round(1.0 * (i + 1) * 60 * 60 / cStructCover.headSensors.total * 100));
                 Percent = (int)percent;
 
-                cData_tmp.SetData(Comm_SendSensorsFrame(cOver.arrSensorFrame, i));
-                var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-                ICommData_Config cTemp_2 = tmp.Item2 as CCommData_Config_8901;
+                cRequest.SetData(Comm_SendSensorsFrame(cStructCover.arrSensorFrame, i));
+                cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
             }
-            if (cOver.headSensors.total % 60 != 0 || count == 0)
+            if (cStructCover.headSensors.total % 60 != 0 || count == 0)
             {
                 Percent = 100;
-                cData_tmp.SetData(Comm_SendSensorsFrame(cOver.arrSensorFrame, count));
-                cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
+                cRequest.SetData(Comm_SendSensorsFrame(cStructCover.arrSensorFrame, count));
+                cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
             }
 
             // 5.
             this.Percent = 100;
-            cData_tmp.SetData(Comm_SendBasicInfo(cOver.classMainBoardBasicConfig, 0));
-            var tmp_2 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-            ICommData_Config cTemp_3 = tmp_2.Item2 as CCommData_Config_8901;
+            cRequest.SetData(Comm_SendBasicInfo(cStructCover.classMainBoardBasicConfig, 0));
+            cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
 
             // 6.
             this.Percent = 100;
-            cData_tmp.SetData(Comm_SendVerInfo(cOver.verInfo, 0));
-            var tmp_1 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-            ICommData_Config cTemp_4 = tmp_1.Item2 as CCommData_Config_8901;
+            cRequest.SetData(Comm_SendVerInfo(cStructCover.verInfo, 0));
+            cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
 
             // 7.
             this.Percent = 100;
-            Comm_SendCRC(cOver.Get78CRC(), cData_tmp as CCommData_Config_8901);
-            var tmp_3 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu,cData_tmp);
-            cTemp_1 = tmp_3.Item2 as CCommData_Config_8901;
-            var cD = cData.GetDataStream() as CCommData_Config_8901.CStructCover;
-            ushort crc78_1 = cD.Get78CRC();
-            ushort crc78_2 = cUartCommDoubleMcu.GetOpponentsCRC78();
-            if (crc78_1 != crc78_2)
+            Comm_SendCRC(cStructCover.Get78CRC(), cRequest as CCommData_Config_8901);
+            cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu,cRequest);
+            ushort crc78 = cStructCover.Get78CRC();
+            ushort crc78Device = cUartCommDoubleMcu.GetOpponentsCRC78();
+            if (crc78 != crc78Device)
             {
                 throw new IOException("有部分数据校验失败！");
             }
 
             // 8.
             this.Percent = 100;
-            ushort crcAll_1 = cD.GetALLCRC();
-            ushort crcAll_2 = cUartCommDoubleMcu.GetOpponentsCRCALL();
-            if (crcAll_1 != crcAll_2)
+            ushort crcAll = cStructCover.GetALLCRC();
+            ushort crcAllDevice = cUartCommDoubleMcu.GetOpponentsCRCALL();
+            if (crcAll != crcAllDevice)
             {
                 throw new IOException("有部分数据校验失败！");
             }
@@ -132,63 +125,56 @@ namespace SaftyRelay8901.CommUart
 
         public void CommDownload(ICommData_Config cData)
         {
-            ICommData_Config cData_tmp = new CCommData_Config_8901();
-            ICommData_Config cData_tmp_1 = new CCommData_Config_8901();
+            ICommData_Config cRequest = new CCommData_Config_8901();
+            ICommData_Config cReply = new CCommData_Config_8901();
 
-            CCommData_Config_8901.CStructCover cStructCover = cData_tmp.GetDataStream() as CCommData_Config_8901.CStructCover;
-            cData_tmp_1.SetData(cStructCover);
+            CCommData_Config_8901.CStructCover cStructCover = cRequest.GetDataStream() as CCommData_Config_8901.CStructCover;
+            cReply.SetData(cStructCover);
             
             // 1. 
-            cData_tmp.SetData(CCommData_Config_8901.CStructCover.CRC_78); // 7
-            var res = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-            cData_tmp = res.Item2 as CCommData_Config_8901;
+            cRequest.SetData(CCommData_Config_8901.CStructCover.CRC_78); // 7
+            cRequest = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest).Item2 as CCommData_Config_8901;
 
             int step = 1;
             do
             {
-                cData_tmp.SetData(Comm_GetArrayFBsFrame(ref cStructCover.arrFBsFrame, ref step));
-                var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-                cData_tmp_1 = tmp.Item2 as CCommData_Config_8901;
-            } while (cData_tmp_1.GetGraphCount() == (ushort)60);
+                cRequest.SetData(Comm_GetArrayFBsFrame(ref cStructCover.arrFBsFrame, ref step));
+                cReply = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest).Item2 as CCommData_Config_8901;
+            } while (cReply.GetGraphCount() == (ushort)60);
 
             step = 1;
             do
             {
-                cData_tmp.SetData(Comm_GetSensorsFrame(ref cStructCover.arrSensorFrame, ref step));
-                var tmp = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-                cData_tmp_1 = tmp.Item2 as CCommData_Config_8901;
-            } while (cData_tmp_1.GetGraphCount() == (ushort)60);
+                cRequest.SetData(Comm_GetSensorsFrame(ref cStructCover.arrSensorFrame, ref step));
+                cReply = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest).Item2 as CCommData_Config_8901;
+            } while (cReply.GetGraphCount() == (ushort)60);
 
             step = 0;
-            cData_tmp.SetData(Comm_GetBasicInfo(ref cStructCover.classMainBoardBasicConfig, ref step));
-            var tmp_2 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-            ICommData_Config cTemp_3 = tmp_2.Item2 as CCommData_Config_8901;
+            cRequest.SetData(Comm_GetBasicInfo(ref cStructCover.classMainBoardBasicConfig, ref step));
+            cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
 
             step = 0;
-            cData_tmp.SetData(Comm_GetVerInfo(ref cStructCover.verInfo, ref step));
-            var tmp_1 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-            ICommData_Config cTemp_4 = tmp_1.Item2 as CCommData_Config_8901;
+            cRequest.SetData(Comm_GetVerInfo(ref cStructCover.verInfo, ref step));
+            cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
 
-            cData_tmp.SetData(CCommData_Config_8901.CStructCover.CRC_78); // 7
-            var tmp_3 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-            cData_tmp = tmp_3.Item2 as CCommData_Config_8901;
-            ushort a = 0;
-            ushort b = 0;
-            Comm_GetCRC(ref a, cData_tmp_1 as CCommData_Config_8901);
-            b = cUartCommDoubleMcu.GetOpponentsCRC78();
-            if(a != b)
+            cRequest.SetData(CCommData_Config_8901.CStructCover.CRC_78); // 7
+            cRequest = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest).Item2 as CCommData_Config_8901;
+            ushort crc = 0;
+            ushort crcDevice = 0;
+            Comm_GetCRC(ref crc, cReply as CCommData_Config_8901);
+            crcDevice = cUartCommDoubleMcu.GetOpponentsCRC78();
+            if(crc != crcDevice)
             {
                 throw new IOException("校验错误！");
             }
 
-            cData_tmp.SetData(CCommData_Config_8901.CStructCover.CRC_ALL); // 7
-            tmp_3 = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-            cData_tmp = tmp_3.Item2 as CCommData_Config_8901;
-            a = 0;
-            b = 0;
-            a = cStructCover.GetALLCRC();
-            b = cUartCommDoubleMcu.GetOpponentsCRCALL();
-            if (a != b)
+            cRequest.SetData(CCommData_Config_8901.CStructCover.CRC_ALL); // 7
+            cRequest = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest).Item2 as CCommData_Config_8901;
+            crc = 0;
+            crcDevice = 0;
+            crc = cStructCover.GetALLCRC();
+            crcDevice = cUartCommDoubleMcu.GetOpponentsCRCALL();
+            if (crc != crcDevice)
             {
                 throw new IOException("校验错误！");
             }
