@@ -52,17 +52,17 @@ namespace SaftyRelay8901.CommUart
             cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
 
             // 3.
-            this.Percent = ((int)cStructCover.headFBs.total / 60) / (1000 / 60);
-            int count = (int)cStructCover.headFBs.total / 60;
+            this.Percent = (cStructCover.headFBs.total / 60) / (1000 / 60);
+            int count = cStructCover.headFBs.total / PAGE_COUNT;
             for (int i = 0; i < count; i++) 
             {
                 int percent = (int)(Math.Round(1.0* (i+1) * 60 *60 / cStructCover.headFBs.total *100));
-                Percent = (int)percent;
+                Percent = percent;
 
                 cRequest.SetData(Comm_SendArrayFBsFrame(cStructCover.arrFBsFrame, i));
                 cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
             }
-            if (cStructCover.headFBs.total % 60 != 0 || count == 0)
+            if (cStructCover.headFBs.total % PAGE_COUNT != 0 || count == 0)
             {
                 Percent = 100;
                 cRequest.SetData(Comm_SendArrayFBsFrame(cStructCover.arrFBsFrame, count));
@@ -70,12 +70,12 @@ namespace SaftyRelay8901.CommUart
             }
 
             // 4.
-            this.Percent = (int)((int)cStructCover.headSensors.total / 60);
-            count = (int)cStructCover.headSensors.total / 60;
+            this.Percent = cStructCover.headSensors.total / 60;
+            count = cStructCover.headSensors.total / 60;
             for (int i = 0; i < count; i++)
             {
                 int percent = (int)(Math.Round(1.0 * (i + 1) * 60 * 60 / cStructCover.headSensors.total * 100));
-                Percent = (int)percent;
+                Percent = percent;
 
                 cRequest.SetData(Comm_SendSensorsFrame(cStructCover.arrSensorFrame, i));
                 cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest);
@@ -140,14 +140,14 @@ namespace SaftyRelay8901.CommUart
             {
                 cRequest.SetData(Comm_GetArrayFBsFrame(ref cStructCover.arrFBsFrame, ref step));
                 cReply = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest).Item2 as CCommData_Config_8901;
-            } while (cReply.GetGraphCount() == (ushort)60);
+            } while (cReply.GetGraphCount() == PAGE_COUNT);
 
             step = 1;
             do
             {
                 cRequest.SetData(Comm_GetSensorsFrame(ref cStructCover.arrSensorFrame, ref step));
                 cReply = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest).Item2 as CCommData_Config_8901;
-            } while (cReply.GetGraphCount() == (ushort)60);
+            } while (cReply.GetGraphCount() == 60);
 
             step = 0;
             cRequest.SetData(Comm_GetBasicInfo(ref cStructCover.classMainBoardBasicConfig, ref step));
