@@ -28,8 +28,7 @@ namespace SaftyRelay8901.CommUart
             CCommData_MonitorOperate_8901 cData_Operate = new CCommData_MonitorOperate_8901();
             cData_Operate.Property(0);
 
-            var res = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_Operate);
-            ICommData_Config cTemp_2 = res.Item2 as CCommData_Config_8901;
+            cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_Operate);
 
             CCommData_Config_8901.CStructCover cStructCover = cData?.GetDataStream() as CCommData_Config_8901.CStructCover;
             return cStructCover == null ? cUartCommDoubleMcu.GetOpponentsCRC78() : cStructCover.Get78CRC();
@@ -38,43 +37,42 @@ namespace SaftyRelay8901.CommUart
 
         public void CommMonitor(ref ICommData_MonitorStatus cData)
         {
-            UInt16 cCRC = CommMonitor_GetDataCRC(m_Data_Config);
-            UInt16 cCRC1 = cUartCommDoubleMcu.GetOpponentsCRC78();
-            if (cCRC != cCRC1) // 监视过程中文件更改的话，停止监视
+            UInt16 crcConfig = CommMonitor_GetDataCRC(m_Data_Config);
+            UInt16 crcDevice = cUartCommDoubleMcu.GetOpponentsCRC78();
+            if (crcConfig != crcDevice) // 监视过程中文件更改的话，停止监视
             {
                 return;
             }
             var cStructCover = cData.GetDataStream() as CCommData_MonitorStatus_8901.CCommDataStruct;
-            CCommData_MonitorStatus_8901.CStructCover cStruct_2 = new CCommData_MonitorStatus_8901.CStructCover();
+            CCommData_MonitorStatus_8901.CStructCover cStatus = new CCommData_MonitorStatus_8901.CStructCover();
 
-            ICommData_Config cData_tmp = new CCommData_MonitorStatus_8901();
+            ICommData_Config cRequest = new CCommData_MonitorStatus_8901();
 
-            cData_tmp.SetData(cStructCover);
-            var res = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_tmp);
-            CCommData_MonitorStatus_8901 cTemp_2 = res.Item2 as CCommData_MonitorStatus_8901;
+            cRequest.SetData(cStructCover);
+            CCommData_MonitorStatus_8901 cReply = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest).Item2 as CCommData_MonitorStatus_8901;
 
-            cStruct_2 = cTemp_2.GetDataStream() as CCommData_MonitorStatus_8901.CStructCover;
+            cStatus = cReply.GetDataStream() as CCommData_MonitorStatus_8901.CStructCover;
 
-            int len_1 = Marshal.SizeOf(typeof(CCommData_MonitorStatus_8901.CStructFBsStatus));
-            int len_2 = Marshal.SizeOf(typeof(CCommData_MonitorStatus_8901.CStructSensorStatus));
+            int lenFBStatus = Marshal.SizeOf(typeof(CCommData_MonitorStatus_8901.CStructFBsStatus));
+            int lenSensorStatus = Marshal.SizeOf(typeof(CCommData_MonitorStatus_8901.CStructSensorStatus));
 
-            int len = (len_1 * cStruct_2.headFBsStatus.total + len_2 * cStruct_2.headSensorStatus.total);
+            int len = (lenFBStatus * cStatus.headFBsStatus.total + lenSensorStatus * cStatus.headSensorStatus.total);
 
             if (len > 496)
             {
-                CCommData_MonitorStatus_8901.CStructFBsStatus[] tmp_1 = cStruct_2.classFBsStatus.frame;
-                CCommData_MonitorStatus_8901.CStructSensorStatus[] tmp_2 = cStruct_2.classSensorStatus.frame;
+                CCommData_MonitorStatus_8901.CStructFBsStatus[] arrFBsStatus = cStatus.classFBsStatus.frame;
+                CCommData_MonitorStatus_8901.CStructSensorStatus[] arrSensorStatus = cStatus.classSensorStatus.frame;
 
-                CCommData_MonitorStatus_8901.CStructFBsStatus[] tmp_3 = new CCommData_MonitorStatus_8901.CStructFBsStatus[cStruct_2.headFBsStatus.total];
-                CCommData_MonitorStatus_8901.CStructSensorStatus[] tmp_4 = new CCommData_MonitorStatus_8901.CStructSensorStatus[cStruct_2.headSensorStatus.total];
-                Array.Copy(tmp_1, 0, tmp_3, 0, (int)cStruct_2.headFBsStatus.total);
-                Array.Copy(tmp_2, 0, tmp_4, 0, (int)cStruct_2.headSensorStatus.total);
+                CCommData_MonitorStatus_8901.CStructFBsStatus[] arrFBsStatusCut = new CCommData_MonitorStatus_8901.CStructFBsStatus[cStatus.headFBsStatus.total];
+                CCommData_MonitorStatus_8901.CStructSensorStatus[] arrSensorStatusCut = new CCommData_MonitorStatus_8901.CStructSensorStatus[cStatus.headSensorStatus.total];
+                Array.Copy(arrFBsStatus, 0, arrFBsStatusCut, 0, cStatus.headFBsStatus.total);
+                Array.Copy(arrSensorStatus, 0, arrSensorStatusCut, 0, cStatus.headSensorStatus.total);
 
-                cStruct_2.classFBsStatus.frame = tmp_3;
-                cStruct_2.classSensorStatus.frame = tmp_4;
+                cStatus.classFBsStatus.frame = arrFBsStatusCut;
+                cStatus.classSensorStatus.frame = arrSensorStatusCut;
             }
 
-            cData.SetDataStream(cStruct_2);
+            cData.SetDataStream(cStatus);
 
         } // end method CommMonitor
 
@@ -83,10 +81,9 @@ namespace SaftyRelay8901.CommUart
             CCommData_MonitorOperate_8901 cData_Operate = new CCommData_MonitorOperate_8901();
             cData_Operate.Property(1);
 
-            var res = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_Operate);
-            CCommData_MonitorOperate_8901 cTemp_1 = res.Item2 as CCommData_MonitorOperate_8901;
+            CCommData_MonitorOperate_8901 cReply = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cData_Operate).Item2 as CCommData_MonitorOperate_8901;
 
-            cData.SetData(cTemp_1.GetDataStream());
+            cData.SetData(cReply.GetDataStream());
         } // end method CommMonitor
         
     }// end class CCommMonitorApp
