@@ -51,16 +51,16 @@ namespace SaftyRelay8901.Complier
         {
             if(bytes==null||bytes.Length<LENGTH_Monitor)
                 return;
-            ushort statusDI = (ushort)(((ushort)bytes[0] << 8) | (ushort)bytes[1]);
-            ushort statusDO = (ushort)(((ushort)bytes[2] << 8) | (ushort)bytes[3]);
-            ushort statusMCU1Fault = (ushort)(((ushort)bytes[12] << 8) | (ushort)bytes[13]);
+            ushort statusDI = (ushort)((bytes[0] << 8) | bytes[1]);
+            ushort statusDO = (ushort)((bytes[2] << 8) | bytes[3]);
+            ushort statusMCU1Fault = (ushort)((bytes[12] << 8) | bytes[13]);
             for (int i = 0; i < InCount; i++)
             {
-                cInValues[i].m_bValue = ((statusDI >> ((ushort)i)) & ((ushort)0x1)) != 0 ? true : false;
+                cInValues[i].m_bValue = ((statusDI >> i) & 0x1) != 0;
             }
             for (int i = 0; i < OutCount; i++)
             {
-                cOutValues[i].m_bValue = ((statusDO >> ((ushort)i)) & ((ushort)0x1)) != 0 ? true : false;
+                cOutValues[i].m_bValue = ((statusDO >> i) & 0x1) != 0;
             }
             DataConvert(statusDI, statusDO, statusMCU1Fault);
         }
@@ -99,7 +99,7 @@ namespace SaftyRelay8901.Complier
         {
             for (int i = 0; i < bValueFunc.Length; i++)
             {
-                bValueFunc[i] = ((statusDI >> ((ushort)(i + InCount))) & ((ushort)0x1)) != 0 ? true : false;
+                bValueFunc[i] = ((statusDI >> (i + InCount)) & 0x1) != 0;
             }
 
             // 3指亮灭闪烁「100ms闪」，1为常亮，0为常灭
