@@ -311,12 +311,12 @@ namespace SaftyRelay8901.Complier
 
             public void SetValue(byte[] bytes)
             {
-                m_arraySensorType = new byte[3];
-                m_arraySensorAddr = new byte[3];
-                if (bytes.Length >= 12)
+                m_arraySensorType = new byte[SensorsMax];
+                m_arraySensorAddr = new byte[SensorsMax];
+                if (bytes.Length >= LENGTH_Sensors)
                 {
                     Array.Copy(bytes, 0, m_arraySensorType, 0, m_arraySensorType.Length);
-                    Array.Copy(bytes, 3, m_arraySensorAddr, 0, m_arraySensorAddr.Length);
+                    Array.Copy(bytes, SensorsMax, m_arraySensorAddr, 0, m_arraySensorAddr.Length);
                 }
             }
         }
@@ -436,7 +436,7 @@ namespace SaftyRelay8901.Complier
             public void SetValue(byte[] bytes)
             {
                 //写入
-                if (bytes == null || bytes.Length < 10)
+                if (bytes == null || bytes.Length < LENGTH_FB)
                     return;
                 m_TypeCode = bytes[0];
                 m_IndexIn1 = bytes[1];
