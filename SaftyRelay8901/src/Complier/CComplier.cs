@@ -33,21 +33,21 @@ namespace SaftyRelay8901.Complier
             // 正常情况功能块为outputPort的情况
             else
             {
-                CModuleBase temp = listAllOutputPort.OrderBy(front => front.GetAddr()).Where(s => s.IsFb()).Last();
+                CModuleBase cLastFB = listAllOutputPort.OrderBy(front => front.GetAddr()).Where(s => s.IsFb()).Last();
                 // 此Fb对应的为哪几个outputPort
                 // 紧急情况功能是谁的OutputPort
                 List<CModuleBase> listFB = listAllOutputPort.OrderBy(front => front.GetAddr()).Where(s => s.IsFb()).ToList();
-                int index = listFB.LastIndexOf(temp); 
+                int index = listFB.LastIndexOf(cLastFB); 
                 cModuleCollection.ConnectAbConnector(cOutputAdd, listFB[index]._mod_conn01);
             }
         }
 
-        public ICommData_Config ComplieToUart(CModCollection cModuleCollection ,CProductBase m_cProduct)
+        public ICommData_Config ComplieToUart(CModCollection cModuleCollection ,CProductBase cProduct)
         {
             #region,初始化所有的数据包
             CCommData_Config_8901.CStructCover cStructCover = new CCommData_Config_8901.CStructCover();
             cStructCover.headPassword = new CCommData_Config_8901.CStructPassword();
-            cStructCover.headPassword.m_Password = m_cProduct.m_CommPassword;
+            cStructCover.headPassword.m_Password = cProduct.m_CommPassword;
             cStructCover.arrFBsFrame = new CCommData_Config_8901.CStructArrayFBsFrame();
             cStructCover.headFBs = new CCommData_Config_8901.CStructHeadFBs();
             cStructCover.arrSensorFrame = new CCommData_Config_8901.CStructSensorsFrame();
@@ -66,18 +66,18 @@ namespace SaftyRelay8901.Complier
             cStructCover.arrSensorFrame.frame = new CCommData_Config_8901.CStructSensorsFrame[listSensor.Count()];
             for (int i = 0; i < listSensor.Count(); i++)
             {
-                CCommData_Config_8901.CStructSensorsFrame temp = new CCommData_Config_8901.CStructSensorsFrame();
-                cModuleCollection.TransformFromCModToDataStruct(listSensor[i], ref temp, m_cProduct);
-                cStructCover.arrSensorFrame.frame[i] = temp;
+                CCommData_Config_8901.CStructSensorsFrame cSensorFrame = new CCommData_Config_8901.CStructSensorsFrame();
+                cModuleCollection.TransformFromCModToDataStruct(listSensor[i], ref cSensorFrame, cProduct);
+                cStructCover.arrSensorFrame.frame[i] = cSensorFrame;
             }
             // 转化所有的Fb模块
             cStructCover.headFBs.total = (ushort)listFB.Count();
             cStructCover.arrFBsFrame.frame = new CCommData_Config_8901.CStructFBsFrame[listFB.Count()];
             for (int i = 0; i < listFB.Count(); i++)
             {
-                CCommData_Config_8901.CStructFBsFrame temp = new CCommData_Config_8901.CStructFBsFrame();
-                cModuleCollection.TransformFromCModToDataStruct(listFB[i], ref temp,m_cProduct);
-                cStructCover.arrFBsFrame.frame[i] = temp;
+                CCommData_Config_8901.CStructFBsFrame cFBsFrame = new CCommData_Config_8901.CStructFBsFrame();
+                cModuleCollection.TransformFromCModToDataStruct(listFB[i], ref cFBsFrame,cProduct);
+                cStructCover.arrFBsFrame.frame[i] = cFBsFrame;
             }
             // 转化基础信息
             cModuleCollection.TransformFromCModToDataStruct(ref cStructCover.classMainBoardBasicConfig);
@@ -167,20 +167,20 @@ namespace SaftyRelay8901.Complier
         /// <summary>
         /// 设备配置中的基本信息与固件版本写回产品；不是本型号的配置时返回 -1
         /// </summary>
-        public int DeComplieFromUart(ICommData_Config cData, CProductBase m_cProduct)
+        public int DeComplieFromUart(ICommData_Config cData, CProductBase cProduct)
         {
             CCommData_Config_8901.CStructCover cStructCover = cData?.GetDataStream() as CCommData_Config_8901.CStructCover;
             if (cStructCover == null)
                 return -1;
             if (cStructCover.classMainBoardBasicConfig != null)
             {
-                m_cProduct.m_CommPassword = cStructCover.classMainBoardBasicConfig.m_Password;
-                m_cProduct.m_ConfigID = cStructCover.classMainBoardBasicConfig.m_ConfigId;
-                m_cProduct.m_MbSlaveAddr = cStructCover.classMainBoardBasicConfig.m_MbSlaveAddr;
-                m_cProduct.m_PulseDetectionGap = cStructCover.classMainBoardBasicConfig.m_pulseDetectionGap;
+                cProduct.m_CommPassword = cStructCover.classMainBoardBasicConfig.m_Password;
+                cProduct.m_ConfigID = cStructCover.classMainBoardBasicConfig.m_ConfigId;
+                cProduct.m_MbSlaveAddr = cStructCover.classMainBoardBasicConfig.m_MbSlaveAddr;
+                cProduct.m_PulseDetectionGap = cStructCover.classMainBoardBasicConfig.m_pulseDetectionGap;
             }
             if (cStructCover.verInfo != null)
-                m_cProduct.m_FirmwareVer = cStructCover.verInfo.m_FirmwareVer;
+                cProduct.m_FirmwareVer = cStructCover.verInfo.m_FirmwareVer;
             return 0;
         } // end method DeComplie()
 
