@@ -9,7 +9,7 @@ using static SaftyRelay8901.Database.CModuleBase.CCheckRes;
 namespace SaftyRelay8901.Complier
 {
     // 安全板单元编译器
-    public class CComplier_8901 : SaftyRelay8901.Complier.IComplier
+    public class CComplier_8901 : IComplier
     {
         private void Complier_TransformFromCModToFrameFBs(CModuleBase cMod, ref CCommData_Config_8901.CStructFBsFrame cStructFBs)
         {
@@ -18,8 +18,7 @@ namespace SaftyRelay8901.Complier
 
         private byte Complier_GetOutputPortAddr(CModuleBase cMod)
         {
-            byte cOutputPortAddr = 0;
-            return cOutputPortAddr;
+            return 0;
         }
 
         private void DeComplier_ConnectToOutputPort(CModuleBase cMod, byte cOutputAdd, List<CModuleBase> listAllOutputPort, CModCollection cModuleCollection)
@@ -282,7 +281,7 @@ namespace SaftyRelay8901.Complier
 
         private void m_AddConsoleInfo(bool isSuccess)
         {
-            if (isSuccess == true)
+            if (isSuccess)
                 m_cOutputConsole.ClearAllConsole();
             else
                 m_cOutputConsole.AddConsoleErr("<验证失败>");

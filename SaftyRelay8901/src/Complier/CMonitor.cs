@@ -86,7 +86,7 @@ namespace SaftyRelay8901.Complier
                         m_bEnableAbort = false;
                         break;
                     default:
-                        throw new System.ArgumentException();
+                        throw new ArgumentException();
                 }
             } 
         }
@@ -172,13 +172,13 @@ namespace SaftyRelay8901.Complier
         // 强行终止线程
         public void MonitorAbort()
         {
-            if (m_worker != null && m_worker.WorkerSupportsCancellation == true)
+            if (m_worker != null && m_worker.WorkerSupportsCancellation)
             {
                 m_worker.CancelAsync();
             }
 
             SaftyDialog sd = new SaftyDialog("监视已中断", DialogButtons.OK);
-            Global.Global_Windows.SaftyMessageBox(sd);
+            Global_Windows.SaftyMessageBox(sd);
         }
 
         // 监视线程结束
@@ -196,9 +196,9 @@ namespace SaftyRelay8901.Complier
         private void ThreadMonitor(object sender, DoWorkEventArgs e)
         {
             // 一直监视，直到取消
-            while (true && m_efsmStatus == eFsmMoniStatus.Operate)
+            while (m_efsmStatus == eFsmMoniStatus.Operate)
             {
-                if ((m_worker.CancellationPending == true))
+                if (m_worker.CancellationPending)
                 {
                     e.Cancel = true;
                     break;
@@ -245,10 +245,10 @@ namespace SaftyRelay8901.Complier
                 CModuleInputPort cCI_2 = m_listInputPort[i + 1] as CModuleInputPort;
                 bool isConnect_1 = cCI_1.IsConnect();
                 bool isConnect_2 = cCI_2.IsConnect();
-                if (isConnect_1 == true && isConnect_2 == false)
+                if (isConnect_1 && !isConnect_2)
                 {
                     bool Isequal = CModuleInputPort.AreEqual(cCI_1, cCI_2);
-                    if (Isequal == false)
+                    if (!Isequal)
                     {
                         cCI_1.ConnectionFault(0);
                         cCI_2.ConnectionFault(1);
