@@ -46,15 +46,14 @@ namespace SaftyRelay8901.Complier
             m_Data_Config = cData_Config;
             m_cCommMonitor.m_Data_Config = cData_Config;
 
-            List<CModuleBase> cConnect = m_cModCollection.CList();
-            IsInputPortCheckedConnnected(cConnect);
+            IsInputPortCheckedConnnected(m_cModCollection.CList());
 
             // 设置 BypassLine 显示
             foreach (var line in m_listLine)
             {
-                CModuleLine _line = line as CModuleLine;
-                if (_line.IsOriginalLine())
-                    _line.BypassLine();
+                CModuleLine cLine = line as CModuleLine;
+                if (cLine.IsOriginalLine())
+                    cLine.BypassLine();
             }
         }
 
