@@ -47,7 +47,7 @@ namespace SaftyRelay8901.Complier
                 upDownMode = value;
             }
         }
-        public System.Windows.Visibility UPDownVisibility
+        public Visibility UPDownVisibility
         {
             get
             {

@@ -262,7 +262,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         private void WriteRecordFile()
         {
             //↓↓↓↓---写数据---↓↓↓↓↓↓
-            CJsonFileOper file_oper = new CJsonFileOper(Global.Global_Path.appGlobalPath);
+            CJsonFileOper file_oper = new CJsonFileOper(Global_Path.appGlobalPath);
             file_oper.WriteData("PortName", PortName);
             file_oper.WriteData("BaudRate", BaudRate);
             file_oper.WriteData("DataBits", DataBits);
@@ -273,7 +273,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         private void ReadRecordFile()
         {
             //↓↓↓↓---读数据---↓↓↓↓↓↓
-            CJsonFileOper file_oper = new CJsonFileOper(Global.Global_Path.appGlobalPath);
+            CJsonFileOper file_oper = new CJsonFileOper(Global_Path.appGlobalPath);
             // 没有记录的项保留缺省值
             PortName = file_oper.GetData("PortName") ?? PortName;
             BaudRate = file_oper.GetData("BaudRate") ?? BaudRate;
@@ -445,7 +445,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
             int portNameI = int.Parse(Path.GetFileName(portName).Replace("COM", ""));
             if (port.IsOpen)
                 port.Close();
-            StopBits stopBitsValue = stopBits == "1.5" ? System.IO.Ports.StopBits.OnePointFive : (StopBits)Enum.Parse(typeof(StopBits), stopBits);
+            StopBits stopBitsValue = stopBits == "1.5" ? StopBits.OnePointFive : (StopBits)Enum.Parse(typeof(StopBits), stopBits);
             string portPath = OperatingSystem.IsWindows() ? "COM" + portNameI : portName;
             port = new SerialPort(portPath, int.Parse(baudRate), (Parity)Enum.Parse(typeof(Parity), parity), int.Parse(dataBits), stopBitsValue);
 

@@ -12,7 +12,7 @@ namespace SaftyRelay8901.CommUart.Monitor
     /// MonitorCtl_8902_2A.xaml 的交互逻辑
     /// </summary>
 
-    public partial class MonitorCtl_8902_2A : System.Windows.Controls.UserControl
+    public partial class MonitorCtl_8902_2A : UserControl
     {
         CProductBase m_cProduct;
         public MonitorCtl_8902_2A(CProductBase cProduct , CCommData_MonitorOperate_8901 cData_Operate ,CCommData_MonitorStatus_8901 cData_Status)
