@@ -47,7 +47,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
                 lock (m_listBytesRecv)
                     this.m_listBytesRecv.Clear();
 
-                if (this.port.Send(bytesSend) == false)
+                if (!this.port.Send(bytesSend))
                 {
                     bytesRecv = null;
                     MessageDialog.Show("【ERROR!】 发送数据错误", DialogButtons.OK);
@@ -62,7 +62,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
                 // 等应答，超时则无应答（bytesRecv 为空）；应答分几次到达时收到静默为止
                 DateTime timeEnd = DateTime.Now.AddMilliseconds(ReplyTimeout);
-                while (this.IsRxBack == false && DateTime.Now < timeEnd)
+                while (!this.IsRxBack && DateTime.Now < timeEnd)
                     Thread.Sleep(1);
                 int count;
                 do
@@ -298,7 +298,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         private void OpenComEvent(object sender, SerialPortEventArgs e)
         {
             IsOpend = e.isOpend;
-            if (e.isOpend == true)
+            if (e.isOpend)
             {
                 // 记录串口的一些信息
                 WriteRecordFile();
@@ -309,7 +309,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
         private void CloseComEvent(object sender, SerialPortEventArgs e)
         {
-            if (e.isOpend == true)
+            if (e.isOpend)
             {
                 // 成功关闭
             }
