@@ -442,11 +442,11 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         public void Open(String portName, String baudRate, String dataBits, String stopBits, String parity)
         {
             // 端口名须为 COMn；非 Windows 上也可是名为 COMn 的路径（如指向串口设备的链接）
-            int portNameI = int.Parse(Path.GetFileName(portName).Replace("COM", ""));
+            int portNumber = int.Parse(Path.GetFileName(portName).Replace("COM", ""));
             if (port.IsOpen)
                 port.Close();
             StopBits stopBitsValue = stopBits == "1.5" ? StopBits.OnePointFive : (StopBits)Enum.Parse(typeof(StopBits), stopBits);
-            string portPath = OperatingSystem.IsWindows() ? "COM" + portNameI : portName;
+            string portPath = OperatingSystem.IsWindows() ? "COM" + portNumber : portName;
             port = new SerialPort(portPath, int.Parse(baudRate), (Parity)Enum.Parse(typeof(Parity), parity), int.Parse(dataBits), stopBitsValue);
 
 
