@@ -47,8 +47,7 @@ namespace SaftyRelay8901.UartProtocal
             CProtocalProcess cProcess = new CProtocalProcess();
 
             //根据入参生成发送字节序列
-            byte mcuID = (byte)CModuleBase.CMcuID.MCU_Once;
-            cProcess.SetParam(mcuID, address, length, 0x000);
+            cProcess.SetParam((byte)CModuleBase.CMcuID.MCU_Once, address, length, 0x000);
             byte[] txBytes = cProcess.GenerateTxBytes_Read();
             m_cPort.WriteData(txBytes);
 
@@ -98,7 +97,7 @@ namespace SaftyRelay8901.UartProtocal
         /// </summary>
         /// <param name="address"></param>
         /// <param name="dataWrite"></param>
-        public void WriteData(ushort address, byte[] dataWrite, byte mcuID = 0x01)
+        public void WriteData(ushort address, byte[] dataWrite, byte mcuID = (byte)CModuleBase.CMcuID.MCU1)
         {
             byte length = (byte)dataWrite.Length;
             CProtocalProcess cProcess = new CProtocalProcess();
@@ -120,7 +119,7 @@ namespace SaftyRelay8901.UartProtocal
         /// <summary>
         /// 写入指定地址数据到Flash操作
         /// </summary>
-        public bool WriteIntoFlash(byte mcuID = 0x01)
+        public bool WriteIntoFlash(byte mcuID = (byte)CModuleBase.CMcuID.MCU1)
         {
             CProtocalProcess cProcess = new CProtocalProcess();
 
