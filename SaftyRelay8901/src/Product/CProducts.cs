@@ -16,11 +16,11 @@ using SaftyRelay8901.Complier;
 
 namespace SaftyRelay8901.Product
 {
-    [Export(typeof(SafConfigExInterface.InterfaceProduct.IProducts))]
-    public class CProducts : SafConfigExInterface.InterfaceProduct.IProducts
+    [Export(typeof(IProducts))]
+    public class CProducts : IProducts
     {
         //产品信息
-        List<SafConfigExInterface.InterfaceProduct.IProduct> listProducts; //产品列表:存放8901、8911~
+        List<IProduct> listProducts; //产品列表:存放8901、8911~
 
         /// <summary>
         /// 产品信息文件（插件目录下）
@@ -38,7 +38,7 @@ namespace SaftyRelay8901.Product
             CJsonProductInfo cJsonInfo = JsonConvert.DeserializeObject<CJsonProductInfo>(strJson);
             m_Ioem = JsonConvert.DeserializeObject<Database.Blocks.COEMImpl>(strJson);
 
-            listProducts = new List<SafConfigExInterface.InterfaceProduct.IProduct>();
+            listProducts = new List<IProduct>();
             string strDir = Path.GetDirectoryName(m_strPathProductInfo);
             foreach (CProductInfo info in cJsonInfo.listProductInfo)
             {
@@ -65,7 +65,7 @@ namespace SaftyRelay8901.Product
             }
         }
 
-        List<SafConfigExInterface.InterfaceProduct.IProduct> SafConfigExInterface.InterfaceProduct.IProducts.products
+        List<IProduct> IProducts.products
         {
             get { return listProducts; }
         }
@@ -171,7 +171,7 @@ namespace SaftyRelay8901.Product
     }
     #region 产品初始化类
     #region --8901_2A---:stable
-    [Export(typeof(SafConfigExInterface.InterfaceProduct.IProduct))]
+    [Export(typeof(IProduct))]
     public class CProduct_8901_2A : CProductBase
     {
 
@@ -196,7 +196,7 @@ namespace SaftyRelay8901.Product
         #endregion
 
         #region new 下载程序
-        public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
+        public override ICommConfigApp New_ICommConfigApp()
         {
             return new CCommConfigApp_8901();
         }
@@ -244,7 +244,7 @@ namespace SaftyRelay8901.Product
     #endregion
 
     #region --8901_2A4S---:stable
-    [Export(typeof(SafConfigExInterface.InterfaceProduct.IProduct))]
+    [Export(typeof(IProduct))]
     public class CProduct_8901_2A4S : CProductBase
     {
 
@@ -269,7 +269,7 @@ namespace SaftyRelay8901.Product
         #endregion
 
         #region new 下载程序
-        public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
+        public override ICommConfigApp New_ICommConfigApp()
         {
             return new CCommConfigApp_8901();
         }
@@ -317,7 +317,7 @@ namespace SaftyRelay8901.Product
     #endregion
 
     #region --8902_2A---:stable
-    [Export(typeof(SafConfigExInterface.InterfaceProduct.IProduct))]
+    [Export(typeof(IProduct))]
     public class CProduct_8902_2A : CProductBase
     {
 
@@ -342,7 +342,7 @@ namespace SaftyRelay8901.Product
         #endregion
 
         #region new 下载程序
-        public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
+        public override ICommConfigApp New_ICommConfigApp()
         {
             return new CCommConfigApp_8901();
         }
@@ -390,7 +390,7 @@ namespace SaftyRelay8901.Product
     #endregion
 
     #region --8902_2A4S---:stable
-    [Export(typeof(SafConfigExInterface.InterfaceProduct.IProduct))]
+    [Export(typeof(IProduct))]
     public class CProduct_8902_2A4S : CProductBase
     {
 
@@ -415,7 +415,7 @@ namespace SaftyRelay8901.Product
         #endregion
 
         #region new 下载程序
-        public override SaftyRelay8901.CommUart.ICommConfigApp New_ICommConfigApp()
+        public override ICommConfigApp New_ICommConfigApp()
         {
             return new CCommConfigApp_8901();
         }
