@@ -96,12 +96,12 @@ namespace SaftyRelay8901.Product
 
             public string str_LEDlable;
 
-            ObservableCollection<SafConfigExInterface.classProduct.CProductBase> cb;
+            ObservableCollection<SafConfigExInterface.classProduct.CProductBase> subsetProducts;
 
             public ObservableCollection<SafConfigExInterface.classProduct.CProductBase> m_SubsetProducts
             {
-                get { return cb; }
-                set { cb = value; }
+                get { return subsetProducts; }
+                set { subsetProducts = value; }
             }
 
 
