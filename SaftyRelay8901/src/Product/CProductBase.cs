@@ -275,11 +275,10 @@ namespace SaftyRelay8901.Product
         /// <returns></returns>
         public SafConfigExInterface.InterfaceProject.IProject InitProject()
         {
-            Projects.CProject pj = new Projects.CProject(this);
-            this.m_MbSlaveAddr = pj.m_MbSlaveAddr;
-            project = pj;
-            SafConfigExInterface.oeminterface.Ioem iOem = new Database.Blocks.COEMImpl();
-            ioem = iOem;
+            Projects.CProject cProject = new Projects.CProject(this);
+            this.m_MbSlaveAddr = cProject.m_MbSlaveAddr;
+            project = cProject;
+            ioem = new Database.Blocks.COEMImpl();
             return project;
         }
 
