@@ -74,7 +74,6 @@ namespace SaftyRelay8901.Projects
             {
 
                 m_ToolBar_Project.SetStatusTheme(value == Enum_ModeStatus.eEdit ? Color.FromArgb(255, 65, 79, 76) : Color.FromArgb(255, 0, 218, 255), value.ToString().Substring(1));
-                ToolBar_Project toolbarProject = (ToolBar_Project)GetItem_ToolBarProject();
                 if (value == Enum_ModeStatus.eEdit)
                 {
                     MaskControlEdit();
@@ -82,12 +81,12 @@ namespace SaftyRelay8901.Projects
                 }
                 else if (value == Enum_ModeStatus.eMonitor)
                 {
-                    toolbarProject.SetBtnMonitorChecked(true);
+                    m_ToolBar_Project.SetBtnMonitorChecked(true);
                     MaskControlLocking();
                 }
                 else if (value == Enum_ModeStatus.eSimulate)
                 {
-                    toolbarProject.SetBtnSimulateChecked(true);
+                    m_ToolBar_Project.SetBtnSimulateChecked(true);
                     MaskControlUnable();
                 }
 
