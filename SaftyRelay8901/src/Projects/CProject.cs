@@ -41,7 +41,7 @@ namespace SaftyRelay8901.Projects
         #endregion
         #region -------对象定义--------
         #region 模拟器
-        public SaftyRelay8901.Simulator.CSimulator m_CSimulator;
+        public CSimulator m_CSimulator;
         #endregion
 
         #region 工程区域
@@ -51,7 +51,7 @@ namespace SaftyRelay8901.Projects
         #endregion
 
         #region 输出窗口
-        public SaftyRelay8901.OutputConsole.OutputConsoleWindow m_Window_OutputConsle;
+        public OutputConsoleWindow m_Window_OutputConsle;
         public COutputConsole m_cOutputConsole;
         public CCanvasEngine m_cCanvasEngine;
         #endregion
