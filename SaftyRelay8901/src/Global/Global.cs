@@ -39,10 +39,10 @@ namespace Global
 
         public void WriteData(string key, string value)
         {
-            JObject obj = Read();
-            obj[key] = value;
+            JObject record = Read();
+            record[key] = value;
             Directory.CreateDirectory(Path.GetDirectoryName(m_strPath));
-            File.WriteAllText(m_strPath, obj.ToString());
+            File.WriteAllText(m_strPath, record.ToString());
         }
 
         public string GetData(string key)
