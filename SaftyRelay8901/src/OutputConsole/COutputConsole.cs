@@ -46,9 +46,8 @@ namespace SaftyRelay8901.OutputConsole
                 stringBuilder.Append(cMod.GetSimpleString());
                 stringBuilder.Append("]");
             }
-            str = stringBuilder.ToString();   
-            
-            cConsole.m_strConsole = str;
+
+            cConsole.m_strConsole = stringBuilder.ToString();
             cConsole.m_res = res;
             cConsole.m_cMod = cMod;
 
