@@ -43,12 +43,12 @@ namespace SaftyRelay8901.CommUart
             {
                 return;
             }
-            var cStructCover = cData.GetDataStream() as CCommData_MonitorStatus_8901.CCommDataStruct;
+            var cDataStruct = cData.GetDataStream() as CCommData_MonitorStatus_8901.CCommDataStruct;
             CCommData_MonitorStatus_8901.CStructCover cStatus = new CCommData_MonitorStatus_8901.CStructCover();
 
             ICommData_Config cRequest = new CCommData_MonitorStatus_8901();
 
-            cRequest.SetData(cStructCover);
+            cRequest.SetData(cDataStruct);
             CCommData_MonitorStatus_8901 cReply = cUartCommDoubleMcu.Dual_单播消息(CUartCommDoubleMcu.EMcu.SafeMcu, cRequest).Item2 as CCommData_MonitorStatus_8901;
 
             cStatus = cReply.GetDataStream() as CCommData_MonitorStatus_8901.CStructCover;
