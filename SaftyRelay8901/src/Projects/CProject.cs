@@ -41,7 +41,7 @@ namespace SaftyRelay8901.Projects
         #endregion
         #region -------对象定义--------
         #region 模拟器
-        public SaftyRelay8901.Simulator.CSimulator m_CSimulator;
+        public CSimulator m_CSimulator;
         #endregion
 
         #region 工程区域
@@ -51,7 +51,7 @@ namespace SaftyRelay8901.Projects
         #endregion
 
         #region 输出窗口
-        public SaftyRelay8901.OutputConsole.OutputConsoleWindow m_Window_OutputConsle;
+        public OutputConsoleWindow m_Window_OutputConsle;
         public COutputConsole m_cOutputConsole;
         public CCanvasEngine m_cCanvasEngine;
         #endregion
@@ -74,7 +74,6 @@ namespace SaftyRelay8901.Projects
             {
 
                 m_ToolBar_Project.SetStatusTheme(value == Enum_ModeStatus.eEdit ? Color.FromArgb(255, 65, 79, 76) : Color.FromArgb(255, 0, 218, 255), value.ToString().Substring(1));
-                ToolBar_Project toolbarProject = (ToolBar_Project)GetItem_ToolBarProject();
                 if (value == Enum_ModeStatus.eEdit)
                 {
                     MaskControlEdit();
@@ -82,12 +81,12 @@ namespace SaftyRelay8901.Projects
                 }
                 else if (value == Enum_ModeStatus.eMonitor)
                 {
-                    toolbarProject.SetBtnMonitorChecked(true);
+                    m_ToolBar_Project.SetBtnMonitorChecked(true);
                     MaskControlLocking();
                 }
                 else if (value == Enum_ModeStatus.eSimulate)
                 {
-                    toolbarProject.SetBtnSimulateChecked(true);
+                    m_ToolBar_Project.SetBtnSimulateChecked(true);
                     MaskControlUnable();
                 }
 

@@ -47,7 +47,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
                 lock (m_listBytesRecv)
                     this.m_listBytesRecv.Clear();
 
-                if (this.port.Send(bytesSend) == false)
+                if (!this.port.Send(bytesSend))
                 {
                     bytesRecv = null;
                     MessageDialog.Show("【ERROR!】 发送数据错误", DialogButtons.OK);
@@ -62,7 +62,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
                 // 等应答，超时则无应答（bytesRecv 为空）；应答分几次到达时收到静默为止
                 DateTime timeEnd = DateTime.Now.AddMilliseconds(ReplyTimeout);
-                while (this.IsRxBack == false && DateTime.Now < timeEnd)
+                while (!this.IsRxBack && DateTime.Now < timeEnd)
                     Thread.Sleep(1);
                 int count;
                 do
@@ -262,7 +262,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         private void WriteRecordFile()
         {
             //↓↓↓↓---写数据---↓↓↓↓↓↓
-            CJsonFileOper file_oper = new CJsonFileOper(Global.Global_Path.appGlobalPath);
+            CJsonFileOper file_oper = new CJsonFileOper(Global_Path.appGlobalPath);
             file_oper.WriteData("PortName", PortName);
             file_oper.WriteData("BaudRate", BaudRate);
             file_oper.WriteData("DataBits", DataBits);
@@ -273,7 +273,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         private void ReadRecordFile()
         {
             //↓↓↓↓---读数据---↓↓↓↓↓↓
-            CJsonFileOper file_oper = new CJsonFileOper(Global.Global_Path.appGlobalPath);
+            CJsonFileOper file_oper = new CJsonFileOper(Global_Path.appGlobalPath);
             // 没有记录的项保留缺省值
             PortName = file_oper.GetData("PortName") ?? PortName;
             BaudRate = file_oper.GetData("BaudRate") ?? BaudRate;
@@ -298,7 +298,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         private void OpenComEvent(object sender, SerialPortEventArgs e)
         {
             IsOpend = e.isOpend;
-            if (e.isOpend == true)
+            if (e.isOpend)
             {
                 // 记录串口的一些信息
                 WriteRecordFile();
@@ -309,7 +309,7 @@ namespace SaftyRelay8901.CommUart.CSerialPort
 
         private void CloseComEvent(object sender, SerialPortEventArgs e)
         {
-            if (e.isOpend == true)
+            if (e.isOpend)
             {
                 // 成功关闭
             }
@@ -442,11 +442,11 @@ namespace SaftyRelay8901.CommUart.CSerialPort
         public void Open(String portName, String baudRate, String dataBits, String stopBits, String parity)
         {
             // 端口名须为 COMn；非 Windows 上也可是名为 COMn 的路径（如指向串口设备的链接）
-            int portNameI = int.Parse(Path.GetFileName(portName).Replace("COM", ""));
+            int portNumber = int.Parse(Path.GetFileName(portName).Replace("COM", ""));
             if (port.IsOpen)
                 port.Close();
-            StopBits stopBitsValue = stopBits == "1.5" ? System.IO.Ports.StopBits.OnePointFive : (StopBits)Enum.Parse(typeof(StopBits), stopBits);
-            string portPath = OperatingSystem.IsWindows() ? "COM" + portNameI : portName;
+            StopBits stopBitsValue = stopBits == "1.5" ? StopBits.OnePointFive : (StopBits)Enum.Parse(typeof(StopBits), stopBits);
+            string portPath = OperatingSystem.IsWindows() ? "COM" + portNumber : portName;
             port = new SerialPort(portPath, int.Parse(baudRate), (Parity)Enum.Parse(typeof(Parity), parity), int.Parse(dataBits), stopBitsValue);
 
 
