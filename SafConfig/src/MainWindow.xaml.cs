@@ -229,9 +229,9 @@ namespace SafConfig
                 }
 
                 //字符串处理成字典
-                string[] AAA = status.Trim().Split('》');
+                string[] entries = status.Trim().Split('》');
                 Dictionary<string, bool> noviceGuidStatus = new Dictionary<string, bool>();
-                foreach (var item in AAA)
+                foreach (var item in entries)
                 {
                     noviceGuidStatus.Add(item.Split(':')[0], Convert.ToBoolean(item.Split(':')[1]));
                 }
@@ -377,33 +377,33 @@ namespace SafConfig
                                                 {
                                                     if (inner is Grid)
                                                     {
-                                                        foreach (var aa in (inner as Grid).Children)
+                                                        foreach (var innerChild in (inner as Grid).Children)
                                                         {
-                                                            if (aa is Border)
+                                                            if (innerChild is Border)
                                                             {
-                                                                if ((aa as Border).Name == "m_BottomConcole")
+                                                                if ((innerChild as Border).Name == "m_BottomConcole")
                                                                 {
-                                                                    var my_bottom = aa as Border;
+                                                                    var my_bottom = innerChild as Border;
                                                                     if (my_bottom != null)
                                                                     {
-                                                                        foreach (var item2 in (my_bottom.Child as Grid).Children)
+                                                                        foreach (var bottomChild in (my_bottom.Child as Grid).Children)
                                                                         {
-                                                                            if (item2 is ContentControl)
+                                                                            if (bottomChild is ContentControl)
                                                                             {
-                                                                                if ((item2 as ContentControl).Name == "m_OutConsoleControl")
+                                                                                if ((bottomChild as ContentControl).Name == "m_OutConsoleControl")
                                                                                 {
                                                                                     m_list.Add(new GuideInfo()
                                                                                     {
-                                                                                        Control = (ContentControl)item2,
+                                                                                        Control = (ContentControl)bottomChild,
                                                                                         Content = (string)Application.Current.TryFindResource("Skip_Boot_Compilation_Results"),
                                                                                         m_FloatingPosition = Floating.TopLeft
                                                                                     });
                                                                                 }
-                                                                                else if ((item2 as ContentControl).Name == "m_BasicInforControl")
+                                                                                else if ((bottomChild as ContentControl).Name == "m_BasicInforControl")
                                                                                 {
                                                                                     m_list.Add(new GuideInfo()
                                                                                     {
-                                                                                        Control = (ContentControl)item2,
+                                                                                        Control = (ContentControl)bottomChild,
                                                                                         Content = (string)Application.Current.TryFindResource("Skip_Boot_product_details"),
                                                                                         m_FloatingPosition = Floating.TopLeft
                                                                                     });
@@ -569,14 +569,14 @@ namespace SafConfig
                                     Visual controlVisual = (Visual)VisualTreeHelper.GetChild((FrameworkElement)item, i);
                                     if (controlVisual is Grid)
                                     {
-                                        foreach (var aa in (controlVisual as Grid).Children)
+                                        foreach (var child in (controlVisual as Grid).Children)
                                         {
-                                            foreach (var item2 in ((aa as ScrollViewer).Content as Grid).Children)
+                                            foreach (var row in ((child as ScrollViewer).Content as Grid).Children)
                                             {
-                                                if ((item2 as Grid).Name == "OneRowContent")
+                                                if ((row as Grid).Name == "OneRowContent")
                                                 {
                                                     UserControl subChild =
-                                                        ControlQuerier.GetVisualChild<UserControl>((Visual)item2, "configuration");
+                                                        ControlQuerier.GetVisualChild<UserControl>((Visual)row, "configuration");
 
                                                     m_list.Add(new GuideInfo()
                                                     {
@@ -585,26 +585,26 @@ namespace SafConfig
                                                         m_FloatingPosition = Floating.Center
                                                     });
 
-                                                    foreach (var item3 in (item2 as Grid).Children)
+                                                    foreach (var rowPart in (row as Grid).Children)
                                                     {
-                                                        if (item3 is StackPanel)
+                                                        if (rowPart is StackPanel)
                                                         {
-                                                            foreach (var item4 in (item3 as StackPanel).Children)
+                                                            foreach (var view in (rowPart as StackPanel).Children)
                                                             {
-                                                                if ((item4 as UserControl).Name == "m_WiringDiagramView")
+                                                                if ((view as UserControl).Name == "m_WiringDiagramView")
                                                                 {
                                                                     m_list.Add(new GuideInfo()
                                                                     {
-                                                                        Control = (UserControl)item4,
+                                                                        Control = (UserControl)view,
                                                                         Content = (string)Application.Current.TryFindResource("Skip_Boot_Wiring_diagram_display"),
                                                                         m_FloatingPosition = Floating.Right
                                                                     });
                                                                 }
-                                                                if ((item4 as UserControl).Name == "m_RangeChartView")
+                                                                if ((view as UserControl).Name == "m_RangeChartView")
                                                                 {
                                                                     m_list.Add(new GuideInfo()
                                                                     {
-                                                                        Control = (UserControl)item4,
+                                                                        Control = (UserControl)view,
                                                                         Content = (string)Application.Current.TryFindResource("Skip_Boot_Configuration_view_display"),
                                                                         m_FloatingPosition = Floating.None
                                                                     });
@@ -699,13 +699,13 @@ namespace SafConfig
                                     Visual controlVisual = (Visual)VisualTreeHelper.GetChild((FrameworkElement)item, i);
                                     if (controlVisual is Grid)
                                     {
-                                        foreach (var aa in (controlVisual as Grid).Children)
+                                        foreach (var child in (controlVisual as Grid).Children)
                                         {
-                                            foreach (var item2 in ((aa as ScrollViewer).Content as Grid).Children)
+                                            foreach (var row in ((child as ScrollViewer).Content as Grid).Children)
                                             {
-                                                if ((item2 as Grid).Name == "OneRowContent")
+                                                if ((row as Grid).Name == "OneRowContent")
                                                 {
-                                                    UserControl ControlNoTI = (UserControl)ControlQuerier.GetVisualChild<UserControl>((Visual)item2, "configuration").Content;
+                                                    UserControl ControlNoTI = (UserControl)ControlQuerier.GetVisualChild<UserControl>((Visual)row, "configuration").Content;
                                                     if (ControlNoTI != null)
                                                     {
                                                         var stackPanelNoTI = (StackPanel)ControlNoTI.Content;
