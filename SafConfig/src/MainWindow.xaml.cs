@@ -80,7 +80,7 @@ namespace SafConfig
                     productSelect.ShowDialog();
                     if (productSelect.DialogResult.HasValue)
                     {
-                        if (productSelect.DialogResult.Value == true)
+                        if (productSelect.DialogResult.Value)
                         {
                             Close();
                             return;
@@ -992,7 +992,7 @@ namespace SafConfig
         /// <param name="e"></param>
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (CloseFile() == true)
+            if (CloseFile())
             {
                 CSafConfig.cFileManage.ClearTempFile();//清除缓存文件
                 CSafConfig.cFileManage.SaveDirectorys(); //保存缓存目录
@@ -1225,7 +1225,7 @@ namespace SafConfig
             if (m_project != null)
             {
                 string message = "";
-                if (m_project.IfAllowed_OpenFile(ref message) == true)
+                if (m_project.IfAllowed_OpenFile(ref message))
                 {
                     productSelect = new ProductSelect(CSafConfig.cUserManage);
                     productSelect.ShowDialog();
@@ -1309,7 +1309,7 @@ namespace SafConfig
             {
                 if (m_project.IfAllowed_SaveAsFile(ref message))
                 {
-                    if (CSafConfig.cFileManage.AppCloseFile(ref m_project) == true)
+                    if (CSafConfig.cFileManage.AppCloseFile(ref m_project))
                     {
                         return true;
                     }
@@ -1410,7 +1410,7 @@ namespace SafConfig
             {//首次进入，获取一个适宜的尺寸，放正中
                 if (ex.Message == "nullBound")
                 {
-                    Width = (double)SystemParameters.WorkArea.Width * 2 / 3;
+                    Width = SystemParameters.WorkArea.Width * 2 / 3;
                     Height = Width * 1033 / 1447;
                     Left = (SystemParameters.WorkArea.Width - Width) / 2;
                     Top = (SystemParameters.WorkArea.Height - Height) / 2;
