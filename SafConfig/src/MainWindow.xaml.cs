@@ -778,7 +778,7 @@ namespace SafConfig
                             }
                         }
 
-                        var modelListGrid = ControlQuerier.GetVisualChild<System.Windows.Controls.Menu>(((Grid)(readToolBarProject).Content), "btnMenu");
+                        var modelListGrid = ControlQuerier.GetVisualChild<Menu>(((Grid)(readToolBarProject).Content), "btnMenu");
                         if (modelListGrid != null)
                         {
                             m_list.Add(new GuideInfo()
@@ -835,7 +835,7 @@ namespace SafConfig
             }
             catch (Exception ex)
             {
-                LocalTool.LogHelp.WriteInfoLog(string.Format("新手引导异常》{0}", ex));
+                LogHelp.WriteInfoLog(string.Format("新手引导异常》{0}", ex));
             }
         }
 
@@ -843,17 +843,17 @@ namespace SafConfig
         {
             //显示说明文档的路径
             string path = "";
-            if (!string.IsNullOrEmpty(SafConfig.CSafConfig.cProduct.ioem.HelpInfo))
+            if (!string.IsNullOrEmpty(CSafConfig.cProduct.ioem.HelpInfo))
             {
-                switch (LocalTool.ResourceDictionary.ThemesController.language)
+                switch (ThemesController.language)
                 {
-                    case LocalTool.ResourceDictionary.ThemesController.Language.Chinese:
+                    case ThemesController.Language.Chinese:
                         path = CSafConfig.cProduct.ioem.HelpInfo + "Manual.pdf";
                         break;
-                    case LocalTool.ResourceDictionary.ThemesController.Language.English:
+                    case ThemesController.Language.English:
                         path = CSafConfig.cProduct.ioem.HelpInfo + "Manual_US.pdf";
                         break;
-                    case LocalTool.ResourceDictionary.ThemesController.Language.Russian:
+                    case ThemesController.Language.Russian:
                         path = CSafConfig.cProduct.ioem.HelpInfo + "Manual_RU.pdf";
                         break;
                     default:
@@ -877,7 +877,7 @@ namespace SafConfig
             m_FileName.Visibility = CSafConfig.cProduct.ioem.IsHideSave ? Visibility.Collapsed : Visibility.Visible;
             ProjectLogo.Visibility = CSafConfig.cProduct.ioem.IsHideSave ? Visibility.Collapsed : Visibility.Visible;
 
-            LocalTool.Tools.ProcessTool.CloseSimulator("Wpf.Loading");//关闭进度条
+            ProcessTool.CloseSimulator("Wpf.Loading");//关闭进度条
         }
 
 
@@ -990,7 +990,7 @@ namespace SafConfig
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        private void Window_Closing(object sender, CancelEventArgs e)
         {
             if (CloseFile())
             {
@@ -1121,7 +1121,7 @@ namespace SafConfig
 
                 if (IsUrl(strNode))
                 {
-                    System.Diagnostics.Process.Start(new ProcessStartInfo(strNode) { UseShellExecute = true });
+                    Process.Start(new ProcessStartInfo(strNode) { UseShellExecute = true });
                 }
                 else
                 {
@@ -1135,7 +1135,7 @@ namespace SafConfig
                         MessageBox.Show(this.FindResource("ServiceTip")?.ToString() + " " + nameResource.ToString() + " " + nodes[1]);
                 }
             }
-            catch (System.Exception)
+            catch (Exception)
             {
                 throw;
             }
@@ -1148,7 +1148,7 @@ namespace SafConfig
         /// <param name="e"></param>
         private void Web_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start(new ProcessStartInfo(CSafConfig.cOdmCfgInfo.m_cInfo.OfficalWebInfo) { UseShellExecute = true });
+            Process.Start(new ProcessStartInfo(CSafConfig.cOdmCfgInfo.m_cInfo.OfficalWebInfo) { UseShellExecute = true });
         }
 
         /// <summary>
@@ -1219,9 +1219,9 @@ namespace SafConfig
             {
                 productSelect.Dispose();
                 productSelect = null;
-                System.Console.WriteLine("关闭选型界面！");
+                Console.WriteLine("关闭选型界面！");
             }
-            System.Console.WriteLine("初始化选型界面！");
+            Console.WriteLine("初始化选型界面！");
             if (m_project != null)
             {
                 string message = "";
@@ -1244,7 +1244,7 @@ namespace SafConfig
             {
                 productSelect.Dispose();
                 productSelect = null;
-                System.Console.WriteLine("关闭选型界面！");
+                Console.WriteLine("关闭选型界面！");
             }
         }
 
@@ -1498,7 +1498,7 @@ namespace SafConfig
                         }
 
                         //显示加载进度条
-                        LocalTool.Tools.ProcessTool.OpenSimulator("Config", "Wpf.Loading", false);
+                        ProcessTool.OpenSimulator("Config", "Wpf.Loading", false);
 
                         //打开工程
                         if (CSafConfig.cFileManage.AppOpenFile(ref CSafConfig.cProduct, ref CSafConfig.cProject, files[0], CSafConfig.cProductManage))
@@ -1514,7 +1514,7 @@ namespace SafConfig
                     finally
                     {
                         //关闭加载进度条
-                        LocalTool.Tools.ProcessTool.CloseSimulator("Wpf.Loading");
+                        ProcessTool.CloseSimulator("Wpf.Loading");
                         //关闭锁定画面
                         m_LockMask.Visibility = Visibility.Collapsed;
                     }
