@@ -285,21 +285,21 @@ namespace SafConfig.View
             // Shared by outer product items, whose content is an ItemProduct, and by sub-product
             // items, whose content is a CProductBase; only one of the two casts below succeeds.
             ListBoxItem item = sender as ListBoxItem;
-            CProductManage.ItemProduct itemSeries = item.Content as CProductManage.ItemProduct;
+            CProductManage.ItemProduct itemProduct = item.Content as CProductManage.ItemProduct;
             CProductBase cProductBase = item.Content as CProductBase;
 
             // A product with sub-products is not loadable itself; only a leaf product or a
             // sub-product is opened.
-            if (itemSeries != null && itemSeries.m_SubsetProducts == null)//选择最终要打开的型号名称
+            if (itemProduct != null && itemProduct.m_SubsetProducts == null)//选择最终要打开的型号名称
             {
-                LoadProject(itemSeries, -1, -1);
+                LoadProject(itemProduct, -1, -1);
             }
             else if (cProductBase != null)
             {
                 // A sub-product is wrapped in a new ItemProduct that carries only its display name
                 // and code name, because LoadProject works with ItemProduct.
-                CProductManage.ItemProduct value = new CProductManage.ItemProduct() { strNameDisplay = cProductBase.m_DisplayName, CodeName = cProductBase.m_CodeName };
-                LoadProject(value, -1, -1);
+                CProductManage.ItemProduct subProductItem = new CProductManage.ItemProduct() { strNameDisplay = cProductBase.m_DisplayName, CodeName = cProductBase.m_CodeName };
+                LoadProject(subProductItem, -1, -1);
                 repeat = true;
             }
 
@@ -309,13 +309,13 @@ namespace SafConfig.View
         /// Single-click on a product name loads it right away, but only when the selected product
         /// has no sub-products.
         /// </summary>
-        private void imageTest1_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void ProductName_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
 
-            CProductManage.ItemProduct itemSeries = ProductList.SelectedItem as CProductManage.ItemProduct;
-            if (itemSeries != null && itemSeries.m_SubsetProducts == null)//选择最终要打开的型号名称
+            CProductManage.ItemProduct itemProduct = ProductList.SelectedItem as CProductManage.ItemProduct;
+            if (itemProduct != null && itemProduct.m_SubsetProducts == null)//选择最终要打开的型号名称
             {
-                LoadProject(itemSeries, -1, -1);
+                LoadProject(itemProduct, -1, -1);
             }
 
         }
@@ -344,8 +344,8 @@ namespace SafConfig.View
                                     int selectSeriesIndex = CSafConfig.cProductManage.cSeries.listSeries.IndexOf(series);
                                     int selectProductIndex = series.listProducts.IndexOf(item);
                                     //找到对应值
-                                    CProductManage.ItemProduct value = new CProductManage.ItemProduct() { strNameDisplay = product.m_DisplayName, CodeName = product.m_CodeName };
-                                    LoadProject(value, selectSeriesIndex, selectProductIndex);
+                                    CProductManage.ItemProduct subProductItem = new CProductManage.ItemProduct() { strNameDisplay = product.m_DisplayName, CodeName = product.m_CodeName };
+                                    LoadProject(subProductItem, selectSeriesIndex, selectProductIndex);
                                     return true;
                                 }
                             }
@@ -384,8 +384,8 @@ namespace SafConfig.View
                             int selectSeriesIndex = CSafConfig.cProductManage.cSeries.listSeries.IndexOf(firstSeries);
                             int selectProductIndex = firstSeries.listProducts.IndexOf(firstProduct);
 
-                            CProductManage.ItemProduct value = new CProductManage.ItemProduct() { strNameDisplay = firstSubProduct.m_DisplayName, CodeName = firstSubProduct.m_CodeName };
-                            LoadProject(value, selectSeriesIndex, selectProductIndex);
+                            CProductManage.ItemProduct subProductItem = new CProductManage.ItemProduct() { strNameDisplay = firstSubProduct.m_DisplayName, CodeName = firstSubProduct.m_CodeName };
+                            LoadProject(subProductItem, selectSeriesIndex, selectProductIndex);
                             return true;
                         }
                     }
@@ -478,9 +478,9 @@ namespace SafConfig.View
                 catch (Exception exs)
                 {
                     LogHelp.WriteErrorLog(exs);
-                    string str = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+                    string localAppData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
                     FileSystem fileSystem = new FileSystem();
-                    fileSystem.DeleteEntireDir(str + "\\SafConfig");
+                    fileSystem.DeleteEntireDir(localAppData + "\\SafConfig");
                 }
                 #endregion
 
@@ -568,7 +568,7 @@ namespace SafConfig.View
         /// <returns></returns>
         public bool OpenFileByStrPath(string strPath)
         {
-            bool cb = false;
+            bool opened = false;
             if (CSafConfig.cFileManage.AppCloseFile(ref CSafConfig.cProject))
             {
                 CSafConfig.m_MainWindow[0].CloseLastProject();
@@ -578,15 +578,15 @@ namespace SafConfig.View
                     this.Close();
                     CSafConfig.m_MainWindow[0].SetProject(CSafConfig.cProject);
                     Mouse.OverrideCursor = null;
-                    cb = true;
+                    opened = true;
                 }
                 else
                 {
-                    cb = false;
+                    opened = false;
                 }
                 Mouse.OverrideCursor = null;
             }
-            return cb;
+            return opened;
         }
         #endregion
         #region 拖动关闭界面
@@ -611,45 +611,45 @@ namespace SafConfig.View
         #endregion
         #region 蛋
         /// <summary>
-        /// Appends each key's enum name to strxxxx; Delete clears the buffer. A match with one of
+        /// Appends each key's enum name to typedKeys; Delete clears the buffer. A match with one of
         /// the fixed sequences starts a process or shows a message box and then clears the buffer.
         /// </summary>
         private void Window_KeyDown(object sender, KeyEventArgs e)
         {
-            string confStr = Convert.ToString(e.Key);
-            strxxxx += confStr;
-            if (confStr == "Delete")
+            string keyName = Convert.ToString(e.Key);
+            typedKeys += keyName;
+            if (keyName == "Delete")
             {
-                strxxxx = "";
+                typedKeys = "";
                 return;
             }
-            if (strxxxx == "CHAIDAN")
+            if (typedKeys == "CHAIDAN")
             {
                 Process.Start("msedge.exe", @"edge://surf");
-                strxxxx = "";
+                typedKeys = "";
             }
-            if (strxxxx == "NORRALIX")
+            if (typedKeys == "NORRALIX")
             {
                 MessageBox.Show("本程序由示例软件部的屌丝码农：\nDevOne、DevTwo、 DevThree、DevFour\n开发！");
-                strxxxx = "";
+                typedKeys = "";
                 return;
             }
-            if (strxxxx == "ZHANGSAN")
+            if (typedKeys == "ZHANGSAN")
             {
                 MessageBox.Show("我从未见过如此厚颜无耻之人！","张三");
-                strxxxx = "";
+                typedKeys = "";
                 return;
             }
             // Multi-letter key names like "D1" add several characters at once, so the buffer is
             // also cleared once it exceeds 20 characters.
-            if (strxxxx.Length > 20)
+            if (typedKeys.Length > 20)
             {
-                strxxxx = "";
+                typedKeys = "";
                 return;
             }
 
         }
-        private string strxxxx = "";
+        private string typedKeys = "";
         #endregion
 
         /// <summary>
@@ -767,25 +767,25 @@ namespace SafConfig.View
             CProductManage.ItemSeries itemSeries = (sender as ListBox).SelectedItem as CProductManage.ItemSeries;
             if (itemSeries == null) { return; }
             ProductList.ItemsSource = itemSeries.listProducts;
-            int lastSelected_0 = 0;
+            int lastSelectedIndex = 0;
             if (m_firstChooseSereisFlag)
             {
                 try
                 {
                     m_firstChooseSereisFlag = false;
-                    lastSelected_0 = SafConfig.Properties.Settings.Default.LastSelectedProductIndex >= itemSeries.listProducts.Count ? 0 : SafConfig.Properties.Settings.Default.LastSelectedProductIndex;
+                    lastSelectedIndex = SafConfig.Properties.Settings.Default.LastSelectedProductIndex >= itemSeries.listProducts.Count ? 0 : SafConfig.Properties.Settings.Default.LastSelectedProductIndex;
                 }
                 catch (Exception exs)
                 {
                     LogHelp.WriteErrorLog(exs);
-                    string str = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+                    string localAppData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
                     FileSystem fileSystem = new FileSystem();
-                    fileSystem.DeleteEntireDir(str + "\\SafConfig");
+                    fileSystem.DeleteEntireDir(localAppData + "\\SafConfig");
                 }
             }
             // Setting the index starts a preview load; the list stays disabled until
             // BackgroundWorker_RunWorkerCompleted enables it again.
-            ProductList.SelectedIndex = lastSelected_0;
+            ProductList.SelectedIndex = lastSelectedIndex;
             ProductList.IsEnabled = false;
             targetIndex = SeriesList.SelectedIndex;
             // Removing the handler before adding it keeps only one per-frame scroll handler
@@ -1011,25 +1011,25 @@ namespace SafConfig.View
             {
                 if (m_firstChooseSereisFlag)
                 {
-                    int lastSelected_0 = 0;
+                    int lastSelectedIndex = 0;
                     try
                     {
                         if (SafConfig.Properties.Settings.Default.LastSelectedSereisIndex > (SeriesList.Items.Count - 4))
                         {
                             SafConfig.Properties.Settings.Default.LastSelectedSereisIndex = (SeriesList.Items.Count - 4);
                         }
-                        lastSelected_0 = SafConfig.Properties.Settings.Default.LastSelectedSereisIndex == 0 ? 1 : SafConfig.Properties.Settings.Default.LastSelectedSereisIndex;
+                        lastSelectedIndex = SafConfig.Properties.Settings.Default.LastSelectedSereisIndex == 0 ? 1 : SafConfig.Properties.Settings.Default.LastSelectedSereisIndex;
                     }
                     catch (Exception exs)
                     {
                         LogHelp.WriteErrorLog(exs);
-                        string str = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+                        string localAppData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
                         FileSystem fileSystem = new FileSystem();
-                        fileSystem.DeleteEntireDir(str + "\\SafConfig");
+                        fileSystem.DeleteEntireDir(localAppData + "\\SafConfig");
                     }
                     // Changing the selection here runs SeriesList_SelectionChanged, which clears
                     // m_firstChooseSereisFlag, so the restore does not repeat on later scrolls.
-                    SeriesList.SelectedIndex = lastSelected_0;
+                    SeriesList.SelectedIndex = lastSelectedIndex;
                 }
 
                 // Only events that come from a ScrollViewer trigger the rescaling pass.
@@ -1078,22 +1078,22 @@ namespace SafConfig.View
         {
             // Three cases: a leaf product loads as it is, an expanded product loads its remembered
             // sub-product, and a product with sub-products but none chosen only shows a prompt.
-            CProductManage.ItemProduct itemSeries = ProductList.SelectedItem as CProductManage.ItemProduct;
+            CProductManage.ItemProduct itemProduct = ProductList.SelectedItem as CProductManage.ItemProduct;
             //没子集产品时，选择该产品
-            if (itemSeries != null && itemSeries.m_SubsetProducts == null)//选择最终要打开的型号名称
+            if (itemProduct != null && itemProduct.m_SubsetProducts == null)//选择最终要打开的型号名称
             {
-                LoadProject(itemSeries, -1, -1);
+                LoadProject(itemProduct, -1, -1);
             }
             else if (cSubProduct != null)//有子集产品时，选择子产品
             {
-                CProductManage.ItemProduct value = new CProductManage.ItemProduct() { strNameDisplay = cSubProduct.m_DisplayName, CodeName = cSubProduct.m_CodeName };
-                LoadProject(value, -1, -1);
+                CProductManage.ItemProduct subProductItem = new CProductManage.ItemProduct() { strNameDisplay = cSubProduct.m_DisplayName, CodeName = cSubProduct.m_CodeName };
+                LoadProject(subProductItem, -1, -1);
                 // Cleared after loading so a second click cannot reuse the same sub-product.
                 cSubProduct = null;
             }
             else
             {
-                if (itemSeries != null && itemSeries.m_SubsetProducts != null)
+                if (itemProduct != null && itemProduct.m_SubsetProducts != null)
                 {
                     ShowMessageTool.Show((System.Windows.Application.Current.TryFindResource("SelectSubsetProducts").ToString()));
                 }
