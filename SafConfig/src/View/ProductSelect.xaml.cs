@@ -126,7 +126,7 @@ namespace SafConfig.View
             updateCheck_worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(updateCheck_RunWorkerCompleted);
             // The update check runs in the background; its completion handler also makes the
             // auto-save restore offer.
-            if (updateCheck_worker.IsBusy != true)
+            if (!updateCheck_worker.IsBusy)
                 updateCheck_worker.RunWorkerAsync();
 
             HistoryPathList.ItemsSource = cUserManage.m_cUserCurrent.m_PathList;//绑定缓存数据
@@ -159,8 +159,8 @@ namespace SafConfig.View
             ImageCanvas.Focusable = true;
             // Scales the window to the screen while keeping a 900:600 aspect ratio; on a
             // 1080-pixel screen it is 600 by 900, and on a 1440-pixel screen 800 by 1200.
-            this.Height = (double)SystemParameters.PrimaryScreenHeight * 600 / 1080;
-            this.Width = (double)(this.Height * 900) / 600;
+            this.Height = SystemParameters.PrimaryScreenHeight * 600 / 1080;
+            this.Width = this.Height * 900 / 600;
 
             m_Version.Text = "Version : " + CSafConfig.cOdmCfgInfo.m_cInfo.Version;
 
@@ -253,7 +253,7 @@ namespace SafConfig.View
                     // open call.
                     this.Close();
                     Mouse.OverrideCursor = Cursors.Wait;
-                    if (CSafConfig.cFileManage.AppOpenFile(ref CSafConfig.cProduct, ref CSafConfig.cProject, strPath, CSafConfig.cProductManage) == true)
+                    if (CSafConfig.cFileManage.AppOpenFile(ref CSafConfig.cProduct, ref CSafConfig.cProject, strPath, CSafConfig.cProductManage))
                     {
                         // On success the main window title uses the model name; on failure the
                         // main window is cleared, because its previous project was already closed
@@ -487,7 +487,7 @@ namespace SafConfig.View
                 #region 打开产品
                 // Nothing loads unless the current project closes; in that case this window also
                 // stays open.
-                if (CSafConfig.cFileManage.AppCloseFile(ref CSafConfig.cProject) == true)
+                if (CSafConfig.cFileManage.AppCloseFile(ref CSafConfig.cProject))
                 {
                     CSafConfig.m_MainWindow[0].CloseLastProject();
                     this.Close();
@@ -573,7 +573,7 @@ namespace SafConfig.View
             {
                 CSafConfig.m_MainWindow[0].CloseLastProject();
                 Mouse.OverrideCursor = Cursors.Wait;
-                if (CSafConfig.cFileManage.AppOpenFile(ref CSafConfig.cProduct, ref CSafConfig.cProject, strPath, CSafConfig.cProductManage) == true)
+                if (CSafConfig.cFileManage.AppOpenFile(ref CSafConfig.cProduct, ref CSafConfig.cProject, strPath, CSafConfig.cProductManage))
                 {
                     this.Close();
                     CSafConfig.m_MainWindow[0].SetProject(CSafConfig.cProject);
@@ -686,7 +686,7 @@ namespace SafConfig.View
         /// </summary>
         private void list_MouseWheel(object sender, MouseWheelEventArgs e)
         {
-            ScrollViewer scrollViewer = FindVisualChild<ScrollViewer>(sender as ItemsControl); ;
+            ScrollViewer scrollViewer = FindVisualChild<ScrollViewer>(sender as ItemsControl);
             int index = 0;
             if (scrollViewer != null)
             {
@@ -849,7 +849,7 @@ namespace SafConfig.View
                     backgroundWorker.RunWorkerAsync("");
 
 
-                if (true == itemProduct.m_SubsetProducts_Visibility)
+                if (itemProduct.m_SubsetProducts_Visibility)
                 {
                     ProductList.ScrollIntoView(itemProduct);
                 }
@@ -958,12 +958,12 @@ namespace SafConfig.View
                 CSafConfig.cProductManage.m_ImagePath = finalStrPath;
             }
             //切换图片时复原
-            System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
                 // The pan and zoom reset touches UI elements, so it is marshalled to the UI thread
                 // with Dispatcher.Invoke.
                 ImageCanvas.ResetImgPosition();
-            }));
+            });
         }
         #endregion
         /// <summary>
@@ -1137,7 +1137,7 @@ namespace SafConfig.View
 
             // The flag is cleared before the prompt, so the auto-save offer appears only once per
             // detected file.
-            if (CSafConfig.m_cAutoSave.IsLastSavedFileExist == true)
+            if (CSafConfig.m_cAutoSave.IsLastSavedFileExist)
             {
                 CSafConfig.m_cAutoSave.IsLastSavedFileExist = false;
                 if (ShowMessageToolEx.Show(System.Windows.Application.Current.TryFindResource("LastEngineeringRecord") as string, System.Windows.Application.Current.TryFindResource("Warning") as string, MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.Yes, MessageBoxOptions.None) == System.Windows.MessageBoxResult.Yes)
