@@ -478,7 +478,7 @@ namespace SafConfig.View
                 catch (Exception exs)
                 {
                     LogHelp.WriteErrorLog(exs);
-                    string localAppData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+                    string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                     FileSystem fileSystem = new FileSystem();
                     fileSystem.DeleteEntireDir(localAppData + "\\SafConfig");
                 }
@@ -778,7 +778,7 @@ namespace SafConfig.View
                 catch (Exception exs)
                 {
                     LogHelp.WriteErrorLog(exs);
-                    string localAppData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+                    string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                     FileSystem fileSystem = new FileSystem();
                     fileSystem.DeleteEntireDir(localAppData + "\\SafConfig");
                 }
@@ -923,7 +923,7 @@ namespace SafConfig.View
                 if (e.ClickCount == 2)
                 {
                     Window window = new Window();
-                    window.ResizeMode = System.Windows.ResizeMode.NoResize;
+                    window.ResizeMode = ResizeMode.NoResize;
                     window.Title = "";
                     window.Icon = null;
                     ZoomImageCanvas zoomImageCanvas = new ZoomImageCanvas();
@@ -958,7 +958,7 @@ namespace SafConfig.View
                 CSafConfig.cProductManage.m_ImagePath = finalStrPath;
             }
             //切换图片时复原
-            System.Windows.Application.Current.Dispatcher.Invoke(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 // The pan and zoom reset touches UI elements, so it is marshalled to the UI thread
                 // with Dispatcher.Invoke.
@@ -1023,7 +1023,7 @@ namespace SafConfig.View
                     catch (Exception exs)
                     {
                         LogHelp.WriteErrorLog(exs);
-                        string localAppData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+                        string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                         FileSystem fileSystem = new FileSystem();
                         fileSystem.DeleteEntireDir(localAppData + "\\SafConfig");
                     }
@@ -1095,7 +1095,7 @@ namespace SafConfig.View
             {
                 if (itemProduct != null && itemProduct.m_SubsetProducts != null)
                 {
-                    ShowMessageTool.Show((System.Windows.Application.Current.TryFindResource("SelectSubsetProducts").ToString()));
+                    ShowMessageTool.Show((Application.Current.TryFindResource("SelectSubsetProducts").ToString()));
                 }
             }
         }
@@ -1131,7 +1131,7 @@ namespace SafConfig.View
         {
             if (code == 0)
             {
-                btnUpload.Visibility = System.Windows.Visibility.Visible;
+                btnUpload.Visibility = Visibility.Visible;
                 btnUpload.ToolTip = TryFindResource("NewVersion") + " " + cUpdateApp.listVersionData.FirstOrDefault()?.ver;
             }
 
@@ -1140,7 +1140,7 @@ namespace SafConfig.View
             if (CSafConfig.m_cAutoSave.IsLastSavedFileExist)
             {
                 CSafConfig.m_cAutoSave.IsLastSavedFileExist = false;
-                if (ShowMessageToolEx.Show(System.Windows.Application.Current.TryFindResource("LastEngineeringRecord") as string, System.Windows.Application.Current.TryFindResource("Warning") as string, MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.Yes, MessageBoxOptions.None) == System.Windows.MessageBoxResult.Yes)
+                if (ShowMessageToolEx.Show(Application.Current.TryFindResource("LastEngineeringRecord") as string, Application.Current.TryFindResource("Warning") as string, MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.Yes, MessageBoxOptions.None) == MessageBoxResult.Yes)
                 {
                     // After opening the temp file, a copy is kept in the same folder under a
                     // "yyyy-MM-dd HH-mm-ss-fff_" prefix, overwriting any file of that name, and
