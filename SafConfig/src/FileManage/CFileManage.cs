@@ -235,7 +235,7 @@ namespace SafConfig.FileManage
             }
 
             //解析Json
-            fileObj = (CFileJsonShell)JsonConvert.DeserializeObject<CFileJsonShell>(strJson);
+            fileObj = JsonConvert.DeserializeObject<CFileJsonShell>(strJson);
             cProduct = cProductManage.GetProductInstanceByCodeName(fileObj.CodeName,fileObj.ProductName,fileObj.ConfigVer);
             if (cProduct == null)
             {
@@ -280,7 +280,7 @@ namespace SafConfig.FileManage
         {
             m_StrCurrentFilepath = "";
             SetProjectName("");
-            if (OpenFile(ref cProduct, ref cProject, ref strFilePath, cProductManage) == false)
+            if (!OpenFile(ref cProduct, ref cProject, ref strFilePath, cProductManage))
                return false;
 
             m_StrCurrentFilepath = strFilePath;
