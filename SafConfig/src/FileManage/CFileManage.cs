@@ -169,9 +169,9 @@ namespace SafConfig.FileManage
             {
                 try
                 {
-                    string[] temp = strFilePath.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries).ToArray();
+                    string[] nameParts = strFilePath.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries).ToArray();
                    
-                    switch (temp.Last().ToLower())
+                    switch (nameParts.Last().ToLower())
                     {
                         case "scfgx":
                             {//新版win执行文件                            
@@ -410,14 +410,14 @@ namespace SafConfig.FileManage
                 }
 
                 //添加标识头
-                CFileJsonShell files = new CFileJsonShell
+                CFileJsonShell fileShell = new CFileJsonShell
                 {
                     CodeName = CSafConfig.cProduct.m_CodeName,
                     ProductName = CSafConfig.cProduct.m_strModelName,
                     ConfigVer = CSafConfig.cProduct.m_ConfigVer,
                     Json = strJson,
                 };
-                string strFile = JsonConvert.SerializeObject(files);
+                string strFile = JsonConvert.SerializeObject(fileShell);
 
                 //加密
                 byte[] byteFile = new AESSystem().EncryptStringToBytes_Aes(strFile);
