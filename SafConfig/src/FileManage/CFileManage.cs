@@ -39,7 +39,7 @@ namespace SafConfig.FileManage
             m_cUserManage = cUserManage;
             m_OperateState=Filestate.NoFile;
 
-            m_OpenFileName = System.Windows.Application.Current.TryFindResource("UndefineProjectName") as string;
+            m_OpenFileName = Application.Current.TryFindResource("UndefineProjectName") as string;
         }
 
         private Filestate _operateState = Filestate.NoFile;
@@ -94,7 +94,7 @@ namespace SafConfig.FileManage
 
             if (m_OperateState == Filestate.HasFileNotSaved)
             {
-                MessageWindow mw = new MessageWindow(System.Windows.Application.Current.TryFindResource("Warning") as string, System.Windows.Application.Current.TryFindResource("NotYetSave") as string, System.Windows.Application.Current.TryFindResource("Yes") as string, System.Windows.Application.Current.TryFindResource("No") as string, System.Windows.Application.Current.TryFindResource("Cancel") as string);
+                MessageWindow mw = new MessageWindow(Application.Current.TryFindResource("Warning") as string, Application.Current.TryFindResource("NotYetSave") as string, Application.Current.TryFindResource("Yes") as string, Application.Current.TryFindResource("No") as string, Application.Current.TryFindResource("Cancel") as string);
                 if (mw.MessageBoxResult == MessageBoxResult.OK)  //是的话，保存文件
                 {
                     string strSaveFile = m_StrCurrentFilepath ?? "";
@@ -104,7 +104,7 @@ namespace SafConfig.FileManage
                     }
                     else
                     {
-                        System.Windows.MessageBox.Show(System.Windows.Application.Current.TryFindResource("errSaveFail") as string);
+                        MessageBox.Show(Application.Current.TryFindResource("errSaveFail") as string);
                         return false;
                     }
                 }
@@ -125,7 +125,7 @@ namespace SafConfig.FileManage
                 }
                 else
                 {
-                    System.Windows.MessageBox.Show(System.Windows.Application.Current.TryFindResource("errSaveFail") as string);
+                    MessageBox.Show(Application.Current.TryFindResource("errSaveFail") as string);
                     return false;
                 }
             }
@@ -147,10 +147,10 @@ namespace SafConfig.FileManage
 
         public string GetStrPathByDialog()
         {
-            string title = System.Windows.Application.Current.TryFindResource("OpenProject") as string;
+            string title = Application.Current.TryFindResource("OpenProject") as string;
             return fileTool.OpenFileDialog(fileDirectory.GetInitialDirectory(),
                                            string.Format("{0} files(*.scfgx) |*.scfgx",
-                                           System.Windows.Application.Current.TryFindResource("CompanyName")),
+                                           Application.Current.TryFindResource("CompanyName")),
                                            title);
         }
 
@@ -179,12 +179,12 @@ namespace SafConfig.FileManage
                             }
                         case "scfg":
                             {//旧版win执行文件
-                                System.Windows.MessageBox.Show("(*)该文件为旧版软件工程文件，与当前版本不兼容。");
+                                MessageBox.Show("(*)该文件为旧版软件工程文件，与当前版本不兼容。");
                                 break;
                             }
                         default:
                             {//其他
-                                System.Windows.MessageBox.Show("(*)该文件扩展名无法识别。");
+                                MessageBox.Show("(*)该文件扩展名无法识别。");
                                 break;
                             }
                     }
@@ -229,7 +229,7 @@ namespace SafConfig.FileManage
             }
             catch (Exception)
             {
-                System.Windows.MessageBox.Show("文件解析失败！");
+                MessageBox.Show("文件解析失败！");
                 ProcessTool.CloseSimulator("Wpf.Loading");
                 return false;
             }
@@ -242,7 +242,7 @@ namespace SafConfig.FileManage
                 cProject = null;
                 ProcessTool.CloseSimulator("Wpf.Loading");
                 CSafConfig.m_MainWindow[0].ClearPorject();//清理三级目录
-                System.Windows.MessageBox.Show(System.Windows.Application.Current.FindResource("errNoCurrentType") as string);
+                MessageBox.Show(Application.Current.FindResource("errNoCurrentType") as string);
                 return false;
             }
             
@@ -257,7 +257,7 @@ namespace SafConfig.FileManage
             if (!cProject.OpenProjectWithContent(fileObj.Json))
             {
                 ProcessTool.CloseSimulator("Wpf.Loading");
-                System.Windows.MessageBox.Show(System.Windows.Application.Current.FindResource("errLoadProjectFail") as string);
+                MessageBox.Show(Application.Current.FindResource("errLoadProjectFail") as string);
                 return false;
             }
 
@@ -294,7 +294,7 @@ namespace SafConfig.FileManage
 
             try
             {
-                if (!string.IsNullOrEmpty(m_StrCurrentFilepath) && m_StrCurrentFilepath == System.Windows.Application.Current.FindResource("uploadedFile") as string)
+                if (!string.IsNullOrEmpty(m_StrCurrentFilepath) && m_StrCurrentFilepath == Application.Current.FindResource("uploadedFile") as string)
                 {
                     SafConfigExInterface.ShowMessageToolEx.Show(m_StrCurrentFilepath);
                     m_StrCurrentFilepath = "";
@@ -318,7 +318,7 @@ namespace SafConfig.FileManage
         public IProject AppNewProject(IProduct cProduct)
         {
 
-            SetProjectName(System.Windows.Application.Current.TryFindResource("UndefineProjectName") as string);
+            SetProjectName(Application.Current.TryFindResource("UndefineProjectName") as string);
             m_OperateState=Filestate.HasFileSaved;
             return cProduct.InitProject();
             
@@ -345,7 +345,7 @@ namespace SafConfig.FileManage
         {
             try
             {
-                System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     SaveFile(project, ref strFilePath);
                 }));
@@ -380,10 +380,10 @@ namespace SafConfig.FileManage
         /// <returns></returns>
         public override string SetFilePath()
         {
-            string title = System.Windows.Application.Current.TryFindResource("SaveProject") as string;
+            string title = Application.Current.TryFindResource("SaveProject") as string;
             string strPath = fileTool.SaveFileDialog(fileDirectory.GetInitialDirectory(),
                                                       string.Format("{0} files(*.scfgx) |*.scfgx",
-                                                      System.Windows.Application.Current.TryFindResource("CompanyName")), title, m_OpenFileName.Replace("*", ""));
+                                                      Application.Current.TryFindResource("CompanyName")), title, m_OpenFileName.Replace("*", ""));
             if (strPath != "")
             {
                 m_StrFileName = strPath.Split('\\').Last();
