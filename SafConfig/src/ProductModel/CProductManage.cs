@@ -131,10 +131,10 @@ namespace SafConfig.ProductModel
 
                 foreach (var type in assembly.GetExportedTypes())
                 {
-                    var handle = LoadObject(assembly, type.FullName, typeof(IThemeInterface).FullName, null);
-                    if (handle != null)
+                    var instance = LoadObject(assembly, type.FullName, typeof(IThemeInterface).FullName, null);
+                    if (instance != null)
                     {
-                        listIThemeInterface.Add(handle as IThemeInterface);
+                        listIThemeInterface.Add(instance as IThemeInterface);
                         break;
                     }
                 }
@@ -201,10 +201,10 @@ namespace SafConfig.ProductModel
 
                     foreach (var type in assembly.GetExportedTypes())
                     {
-                        var handle = LoadObject(assembly, type.FullName, typeof(IProducts).FullName, null);
-                        if (handle != null)
+                        var instance = LoadObject(assembly, type.FullName, typeof(IProducts).FullName, null);
+                        if (instance != null)
                         {
-                            listIPoroducts.Add(handle as IProducts);
+                            listIPoroducts.Add(instance as IProducts);
 
                         }
                     }
@@ -220,26 +220,26 @@ namespace SafConfig.ProductModel
             {
                 foreach (var item in listIPoroducts)
                 {
-                    foreach (var ie in item.products)
+                    foreach (var product in item.products)
                     {
                         ItemProduct itemProduct = new ItemProduct();
-                        itemProduct.strDrawImgPath = ie.m_strPathDrawImg;
-                        itemProduct.strDrawImgPath_US = ie.m_strPathDrawImg_US;
-                        itemProduct.CodeName = ie.m_CodeName;
-                        itemProduct.strNameDisplay = ie.m_strModelName;
-                        itemProduct.ID_String_Series = ie.m_ID_String_Series;
-                        itemProduct.configID = ie.m_ConfigID;
-                        itemProduct.m_SubsetProducts = ie.m_SubsetProducts;
+                        itemProduct.strDrawImgPath = product.m_strPathDrawImg;
+                        itemProduct.strDrawImgPath_US = product.m_strPathDrawImg_US;
+                        itemProduct.CodeName = product.m_CodeName;
+                        itemProduct.strNameDisplay = product.m_strModelName;
+                        itemProduct.ID_String_Series = product.m_ID_String_Series;
+                        itemProduct.configID = product.m_ConfigID;
+                        itemProduct.m_SubsetProducts = product.m_SubsetProducts;
                         itemProduct.m_SubsetProducts_Visibility = false;
                         itemProduct.m_ExtendHeight = 0;
-                        if (ie.m_SubsetProducts == null)
+                        if (product.m_SubsetProducts == null)
                         {
                             itemProduct.m_ExtendWidth = 0;
                             itemProduct.m_Extendimageval = "\xedA7";
                         }
                         else
                         {
-                            itemProduct.m_ExtendWidth = ie.m_SubsetProducts.Count > 0 ? double.NaN : 0;
+                            itemProduct.m_ExtendWidth = product.m_SubsetProducts.Count > 0 ? double.NaN : 0;
                             itemProduct.m_Extendimageval = "\xf107";
                         }
                         Products.Add(itemProduct);
@@ -273,9 +273,9 @@ namespace SafConfig.ProductModel
                 foreach (var itemListSeries in cSeries.listSeries)
                 {
                     itemListSeries.ProductsImage = CImageTool.GetIconImage(itemListSeries.strPathSeriesPicture);
-                    List<ItemProduct> iPs = itemListSeries.listProducts.OrderBy(o => o.CodeName).ToList();
+                    List<ItemProduct> sortedProducts = itemListSeries.listProducts.OrderBy(o => o.CodeName).ToList();
                     itemListSeries.listProducts.Clear();
-                    foreach (var item in iPs)
+                    foreach (var item in sortedProducts)
                     {
                         itemListSeries.listProducts.Add(item);
                     }
@@ -311,16 +311,16 @@ namespace SafConfig.ProductModel
                     return null;
                 }
                 Stopwatch st = Stopwatch.StartNew();
-                Object obj = Activator.CreateInstance(mbrObjType, param);
+                Object instance = Activator.CreateInstance(mbrObjType, param);
                 Console.WriteLine(new DateTime(st.ElapsedTicks).ToString("s.ffff"));
 
 
-                if (obj == null)
+                if (instance == null)
                 {
                     return null;
                 }
                 Console.WriteLine(mbrObjType.FullName);
-                return obj;
+                return instance;
             }
             catch
             {
@@ -333,17 +333,17 @@ namespace SafConfig.ProductModel
         {
             foreach (var item in listIPoroducts)
             {
-                foreach (var ie in item.products)
+                foreach (var product in item.products)
                 {
-                    if (ie.m_CodeName == strCodeName && ie.CheckVersion(strConfigVer))
+                    if (product.m_CodeName == strCodeName && product.CheckVersion(strConfigVer))
                     {
                         if (strProductName != "" && strProductName != null)
                         {
-                            if (ie.m_strModelName == strProductName)
-                                return ie;
+                            if (product.m_strModelName == strProductName)
+                                return product;
                         }
                         else
-                            return ie;
+                            return product;
                     }
                 }
             }
@@ -354,10 +354,10 @@ namespace SafConfig.ProductModel
         {
             foreach (var item in listIPoroducts)
             {
-                foreach (var ie in item.products)
+                foreach (var product in item.products)
                 {
-                    if (ie.m_strModelName == itemProduct.strNameDisplay)
-                        return ie;
+                    if (product.m_strModelName == itemProduct.strNameDisplay)
+                        return product;
                 }
             }
             return null;
