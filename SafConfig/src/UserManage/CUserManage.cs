@@ -106,8 +106,7 @@ namespace SafConfig.UserManage
             // ReadLocalUserFile replaces m_cUserCollection with a new object, so this Clear
             // matters only when the file cannot be read and the list is seeded again.
             m_cUserCollection.m_listCUser.Clear();
-            bool bRes = ReadLocalUserFile();
-            if(bRes == true)
+            if(ReadLocalUserFile())
             {
                 return;
             }
@@ -307,7 +306,7 @@ namespace SafConfig.UserManage
         public bool ReadLocalUserFile()
         {
             FileSystem fileSystem = new FileSystem();
-            LocalTool.Tools.FileSystem.RES_FileSystem res = fileSystem.ReadFile(STR_LocalUserPath, out byte[] bFile);
+            FileSystem.RES_FileSystem res = fileSystem.ReadFile(STR_LocalUserPath, out byte[] bFile);
             if (res != FileSystem.RES_FileSystem.RES_OK)
             {
                 return false;
