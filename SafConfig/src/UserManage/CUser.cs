@@ -123,24 +123,24 @@ namespace SafConfig.UserManage
         /// Collapsed by default; CUserManage.AddUser keeps m_AddVisibility collapsed and makes
         /// m_DeleteVisibility visible for the accounts it creates.
         /// </summary>
-        private Visibility _buttonvisibility = Visibility.Collapsed;
+        private Visibility _addVisibility = Visibility.Collapsed;
         public Visibility m_AddVisibility
         {
-            get { return _buttonvisibility; }
+            get { return _addVisibility; }
             set
             {
-                _buttonvisibility = value;
+                _addVisibility = value;
                 OnPropertyChanged("m_AddVisibility");
             }
         }
 
-        private Visibility _usernamevisibility = Visibility.Collapsed;
+        private Visibility _deleteVisibility = Visibility.Collapsed;
         public Visibility m_DeleteVisibility
         {
-            get { return _usernamevisibility; }
+            get { return _deleteVisibility; }
             set
             {
-                _usernamevisibility = value;
+                _deleteVisibility = value;
                 OnPropertyChanged("m_DeleteVisibility");
             }
         }
