@@ -69,7 +69,7 @@ namespace SafConfig.UserManage
         /// <summary>
         /// Timer到时处理
         /// </summary>
-        private void Timer_TimesUp(object sender, System.Timers.ElapsedEventArgs e)
+        private void Timer_TimesUp(object sender, ElapsedEventArgs e)
         {
             TimeUpdate();
         }
@@ -88,14 +88,14 @@ namespace SafConfig.UserManage
                     TimeSpan timeSpan = DateTime.Now - dateTime;
                     // Elapsed runs on a thread-pool thread, so the age is computed here but the
                     // bound property is set inside Dispatcher.Invoke.
-                    Application.Current.Dispatcher.Invoke(new Action(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         // Only whole components are compared. At 5 or more days the short date is
                         // shown; otherwise the largest whole unit of at least one: 1 day 5 hours
                         // shows 1 day, 90 seconds 1 minute, and under a minute JustNow.
                         if (timeSpan.Days > 4)
                         {
-                            item.m_TimeInterval = dateTime.ToShortDateString().ToString();
+                            item.m_TimeInterval = dateTime.ToShortDateString();
                         }
                         else if (timeSpan.Days >= 1)
                         {
@@ -113,7 +113,7 @@ namespace SafConfig.UserManage
                         {
                             item.m_TimeInterval = Application.Current.TryFindResource("JustNow") as string;
                         }
-                    }));
+                    });
                 }
             }
         }
