@@ -64,7 +64,7 @@ namespace SafConfig.UserManage
             LanguageInit();
 
             //注册需要修改样式字体部分
-            System.Windows.Media.FontFamily ff = lblCopyRight.FontFamily;
+            System.Windows.Media.FontFamily copyRightFont = lblCopyRight.FontFamily;
             Collection<ResourceDictionary> resourceDic = Application.Current.Resources.MergedDictionaries;
             for (int i = 0; i < resourceDic.Count; i++)
             {
@@ -72,7 +72,7 @@ namespace SafConfig.UserManage
                 {
                     if (key.ToString() == "configFontFamily")
                     {
-                        resourceDic[i][key] = ff;
+                        resourceDic[i][key] = copyRightFont;
                     }
                 }
             }
@@ -288,13 +288,13 @@ namespace SafConfig.UserManage
         /// <param name="e"></param>
         private void RadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            var temp = (sender as RadioButton).Content.ToString();
-            if (temp == LocalTool.Tools.RemarkExtension.GetRemark(ThemesController.Language_DisplayName.Chinese))
+            var languageName = (sender as RadioButton).Content.ToString();
+            if (languageName == LocalTool.Tools.RemarkExtension.GetRemark(ThemesController.Language_DisplayName.Chinese))
             {
                 App.ChooseLanguage(ThemesController.Language.Chinese);
                 this.lblCopyRight.Content = string.Format(Application.Current.FindResource("CopyRight") as string, CSafConfig.cOdmCfgInfo.m_cInfo.CompanyName);
             }
-            else if (temp == LocalTool.Tools.RemarkExtension.GetRemark(ThemesController.Language_DisplayName.Russian))
+            else if (languageName == LocalTool.Tools.RemarkExtension.GetRemark(ThemesController.Language_DisplayName.Russian))
             {
                 App.ChooseLanguage(ThemesController.Language.Russian);
                 this.lblCopyRight.Content = string.Format(Application.Current.FindResource("CopyRight") as string, CSafConfig.cOdmCfgInfo.m_cInfo.CompanyNameRus);
