@@ -32,14 +32,14 @@ namespace SafConfig.UserManage
 
             if (CSafConfig.cOdmCfgInfo.m_cInfo.bIfShow_SwitchLanguage)
             {
-                this.btnConfigLg.Visibility = System.Windows.Visibility.Visible;
+                this.btnConfigLg.Visibility = Visibility.Visible;
             }
             else
             {
-                this.btnConfigLg.Visibility = System.Windows.Visibility.Collapsed;
+                this.btnConfigLg.Visibility = Visibility.Collapsed;
             }
 
-            this.Height = System.Windows.SystemParameters.PrimaryScreenHeight * 600 / 1080;
+            this.Height = SystemParameters.PrimaryScreenHeight * 600 / 1080;
             this.Width = this.Height * 9 / 6;
 
             if (ThemesController.language == ThemesController.Language.Chinese)
@@ -64,7 +64,7 @@ namespace SafConfig.UserManage
             LanguageInit();
 
             //注册需要修改样式字体部分
-            System.Windows.Media.FontFamily copyRightFont = lblCopyRight.FontFamily;
+            FontFamily copyRightFont = lblCopyRight.FontFamily;
             Collection<ResourceDictionary> resourceDic = Application.Current.Resources.MergedDictionaries;
             for (int i = 0; i < resourceDic.Count; i++)
             {
@@ -127,9 +127,9 @@ namespace SafConfig.UserManage
 
         private LoginWindow GetLoginWindow()
         {
-            DependencyObject parent = System.Windows.Media.VisualTreeHelper.GetParent(this);
+            DependencyObject parent = VisualTreeHelper.GetParent(this);
             while (!(parent is LoginWindow) && parent != null)
-            { parent = System.Windows.Media.VisualTreeHelper.GetParent(parent); }
+            { parent = VisualTreeHelper.GetParent(parent); }
             return parent as LoginWindow;
         }
 
@@ -161,7 +161,7 @@ namespace SafConfig.UserManage
         {
             LoginWindow win = GetLoginWindow();
             win.Close();
-            System.Windows.Application.Current.Shutdown();
+            Application.Current.Shutdown();
         }
 
 
@@ -174,7 +174,7 @@ namespace SafConfig.UserManage
             dropshadow_doubleAnimation.To = 12;
             dropshadow_doubleAnimation.AutoReverse = true;
             dropshadow_doubleAnimation.RepeatBehavior = RepeatBehavior.Forever;
-            dropshadow_doubleAnimation.Duration = new System.Windows.Duration(TimeSpan.FromSeconds(1.5));
+            dropshadow_doubleAnimation.Duration = new Duration(TimeSpan.FromSeconds(1.5));
             m_DropShadowEffect.BeginAnimation(DropShadowEffect.BlurRadiusProperty, dropshadow_doubleAnimation);
 
             // ------------------- 光效动画 -----------------------------------
@@ -183,7 +183,7 @@ namespace SafConfig.UserManage
             wave1_doubleAnimation.To = -300;
             wave1_doubleAnimation.AutoReverse = true;
             wave1_doubleAnimation.RepeatBehavior = RepeatBehavior.Forever;
-            wave1_doubleAnimation.Duration = new System.Windows.Duration(TimeSpan.FromSeconds(20.0));
+            wave1_doubleAnimation.Duration = new Duration(TimeSpan.FromSeconds(20.0));
             Storyboard.SetTarget(wave1_doubleAnimation, m_Wave1);
             Storyboard.SetTargetProperty(wave1_doubleAnimation, new PropertyPath(Canvas.LeftProperty));
 
@@ -193,7 +193,7 @@ namespace SafConfig.UserManage
             wave2_doubleAnimation.To = 0;
             wave2_doubleAnimation.AutoReverse = true;
             wave2_doubleAnimation.RepeatBehavior = RepeatBehavior.Forever;
-            wave2_doubleAnimation.Duration = new System.Windows.Duration(TimeSpan.FromSeconds(30));
+            wave2_doubleAnimation.Duration = new Duration(TimeSpan.FromSeconds(30));
             Storyboard.SetTarget(wave2_doubleAnimation, m_Wave2);
             Storyboard.SetTargetProperty(wave2_doubleAnimation, new PropertyPath(Canvas.LeftProperty));
 
@@ -262,7 +262,7 @@ namespace SafConfig.UserManage
                         };
                         button.Checked += RadioButton_Checked;
 
-                        button.IsChecked = ThemesController.language_displayname == s ? true : false;
+                        button.IsChecked = ThemesController.language_displayname == s;
                         this.spLG.Children.Add(button);
                     }
                     else
@@ -289,12 +289,12 @@ namespace SafConfig.UserManage
         private void RadioButton_Checked(object sender, RoutedEventArgs e)
         {
             var languageName = (sender as RadioButton).Content.ToString();
-            if (languageName == LocalTool.Tools.RemarkExtension.GetRemark(ThemesController.Language_DisplayName.Chinese))
+            if (languageName == RemarkExtension.GetRemark(ThemesController.Language_DisplayName.Chinese))
             {
                 App.ChooseLanguage(ThemesController.Language.Chinese);
                 this.lblCopyRight.Content = string.Format(Application.Current.FindResource("CopyRight") as string, CSafConfig.cOdmCfgInfo.m_cInfo.CompanyName);
             }
-            else if (languageName == LocalTool.Tools.RemarkExtension.GetRemark(ThemesController.Language_DisplayName.Russian))
+            else if (languageName == RemarkExtension.GetRemark(ThemesController.Language_DisplayName.Russian))
             {
                 App.ChooseLanguage(ThemesController.Language.Russian);
                 this.lblCopyRight.Content = string.Format(Application.Current.FindResource("CopyRight") as string, CSafConfig.cOdmCfgInfo.m_cInfo.CompanyNameRus);
