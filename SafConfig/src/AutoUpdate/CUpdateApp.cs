@@ -73,18 +73,18 @@ namespace SafConfig.AutoUpdate
         {
             try
             {
-                string par = AppDomain.CurrentDomain.BaseDirectory + "\\" + softname;
-                System.Diagnostics.ProcessStartInfo progressInfo = new System.Diagnostics.ProcessStartInfo();
-                string[] array = par.Split('\\', '/');
-                progressInfo.FileName = array.Last<string>();
-                var tempString = "";
-                for (int i = 0; i < array.Length - 1; i++) 
+                string exePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + softname;
+                System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
+                string[] pathParts = exePath.Split('\\', '/');
+                startInfo.FileName = pathParts.Last<string>();
+                var workingDirectory = "";
+                for (int i = 0; i < pathParts.Length - 1; i++) 
                 {
-                    tempString += array[i] + "\\";
+                    workingDirectory += pathParts[i] + "\\";
                 }
-                progressInfo.WorkingDirectory = tempString;
-                progressInfo.UseShellExecute = false;
-                Process.Start(progressInfo);
+                startInfo.WorkingDirectory = workingDirectory;
+                startInfo.UseShellExecute = false;
+                Process.Start(startInfo);
             }
             catch(Exception ex) { throw; }
         }
