@@ -6,14 +6,14 @@ namespace SafConfig.AutoSave
 {
     public class CAutoSave
     {
-       private System.Timers.Timer autoSaveTimer;
+       private Timer autoSaveTimer;
 
         public bool IsLastSavedFileExist = false;//是否存在上一次的自动保存文件
 
         public CAutoSave() 
          {
-            autoSaveTimer = new System.Timers.Timer(3000) { AutoReset = false };//实例化Timer类，设置间隔时间为3000毫秒（即3秒）；   
-            autoSaveTimer.Elapsed += new System.Timers.ElapsedEventHandler(AutoSaveTimer_Elapsed);//到达时间的时候执行实质性的动作事件（AutoSaveTimer_Elapsed）
+            autoSaveTimer = new Timer(3000) { AutoReset = false };//实例化Timer类，设置间隔时间为3000毫秒（即3秒）；   
+            autoSaveTimer.Elapsed += new ElapsedEventHandler(AutoSaveTimer_Elapsed);//到达时间的时候执行实质性的动作事件（AutoSaveTimer_Elapsed）
             autoSaveTimer.Start();
             if (!Directory.Exists(CSafConfig.m_tempPath))
             {

@@ -74,7 +74,7 @@ namespace SafConfig.AutoUpdate
             try
             {
                 string exePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + softname;
-                System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo();
+                ProcessStartInfo startInfo = new ProcessStartInfo();
                 string[] pathParts = exePath.Split('\\', '/');
                 startInfo.FileName = pathParts.Last<string>();
                 var workingDirectory = "";

@@ -13,7 +13,7 @@ namespace SafConfig.UserManage
         public LoginWindow()
         {
             this.InitializeComponent();
-            this.Height = System.Windows.SystemParameters.PrimaryScreenHeight * 600 / 1080;
+            this.Height = SystemParameters.PrimaryScreenHeight * 600 / 1080;
             this.Width = this.Height * 9 / 6;// 600 * 9 / 6
             this.ShowDialog();
         }
