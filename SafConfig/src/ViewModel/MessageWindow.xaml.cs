@@ -21,66 +21,66 @@ namespace SafConfig.ViewModel
         /// </summary>
         public MessageBoxResult MessageBoxResult { get; private set; }
 
-        public MessageWindow(string title, string textcontent, string b1content, string b2content, string b3content)
+        public MessageWindow(string title, string textcontent, string okContent, string noContent, string cancelContent)
         {
             InitializeComponent();
             TextTitle.Text = title;
             Title = title;
             TextContent.Text = textcontent;
-            b1.Content = b1content;
+            ButtonOk.Content = okContent;
             // The tooltip repeats the label text.
-            b1.ToolTip = b1content;
-            b2.Content = b2content;
-            b2.ToolTip = b2content;
-            b3.Content = b3content;
-            b3.ToolTip = b3content;
+            ButtonOk.ToolTip = okContent;
+            ButtonNo.Content = noContent;
+            ButtonNo.ToolTip = noContent;
+            ButtonCancel.Content = cancelContent;
+            ButtonCancel.ToolTip = cancelContent;
             ShowDialog();
         }
 
-        public MessageWindow(string title, string textcontent, string b1content, string b2content)
+        public MessageWindow(string title, string textcontent, string okContent, string noContent)
         {
             InitializeComponent();
             TextTitle.Text = title;
             Title = title;
             TextContent.Text = textcontent;
-            b1.Content = b1content;
-            b1.ToolTip = b1content;
-            b2.Content = b2content;
-            b2.ToolTip = b2content;
-            b3.Visibility = Visibility.Collapsed;
+            ButtonOk.Content = okContent;
+            ButtonOk.ToolTip = okContent;
+            ButtonNo.Content = noContent;
+            ButtonNo.ToolTip = noContent;
+            ButtonCancel.Visibility = Visibility.Collapsed;
             ShowDialog();
         }
-        public MessageWindow(string title, string textcontent, string bcontent)
+        public MessageWindow(string title, string textcontent, string okContent)
         {
             InitializeComponent();
             TextTitle.Text = title;
             Title = title;
             TextContent.Text = textcontent;
-            b1.Content = bcontent;
-            b1.ToolTip = bcontent;
-            b2.Visibility = Visibility.Collapsed;
-            b3.Visibility = Visibility.Collapsed;
+            ButtonOk.Content = okContent;
+            ButtonOk.ToolTip = okContent;
+            ButtonNo.Visibility = Visibility.Collapsed;
+            ButtonCancel.Visibility = Visibility.Collapsed;
             ShowDialog();
         }
 
         /// <summary>
         /// Handles Click events that bubble up from the WrapPanel, where e.Source is the clicked
-        /// button. b1 maps to OK, b2 to No and b3 to Cancel; any other button closes the window and
-        /// leaves the result unchanged.
+        /// button. ButtonOk maps to OK, ButtonNo to No and ButtonCancel to Cancel; any other button
+        /// closes the window and leaves the result unchanged.
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            Button b = e.Source as Button;
-            if (b == null) return;
-            if (b.Name == "b1")
+            Button button = e.Source as Button;
+            if (button == null) return;
+            if (button.Name == "ButtonOk")
             {
                 MessageBoxResult = MessageBoxResult.OK;
             }
-            else if (b.Name == "b2")
+            else if (button.Name == "ButtonNo")
             {
                 MessageBoxResult = MessageBoxResult.No;
             }
-            else if (b.Name == "b3")
+            else if (button.Name == "ButtonCancel")
             {
                 MessageBoxResult = MessageBoxResult.Cancel;
             }
@@ -96,7 +96,7 @@ namespace SafConfig.ViewModel
         }
 
         /// <summary>
-        /// The X button counts as Cancel, the same as b3.
+        /// The X button counts as Cancel, the same as ButtonCancel.
         /// </summary>
         private void ButtonClose_Click(object sender, RoutedEventArgs e)
         {
