@@ -22,16 +22,16 @@ namespace SafConfig.ProductModel
             InitializeComponent();
         }
 
-        public ProductModel3D(byte[] by)
+        public ProductModel3D(byte[] viewportXaml)
         {
             InitializeComponent();
-            m_bytes = by;
+            m_bytes = viewportXaml;
             Reset(m_bytes);
         }
 
-        private void Reset(byte[] by)
+        private void Reset(byte[] viewportXaml)
         {
-            Stream strm = new MemoryStream(by);
+            Stream strm = new MemoryStream(viewportXaml);
             m_Trackball.Content = (Viewport3D)System.Windows.Markup.XamlReader.Load(strm);
             strm.Dispose();
         }
