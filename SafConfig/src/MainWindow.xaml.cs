@@ -80,7 +80,7 @@ namespace SafConfig
                     productSelect.ShowDialog();
                     if (productSelect.DialogResult.HasValue)
                     {
-                        if (productSelect.DialogResult.Value == true)
+                        if (productSelect.DialogResult.Value)
                         {
                             Close();
                             return;
@@ -229,9 +229,9 @@ namespace SafConfig
                 }
 
                 //字符串处理成字典
-                string[] AAA = status.Trim().Split('》');
+                string[] entries = status.Trim().Split('》');
                 Dictionary<string, bool> noviceGuidStatus = new Dictionary<string, bool>();
-                foreach (var item in AAA)
+                foreach (var item in entries)
                 {
                     noviceGuidStatus.Add(item.Split(':')[0], Convert.ToBoolean(item.Split(':')[1]));
                 }
@@ -377,33 +377,33 @@ namespace SafConfig
                                                 {
                                                     if (inner is Grid)
                                                     {
-                                                        foreach (var aa in (inner as Grid).Children)
+                                                        foreach (var innerChild in (inner as Grid).Children)
                                                         {
-                                                            if (aa is Border)
+                                                            if (innerChild is Border)
                                                             {
-                                                                if ((aa as Border).Name == "m_BottomConcole")
+                                                                if ((innerChild as Border).Name == "m_BottomConcole")
                                                                 {
-                                                                    var my_bottom = aa as Border;
+                                                                    var my_bottom = innerChild as Border;
                                                                     if (my_bottom != null)
                                                                     {
-                                                                        foreach (var item2 in (my_bottom.Child as Grid).Children)
+                                                                        foreach (var bottomChild in (my_bottom.Child as Grid).Children)
                                                                         {
-                                                                            if (item2 is ContentControl)
+                                                                            if (bottomChild is ContentControl)
                                                                             {
-                                                                                if ((item2 as ContentControl).Name == "m_OutConsoleControl")
+                                                                                if ((bottomChild as ContentControl).Name == "m_OutConsoleControl")
                                                                                 {
                                                                                     m_list.Add(new GuideInfo()
                                                                                     {
-                                                                                        Control = (ContentControl)item2,
+                                                                                        Control = (ContentControl)bottomChild,
                                                                                         Content = (string)Application.Current.TryFindResource("Skip_Boot_Compilation_Results"),
                                                                                         m_FloatingPosition = Floating.TopLeft
                                                                                     });
                                                                                 }
-                                                                                else if ((item2 as ContentControl).Name == "m_BasicInforControl")
+                                                                                else if ((bottomChild as ContentControl).Name == "m_BasicInforControl")
                                                                                 {
                                                                                     m_list.Add(new GuideInfo()
                                                                                     {
-                                                                                        Control = (ContentControl)item2,
+                                                                                        Control = (ContentControl)bottomChild,
                                                                                         Content = (string)Application.Current.TryFindResource("Skip_Boot_product_details"),
                                                                                         m_FloatingPosition = Floating.TopLeft
                                                                                     });
@@ -569,14 +569,14 @@ namespace SafConfig
                                     Visual controlVisual = (Visual)VisualTreeHelper.GetChild((FrameworkElement)item, i);
                                     if (controlVisual is Grid)
                                     {
-                                        foreach (var aa in (controlVisual as Grid).Children)
+                                        foreach (var child in (controlVisual as Grid).Children)
                                         {
-                                            foreach (var item2 in ((aa as ScrollViewer).Content as Grid).Children)
+                                            foreach (var row in ((child as ScrollViewer).Content as Grid).Children)
                                             {
-                                                if ((item2 as Grid).Name == "OneRowContent")
+                                                if ((row as Grid).Name == "OneRowContent")
                                                 {
                                                     UserControl subChild =
-                                                        ControlQuerier.GetVisualChild<UserControl>((Visual)item2, "configuration");
+                                                        ControlQuerier.GetVisualChild<UserControl>((Visual)row, "configuration");
 
                                                     m_list.Add(new GuideInfo()
                                                     {
@@ -585,26 +585,26 @@ namespace SafConfig
                                                         m_FloatingPosition = Floating.Center
                                                     });
 
-                                                    foreach (var item3 in (item2 as Grid).Children)
+                                                    foreach (var rowPart in (row as Grid).Children)
                                                     {
-                                                        if (item3 is StackPanel)
+                                                        if (rowPart is StackPanel)
                                                         {
-                                                            foreach (var item4 in (item3 as StackPanel).Children)
+                                                            foreach (var view in (rowPart as StackPanel).Children)
                                                             {
-                                                                if ((item4 as UserControl).Name == "m_WiringDiagramView")
+                                                                if ((view as UserControl).Name == "m_WiringDiagramView")
                                                                 {
                                                                     m_list.Add(new GuideInfo()
                                                                     {
-                                                                        Control = (UserControl)item4,
+                                                                        Control = (UserControl)view,
                                                                         Content = (string)Application.Current.TryFindResource("Skip_Boot_Wiring_diagram_display"),
                                                                         m_FloatingPosition = Floating.Right
                                                                     });
                                                                 }
-                                                                if ((item4 as UserControl).Name == "m_RangeChartView")
+                                                                if ((view as UserControl).Name == "m_RangeChartView")
                                                                 {
                                                                     m_list.Add(new GuideInfo()
                                                                     {
-                                                                        Control = (UserControl)item4,
+                                                                        Control = (UserControl)view,
                                                                         Content = (string)Application.Current.TryFindResource("Skip_Boot_Configuration_view_display"),
                                                                         m_FloatingPosition = Floating.None
                                                                     });
@@ -699,13 +699,13 @@ namespace SafConfig
                                     Visual controlVisual = (Visual)VisualTreeHelper.GetChild((FrameworkElement)item, i);
                                     if (controlVisual is Grid)
                                     {
-                                        foreach (var aa in (controlVisual as Grid).Children)
+                                        foreach (var child in (controlVisual as Grid).Children)
                                         {
-                                            foreach (var item2 in ((aa as ScrollViewer).Content as Grid).Children)
+                                            foreach (var row in ((child as ScrollViewer).Content as Grid).Children)
                                             {
-                                                if ((item2 as Grid).Name == "OneRowContent")
+                                                if ((row as Grid).Name == "OneRowContent")
                                                 {
-                                                    UserControl ControlNoTI = (UserControl)ControlQuerier.GetVisualChild<UserControl>((Visual)item2, "configuration").Content;
+                                                    UserControl ControlNoTI = (UserControl)ControlQuerier.GetVisualChild<UserControl>((Visual)row, "configuration").Content;
                                                     if (ControlNoTI != null)
                                                     {
                                                         var stackPanelNoTI = (StackPanel)ControlNoTI.Content;
@@ -778,7 +778,7 @@ namespace SafConfig
                             }
                         }
 
-                        var modelListGrid = ControlQuerier.GetVisualChild<System.Windows.Controls.Menu>(((Grid)(readToolBarProject).Content), "btnMenu");
+                        var modelListGrid = ControlQuerier.GetVisualChild<Menu>(((Grid)(readToolBarProject).Content), "btnMenu");
                         if (modelListGrid != null)
                         {
                             m_list.Add(new GuideInfo()
@@ -835,7 +835,7 @@ namespace SafConfig
             }
             catch (Exception ex)
             {
-                LocalTool.LogHelp.WriteInfoLog(string.Format("新手引导异常》{0}", ex));
+                LogHelp.WriteInfoLog(string.Format("新手引导异常》{0}", ex));
             }
         }
 
@@ -843,17 +843,17 @@ namespace SafConfig
         {
             //显示说明文档的路径
             string path = "";
-            if (!string.IsNullOrEmpty(SafConfig.CSafConfig.cProduct.ioem.HelpInfo))
+            if (!string.IsNullOrEmpty(CSafConfig.cProduct.ioem.HelpInfo))
             {
-                switch (LocalTool.ResourceDictionary.ThemesController.language)
+                switch (ThemesController.language)
                 {
-                    case LocalTool.ResourceDictionary.ThemesController.Language.Chinese:
+                    case ThemesController.Language.Chinese:
                         path = CSafConfig.cProduct.ioem.HelpInfo + "Manual.pdf";
                         break;
-                    case LocalTool.ResourceDictionary.ThemesController.Language.English:
+                    case ThemesController.Language.English:
                         path = CSafConfig.cProduct.ioem.HelpInfo + "Manual_US.pdf";
                         break;
-                    case LocalTool.ResourceDictionary.ThemesController.Language.Russian:
+                    case ThemesController.Language.Russian:
                         path = CSafConfig.cProduct.ioem.HelpInfo + "Manual_RU.pdf";
                         break;
                     default:
@@ -877,7 +877,7 @@ namespace SafConfig
             m_FileName.Visibility = CSafConfig.cProduct.ioem.IsHideSave ? Visibility.Collapsed : Visibility.Visible;
             ProjectLogo.Visibility = CSafConfig.cProduct.ioem.IsHideSave ? Visibility.Collapsed : Visibility.Visible;
 
-            LocalTool.Tools.ProcessTool.CloseSimulator("Wpf.Loading");//关闭进度条
+            ProcessTool.CloseSimulator("Wpf.Loading");//关闭进度条
         }
 
 
@@ -990,9 +990,9 @@ namespace SafConfig
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        private void Window_Closing(object sender, CancelEventArgs e)
         {
-            if (CloseFile() == true)
+            if (CloseFile())
             {
                 CSafConfig.cFileManage.ClearTempFile();//清除缓存文件
                 CSafConfig.cFileManage.SaveDirectorys(); //保存缓存目录
@@ -1121,7 +1121,7 @@ namespace SafConfig
 
                 if (IsUrl(strNode))
                 {
-                    System.Diagnostics.Process.Start(new ProcessStartInfo(strNode) { UseShellExecute = true });
+                    Process.Start(new ProcessStartInfo(strNode) { UseShellExecute = true });
                 }
                 else
                 {
@@ -1135,7 +1135,7 @@ namespace SafConfig
                         MessageBox.Show(this.FindResource("ServiceTip")?.ToString() + " " + nameResource.ToString() + " " + nodes[1]);
                 }
             }
-            catch (System.Exception)
+            catch (Exception)
             {
                 throw;
             }
@@ -1148,7 +1148,7 @@ namespace SafConfig
         /// <param name="e"></param>
         private void Web_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start(new ProcessStartInfo(CSafConfig.cOdmCfgInfo.m_cInfo.OfficalWebInfo) { UseShellExecute = true });
+            Process.Start(new ProcessStartInfo(CSafConfig.cOdmCfgInfo.m_cInfo.OfficalWebInfo) { UseShellExecute = true });
         }
 
         /// <summary>
@@ -1219,13 +1219,13 @@ namespace SafConfig
             {
                 productSelect.Dispose();
                 productSelect = null;
-                System.Console.WriteLine("关闭选型界面！");
+                Console.WriteLine("关闭选型界面！");
             }
-            System.Console.WriteLine("初始化选型界面！");
+            Console.WriteLine("初始化选型界面！");
             if (m_project != null)
             {
                 string message = "";
-                if (m_project.IfAllowed_OpenFile(ref message) == true)
+                if (m_project.IfAllowed_OpenFile(ref message))
                 {
                     productSelect = new ProductSelect(CSafConfig.cUserManage);
                     productSelect.ShowDialog();
@@ -1244,7 +1244,7 @@ namespace SafConfig
             {
                 productSelect.Dispose();
                 productSelect = null;
-                System.Console.WriteLine("关闭选型界面！");
+                Console.WriteLine("关闭选型界面！");
             }
         }
 
@@ -1309,7 +1309,7 @@ namespace SafConfig
             {
                 if (m_project.IfAllowed_SaveAsFile(ref message))
                 {
-                    if (CSafConfig.cFileManage.AppCloseFile(ref m_project) == true)
+                    if (CSafConfig.cFileManage.AppCloseFile(ref m_project))
                     {
                         return true;
                     }
@@ -1410,7 +1410,7 @@ namespace SafConfig
             {//首次进入，获取一个适宜的尺寸，放正中
                 if (ex.Message == "nullBound")
                 {
-                    Width = (double)SystemParameters.WorkArea.Width * 2 / 3;
+                    Width = SystemParameters.WorkArea.Width * 2 / 3;
                     Height = Width * 1033 / 1447;
                     Left = (SystemParameters.WorkArea.Width - Width) / 2;
                     Top = (SystemParameters.WorkArea.Height - Height) / 2;
@@ -1498,7 +1498,7 @@ namespace SafConfig
                         }
 
                         //显示加载进度条
-                        LocalTool.Tools.ProcessTool.OpenSimulator("Config", "Wpf.Loading", false);
+                        ProcessTool.OpenSimulator("Config", "Wpf.Loading", false);
 
                         //打开工程
                         if (CSafConfig.cFileManage.AppOpenFile(ref CSafConfig.cProduct, ref CSafConfig.cProject, files[0], CSafConfig.cProductManage))
@@ -1514,7 +1514,7 @@ namespace SafConfig
                     finally
                     {
                         //关闭加载进度条
-                        LocalTool.Tools.ProcessTool.CloseSimulator("Wpf.Loading");
+                        ProcessTool.CloseSimulator("Wpf.Loading");
                         //关闭锁定画面
                         m_LockMask.Visibility = Visibility.Collapsed;
                     }
