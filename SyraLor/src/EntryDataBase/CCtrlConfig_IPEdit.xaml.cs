@@ -8,7 +8,7 @@ using LocalTool.Tools;
 namespace SyraLor.EntryDataBase
 {
     /// <summary>
-    /// CCtrlConfigIPEdit.xaml 的交互逻辑
+    /// CCtrlConfig_IPEdit.xaml 的交互逻辑
     /// </summary>
     public class CCtrlConfigBaseIPEdit : CCtrlConfigBase
     {
