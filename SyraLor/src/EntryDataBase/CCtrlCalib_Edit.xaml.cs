@@ -183,7 +183,7 @@ namespace SyraLor.EntryDataBase
 
             catch (Exception ex)
             {
-                LocalTool.Tools.ShowMessageTool.Show(ex.Message);
+                ShowMessageTool.Show(ex.Message);
             }
         }
 
@@ -193,7 +193,7 @@ namespace SyraLor.EntryDataBase
             if (!e.Cancelled && e.Error != null)
             {
                 bRet = false;
-                LocalTool.Tools.ShowMessageTool.Show(e.Error.Message);
+                ShowMessageTool.Show(e.Error.Message);
             }
 
             if (this.Event_CompleteCalib != null)

@@ -162,14 +162,14 @@ namespace SyraLor.EntryDataBase
                 _bIsWaiting = value;
                 if (value)
                 {
-                    this.lableSequence.Visibility = System.Windows.Visibility.Hidden;
-                    this.txtBlockWaiting.Visibility = System.Windows.Visibility.Visible;
+                    this.lableSequence.Visibility = Visibility.Hidden;
+                    this.txtBlockWaiting.Visibility = Visibility.Visible;
                     this.btnAction.IsEnabled =false;
                 }
                 else
                 {
-                    this.lableSequence.Visibility = System.Windows.Visibility.Visible;
-                    this.txtBlockWaiting.Visibility = System.Windows.Visibility.Hidden;
+                    this.lableSequence.Visibility = Visibility.Visible;
+                    this.txtBlockWaiting.Visibility = Visibility.Hidden;
                     this.btnAction.IsEnabled = true;
                 }
             }

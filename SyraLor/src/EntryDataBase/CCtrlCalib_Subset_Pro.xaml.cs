@@ -56,14 +56,14 @@ namespace SyraLor.EntryDataBase
                 _bIsWaiting = value;
                 if (value)
                 {
-                    lableSequence.Visibility = System.Windows.Visibility.Hidden;
-                    txtBlockWaiting.Visibility = System.Windows.Visibility.Visible;
+                    lableSequence.Visibility = Visibility.Hidden;
+                    txtBlockWaiting.Visibility = Visibility.Visible;
                     btnAction.IsEnabled = false;
                 }
                 else
                 {
-                    lableSequence.Visibility = System.Windows.Visibility.Visible;
-                    txtBlockWaiting.Visibility = System.Windows.Visibility.Collapsed;
+                    lableSequence.Visibility = Visibility.Visible;
+                    txtBlockWaiting.Visibility = Visibility.Collapsed;
                     btnAction.IsEnabled = true;
                 }
             }
@@ -178,7 +178,7 @@ namespace SyraLor.EntryDataBase
 
             KeyEventHandler _textBox_OnEnterFocus = new KeyEventHandler(delegate (object sender, KeyEventArgs e)
             {//绑定回车键松开
-                if (e.Key == System.Windows.Input.Key.Return)
+                if (e.Key == Key.Return)
                 {
                     this.DummyBox.Focus();
                     return;

@@ -116,7 +116,7 @@ namespace SyraLor.EntryDataBase
 
         void timer_Tick(object sender, EventArgs e)
         {
-            m_strTime = System.DateTime.Now;
+            m_strTime = DateTime.Now;
             lb_SystemTime.Content = m_strTime.ToString("yyyy-MM-dd HH:mm:ss");
         }
         #endregion

@@ -117,7 +117,7 @@ namespace SyraLor.EntryDataBase
         #endregion
 
         #region 单位
-        public System.Windows.Visibility m_UnitState { get; private set; }
+        public Visibility m_UnitState { get; private set; }
         private bool unitVisibility;
         public bool m_unitVisibility
         {
@@ -125,8 +125,8 @@ namespace SyraLor.EntryDataBase
             set
             {
                 unitVisibility = value;
-                if (value) m_UnitState = System.Windows.Visibility.Visible;
-                else m_UnitState = System.Windows.Visibility.Collapsed;
+                if (value) m_UnitState = Visibility.Visible;
+                else m_UnitState = Visibility.Collapsed;
                 OnPropertyChanged("m_UnitState");
             }
         }

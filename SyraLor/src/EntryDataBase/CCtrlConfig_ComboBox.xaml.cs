@@ -48,7 +48,7 @@ namespace SyraLor.EntryDataBase
             set { m_imageError = value; }
         }
 
-        private UndoRedo.IActionCreator m_actionCreator;
+        private IActionCreator m_actionCreator;
         private object cDataConfig;
         private string name;
         private string[] paraNames;
@@ -98,7 +98,7 @@ namespace SyraLor.EntryDataBase
             }
         }
 
-        public CCtrlConfig_ComboBox(UndoRedo.IActionCreator actionCreator)
+        public CCtrlConfig_ComboBox(IActionCreator actionCreator)
         {
             InitializeComponent();
             this.m_actionCreator = actionCreator;
@@ -126,7 +126,7 @@ namespace SyraLor.EntryDataBase
         {
             var toggleButton = (m_cmbBoxContent.Template.FindName("toggleButton", m_cmbBoxContent) as ToggleButton);  //得到其相关的样式
             var arrow = toggleButton.Template.FindName("arrow", toggleButton) as System.Windows.Shapes.Path;  //得到样式(关于Path)中信息,并非重新添加内容
-            arrow.Fill = new System.Windows.Media.SolidColorBrush((Color)ColorConverter.ConvertFromString("#45C4ED"));
+            arrow.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#45C4ED"));
 
             TypeConverter typeConverter = TypeDescriptor.GetConverter(typeof(Geometry));
             arrow.Data = (Geometry)typeConverter.ConvertFrom("M 15,0 L 0,15 30,15 z");
@@ -141,7 +141,7 @@ namespace SyraLor.EntryDataBase
         {
             var toggleButton = (m_cmbBoxContent.Template.FindName("toggleButton", m_cmbBoxContent) as ToggleButton);
             var arrow = toggleButton.Template.FindName("arrow", toggleButton) as System.Windows.Shapes.Path;
-            arrow.Fill = new System.Windows.Media.SolidColorBrush((Color)ColorConverter.ConvertFromString("#898989"));
+            arrow.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#898989"));
             TypeConverter typeConverter = TypeDescriptor.GetConverter(typeof(Geometry));
             arrow.Data = (Geometry)typeConverter.ConvertFrom("M 50,50 L 0,0 100,0 z");
 

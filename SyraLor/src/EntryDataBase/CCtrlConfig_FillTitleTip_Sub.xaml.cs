@@ -41,7 +41,7 @@ namespace SyraLor.EntryDataBase
         public CCtrlConfig_FillTitleTip_Sub()
         {
             InitializeComponent();
-            btnCollapsed.Visibility = System.Windows.Visibility.Hidden;
+            btnCollapsed.Visibility = Visibility.Hidden;
             this.Explain_Label.SetBinding(Label.ContentProperty, new Binding("txtBlockTitle") { Source = this });
         }
 
@@ -59,7 +59,7 @@ namespace SyraLor.EntryDataBase
         private void CollapsedTheView(bool flag)
         {
             this.btnCollapsed.Content = flag ? "\xF106" : "\xF107";
-            this.Content_StackPane.Visibility = flag ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            this.Content_StackPane.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
         }
     }
 }

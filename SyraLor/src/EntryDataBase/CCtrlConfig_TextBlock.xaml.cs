@@ -155,7 +155,7 @@ namespace SyraLor.EntryDataBase
                         // The new text goes on the copy; m_Param keeps the value it already had.
                         param.Value = txt.Text;
 
-                        UndoRedo.CParameterChangeEngine.m_cUndoRedoStack.AddNewRecord(
+                        CParameterChangeEngine.m_cUndoRedoStack.AddNewRecord(
                             new CActionBlock(
                                         m_actinCreator.NewEditorAction(
                                             param,

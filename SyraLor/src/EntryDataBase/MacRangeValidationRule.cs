@@ -22,7 +22,7 @@ namespace SyraLor.EntryDataBase
             set { _max = value; }
         }
 
-        public override ValidationResult Validate(object value, System.Globalization.CultureInfo cultureInfo)
+        public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
             int i = 0;
             string str = (string)value;
@@ -51,7 +51,7 @@ namespace SyraLor.EntryDataBase
         private ValidationResult CheckRanges(string strVal)
         {
             int i;
-            if (Int32.TryParse(strVal, System.Globalization.NumberStyles.HexNumber, null, out i))
+            if (Int32.TryParse(strVal, NumberStyles.HexNumber, null, out i))
             {
                 if (i < Min || i > Max)
                     return new ValidationResult(false, "请输入范围内的有效值: " + Min.ToString() + " - " + Max.ToString() + ".");

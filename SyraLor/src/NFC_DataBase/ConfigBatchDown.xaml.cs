@@ -121,7 +121,7 @@ namespace SyraLor.NFC_DataBase
         {//关闭窗口时未烧写的数据不烧写
             if ((bool)ModelValueOperator.GetModelValue("ISBatch", m_nFC_Tool) == true)
             {
-                if (ShowMessageTool.Show(string.Format("退出将停止当前批量进程，是否退出？"), "", System.Windows.MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (ShowMessageTool.Show(string.Format("退出将停止当前批量进程，是否退出？"), "", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     CloseWindow();
                 }

@@ -74,7 +74,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             if (strLable != null)
             {
                 Label lab = new Label();
-                lab.Margin = new System.Windows.Thickness(0, 5, 0, 0);
+                lab.Margin = new Thickness(0, 5, 0, 0);
                 lab.Content = strLable;
                 this.WrapContent.Children.Add(lab);
             }
@@ -125,7 +125,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             animation.To = (Color)ColorConverter.ConvertFromString("#FFFFFF");
             animation.Duration = new Duration(new TimeSpan(0, 0, 0, 1));
             Storyboard.SetTargetName(animation, "btnAction");
-            Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)", Button.BackgroundProperty, System.Windows.Media.SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
             Storyboard storyboard = new Storyboard();
             storyboard.Children.Add(animation);
 
@@ -134,7 +134,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             animation2.To = (Color)ColorConverter.ConvertFromString(originpropertyvalue);
             animation2.Duration = new Duration(new TimeSpan(0, 0, 0, 1));
             Storyboard.SetTargetName(animation2, "btnAction");
-            Storyboard.SetTargetProperty(animation2, new PropertyPath("(0).(1)", Button.BackgroundProperty, System.Windows.Media.SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetProperty(animation2, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
             Storyboard storyboard2 = new Storyboard();
             storyboard2.Children.Add(animation2);
 
@@ -156,7 +156,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             txtBox.Triggers.Add(triiger_lostFocus);
 
             this.WrapContent.Children.Add(txtBox);
-            btnAction.Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(originpropertyvalue));
+            btnAction.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString(originpropertyvalue));
 
             return txtBox;
         }

@@ -27,14 +27,14 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
                 _bIsWaiting = value;
                 if (value)
                 {
-                    lableSequence.Visibility = System.Windows.Visibility.Collapsed;
-                    txtBlockWaiting.Visibility = System.Windows.Visibility.Visible;
+                    lableSequence.Visibility = Visibility.Collapsed;
+                    txtBlockWaiting.Visibility = Visibility.Visible;
                     btnAction.IsEnabled = false;
                 }
                 else
                 {
-                    lableSequence.Visibility = System.Windows.Visibility.Visible;
-                    txtBlockWaiting.Visibility = System.Windows.Visibility.Collapsed;
+                    lableSequence.Visibility = Visibility.Visible;
+                    txtBlockWaiting.Visibility = Visibility.Collapsed;
                     btnAction.IsEnabled = true;
                 }
             }
@@ -57,7 +57,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
 
         #region usual work
 
-        private void txtBox_sliderValue_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void txtBox_sliderValue_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {

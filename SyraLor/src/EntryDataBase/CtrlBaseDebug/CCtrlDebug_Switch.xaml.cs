@@ -76,7 +76,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             }
             catch (Exception ex)
             {
-                LocalTool.Tools.ShowMessageTool.Show(ex.Message);
+                ShowMessageTool.Show(ex.Message);
             }
         }
 
@@ -85,7 +85,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             // 线程执行完成
             if ((!(e.Cancelled)) && (e.Error != null))
             {
-                LocalTool.Tools.ShowMessageTool.Show(e.Error.Message);
+                ShowMessageTool.Show(e.Error.Message);
             }
             m_worker.DoWork -= new DoWorkEventHandler(M_worker_DoWork);
             m_worker.RunWorkerCompleted -= new RunWorkerCompletedEventHandler(M_worker_RunWorkerCompleted);

@@ -82,11 +82,11 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
         public CCtrlToolbar_Subset()
         {
             InitializeComponent();
-            m_txtBoxContent.PreviewTextInput += new System.Windows.Input.TextCompositionEventHandler(NumbericTextBoxPreviewTextInput);
+            m_txtBoxContent.PreviewTextInput += new TextCompositionEventHandler(NumbericTextBoxPreviewTextInput);
             m_txtBoxContent.PreviewKeyDown += NumbericTextBox_PreviewKeyDown;
             m_txtBoxContent.LostFocus += NumbericTextBoxLostFocus;
             InputMethod.SetIsInputMethodEnabled(this, false);
-            readDataTimer = new System.Timers.Timer();
+            readDataTimer = new Timer();
             readDataTimer.Elapsed += Close_Popup;
             readDataTimer.Interval = 5000;
 
@@ -185,7 +185,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
             isPaste = true;
         }
 
-        private void NumbericTextBoxPreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
+        private void NumbericTextBoxPreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             isPaste = false;
             ErrString = "";
@@ -266,9 +266,9 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
             isPaste = true;
         }
 
-        private void NumbericTextBox_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void NumbericTextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == System.Windows.Input.Key.Space)
+            if (e.Key == Key.Space)
                 e.Handled = true;
         }
 
@@ -313,7 +313,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                 m_txtBoxContent.Text = lastLegalText;
         }
 
-        private void Back_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
+        private void Back_MouseMove(object sender, MouseEventArgs e)
         {
             ToggleButton tb = this.cbx_Unit.Template.FindName("toggleButton", this.cbx_Unit) as ToggleButton;
             Path arrow = tb.Template.FindName("arrow", tb) as Path;
@@ -324,7 +324,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
 
         }
 
-        private void Back_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
+        private void Back_MouseLeave(object sender, MouseEventArgs e)
         {
             ToggleButton tb = this.cbx_Unit.Template.FindName("toggleButton", this.cbx_Unit) as ToggleButton;
             Path arrow = tb.Template.FindName("arrow", tb) as Path; 
