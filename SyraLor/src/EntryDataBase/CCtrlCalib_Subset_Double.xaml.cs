@@ -145,12 +145,12 @@ namespace SyraLor.EntryDataBase
                 e.Handled = true;
             };
 
-            RoutedEventHandler _OnGotFocus = (object sender, RoutedEventArgs e) =>
+            RoutedEventHandler _OnLostFocus = (object sender, RoutedEventArgs e) =>
             {
                 (e.Source as TextBox).PreviewMouseDown += _OnPreviewMouseDown;
             };
 
-            RoutedEventHandler _OnLostFocus = (object sender, RoutedEventArgs e) =>
+            RoutedEventHandler _OnGotFocus = (object sender, RoutedEventArgs e) =>
             {
                 TextBox textbox = e.Source as TextBox;
                 textbox.SelectAll();
@@ -171,8 +171,8 @@ namespace SyraLor.EntryDataBase
             };
 
             box.PreviewMouseDown += _OnPreviewMouseDown;
-            box.LostFocus += _OnGotFocus;
-            box.GotFocus += _OnLostFocus;
+            box.LostFocus += _OnLostFocus;
+            box.GotFocus += _OnGotFocus;
             box.KeyDown += onKeyDown;
 
             BeginStoryboard bsb1 = new BeginStoryboard();

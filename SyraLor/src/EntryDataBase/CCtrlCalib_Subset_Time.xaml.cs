@@ -14,7 +14,7 @@ namespace SyraLor.EntryDataBase
     public partial class CCtrlCalib_Subset_Time : LocalTool.BaseINotify.CBaseControl
     {
         //Event_Handler
-        public delegate void Event_Handler(DateTime str);
+        public delegate void Event_Handler(DateTime time);
         public delegate void Event_Handler_WithIntArg(int index);
 
         private BackgroundWorker m_worker = new BackgroundWorker();

@@ -28,16 +28,16 @@ namespace SyraLor.EntryDataBase
         /// </summary>
         private static void MyVisibilityPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            CCtrlMonitor_InstrumentState Monitor_ParametersInstance = (CCtrlMonitor_InstrumentState)d;
+            CCtrlMonitor_InstrumentState Monitor_InstrumentStateInstance = (CCtrlMonitor_InstrumentState)d;
             bool bConvert = (bool)e.NewValue;
 
             if (bConvert == true)
             {
-                Monitor_ParametersInstance.Visibility = Visibility.Visible;
+                Monitor_InstrumentStateInstance.Visibility = Visibility.Visible;
             }
             else
             {
-                Monitor_ParametersInstance.Visibility = Visibility.Collapsed;
+                Monitor_InstrumentStateInstance.Visibility = Visibility.Collapsed;
             }
         }
     }

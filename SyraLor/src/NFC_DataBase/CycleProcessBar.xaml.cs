@@ -21,7 +21,7 @@ namespace SyraLor.NFC_DataBase
         /// <summary>
         /// 剩余时间，属性变化时会触发动态值的设置
         /// </summary>
-        public static readonly DependencyProperty RemainderProperty = DependencyProperty.Register("Remainder", typeof(int), typeof(CycleProcessBar), new PropertyMetadata(0, OnMyStringPropertyChange));
+        public static readonly DependencyProperty RemainderProperty = DependencyProperty.Register("Remainder", typeof(int), typeof(CycleProcessBar), new PropertyMetadata(0, OnRemainderPropertyChange));
         #endregion
 
         #region 构造方法
@@ -37,7 +37,7 @@ namespace SyraLor.NFC_DataBase
             get { return (int)this.GetValue(RemainderProperty); }
             set { this.SetValue(RemainderProperty, value); }
         }
-        private static void OnMyStringPropertyChange(DependencyObject sender, DependencyPropertyChangedEventArgs args)
+        private static void OnRemainderPropertyChange(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
             (sender as CycleProcessBar).m_Remainder.Text = args.NewValue.ToString();
         }
