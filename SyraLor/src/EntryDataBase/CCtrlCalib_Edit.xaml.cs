@@ -57,9 +57,9 @@ namespace SyraLor.EntryDataBase
             //文本框得到焦点事件：全选文本并移除预览事件
             RoutedEventHandler _OnTextBoxGotFocus = (sender, e) =>
             {
-                TextBox obj = e.Source as TextBox;
-                obj.SelectAll();
-                obj.PreviewMouseDown -= _OnPreviewMouseDown;
+                TextBox textBox = e.Source as TextBox;
+                textBox.SelectAll();
+                textBox.PreviewMouseDown -= _OnPreviewMouseDown;
             };
             txtBox_Calib.PreviewMouseDown += _OnPreviewMouseDown;
             txtBox_Calib.LostFocus += _OnTextBoxLostFocus;
@@ -76,8 +76,8 @@ namespace SyraLor.EntryDataBase
             };
             Storyboard.SetTargetName(colorSetAnimation, "btnAction");
             Storyboard.SetTargetProperty(colorSetAnimation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
-            Storyboard borgotFocusAnimation = new Storyboard();
-            borgotFocusAnimation.Children.Add(colorSetAnimation);
+            Storyboard setStoryboard = new Storyboard();
+            setStoryboard.Children.Add(colorSetAnimation);
             //失去焦点时的颜色动画
 
             ColorAnimation colorResetAnimation = new ColorAnimation()
@@ -88,17 +88,17 @@ namespace SyraLor.EntryDataBase
             };
             Storyboard.SetTargetName(colorResetAnimation, "btnAction");
             Storyboard.SetTargetProperty(colorResetAnimation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
-            Storyboard borrestFocusAnimation = new Storyboard();
-            borrestFocusAnimation.Children.Add(colorResetAnimation);
+            Storyboard resetStoryboard = new Storyboard();
+            resetStoryboard.Children.Add(colorResetAnimation);
 
-            BeginStoryboard bessetBeginStoryboard = new BeginStoryboard();
-            bessetBeginStoryboard.Storyboard = borgotFocusAnimation;
+            BeginStoryboard setBeginStoryboard = new BeginStoryboard();
+            setBeginStoryboard.Storyboard = setStoryboard;
             EventTrigger setTrigger = new EventTrigger();
             setTrigger.RoutedEvent = Control.GotFocusEvent;
-            setTrigger.Actions.Add(bessetBeginStoryboard);
+            setTrigger.Actions.Add(setBeginStoryboard);
 
             BeginStoryboard resetBeginStoryboard = new BeginStoryboard();
-            resetBeginStoryboard.Storyboard = borrestFocusAnimation;
+            resetBeginStoryboard.Storyboard = resetStoryboard;
             EventTrigger resetTrigger = new EventTrigger();
             resetTrigger.RoutedEvent = Control.LostFocusEvent;
             resetTrigger.Actions.Add(resetBeginStoryboard);

@@ -76,11 +76,11 @@ namespace SyraLor.EntryDataBase
             this.txtBox_Calib.GotFocus += SeleteOp;
 
             #region 焦点变化按键颜色变化
-            String ColorThenString = Application.Current.TryFindResource("DefaultColor18").ToString();
+            String DefaultColorString = Application.Current.TryFindResource("DefaultColor18").ToString();
             #region 获取焦点时，按键颜色转换
 
             ColorAnimation animation_GotFocus = new ColorAnimation();
-            animation_GotFocus.From = (Color)ColorConverter.ConvertFromString(ColorThenString);
+            animation_GotFocus.From = (Color)ColorConverter.ConvertFromString(DefaultColorString);
             animation_GotFocus.To = (Color)ColorConverter.ConvertFromString("#FFFFFFFF");
             animation_GotFocus.Duration = new Duration(TimeSpan.FromSeconds(1));
 
@@ -98,26 +98,26 @@ namespace SyraLor.EntryDataBase
             #endregion
             #region 失去焦点时，按键颜色转换
 
-            ColorAnimation animation1 = new ColorAnimation();
-            animation1.From = (Color)ColorConverter.ConvertFromString("#FFFFFFFF");
-            animation1.To = (Color)ColorConverter.ConvertFromString(ColorThenString);
-            animation1.Duration = new Duration(TimeSpan.FromSeconds(1));
+            ColorAnimation animation_LostFocus = new ColorAnimation();
+            animation_LostFocus.From = (Color)ColorConverter.ConvertFromString("#FFFFFFFF");
+            animation_LostFocus.To = (Color)ColorConverter.ConvertFromString(DefaultColorString);
+            animation_LostFocus.Duration = new Duration(TimeSpan.FromSeconds(1));
 
-            Storyboard.SetTargetName(animation1, "btnAction");
-            Storyboard.SetTargetProperty(animation1, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
+            Storyboard.SetTargetName(animation_LostFocus, "btnAction");
+            Storyboard.SetTargetProperty(animation_LostFocus, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
 
-            Storyboard storyboard = new Storyboard();
-            storyboard.Children.Add(animation1);
+            Storyboard storyboard_LostFocus = new Storyboard();
+            storyboard_LostFocus.Children.Add(animation_LostFocus);
 
-            BeginStoryboard BeginStoryboardObject = new BeginStoryboard();
-            BeginStoryboardObject.Storyboard = storyboard;
+            BeginStoryboard BeginStoryboardObject_LostFocus = new BeginStoryboard();
+            BeginStoryboardObject_LostFocus.Storyboard = storyboard_LostFocus;
 
-            EventTrigger evt = new EventTrigger(UIElement.LostFocusEvent);
-            evt.Actions.Add(BeginStoryboardObject);
+            EventTrigger evt_LostFocus = new EventTrigger(UIElement.LostFocusEvent);
+            evt_LostFocus.Actions.Add(BeginStoryboardObject_LostFocus);
             #endregion
             //编辑框绑定触发器
             this.txtBox_Calib.Triggers.Add(evt_GotFocus);
-            this.txtBox_Calib.Triggers.Add(evt);
+            this.txtBox_Calib.Triggers.Add(evt_LostFocus);
             #endregion
 
         }

@@ -121,21 +121,21 @@ namespace SyraLor.EntryDataBase
             Storyboard stbStartReverse = new Storyboard();
             stbStartReverse.Children.Add(colorAnimationReverse);
 
-            BeginStoryboard bsb1 = new BeginStoryboard();
-            bsb1.Storyboard = stbStart;
+            BeginStoryboard bsbGotFocus = new BeginStoryboard();
+            bsbGotFocus.Storyboard = stbStart;
 
-            EventTrigger et1 = new EventTrigger();
-            et1.RoutedEvent = UIElement.GotFocusEvent;
-            et1.Actions.Add(bsb1);
+            EventTrigger etGotFocus = new EventTrigger();
+            etGotFocus.RoutedEvent = UIElement.GotFocusEvent;
+            etGotFocus.Actions.Add(bsbGotFocus);
 
-            BeginStoryboard bsb2 = new BeginStoryboard();
-            bsb2.Storyboard = stbStartReverse;
+            BeginStoryboard bsbLostFocus = new BeginStoryboard();
+            bsbLostFocus.Storyboard = stbStartReverse;
 
-            EventTrigger et2 = new EventTrigger()
+            EventTrigger etLostFocus = new EventTrigger()
             {
                 RoutedEvent = UIElement.LostFocusEvent
             };
-            et2.Actions.Add(bsb2);
+            etLostFocus.Actions.Add(bsbLostFocus);
         }
         #endregion
 

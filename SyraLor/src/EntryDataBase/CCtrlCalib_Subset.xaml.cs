@@ -131,48 +131,48 @@ namespace SyraLor.EntryDataBase
             tb.GotFocus += _OnGetFocus;
             tb.KeyDown += _OnKeyDown;
 
-            var co = Application.Current.TryFindResource("DefaultColor18").ToString();
+            var defaultColor = Application.Current.TryFindResource("DefaultColor18").ToString();
             ColorAnimation colorAnimation = new ColorAnimation();
-            colorAnimation.From = (Color)ColorConverter.ConvertFromString(co);
+            colorAnimation.From = (Color)ColorConverter.ConvertFromString(defaultColor);
             colorAnimation.To = (Color)ColorConverter.ConvertFromString("#FFFFFFFF");
             colorAnimation.Duration = TimeSpan.FromSeconds(1);
             Storyboard.SetTargetName(colorAnimation, "btnAction");
             Storyboard.SetTargetProperty(colorAnimation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));//指定动画类型
 
-            Storyboard ds = new Storyboard();
-            ds.Children.Add(colorAnimation);
+            Storyboard gotFocusStoryboard = new Storyboard();
+            gotFocusStoryboard.Children.Add(colorAnimation);
 
-            ColorAnimation colorAnimation1 = new ColorAnimation();
-            colorAnimation1.From = (Color)ColorConverter.ConvertFromString("#FFFFFFFF");
-            colorAnimation1.To = (Color)ColorConverter.ConvertFromString(co);
-            colorAnimation1.Duration = TimeSpan.FromSeconds(1);
-            Storyboard.SetTargetName(colorAnimation1, "btnAction");
-            Storyboard.SetTargetProperty(colorAnimation1, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));//指定动画类型
+            ColorAnimation colorAnimationReverse = new ColorAnimation();
+            colorAnimationReverse.From = (Color)ColorConverter.ConvertFromString("#FFFFFFFF");
+            colorAnimationReverse.To = (Color)ColorConverter.ConvertFromString(defaultColor);
+            colorAnimationReverse.Duration = TimeSpan.FromSeconds(1);
+            Storyboard.SetTargetName(colorAnimationReverse, "btnAction");
+            Storyboard.SetTargetProperty(colorAnimationReverse, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));//指定动画类型
 
-            Storyboard ds1 = new Storyboard();
-            ds1.Children.Add(colorAnimation1);
+            Storyboard lostFocusStoryboard = new Storyboard();
+            lostFocusStoryboard.Children.Add(colorAnimationReverse);
 
-            BeginStoryboard beginStoryboard1 = new BeginStoryboard();
-            beginStoryboard1.Storyboard = ds;
-            EventTrigger eventTrigger1 = new EventTrigger()
+            BeginStoryboard gotFocusBeginStoryboard = new BeginStoryboard();
+            gotFocusBeginStoryboard.Storyboard = gotFocusStoryboard;
+            EventTrigger gotFocusTrigger = new EventTrigger()
             {
                 RoutedEvent = GotFocusEvent
             };
-            eventTrigger1.Actions.Add(beginStoryboard1);
+            gotFocusTrigger.Actions.Add(gotFocusBeginStoryboard);
 
-            BeginStoryboard beginStoryboard2 = new BeginStoryboard();
-            beginStoryboard2.Storyboard = ds1;
-            EventTrigger eventTrigger2 = new EventTrigger()
+            BeginStoryboard lostFocusBeginStoryboard = new BeginStoryboard();
+            lostFocusBeginStoryboard.Storyboard = lostFocusStoryboard;
+            EventTrigger lostFocusTrigger = new EventTrigger()
             {
                 RoutedEvent = LostFocusEvent
             };
-            eventTrigger2.Actions.Add(beginStoryboard2);
+            lostFocusTrigger.Actions.Add(lostFocusBeginStoryboard);
 
-            tb.Triggers.Add(eventTrigger1);
-            tb.Triggers.Add(eventTrigger2);
+            tb.Triggers.Add(gotFocusTrigger);
+            tb.Triggers.Add(lostFocusTrigger);
 
             WrapContent.Children.Add(tb);
-            btnAction.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString(co));
+            btnAction.Background = new SolidColorBrush((Color)ColorConverter.ConvertFromString(defaultColor));
             return tb;
         }
 

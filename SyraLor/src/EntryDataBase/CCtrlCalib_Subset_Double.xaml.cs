@@ -175,22 +175,22 @@ namespace SyraLor.EntryDataBase
             box.GotFocus += _OnGotFocus;
             box.KeyDown += onKeyDown;
 
-            BeginStoryboard bsb1 = new BeginStoryboard();
-            bsb1.Storyboard = stbStart;
+            BeginStoryboard bsbGotFocus = new BeginStoryboard();
+            bsbGotFocus.Storyboard = stbStart;
 
-            EventTrigger et1 = new EventTrigger();
-            et1.RoutedEvent = UIElement.GotFocusEvent;
-            et1.Actions.Add(bsb1);
+            EventTrigger etGotFocus = new EventTrigger();
+            etGotFocus.RoutedEvent = UIElement.GotFocusEvent;
+            etGotFocus.Actions.Add(bsbGotFocus);
 
-            BeginStoryboard bsb2 = new BeginStoryboard();
-            bsb2.Storyboard = stbStartReverse;
+            BeginStoryboard bsbLostFocus = new BeginStoryboard();
+            bsbLostFocus.Storyboard = stbStartReverse;
 
-            EventTrigger et2 = new EventTrigger();
-            et2.RoutedEvent = UIElement.LostFocusEvent;
-            et2.Actions.Add(bsb2);
+            EventTrigger etLostFocus = new EventTrigger();
+            etLostFocus.RoutedEvent = UIElement.LostFocusEvent;
+            etLostFocus.Actions.Add(bsbLostFocus);
 
-            box.Triggers.Add(et1);
-            box.Triggers.Add(et2);
+            box.Triggers.Add(etGotFocus);
+            box.Triggers.Add(etLostFocus);
 
             WrapContent.Children.Add(box);
 

@@ -217,21 +217,21 @@ namespace SyraLor.EntryDataBase
 
 
             //变色，释放
-            ColorAnimation colorAnimation2 = new ColorAnimation
+            ColorAnimation colorAnimationReverse = new ColorAnimation
             {
                 From = (Color)ColorConverter.ConvertFromString("#FFFFFF"),
                 To = (Color)ColorConverter.ConvertFromString(strFrom),
                 Duration = new Duration(TimeSpan.FromSeconds(1))
             };
-            Storyboard.SetTargetName(colorAnimation2, "btnAction");
-            Storyboard.SetTargetProperty(colorAnimation2,
+            Storyboard.SetTargetName(colorAnimationReverse, "btnAction");
+            Storyboard.SetTargetProperty(colorAnimationReverse,
                                     new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
 
-            Storyboard storyboard2 = new Storyboard();
-            storyboard2.Children.Add(colorAnimation2);
+            Storyboard storyboardReverse = new Storyboard();
+            storyboardReverse.Children.Add(colorAnimationReverse);
 
             textBox.Triggers.Add(new EventTrigger { RoutedEvent = TextBox.GotFocusEvent, Actions = { new BeginStoryboard() { Storyboard = storyboard } } });
-            textBox.Triggers.Add(new EventTrigger { RoutedEvent = TextBox.LostFocusEvent, Actions = { new BeginStoryboard() { Storyboard = storyboard2 } } });
+            textBox.Triggers.Add(new EventTrigger { RoutedEvent = TextBox.LostFocusEvent, Actions = { new BeginStoryboard() { Storyboard = storyboardReverse } } });
             #endregion
 
 

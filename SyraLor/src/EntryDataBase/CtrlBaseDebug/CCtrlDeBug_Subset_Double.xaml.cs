@@ -120,33 +120,33 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             txtBox.KeyDown += _OnKeyDown;
 
             var originpropertyvalue = Application.Current.TryFindResource("DefaultColor18").ToString();
-            ColorAnimation animation = new ColorAnimation();
-            animation.From = (Color)ColorConverter.ConvertFromString(originpropertyvalue);
-            animation.To = (Color)ColorConverter.ConvertFromString("#FFFFFF");
-            animation.Duration = new Duration(new TimeSpan(0, 0, 0, 1));
-            Storyboard.SetTargetName(animation, "btnAction");
-            Storyboard.SetTargetProperty(animation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
-            Storyboard storyboard = new Storyboard();
-            storyboard.Children.Add(animation);
+            ColorAnimation gotFocusAnimation = new ColorAnimation();
+            gotFocusAnimation.From = (Color)ColorConverter.ConvertFromString(originpropertyvalue);
+            gotFocusAnimation.To = (Color)ColorConverter.ConvertFromString("#FFFFFF");
+            gotFocusAnimation.Duration = new Duration(new TimeSpan(0, 0, 0, 1));
+            Storyboard.SetTargetName(gotFocusAnimation, "btnAction");
+            Storyboard.SetTargetProperty(gotFocusAnimation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
+            Storyboard gotFocusStoryboard = new Storyboard();
+            gotFocusStoryboard.Children.Add(gotFocusAnimation);
 
-            ColorAnimation animation2 = new ColorAnimation();
-            animation2.From = (Color)ColorConverter.ConvertFromString("#FFFFFF");
-            animation2.To = (Color)ColorConverter.ConvertFromString(originpropertyvalue);
-            animation2.Duration = new Duration(new TimeSpan(0, 0, 0, 1));
-            Storyboard.SetTargetName(animation2, "btnAction");
-            Storyboard.SetTargetProperty(animation2, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
-            Storyboard storyboard2 = new Storyboard();
-            storyboard2.Children.Add(animation2);
+            ColorAnimation lostFocusAnimation = new ColorAnimation();
+            lostFocusAnimation.From = (Color)ColorConverter.ConvertFromString("#FFFFFF");
+            lostFocusAnimation.To = (Color)ColorConverter.ConvertFromString(originpropertyvalue);
+            lostFocusAnimation.Duration = new Duration(new TimeSpan(0, 0, 0, 1));
+            Storyboard.SetTargetName(lostFocusAnimation, "btnAction");
+            Storyboard.SetTargetProperty(lostFocusAnimation, new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
+            Storyboard lostFocusStoryboard = new Storyboard();
+            lostFocusStoryboard.Children.Add(lostFocusAnimation);
 
             BeginStoryboard beginstoryboard_start = new BeginStoryboard();
-            beginstoryboard_start.Storyboard = storyboard;
+            beginstoryboard_start.Storyboard = gotFocusStoryboard;
 
             EventTrigger triiger_gotFocus = new EventTrigger();
             triiger_gotFocus.RoutedEvent = UIElement.GotFocusEvent;
             triiger_gotFocus.Actions.Add(beginstoryboard_start);
 
             BeginStoryboard beginstoryboard_stop = new BeginStoryboard();
-            beginstoryboard_stop.Storyboard = storyboard2;
+            beginstoryboard_stop.Storyboard = lostFocusStoryboard;
 
             EventTrigger triiger_lostFocus = new EventTrigger();
             triiger_lostFocus.RoutedEvent = UIElement.LostFocusEvent;

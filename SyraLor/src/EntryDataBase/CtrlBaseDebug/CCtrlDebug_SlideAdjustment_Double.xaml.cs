@@ -47,10 +47,10 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             txtBlockWaiting.IsEnabled           = true;
             m_channel                           = channel;
 
-            Binding               tmpBd = new Binding("(Validation.HasError)");
-            tmpBd.Mode                = BindingMode.OneWay;
-            tmpBd.Source              = this.txtBox_sliderValue;
-            this.haserrorLable.SetBinding(Label.ContentProperty, tmpBd);
+            Binding               binding = new Binding("(Validation.HasError)");
+            binding.Mode                = BindingMode.OneWay;
+            binding.Source              = this.txtBox_sliderValue;
+            this.haserrorLable.SetBinding(Label.ContentProperty, binding);
 
             this.m_sliderobj.Value = 1;
         }
@@ -76,11 +76,11 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
         //获取校验范围，并设置校验规则
         public void SetRangeRule(float min, float max, string errorinfo)
         {
-            Binding tmpBd2 = new Binding("Text");
-            tmpBd2.ElementName = "txtBox_sliderValue";
-            tmpBd2.Mode = BindingMode.TwoWay;
-            tmpBd2.ValidationRules.Add(new RangeValidationRule(min, max, errorinfo));
-            this.m_sliderobj.SetBinding(Slider.ValueProperty, tmpBd2);
+            Binding binding = new Binding("Text");
+            binding.ElementName = "txtBox_sliderValue";
+            binding.Mode = BindingMode.TwoWay;
+            binding.ValidationRules.Add(new RangeValidationRule(min, max, errorinfo));
+            this.m_sliderobj.SetBinding(Slider.ValueProperty, binding);
         }
 
         #region SendData
