@@ -103,15 +103,15 @@ namespace SyraLor.EntryDataBase
 
         private void M_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool flag = true;
+            bool bSuccess = true;
             if (e.Cancelled == false && e.Error != null)
             {
-                flag = false;
+                bSuccess = false;
                 ShowMessageTool.Show(e.Error.Message);
             }
             if (Event_CompleteCalib != null)
                 Event_CompleteCalib();
-            if (flag)
+            if (bSuccess)
             {
                 if (Dele_OperateCalibFlow != null)
                     Dele_OperateCalibFlow(this.m_step);

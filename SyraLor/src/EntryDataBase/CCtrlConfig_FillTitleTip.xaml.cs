@@ -53,22 +53,22 @@ namespace SyraLor.EntryDataBase
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            bool bFlag = Content_StackPane.Visibility == Visibility.Collapsed;
-            CollapsedTheView(bFlag);
+            bool bIsCollapsed = Content_StackPane.Visibility == Visibility.Collapsed;
+            CollapsedTheView(bIsCollapsed);
         }
 
-        private void CollapsedTheView(bool flag)
+        private void CollapsedTheView(bool bExpand)
         {
-            btnCollapsed.Content = flag ? "\xF106" : "\xF107";
-            Content_StackPane.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
+            btnCollapsed.Content = bExpand ? "\xF106" : "\xF107";
+            Content_StackPane.Visibility = bExpand ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void Explain_Label_MouseDown(object sender, MouseButtonEventArgs e)
         {
             if(btnCollapsed.Visibility == Visibility.Visible)
             {
-                bool bFlag = Content_StackPane.Visibility == Visibility.Collapsed;
-                CollapsedTheView(bFlag);
+                bool bIsCollapsed = Content_StackPane.Visibility == Visibility.Collapsed;
+                CollapsedTheView(bIsCollapsed);
             }
         }
         #endregion

@@ -52,14 +52,14 @@ namespace SyraLor.EntryDataBase
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            bool flag = Content_StackPane.Visibility == Visibility.Collapsed;
+            bool isCollapsed = Content_StackPane.Visibility == Visibility.Collapsed;
 
-            CollapsedTheView(flag);
+            CollapsedTheView(isCollapsed);
         }
-        private void CollapsedTheView(bool flag)
+        private void CollapsedTheView(bool expand)
         {
-            this.btnCollapsed.Content = flag ? "\xF106" : "\xF107";
-            this.Content_StackPane.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
+            this.btnCollapsed.Content = expand ? "\xF106" : "\xF107";
+            this.Content_StackPane.Visibility = expand ? Visibility.Visible : Visibility.Collapsed;
         }
     }
 }

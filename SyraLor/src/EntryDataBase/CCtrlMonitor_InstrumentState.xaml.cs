@@ -29,9 +29,9 @@ namespace SyraLor.EntryDataBase
         private static void MyVisibilityPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             CCtrlMonitor_InstrumentState Monitor_InstrumentStateInstance = (CCtrlMonitor_InstrumentState)d;
-            bool bConvert = (bool)e.NewValue;
+            bool bVisible = (bool)e.NewValue;
 
-            if (bConvert == true)
+            if (bVisible == true)
             {
                 Monitor_InstrumentStateInstance.Visibility = Visibility.Visible;
             }

@@ -26,9 +26,9 @@ namespace SyraLor.EntryDataBase
         private static void MyVisibilityPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             CCtrlMonitor_Parameters Monitor_ParametersInstance = (CCtrlMonitor_Parameters)d;
-            bool bConvert = (bool)e.NewValue;
+            bool bVisible = (bool)e.NewValue;
 
-            if (true == bConvert)
+            if (true == bVisible)
             {
                 Monitor_ParametersInstance.Visibility = Visibility.Visible;
             }

@@ -35,14 +35,14 @@ namespace SyraLor.EntryDataBase
             {
                 part1 = value;
                 SetFocus(true, false, false, false, false ,false);
-                bool flag = CanMoveNext(ref part1);//如果这里修改了数据，还能够继续修改
+                bool moveNext = CanMoveNext(ref part1);//如果这里修改了数据，还能够继续修改
                 OnPropertyChanged("Part1");
                 OnPropertyChanged("AddressText");
                 if (AddressChanged != null)
                 {
                     AddressChanged(this, EventArgs.Empty);
                 }
-                if (flag)
+                if (moveNext)
                 {
                     SetFocus(false, true, false, false, false, false);
                 }
@@ -66,14 +66,14 @@ namespace SyraLor.EntryDataBase
             {
                 part2 = value;
                 SetFocus(false, true, false, false, false, false);
-                bool flag = CanMoveNext(ref part2);
+                bool moveNext = CanMoveNext(ref part2);
                 OnPropertyChanged("Part2");
                 OnPropertyChanged("AddressText");
                 if (AddressChanged != null)
                 {
                     AddressChanged(this, EventArgs.Empty);
                 }
-                if (flag)
+                if (moveNext)
                 {
                     SetFocus(false, false, true, false, false, false);
                 }
@@ -96,14 +96,14 @@ namespace SyraLor.EntryDataBase
             {
                 part3 = value;
                 SetFocus(false, false, true, false, false, false);
-                bool flag = CanMoveNext(ref part3);
+                bool moveNext = CanMoveNext(ref part3);
                 OnPropertyChanged("Part3");
                 OnPropertyChanged("AddressText");
                 if (AddressChanged != null)
                 {
                     AddressChanged(this, EventArgs.Empty);
                 }
-                if (flag)
+                if (moveNext)
                 {
                     SetFocus(false, false, false, true, false, false);
                 }
@@ -127,14 +127,14 @@ namespace SyraLor.EntryDataBase
             {
                 part4 = value;
                 SetFocus(false, false, false, true, false, false);
-                bool flag = CanMoveNext(ref part4);
+                bool moveNext = CanMoveNext(ref part4);
                 OnPropertyChanged("Part4");
                 OnPropertyChanged("AddressText");
                 if (AddressChanged != null)
                 {
                     AddressChanged(this, EventArgs.Empty);
                 }
-                if (flag)
+                if (moveNext)
                 {
                     SetFocus(false, false, false, false, true, false);
                 }
@@ -158,14 +158,14 @@ namespace SyraLor.EntryDataBase
             {
                 part5 = value;
                 SetFocus(false, false, false, false, true, false);
-                bool flag = CanMoveNext(ref part5);
+                bool moveNext = CanMoveNext(ref part5);
                 OnPropertyChanged("Part5");
                 OnPropertyChanged("AddressText");
                 if (AddressChanged != null)
                 {
                     AddressChanged(this, EventArgs.Empty);
                 }
-                if (flag)
+                if (moveNext)
                 {
                     SetFocus(false, false, false, false, false, true);
                 }
@@ -252,20 +252,20 @@ namespace SyraLor.EntryDataBase
 
         private bool CanMoveNext(ref string part)
         {
-            bool flag = false;
+            bool moveNext = false;
             if (!string.IsNullOrWhiteSpace(part))
             {
                 if (part.Length >= 2)
                 {
-                    flag = true;
+                    moveNext = true;
                 }
                 if (part.EndsWith("-"))
                 {
-                    flag = true;
+                    moveNext = true;
                     part = part.Replace("-", "");
                 }                
             }
-            return flag;
+            return moveNext;
         }
 
         private void SetFocus(bool part1,bool part2,bool part3,bool part4,bool part5, bool part6)

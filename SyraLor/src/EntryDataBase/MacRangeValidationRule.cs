@@ -24,7 +24,6 @@ namespace SyraLor.EntryDataBase
 
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
-            int i = 0;
             string str = (string)value;
             try
             {
@@ -50,10 +49,10 @@ namespace SyraLor.EntryDataBase
 
         private ValidationResult CheckRanges(string strVal)
         {
-            int i;
-            if (Int32.TryParse(strVal, NumberStyles.HexNumber, null, out i))
+            int number;
+            if (Int32.TryParse(strVal, NumberStyles.HexNumber, null, out number))
             {
-                if (i < Min || i > Max)
+                if (number < Min || number > Max)
                     return new ValidationResult(false, "请输入范围内的有效值: " + Min.ToString() + " - " + Max.ToString() + ".");
                 else
                     return ValidationResult.ValidResult;
