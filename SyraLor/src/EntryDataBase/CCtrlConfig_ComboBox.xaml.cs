@@ -188,33 +188,33 @@ namespace SyraLor.EntryDataBase
             if (name == "m_TransducerSelected" || name == "m_SubTypeSelected"
                || name == "m_UnitSelected" || name == "m_FilterLevelSelected")
             {
-                List<string> ss = new List<string>();
-                ss.Add("m_TransducerSelected");
-                ss.Add("m_SubTypeSelected");
-                ss.Add("m_UnitSelected");
-                ss.Add("m_FilterLevelSelected");
+                List<string> nameList = new List<string>();
+                nameList.Add("m_TransducerSelected");
+                nameList.Add("m_SubTypeSelected");
+                nameList.Add("m_UnitSelected");
+                nameList.Add("m_FilterLevelSelected");
 
-                List<object> lst = new List<object>();
-                foreach (string s in ss)
+                List<object> valueList = new List<object>();
+                foreach (string s in nameList)
                 {
-                    lst.Add(ModelValueOperator.GetModelValue(s, cDataConfig));
+                    valueList.Add(ModelValueOperator.GetModelValue(s, cDataConfig));
                 }
-                object[] values = lst.ToArray();
-                object[] paraNames = ss.ToArray();
+                object[] values = valueList.ToArray();
+                object[] paraNames = nameList.ToArray();
                 m_Param = new CParam_ConfigComboBox(values, paraNames);
                 ModelValueOperator.SetModelValue("m_ComboBoxParams", m_Param, cDataConfig);
             }
             else
             {
-                List<string> ss = new List<string>();
-                ss.Add(name);
-                List<object> lst = new List<object>();
-                foreach (string s in ss)
+                List<string> nameList = new List<string>();
+                nameList.Add(name);
+                List<object> valueList = new List<object>();
+                foreach (string s in nameList)
                 {
-                    lst.Add(ModelValueOperator.GetModelValue(s, cDataConfig));
+                    valueList.Add(ModelValueOperator.GetModelValue(s, cDataConfig));
                 }
-                object[] values = lst.ToArray();
-                object[] paraNames = ss.ToArray();
+                object[] values = valueList.ToArray();
+                object[] paraNames = nameList.ToArray();
                 m_Param = new CParam_ConfigComboBox(values, paraNames);
             }
         }

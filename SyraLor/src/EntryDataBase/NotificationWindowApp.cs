@@ -44,9 +44,9 @@ namespace SyraLor.EntryDataBase
                             m_ResidenceTime = residenceTime,
                     };
 
-                        EventHandler closed = (senderobj, obj) =>
+                        EventHandler closed = (sender, e) =>
                         {
-                            NotificationWindow window = senderobj as NotificationWindow;
+                            NotificationWindow window = sender as NotificationWindow;
                             RemoveNotification(window);
                         };
                         information.Closed += closed;

@@ -35,7 +35,7 @@ namespace SyraLor.NFC_DataBase
                 {
                     m_nFC_Tool = nFC_Tool;
                     DataContext = m_nFC_Tool;
-                    KeyEventHandler KeyIntHa = (sender, e) =>
+                    KeyEventHandler KeyDownHandler = (sender, e) =>
                     {//回车检测
                         if (e.Key == Key.Return)
                         {
@@ -46,7 +46,7 @@ namespace SyraLor.NFC_DataBase
                             DummyBox.Focus();//松开文本框
                         }
                     };
-                    obj_PlannedQuantity.KeyDown += KeyIntHa;
+                    obj_PlannedQuantity.KeyDown += KeyDownHandler;
                     obj_PlannedQuantity.SetBinding(TextBox.TextProperty, new Binding()
                     {
                         Path = new PropertyPath("PlannedQuantity"),

@@ -69,8 +69,8 @@ namespace SyraLor.NFC_DataBase
             double dot_X = 0;//角弧度点位置坐标 
             double dot_Y = 0;//角弧度点位置坐标 
 
-            string strValue13 = String.Format("{0:f2}", ((float)args.NewValue) * 100);
-            cycle.lbValue.Content = strValue13 + "%";
+            string strPercent = String.Format("{0:f2}", ((float)args.NewValue) * 100);
+            cycle.lbValue.Content = strPercent + "%";
 
             #region 比较角度，以及计算点位，赋值圆弧起始位置
 
@@ -157,9 +157,9 @@ namespace SyraLor.NFC_DataBase
         private static void OnCurrenStringtValuePropertyChange(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
             CycleProcessBar cycle = (sender as CycleProcessBar);
-            string[] strTemp = args.NewValue.ToString().Split('/');
-            double angle = (Convert.ToSingle(strTemp[0]) / Convert.ToSingle(strTemp[1])) * 360;
-            if (Convert.ToSingle(strTemp[1]) == 0) angle = 0;//总数为0时不显示进度
+            string[] strParts = args.NewValue.ToString().Split('/');
+            double angle = (Convert.ToSingle(strParts[0]) / Convert.ToSingle(strParts[1])) * 360;
+            if (Convert.ToSingle(strParts[1]) == 0) angle = 0;//总数为0时不显示进度
             double r = 14;//圆半径14
             double ox = 17;//圆中心点
             double oy = 3;//圆中心点

@@ -138,20 +138,20 @@ namespace SyraLor.TCP_Module
             {
                 try
                 {
-                    List<IPTool.CMacIp> m_CMacIp = new List<IPTool.CMacIp>();
+                    List<IPTool.CMacIp> macIpList = new List<IPTool.CMacIp>();
 
                     m_cJsonBase = jsonlist[Convert.ToInt32(btn.Tag) - 1];
 
                     if ((string)btn.Tag == m_cJsonBase.Index)
                     {
-                        m_CMacIp = iPTool.GetAllMacAddressesAndIp();
+                        macIpList = iPTool.GetAllMacAddressesAndIp();
 
                         //检查本机网卡是否已存在相同IP
-                        for (int i = 0; i < m_CMacIp.Count; i++)
+                        for (int i = 0; i < macIpList.Count; i++)
                         {
-                            if (!string.Equals(m_CMacIp[i].MacAddress, m_cJsonBase.MAC, StringComparison.CurrentCultureIgnoreCase) && m_CMacIp[i].IpAddress == m_cJsonBase.IP)
+                            if (!string.Equals(macIpList[i].MacAddress, m_cJsonBase.MAC, StringComparison.CurrentCultureIgnoreCase) && macIpList[i].IpAddress == m_cJsonBase.IP)
                             {
-                                MessageBoxResult result = ShowMessageTool.Show(Application.Current.TryFindResource("NetWorkExistIp") as string + "：" + m_CMacIp[i].IpAddress + "，\rMAC：" + m_CMacIp[i].MacAddress + "，\r\n" + Application.Current.TryFindResource("IsContinueConfiIP"), Application.Current.TryFindResource("Tip") as string, MessageBoxButton.YesNo);
+                                MessageBoxResult result = ShowMessageTool.Show(Application.Current.TryFindResource("NetWorkExistIp") as string + "：" + macIpList[i].IpAddress + "，\rMAC：" + macIpList[i].MacAddress + "，\r\n" + Application.Current.TryFindResource("IsContinueConfiIP"), Application.Current.TryFindResource("Tip") as string, MessageBoxButton.YesNo);
                                 if (result != MessageBoxResult.Yes)
                                 {
                                     return;
@@ -431,11 +431,11 @@ namespace SyraLor.TCP_Module
             {
                 width += item.ActualWidth;
             }
-            double width1 = LocalIPAddress.ActualWidth + HostIP.ActualWidth + hh.ActualWidth + 50;
+            double tipRowWidth = LocalIPAddress.ActualWidth + HostIP.ActualWidth + hh.ActualWidth + 50;
 
-            if (width < width1)
+            if (width < tipRowWidth)
             {
-                width = width1;
+                width = tipRowWidth;
             }
 
             this.Width = width;

@@ -119,7 +119,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
             double value = 0;
             double last_value = 0;
             int floatCount = 0;
-            double tmpFloat = 1;
+            double placeValue = 1;
             foreach (var chr in m_txtBoxContent.Text)
             {
                 if (!bIsFirstChar)
@@ -132,18 +132,18 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                 }
                 if (chr >= '0' && chr <= '9')
                 {
-                    var num = chr - '0';
+                    var digit = chr - '0';
                     if (!isFloat)
                     {
-                        value = value * sign + num;
+                        value = value * sign + digit;
                         sign = 10;
                     }
                     else
                     {
                         if (++floatCount > Precision)
                             break;
-                        tmpFloat = tmpFloat / 10;
-                        value += num * tmpFloat;
+                        placeValue = placeValue / 10;
+                        value += digit * placeValue;
                     }
                     bIsFirstChar = true;
                 }
@@ -153,7 +153,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                         break;
                     isFloat = true;
                     bIsFirstChar = true;
-                    tmpFloat = 1;
+                    placeValue = 1;
                 }
 
                 var signedValue = isNegative ? -value : value;
@@ -319,8 +319,8 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
             Path arrow = tb.Template.FindName("arrow", tb) as Path;
             arrow.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#45C4ED")); 
 
-            System.ComponentModel.TypeConverter c = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Geometry));
-            arrow.Data = (Geometry)c.ConvertFrom("M 15,0 L 0,15 30,15 z");
+            System.ComponentModel.TypeConverter geometryConverter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Geometry));
+            arrow.Data = (Geometry)geometryConverter.ConvertFrom("M 15,0 L 0,15 30,15 z");
 
         }
 
@@ -329,8 +329,8 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
             ToggleButton tb = this.cbx_Unit.Template.FindName("toggleButton", this.cbx_Unit) as ToggleButton;
             Path arrow = tb.Template.FindName("arrow", tb) as Path; 
             arrow.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#898989"));
-            System.ComponentModel.TypeConverter c = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Geometry));
-            arrow.Data = (Geometry)c.ConvertFrom("M 50,50 L 0,0 100,0 z");
+            System.ComponentModel.TypeConverter geometryConverter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Geometry));
+            arrow.Data = (Geometry)geometryConverter.ConvertFrom("M 50,50 L 0,0 100,0 z");
 
         }
 
