@@ -220,10 +220,8 @@ namespace SyraLor.EntryDataBase
                 // mouse.
                 Point localPos = SecondBase.RenderTransform.Inverse.Transform(mousePos);
 
-                Point p = mousePos;
-
-                double x = p.X - tbPos.X - localPos.X + center.X;
-                double y = p.Y - tbPos.Y - localPos.Y + center.Y;
+                double x = mousePos.X - tbPos.X - localPos.X + center.X;
+                double y = mousePos.Y - tbPos.Y - localPos.Y + center.Y;
 
                 tlt.X = x;
                 tlt.Y = y;
@@ -255,10 +253,8 @@ namespace SyraLor.EntryDataBase
 
                 Point localPos = SecondBase.RenderTransform.Inverse.Transform(mousePos);
 
-                Point p = mousePos;
-
-                double x = p.X - tbPos.X - localPos.X + center.X;
-                double y = p.Y - tbPos.Y - localPos.Y + center.Y;
+                double x = mousePos.X - tbPos.X - localPos.X + center.X;
+                double y = mousePos.Y - tbPos.Y - localPos.Y + center.Y;
 
                 tlt.X = x;
                 tlt.Y = y;

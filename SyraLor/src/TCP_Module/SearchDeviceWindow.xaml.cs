@@ -179,11 +179,7 @@ namespace SyraLor.TCP_Module
                                 return;
                             }
 
-                            string _UN = m_cJsonBase.UN;
-                            string _IP = m_cJsonBase.IP;
-                            string _GW = m_cJsonBase.GW;
-                            string _NM = m_cJsonBase.NM;
-                            TextState.Text = Application.Current.TryFindResource("SetParameteSuccess") as string + "。" + Application.Current.TryFindResource("Name")+ "：" + _UN + "，IP：" + _IP + "，" + Application.Current.TryFindResource("Gateway") + "：" + _GW + "，" + Application.Current.TryFindResource("SubnetMask") + "：" + _NM;
+                            TextState.Text = Application.Current.TryFindResource("SetParameteSuccess") as string + "。" + Application.Current.TryFindResource("Name")+ "：" + m_cJsonBase.UN + "，IP：" + m_cJsonBase.IP + "，" + Application.Current.TryFindResource("Gateway") + "：" + m_cJsonBase.GW + "，" + Application.Current.TryFindResource("SubnetMask") + "：" + m_cJsonBase.NM;
                         }
                     }
 
