@@ -195,7 +195,7 @@ namespace SyraLor.EntryDataBase
         private void M_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             bool bRes = true;
-            if (e.Cancelled == false && e.Error != null)
+            if (!e.Cancelled && e.Error != null)
             {
                 bRes = false;
                 ShowMessageTool.Show(e.Error.Message);

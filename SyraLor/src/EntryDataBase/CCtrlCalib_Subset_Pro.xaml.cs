@@ -104,7 +104,7 @@ namespace SyraLor.EntryDataBase
         private void M_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             bool bSuccess = true;
-            if (e.Cancelled == false && e.Error != null)
+            if (!e.Cancelled && e.Error != null)
             {
                 bSuccess = false;
                 ShowMessageTool.Show(e.Error.Message);

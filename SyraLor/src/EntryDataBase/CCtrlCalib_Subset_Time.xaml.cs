@@ -145,7 +145,7 @@ namespace SyraLor.EntryDataBase
         void M_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             bool bSuccess = true;
-            if (false == e.Cancelled && e.Error != null)
+            if (!e.Cancelled && e.Error != null)
             {
                 bSuccess = false;
                 ShowMessageTool.Show(e.Error.Message);

@@ -108,7 +108,7 @@ namespace SyraLor.EntryDataBase
             this.Comment_TextBlock.SetBinding(TextBlock.TextProperty, new Binding() { Path = new PropertyPath(typeof(CCtrlConfigBase).GetProperty("txtBlockComment")), Source = this });
 
 
-            base.m_ParamChanged += CCtrlConfig_ComboBox_m_ParamChanged;
+            this.m_ParamChanged += CCtrlConfig_ComboBox_m_ParamChanged;
         }
 
         private void CCtrlConfig_ComboBox_m_ParamChanged()
@@ -160,7 +160,7 @@ namespace SyraLor.EntryDataBase
 
             m_cmbBoxContent.IsDropDownOpen = false;
             e.Handled = true;
-            base.RaiseEvent(eventArg);
+            RaiseEvent(eventArg);
         }
 
         /// <summary>

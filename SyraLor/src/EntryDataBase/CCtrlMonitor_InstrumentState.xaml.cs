@@ -31,7 +31,7 @@ namespace SyraLor.EntryDataBase
             CCtrlMonitor_InstrumentState Monitor_InstrumentStateInstance = (CCtrlMonitor_InstrumentState)d;
             bool bVisible = (bool)e.NewValue;
 
-            if (bVisible == true)
+            if (bVisible)
             {
                 Monitor_InstrumentStateInstance.Visibility = Visibility.Visible;
             }

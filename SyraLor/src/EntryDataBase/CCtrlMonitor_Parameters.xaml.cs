@@ -28,7 +28,7 @@ namespace SyraLor.EntryDataBase
             CCtrlMonitor_Parameters Monitor_ParametersInstance = (CCtrlMonitor_Parameters)d;
             bool bVisible = (bool)e.NewValue;
 
-            if (true == bVisible)
+            if (bVisible)
             {
                 Monitor_ParametersInstance.Visibility = Visibility.Visible;
             }

@@ -95,7 +95,7 @@ namespace SyraLor.NFC_DataBase
         {
             DummyBox.Focus();//松开文本框
 
-            if ((bool)(sender as Button).Tag == false)
+            if (!(bool)(sender as Button).Tag)
             {
                 ModelValueOperator.SetModelValue("ISBatch", true, m_nFC_Tool);
             }
@@ -119,9 +119,9 @@ namespace SyraLor.NFC_DataBase
 
         private void BtnCloseWindowClk(object sender, RoutedEventArgs e)
         {//关闭窗口时未烧写的数据不烧写
-            if ((bool)ModelValueOperator.GetModelValue("ISBatch", m_nFC_Tool) == true)
+            if ((bool)ModelValueOperator.GetModelValue("ISBatch", m_nFC_Tool))
             {
-                if (ShowMessageTool.Show(string.Format("退出将停止当前批量进程，是否退出？"), "", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+                if (ShowMessageTool.Show("退出将停止当前批量进程，是否退出？", "", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
                     CloseWindow();
                 }
@@ -158,7 +158,7 @@ namespace SyraLor.NFC_DataBase
         /// </summary>
         private void bt_Operator_Click(object sender, RoutedEventArgs e)
         {
-            if ((bool)(sender as Button).Tag == false)
+            if (!(bool)(sender as Button).Tag)
             {
                 //挂起
                 ModelValueOperator.SetModelValue("m_IsInterrupt", true, m_nFC_Tool);
@@ -173,7 +173,7 @@ namespace SyraLor.NFC_DataBase
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if ((bool)value == true)
+            if ((bool)value)
             {
                 return "停止";
             }
@@ -189,7 +189,7 @@ namespace SyraLor.NFC_DataBase
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if ((bool)value == true)
+            if ((bool)value)
             {
                 return Visibility.Visible;
             }
@@ -208,7 +208,7 @@ namespace SyraLor.NFC_DataBase
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if ((bool)value == true)
+            if ((bool)value)
             {
                 return "继续";
             }

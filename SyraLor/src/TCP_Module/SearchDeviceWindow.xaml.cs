@@ -235,7 +235,7 @@ namespace SyraLor.TCP_Module
             }
             if (On_ConnectToRemote != null)
             {
-                if (On_ConnectToRemote(ref statestr) == true)
+                if (On_ConnectToRemote(ref statestr))
                 {
                     udpTool.DisposeUdp();
                     base.Close();
@@ -369,21 +369,21 @@ namespace SyraLor.TCP_Module
 
             hh.Text = Application.Current.TryFindResource("Device") as string + "<<" + cSetParameter.UN + ">>";
 
-            if (JsonTool.Ipv4Ok(cSetParameter.IP) == null || ip.Split('.')[0].ToString().Equals("0"))
+            if (JsonTool.Ipv4Ok(cSetParameter.IP) == null || ip.Split('.')[0].Equals("0"))
             {
                 hh.Foreground = new SolidColorBrush(Colors.Red);
                 ip = m_cJsonBase.IP;
                 hh.Text += Application.Current.TryFindResource("SetIllegalIP") as string;
             }
 
-            if (JsonTool.Ipv4Ok(cSetParameter.GW) == null || gw.Split('.')[0].ToString().Equals("0"))
+            if (JsonTool.Ipv4Ok(cSetParameter.GW) == null || gw.Split('.')[0].Equals("0"))
             {
                 hh.Foreground = new SolidColorBrush(Colors.Red);
                 gw = m_cJsonBase.GW;
                 hh.Text += Application.Current.TryFindResource("SetIllegalGateway") as string;
             }
 
-            if (JsonTool.Ipv4Ok(cSetParameter.NM) == null || nm.Split('.')[0].ToString().Equals("0"))
+            if (JsonTool.Ipv4Ok(cSetParameter.NM) == null || nm.Split('.')[0].Equals("0"))
             {
                 hh.Foreground = new SolidColorBrush(Colors.Red);
                 nm = m_cJsonBase.NM;

@@ -37,7 +37,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             set
             {
                 _bIsWaiting = value;
-                if (true == value)
+                if (value)
                 {
                     lableSequence.Visibility = Visibility.Collapsed;
                     txtBlockWaiting.Visibility = Visibility.Visible;

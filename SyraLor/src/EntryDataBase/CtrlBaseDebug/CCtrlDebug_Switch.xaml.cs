@@ -26,7 +26,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             set
             {
                 _bIsWaiting = value;
-                if (true == value)
+                if (value)
                 {
                     this.txtBlockWaiting.Visibility = Visibility.Visible;
                 }
