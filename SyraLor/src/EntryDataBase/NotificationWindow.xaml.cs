@@ -67,7 +67,7 @@ namespace SyraLor.EntryDataBase
                     //线程休眠
                     Thread.Sleep(TimeSpan.FromSeconds(m_ResidenceTime));
                     //往UI线程调用委托,执行关闭程序
-                    Dispatcher.Invoke(new Action(() =>
+                    Dispatcher.Invoke(() =>
                     {
                         animation = new DoubleAnimation();
                         animation.Duration = new Duration(TimeSpan.FromMilliseconds(500));//过渡时间
@@ -82,7 +82,7 @@ namespace SyraLor.EntryDataBase
                         animation.From = right - self.ActualWidth;//动画的起始时窗口位置
                         animation.To = right;//动画结束时窗口位置
                         self.BeginAnimation(LeftProperty, animation);//开始动画
-                    }));
+                    });
                 });
             }
         }

@@ -96,10 +96,10 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
 
         private void Close_Popup(object sender, ElapsedEventArgs e)
         {
-            m_Popup.Dispatcher.Invoke(new Action(() =>
+            m_Popup.Dispatcher.Invoke(() =>
             {
                 m_Popup.IsOpen = false;
-            }));
+            });
     
         }
 
