@@ -67,9 +67,9 @@ namespace SyraLorExample
     /// </summary>
     public class ActionCreator : IActionCreator
     {
-        public UndoableAction NewEditorAction(object Param1, object Param2)
+        public UndoableAction NewEditorAction(object param, object element)
         {
-            return new EditorAction((CCtrlConfigBase)Param2, (CCtrlConfigBase.CParam)Param1);
+            return new EditorAction((CCtrlConfigBase)element, (CCtrlConfigBase.CParam)param);
         }
 
         public UndoableAction NewValueChangeAction(object _oldValue, object _newValue, object _DataSource, object _PathName, object element)
