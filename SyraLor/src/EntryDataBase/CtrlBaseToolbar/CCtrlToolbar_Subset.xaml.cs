@@ -190,8 +190,8 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
             isPaste = false;
             ErrString = "";
 
-            short result;
-            if (!Int16.TryParse(e.Text, out result))
+            short number;
+            if (!Int16.TryParse(e.Text, out number))
             {
                 if (MinValue < 0 && e.Text == "-" &&
                     m_txtBoxContent.Text.IndexOf('-') == -1 &&
@@ -245,20 +245,20 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                 return;
             }
 
-            double result;
+            double number;
             //校验值域范围
-            if (double.TryParse(m_txtBoxContent.Text, out result))
+            if (double.TryParse(m_txtBoxContent.Text, out number))
             {
                 var start = m_txtBoxContent.SelectionStart;
                 
-                if (result > MaxValue || result < MinValue)
+                if (number > MaxValue || number < MinValue)
                 {
                     m_txtBoxContent.Text = lastLegalText;
                     m_txtBoxContent.SelectionStart = start;
-                    if (result > MaxValue)
-                        ErrString = string.Format("数值{0}大于最大值{1}的范围限制！", result, MaxValue);
+                    if (number > MaxValue)
+                        ErrString = string.Format("数值{0}大于最大值{1}的范围限制！", number, MaxValue);
                     else
-                        ErrString = string.Format("数值{0}小于最小值{1}的范围限制！", result, MinValue);
+                        ErrString = string.Format("数值{0}小于最小值{1}的范围限制！", number, MinValue);
                     return;
                 }
                 lastLegalText = m_txtBoxContent.Text;
@@ -288,20 +288,20 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                 return;
             }
 
-            double result;
+            double number;
             //校验值域范围
-            if (double.TryParse(m_txtBoxContent.Text, out result))
+            if (double.TryParse(m_txtBoxContent.Text, out number))
             {
                 var start = m_txtBoxContent.SelectionStart;
 
-                if (result > MaxValue || result < MinValue)
+                if (number > MaxValue || number < MinValue)
                 {
                     m_txtBoxContent.Text = lastLegalText;
                     m_txtBoxContent.SelectionStart = start;
-                    if (result > MaxValue)
-                        ErrString = string.Format("数值{0}大于最大值{1}的范围限制！", result, MaxValue);
+                    if (number > MaxValue)
+                        ErrString = string.Format("数值{0}大于最大值{1}的范围限制！", number, MaxValue);
                     else
-                        ErrString = string.Format("数值{0}小于最小值{1}的范围限制！", result, MinValue);
+                        ErrString = string.Format("数值{0}小于最小值{1}的范围限制！", number, MinValue);
                     return;
                 }
 
