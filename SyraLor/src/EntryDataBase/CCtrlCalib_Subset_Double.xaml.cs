@@ -145,12 +145,12 @@ namespace SyraLor.EntryDataBase
                 e.Handled = true;
             };
 
-            RoutedEventHandler _OnGotFocus = (object sender, RoutedEventArgs e) =>
+            RoutedEventHandler _OnLostFocus = (object sender, RoutedEventArgs e) =>
             {
                 (e.Source as TextBox).PreviewMouseDown += _OnPreviewMouseDown;
             };
 
-            RoutedEventHandler _OnLostFocus = (object sender, RoutedEventArgs e) =>
+            RoutedEventHandler _OnGotFocus = (object sender, RoutedEventArgs e) =>
             {
                 TextBox textbox = e.Source as TextBox;
                 textbox.SelectAll();
@@ -171,26 +171,26 @@ namespace SyraLor.EntryDataBase
             };
 
             box.PreviewMouseDown += _OnPreviewMouseDown;
-            box.LostFocus += _OnGotFocus;
-            box.GotFocus += _OnLostFocus;
+            box.LostFocus += _OnLostFocus;
+            box.GotFocus += _OnGotFocus;
             box.KeyDown += onKeyDown;
 
-            BeginStoryboard bsb1 = new BeginStoryboard();
-            bsb1.Storyboard = stbStart;
+            BeginStoryboard bsbGotFocus = new BeginStoryboard();
+            bsbGotFocus.Storyboard = stbStart;
 
-            EventTrigger et1 = new EventTrigger();
-            et1.RoutedEvent = UIElement.GotFocusEvent;
-            et1.Actions.Add(bsb1);
+            EventTrigger etGotFocus = new EventTrigger();
+            etGotFocus.RoutedEvent = UIElement.GotFocusEvent;
+            etGotFocus.Actions.Add(bsbGotFocus);
 
-            BeginStoryboard bsb2 = new BeginStoryboard();
-            bsb2.Storyboard = stbStartReverse;
+            BeginStoryboard bsbLostFocus = new BeginStoryboard();
+            bsbLostFocus.Storyboard = stbStartReverse;
 
-            EventTrigger et2 = new EventTrigger();
-            et2.RoutedEvent = UIElement.LostFocusEvent;
-            et2.Actions.Add(bsb2);
+            EventTrigger etLostFocus = new EventTrigger();
+            etLostFocus.RoutedEvent = UIElement.LostFocusEvent;
+            etLostFocus.Actions.Add(bsbLostFocus);
 
-            box.Triggers.Add(et1);
-            box.Triggers.Add(et2);
+            box.Triggers.Add(etGotFocus);
+            box.Triggers.Add(etLostFocus);
 
             WrapContent.Children.Add(box);
 
@@ -218,7 +218,7 @@ namespace SyraLor.EntryDataBase
         void M_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             bool bSuccess = true;
-            if (false == e.Cancelled && e.Error != null)
+            if (!e.Cancelled && e.Error != null)
             {
                 bSuccess = false;
                 ShowMessageTool.Show(e.Error.Message);

@@ -56,14 +56,14 @@ namespace SyraLor.EntryDataBase
                 _bIsWaiting = value;
                 if (value)
                 {
-                    lableSequence.Visibility = System.Windows.Visibility.Hidden;
-                    txtBlockWaiting.Visibility = System.Windows.Visibility.Visible;
+                    lableSequence.Visibility = Visibility.Hidden;
+                    txtBlockWaiting.Visibility = Visibility.Visible;
                     btnAction.IsEnabled = false;
                 }
                 else
                 {
-                    lableSequence.Visibility = System.Windows.Visibility.Visible;
-                    txtBlockWaiting.Visibility = System.Windows.Visibility.Collapsed;
+                    lableSequence.Visibility = Visibility.Visible;
+                    txtBlockWaiting.Visibility = Visibility.Collapsed;
                     btnAction.IsEnabled = true;
                 }
             }
@@ -103,15 +103,15 @@ namespace SyraLor.EntryDataBase
 
         private void M_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool flag = true;
-            if (e.Cancelled == false && e.Error != null)
+            bool bSuccess = true;
+            if (!e.Cancelled && e.Error != null)
             {
-                flag = false;
+                bSuccess = false;
                 ShowMessageTool.Show(e.Error.Message);
             }
             if (Event_CompleteCalib != null)
                 Event_CompleteCalib();
-            if (flag)
+            if (bSuccess)
             {
                 if (Dele_OperateCalibFlow != null)
                     Dele_OperateCalibFlow(this.m_step);
@@ -178,7 +178,7 @@ namespace SyraLor.EntryDataBase
 
             KeyEventHandler _textBox_OnEnterFocus = new KeyEventHandler(delegate (object sender, KeyEventArgs e)
             {//绑定回车键松开
-                if (e.Key == System.Windows.Input.Key.Return)
+                if (e.Key == Key.Return)
                 {
                     this.DummyBox.Focus();
                     return;
@@ -217,21 +217,21 @@ namespace SyraLor.EntryDataBase
 
 
             //变色，释放
-            ColorAnimation colorAnimation2 = new ColorAnimation
+            ColorAnimation colorAnimationReverse = new ColorAnimation
             {
                 From = (Color)ColorConverter.ConvertFromString("#FFFFFF"),
                 To = (Color)ColorConverter.ConvertFromString(strFrom),
                 Duration = new Duration(TimeSpan.FromSeconds(1))
             };
-            Storyboard.SetTargetName(colorAnimation2, "btnAction");
-            Storyboard.SetTargetProperty(colorAnimation2,
+            Storyboard.SetTargetName(colorAnimationReverse, "btnAction");
+            Storyboard.SetTargetProperty(colorAnimationReverse,
                                     new PropertyPath("(0).(1)", Button.BackgroundProperty, SolidColorBrush.ColorProperty));
 
-            Storyboard storyboard2 = new Storyboard();
-            storyboard2.Children.Add(colorAnimation2);
+            Storyboard storyboardReverse = new Storyboard();
+            storyboardReverse.Children.Add(colorAnimationReverse);
 
             textBox.Triggers.Add(new EventTrigger { RoutedEvent = TextBox.GotFocusEvent, Actions = { new BeginStoryboard() { Storyboard = storyboard } } });
-            textBox.Triggers.Add(new EventTrigger { RoutedEvent = TextBox.LostFocusEvent, Actions = { new BeginStoryboard() { Storyboard = storyboard2 } } });
+            textBox.Triggers.Add(new EventTrigger { RoutedEvent = TextBox.LostFocusEvent, Actions = { new BeginStoryboard() { Storyboard = storyboardReverse } } });
             #endregion
 
 

@@ -14,7 +14,7 @@ namespace SyraLor.EntryDataBase
     public partial class CCtrlCalib_Subset_Time : LocalTool.BaseINotify.CBaseControl
     {
         //Event_Handler
-        public delegate void Event_Handler(DateTime str);
+        public delegate void Event_Handler(DateTime time);
         public delegate void Event_Handler_WithIntArg(int index);
 
         private BackgroundWorker m_worker = new BackgroundWorker();
@@ -116,7 +116,7 @@ namespace SyraLor.EntryDataBase
 
         void timer_Tick(object sender, EventArgs e)
         {
-            m_strTime = System.DateTime.Now;
+            m_strTime = DateTime.Now;
             lb_SystemTime.Content = m_strTime.ToString("yyyy-MM-dd HH:mm:ss");
         }
         #endregion
@@ -145,7 +145,7 @@ namespace SyraLor.EntryDataBase
         void M_worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             bool bSuccess = true;
-            if (false == e.Cancelled && e.Error != null)
+            if (!e.Cancelled && e.Error != null)
             {
                 bSuccess = false;
                 ShowMessageTool.Show(e.Error.Message);

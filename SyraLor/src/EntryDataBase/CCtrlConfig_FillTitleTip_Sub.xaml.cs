@@ -41,7 +41,7 @@ namespace SyraLor.EntryDataBase
         public CCtrlConfig_FillTitleTip_Sub()
         {
             InitializeComponent();
-            btnCollapsed.Visibility = System.Windows.Visibility.Hidden;
+            btnCollapsed.Visibility = Visibility.Hidden;
             this.Explain_Label.SetBinding(Label.ContentProperty, new Binding("txtBlockTitle") { Source = this });
         }
 
@@ -52,14 +52,14 @@ namespace SyraLor.EntryDataBase
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            bool flag = Content_StackPane.Visibility == Visibility.Collapsed;
+            bool isCollapsed = Content_StackPane.Visibility == Visibility.Collapsed;
 
-            CollapsedTheView(flag);
+            CollapsedTheView(isCollapsed);
         }
-        private void CollapsedTheView(bool flag)
+        private void CollapsedTheView(bool expand)
         {
-            this.btnCollapsed.Content = flag ? "\xF106" : "\xF107";
-            this.Content_StackPane.Visibility = flag ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
+            this.btnCollapsed.Content = expand ? "\xF106" : "\xF107";
+            this.Content_StackPane.Visibility = expand ? Visibility.Visible : Visibility.Collapsed;
         }
     }
 }

@@ -138,20 +138,20 @@ namespace SyraLor.TCP_Module
             {
                 try
                 {
-                    List<IPTool.CMacIp> m_CMacIp = new List<IPTool.CMacIp>();
+                    List<IPTool.CMacIp> macIpList = new List<IPTool.CMacIp>();
 
                     m_cJsonBase = jsonlist[Convert.ToInt32(btn.Tag) - 1];
 
                     if ((string)btn.Tag == m_cJsonBase.Index)
                     {
-                        m_CMacIp = iPTool.GetAllMacAddressesAndIp();
+                        macIpList = iPTool.GetAllMacAddressesAndIp();
 
                         //检查本机网卡是否已存在相同IP
-                        for (int i = 0; i < m_CMacIp.Count; i++)
+                        for (int i = 0; i < macIpList.Count; i++)
                         {
-                            if (!string.Equals(m_CMacIp[i].MacAddress, m_cJsonBase.MAC, StringComparison.CurrentCultureIgnoreCase) && m_CMacIp[i].IpAddress == m_cJsonBase.IP)
+                            if (!string.Equals(macIpList[i].MacAddress, m_cJsonBase.MAC, StringComparison.CurrentCultureIgnoreCase) && macIpList[i].IpAddress == m_cJsonBase.IP)
                             {
-                                MessageBoxResult result = ShowMessageTool.Show(Application.Current.TryFindResource("NetWorkExistIp") as string + "：" + m_CMacIp[i].IpAddress + "，\rMAC：" + m_CMacIp[i].MacAddress + "，\r\n" + Application.Current.TryFindResource("IsContinueConfiIP"), Application.Current.TryFindResource("Tip") as string, MessageBoxButton.YesNo);
+                                MessageBoxResult result = ShowMessageTool.Show(Application.Current.TryFindResource("NetWorkExistIp") as string + "：" + macIpList[i].IpAddress + "，\rMAC：" + macIpList[i].MacAddress + "，\r\n" + Application.Current.TryFindResource("IsContinueConfiIP"), Application.Current.TryFindResource("Tip") as string, MessageBoxButton.YesNo);
                                 if (result != MessageBoxResult.Yes)
                                 {
                                     return;
@@ -179,11 +179,7 @@ namespace SyraLor.TCP_Module
                                 return;
                             }
 
-                            string _UN = m_cJsonBase.UN;
-                            string _IP = m_cJsonBase.IP;
-                            string _GW = m_cJsonBase.GW;
-                            string _NM = m_cJsonBase.NM;
-                            TextState.Text = Application.Current.TryFindResource("SetParameteSuccess") as string + "。" + Application.Current.TryFindResource("Name")+ "：" + _UN + "，IP：" + _IP + "，" + Application.Current.TryFindResource("Gateway") + "：" + _GW + "，" + Application.Current.TryFindResource("SubnetMask") + "：" + _NM;
+                            TextState.Text = Application.Current.TryFindResource("SetParameteSuccess") as string + "。" + Application.Current.TryFindResource("Name")+ "：" + m_cJsonBase.UN + "，IP：" + m_cJsonBase.IP + "，" + Application.Current.TryFindResource("Gateway") + "：" + m_cJsonBase.GW + "，" + Application.Current.TryFindResource("SubnetMask") + "：" + m_cJsonBase.NM;
                         }
                     }
 
@@ -239,7 +235,7 @@ namespace SyraLor.TCP_Module
             }
             if (On_ConnectToRemote != null)
             {
-                if (On_ConnectToRemote(ref statestr) == true)
+                if (On_ConnectToRemote(ref statestr))
                 {
                     udpTool.DisposeUdp();
                     base.Close();
@@ -373,21 +369,21 @@ namespace SyraLor.TCP_Module
 
             hh.Text = Application.Current.TryFindResource("Device") as string + "<<" + cSetParameter.UN + ">>";
 
-            if (JsonTool.Ipv4Ok(cSetParameter.IP) == null || ip.Split('.')[0].ToString().Equals("0"))
+            if (JsonTool.Ipv4Ok(cSetParameter.IP) == null || ip.Split('.')[0].Equals("0"))
             {
                 hh.Foreground = new SolidColorBrush(Colors.Red);
                 ip = m_cJsonBase.IP;
                 hh.Text += Application.Current.TryFindResource("SetIllegalIP") as string;
             }
 
-            if (JsonTool.Ipv4Ok(cSetParameter.GW) == null || gw.Split('.')[0].ToString().Equals("0"))
+            if (JsonTool.Ipv4Ok(cSetParameter.GW) == null || gw.Split('.')[0].Equals("0"))
             {
                 hh.Foreground = new SolidColorBrush(Colors.Red);
                 gw = m_cJsonBase.GW;
                 hh.Text += Application.Current.TryFindResource("SetIllegalGateway") as string;
             }
 
-            if (JsonTool.Ipv4Ok(cSetParameter.NM) == null || nm.Split('.')[0].ToString().Equals("0"))
+            if (JsonTool.Ipv4Ok(cSetParameter.NM) == null || nm.Split('.')[0].Equals("0"))
             {
                 hh.Foreground = new SolidColorBrush(Colors.Red);
                 nm = m_cJsonBase.NM;
@@ -431,11 +427,11 @@ namespace SyraLor.TCP_Module
             {
                 width += item.ActualWidth;
             }
-            double width1 = LocalIPAddress.ActualWidth + HostIP.ActualWidth + hh.ActualWidth + 50;
+            double tipRowWidth = LocalIPAddress.ActualWidth + HostIP.ActualWidth + hh.ActualWidth + 50;
 
-            if (width < width1)
+            if (width < tipRowWidth)
             {
-                width = width1;
+                width = tipRowWidth;
             }
 
             this.Width = width;

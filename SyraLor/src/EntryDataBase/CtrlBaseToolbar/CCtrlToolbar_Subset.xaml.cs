@@ -82,11 +82,11 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
         public CCtrlToolbar_Subset()
         {
             InitializeComponent();
-            m_txtBoxContent.PreviewTextInput += new System.Windows.Input.TextCompositionEventHandler(NumbericTextBoxPreviewTextInput);
+            m_txtBoxContent.PreviewTextInput += new TextCompositionEventHandler(NumbericTextBoxPreviewTextInput);
             m_txtBoxContent.PreviewKeyDown += NumbericTextBox_PreviewKeyDown;
             m_txtBoxContent.LostFocus += NumbericTextBoxLostFocus;
             InputMethod.SetIsInputMethodEnabled(this, false);
-            readDataTimer = new System.Timers.Timer();
+            readDataTimer = new Timer();
             readDataTimer.Elapsed += Close_Popup;
             readDataTimer.Interval = 5000;
 
@@ -96,10 +96,10 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
 
         private void Close_Popup(object sender, ElapsedEventArgs e)
         {
-            m_Popup.Dispatcher.Invoke(new Action(() =>
+            m_Popup.Dispatcher.Invoke(() =>
             {
                 m_Popup.IsOpen = false;
-            }));
+            });
     
         }
 
@@ -119,7 +119,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
             double value = 0;
             double last_value = 0;
             int floatCount = 0;
-            double tmpFloat = 1;
+            double placeValue = 1;
             foreach (var chr in m_txtBoxContent.Text)
             {
                 if (!bIsFirstChar)
@@ -132,18 +132,18 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                 }
                 if (chr >= '0' && chr <= '9')
                 {
-                    var num = chr - '0';
+                    var digit = chr - '0';
                     if (!isFloat)
                     {
-                        value = value * sign + num;
+                        value = value * sign + digit;
                         sign = 10;
                     }
                     else
                     {
                         if (++floatCount > Precision)
                             break;
-                        tmpFloat = tmpFloat / 10;
-                        value += num * tmpFloat;
+                        placeValue = placeValue / 10;
+                        value += digit * placeValue;
                     }
                     bIsFirstChar = true;
                 }
@@ -153,7 +153,7 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                         break;
                     isFloat = true;
                     bIsFirstChar = true;
-                    tmpFloat = 1;
+                    placeValue = 1;
                 }
 
                 var signedValue = isNegative ? -value : value;
@@ -185,13 +185,13 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
             isPaste = true;
         }
 
-        private void NumbericTextBoxPreviewTextInput(object sender, System.Windows.Input.TextCompositionEventArgs e)
+        private void NumbericTextBoxPreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             isPaste = false;
             ErrString = "";
 
-            short result;
-            if (!Int16.TryParse(e.Text, out result))
+            short number;
+            if (!Int16.TryParse(e.Text, out number))
             {
                 if (MinValue < 0 && e.Text == "-" &&
                     m_txtBoxContent.Text.IndexOf('-') == -1 &&
@@ -245,20 +245,20 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                 return;
             }
 
-            double result;
+            double number;
             //校验值域范围
-            if (double.TryParse(m_txtBoxContent.Text, out result))
+            if (double.TryParse(m_txtBoxContent.Text, out number))
             {
                 var start = m_txtBoxContent.SelectionStart;
                 
-                if (result > MaxValue || result < MinValue)
+                if (number > MaxValue || number < MinValue)
                 {
                     m_txtBoxContent.Text = lastLegalText;
                     m_txtBoxContent.SelectionStart = start;
-                    if (result > MaxValue)
-                        ErrString = string.Format("数值{0}大于最大值{1}的范围限制！", result, MaxValue);
+                    if (number > MaxValue)
+                        ErrString = string.Format("数值{0}大于最大值{1}的范围限制！", number, MaxValue);
                     else
-                        ErrString = string.Format("数值{0}小于最小值{1}的范围限制！", result, MinValue);
+                        ErrString = string.Format("数值{0}小于最小值{1}的范围限制！", number, MinValue);
                     return;
                 }
                 lastLegalText = m_txtBoxContent.Text;
@@ -266,9 +266,9 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
             isPaste = true;
         }
 
-        private void NumbericTextBox_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void NumbericTextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == System.Windows.Input.Key.Space)
+            if (e.Key == Key.Space)
                 e.Handled = true;
         }
 
@@ -288,20 +288,20 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                 return;
             }
 
-            double result;
+            double number;
             //校验值域范围
-            if (double.TryParse(m_txtBoxContent.Text, out result))
+            if (double.TryParse(m_txtBoxContent.Text, out number))
             {
                 var start = m_txtBoxContent.SelectionStart;
 
-                if (result > MaxValue || result < MinValue)
+                if (number > MaxValue || number < MinValue)
                 {
                     m_txtBoxContent.Text = lastLegalText;
                     m_txtBoxContent.SelectionStart = start;
-                    if (result > MaxValue)
-                        ErrString = string.Format("数值{0}大于最大值{1}的范围限制！", result, MaxValue);
+                    if (number > MaxValue)
+                        ErrString = string.Format("数值{0}大于最大值{1}的范围限制！", number, MaxValue);
                     else
-                        ErrString = string.Format("数值{0}小于最小值{1}的范围限制！", result, MinValue);
+                        ErrString = string.Format("数值{0}小于最小值{1}的范围限制！", number, MinValue);
                     return;
                 }
 
@@ -313,24 +313,24 @@ namespace SyraLor.EntryDataBase.CtrlBaseToolbar
                 m_txtBoxContent.Text = lastLegalText;
         }
 
-        private void Back_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
+        private void Back_MouseMove(object sender, MouseEventArgs e)
         {
             ToggleButton tb = this.cbx_Unit.Template.FindName("toggleButton", this.cbx_Unit) as ToggleButton;
             Path arrow = tb.Template.FindName("arrow", tb) as Path;
             arrow.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#45C4ED")); 
 
-            System.ComponentModel.TypeConverter c = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Geometry));
-            arrow.Data = (Geometry)c.ConvertFrom("M 15,0 L 0,15 30,15 z");
+            System.ComponentModel.TypeConverter geometryConverter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Geometry));
+            arrow.Data = (Geometry)geometryConverter.ConvertFrom("M 15,0 L 0,15 30,15 z");
 
         }
 
-        private void Back_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
+        private void Back_MouseLeave(object sender, MouseEventArgs e)
         {
             ToggleButton tb = this.cbx_Unit.Template.FindName("toggleButton", this.cbx_Unit) as ToggleButton;
             Path arrow = tb.Template.FindName("arrow", tb) as Path; 
             arrow.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#898989"));
-            System.ComponentModel.TypeConverter c = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Geometry));
-            arrow.Data = (Geometry)c.ConvertFrom("M 50,50 L 0,0 100,0 z");
+            System.ComponentModel.TypeConverter geometryConverter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Geometry));
+            arrow.Data = (Geometry)geometryConverter.ConvertFrom("M 50,50 L 0,0 100,0 z");
 
         }
 

@@ -27,14 +27,14 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
                 _bIsWaiting = value;
                 if (value)
                 {
-                    lableSequence.Visibility = System.Windows.Visibility.Collapsed;
-                    txtBlockWaiting.Visibility = System.Windows.Visibility.Visible;
+                    lableSequence.Visibility = Visibility.Collapsed;
+                    txtBlockWaiting.Visibility = Visibility.Visible;
                     btnAction.IsEnabled = false;
                 }
                 else
                 {
-                    lableSequence.Visibility = System.Windows.Visibility.Visible;
-                    txtBlockWaiting.Visibility = System.Windows.Visibility.Collapsed;
+                    lableSequence.Visibility = Visibility.Visible;
+                    txtBlockWaiting.Visibility = Visibility.Collapsed;
                     btnAction.IsEnabled = true;
                 }
             }
@@ -47,17 +47,17 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
             txtBlockWaiting.IsEnabled           = true;
             m_channel                           = channel;
 
-            Binding               tmpBd = new Binding("(Validation.HasError)");
-            tmpBd.Mode                = BindingMode.OneWay;
-            tmpBd.Source              = this.txtBox_sliderValue;
-            this.haserrorLable.SetBinding(Label.ContentProperty, tmpBd);
+            Binding               binding = new Binding("(Validation.HasError)");
+            binding.Mode                = BindingMode.OneWay;
+            binding.Source              = this.txtBox_sliderValue;
+            this.haserrorLable.SetBinding(Label.ContentProperty, binding);
 
             this.m_sliderobj.Value = 1;
         }
 
         #region usual work
 
-        private void txtBox_sliderValue_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void txtBox_sliderValue_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)
             {
@@ -76,11 +76,11 @@ namespace SyraLor.EntryDataBase.CtrlBaseDebug
         //获取校验范围，并设置校验规则
         public void SetRangeRule(float min, float max, string errorinfo)
         {
-            Binding tmpBd2 = new Binding("Text");
-            tmpBd2.ElementName = "txtBox_sliderValue";
-            tmpBd2.Mode = BindingMode.TwoWay;
-            tmpBd2.ValidationRules.Add(new RangeValidationRule(min, max, errorinfo));
-            this.m_sliderobj.SetBinding(Slider.ValueProperty, tmpBd2);
+            Binding binding = new Binding("Text");
+            binding.ElementName = "txtBox_sliderValue";
+            binding.Mode = BindingMode.TwoWay;
+            binding.ValidationRules.Add(new RangeValidationRule(min, max, errorinfo));
+            this.m_sliderobj.SetBinding(Slider.ValueProperty, binding);
         }
 
         #region SendData

@@ -48,7 +48,7 @@ namespace SyraLor.EntryDataBase
             set { m_imageError = value; }
         }
 
-        private UndoRedo.IActionCreator m_actionCreator;
+        private IActionCreator m_actionCreator;
         private object cDataConfig;
         private string name;
         private string[] paraNames;
@@ -98,7 +98,7 @@ namespace SyraLor.EntryDataBase
             }
         }
 
-        public CCtrlConfig_ComboBox(UndoRedo.IActionCreator actionCreator)
+        public CCtrlConfig_ComboBox(IActionCreator actionCreator)
         {
             InitializeComponent();
             this.m_actionCreator = actionCreator;
@@ -108,7 +108,7 @@ namespace SyraLor.EntryDataBase
             this.Comment_TextBlock.SetBinding(TextBlock.TextProperty, new Binding() { Path = new PropertyPath(typeof(CCtrlConfigBase).GetProperty("txtBlockComment")), Source = this });
 
 
-            base.m_ParamChanged += CCtrlConfig_ComboBox_m_ParamChanged;
+            this.m_ParamChanged += CCtrlConfig_ComboBox_m_ParamChanged;
         }
 
         private void CCtrlConfig_ComboBox_m_ParamChanged()
@@ -126,7 +126,7 @@ namespace SyraLor.EntryDataBase
         {
             var toggleButton = (m_cmbBoxContent.Template.FindName("toggleButton", m_cmbBoxContent) as ToggleButton);  //得到其相关的样式
             var arrow = toggleButton.Template.FindName("arrow", toggleButton) as System.Windows.Shapes.Path;  //得到样式(关于Path)中信息,并非重新添加内容
-            arrow.Fill = new System.Windows.Media.SolidColorBrush((Color)ColorConverter.ConvertFromString("#45C4ED"));
+            arrow.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#45C4ED"));
 
             TypeConverter typeConverter = TypeDescriptor.GetConverter(typeof(Geometry));
             arrow.Data = (Geometry)typeConverter.ConvertFrom("M 15,0 L 0,15 30,15 z");
@@ -141,7 +141,7 @@ namespace SyraLor.EntryDataBase
         {
             var toggleButton = (m_cmbBoxContent.Template.FindName("toggleButton", m_cmbBoxContent) as ToggleButton);
             var arrow = toggleButton.Template.FindName("arrow", toggleButton) as System.Windows.Shapes.Path;
-            arrow.Fill = new System.Windows.Media.SolidColorBrush((Color)ColorConverter.ConvertFromString("#898989"));
+            arrow.Fill = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#898989"));
             TypeConverter typeConverter = TypeDescriptor.GetConverter(typeof(Geometry));
             arrow.Data = (Geometry)typeConverter.ConvertFrom("M 50,50 L 0,0 100,0 z");
 
@@ -160,7 +160,7 @@ namespace SyraLor.EntryDataBase
 
             m_cmbBoxContent.IsDropDownOpen = false;
             e.Handled = true;
-            base.RaiseEvent(eventArg);
+            RaiseEvent(eventArg);
         }
 
         /// <summary>
@@ -188,33 +188,33 @@ namespace SyraLor.EntryDataBase
             if (name == "m_TransducerSelected" || name == "m_SubTypeSelected"
                || name == "m_UnitSelected" || name == "m_FilterLevelSelected")
             {
-                List<string> ss = new List<string>();
-                ss.Add("m_TransducerSelected");
-                ss.Add("m_SubTypeSelected");
-                ss.Add("m_UnitSelected");
-                ss.Add("m_FilterLevelSelected");
+                List<string> nameList = new List<string>();
+                nameList.Add("m_TransducerSelected");
+                nameList.Add("m_SubTypeSelected");
+                nameList.Add("m_UnitSelected");
+                nameList.Add("m_FilterLevelSelected");
 
-                List<object> lst = new List<object>();
-                foreach (string s in ss)
+                List<object> valueList = new List<object>();
+                foreach (string s in nameList)
                 {
-                    lst.Add(ModelValueOperator.GetModelValue(s, cDataConfig));
+                    valueList.Add(ModelValueOperator.GetModelValue(s, cDataConfig));
                 }
-                object[] values = lst.ToArray();
-                object[] paraNames = ss.ToArray();
+                object[] values = valueList.ToArray();
+                object[] paraNames = nameList.ToArray();
                 m_Param = new CParam_ConfigComboBox(values, paraNames);
                 ModelValueOperator.SetModelValue("m_ComboBoxParams", m_Param, cDataConfig);
             }
             else
             {
-                List<string> ss = new List<string>();
-                ss.Add(name);
-                List<object> lst = new List<object>();
-                foreach (string s in ss)
+                List<string> nameList = new List<string>();
+                nameList.Add(name);
+                List<object> valueList = new List<object>();
+                foreach (string s in nameList)
                 {
-                    lst.Add(ModelValueOperator.GetModelValue(s, cDataConfig));
+                    valueList.Add(ModelValueOperator.GetModelValue(s, cDataConfig));
                 }
-                object[] values = lst.ToArray();
-                object[] paraNames = ss.ToArray();
+                object[] values = valueList.ToArray();
+                object[] paraNames = nameList.ToArray();
                 m_Param = new CParam_ConfigComboBox(values, paraNames);
             }
         }
