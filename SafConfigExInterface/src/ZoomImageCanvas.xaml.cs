@@ -14,7 +14,7 @@ using System.Windows.Media;
 namespace SafConfigExInterface
 {
     /// <summary>
-    /// Interaction logic for zoomImageCanvas.xaml
+    /// Interaction logic for ZoomImageCanvas.xaml
     /// </summary>
     public partial class ZoomImageCanvas : UserControl
     {
