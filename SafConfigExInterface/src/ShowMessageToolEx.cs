@@ -40,11 +40,10 @@ namespace SafConfigExInterface
            MessageBoxOptions options)
         {
             MessageBoxResult res = MessageBoxResult.None;
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
-                MessageBoxResult messageBoxResult = MessageBox.Show(messageBoxText, caption, button, icon, defaultResult, options);
-                res = messageBoxResult;
-            }));
+                res = MessageBox.Show(messageBoxText, caption, button, icon, defaultResult, options);
+            });
             return res;
            
         }
@@ -62,11 +61,11 @@ namespace SafConfigExInterface
            MessageBoxResult defaultResult)
         {
             MessageBoxResult res = MessageBoxResult.None;
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
-                PromptForm messageBoxResult = new PromptForm(messageBoxText, "No", "Yes");
-                res = messageBoxResult.MessageBoxResult;
-            }));
+                PromptForm promptForm = new PromptForm(messageBoxText, "No", "Yes");
+                res = promptForm.MessageBoxResult;
+            });
             return res;
         }
 
@@ -93,7 +92,7 @@ namespace SafConfigExInterface
         private static MessageBoxResult ShowPromptForm(string messageBoxText, MessageBoxButton button)
         {
             MessageBoxResult res = MessageBoxResult.None;
-            Application.Current.Dispatcher.Invoke(new Action(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 PromptForm promptForm = new PromptForm();
                 switch (button)
@@ -109,7 +108,7 @@ namespace SafConfigExInterface
                         break;
                 }
                 res = promptForm.MessageBoxResult;
-            }));
+            });
             return res;
         }
 
@@ -144,7 +143,7 @@ namespace SafConfigExInterface
         private static MessageBoxResult ShowPromptForm(string messageBoxText, MessageBoxButton button, MessageBoxImage image)
         {
             MessageBoxResult res = MessageBoxResult.None;
-            Application.Current.Dispatcher.Invoke(new Action(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 PromptForm promptForm = new PromptForm();
                 switch (button)
@@ -160,7 +159,7 @@ namespace SafConfigExInterface
                         break;
                 }
                 res = promptForm.MessageBoxResult;
-            }));
+            });
             return res;
         }
 
