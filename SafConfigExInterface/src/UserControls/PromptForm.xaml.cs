@@ -39,7 +39,7 @@ namespace SafConfigExInterface.UserControls
         {
             InitializeComponent();
             Activate();
-            base.Focus();
+            Focus();
             Topmost = false;
             Topmost = true;
             this.My_TX.MaxHeight = 200;
@@ -59,7 +59,7 @@ namespace SafConfigExInterface.UserControls
         {
             InitializeComponent();
             Activate();
-            base.Focus();
+            Focus();
             Topmost = false;
             Topmost = true;
             this.My_TX.MaxHeight = 200;
@@ -77,7 +77,7 @@ namespace SafConfigExInterface.UserControls
         {
             InitializeComponent();
             Activate();
-            base.Focus();
+            Focus();
             Topmost = false;
             Topmost = true;
             this.My_TX.MaxHeight = 200;
@@ -131,7 +131,7 @@ namespace SafConfigExInterface.UserControls
         {
             InitializeComponent();
             Activate();
-            base.Focus();
+            Focus();
             Topmost = false;
             Topmost = true;
             this.TextContent.Text = textcontent;
