@@ -138,13 +138,13 @@ namespace SafConfigExInterface
                 }
 
                 //获取基础画布（m_ImgBox_baseFirst）在父元素（m_ImgBox_baseZero）的相对坐标
-                var match = VisualTreeHelper.GetOffset(this.m_ImgBox_baseFirst);
+                var offset = VisualTreeHelper.GetOffset(this.m_ImgBox_baseFirst);
                 // GetOffset returns the offset set by Canvas.Left/Top, so childPoint.Y is the
                 // current vertical shift, which is negative once scrolled down. Both limits allow
                 // one 20-pixel overshoot. With a 400-high view and a 1000-high image, scrolling
                 // down from -600 still moves to -620, because 600 + 400 is not greater than 1000,
                 // and the next step stops. Scrolling up from 0 moves to 20 and then stops.
-                Point childPoint = new Point(match.X, match.Y);
+                Point childPoint = new Point(offset.X, offset.Y);
 
                 //向上滚动，当图片起始位置大于0点时停止
                 if (childPoint.Y > 0 && e.Delta > 0)
@@ -170,16 +170,16 @@ namespace SafConfigExInterface
                 // View_originOffsetY always matches the total change of Canvas.Top.
                 if (e.Delta < 0 && DownMidPoint.Y > m_ImgBox_baseFirst.ActualHeight * 0.5)
                 {
-                    var originX = Canvas.GetTop(m_ImgBox_baseFirst);
-                    Canvas.SetTop(m_ImgBox_baseFirst, originX - 20);
+                    var originY = Canvas.GetTop(m_ImgBox_baseFirst);
+                    Canvas.SetTop(m_ImgBox_baseFirst, originY - 20);
                     View_originOffsetY = View_originOffsetY - 20;
 
                     lastCenterPoint.Y += 20;
                 }
                 else if (e.Delta > 0 && UpMidPoint.Y < m_ImgBox_baseFirst.ActualHeight * 0.5)
                 {
-                    var originX = Canvas.GetTop(m_ImgBox_baseFirst);
-                    Canvas.SetTop(m_ImgBox_baseFirst, originX + 20);
+                    var originY = Canvas.GetTop(m_ImgBox_baseFirst);
+                    Canvas.SetTop(m_ImgBox_baseFirst, originY + 20);
                     View_originOffsetY = View_originOffsetY + 20;
 
                     lastCenterPoint.Y -= 20;
@@ -276,12 +276,12 @@ namespace SafConfigExInterface
             {
                 // As in the wheel handler, these self-translations return the corners unchanged,
                 // so each axis moves whenever the cursor moved along it.
-                Point one = m_ImgBox_baseFirst.TranslatePoint(new Point(0, 0), m_ImgBox_baseFirst);
-                Point two = m_ImgBox_baseFirst.TranslatePoint(new Point(m_ImgBox_baseFirst.ActualWidth, m_ImgBox_baseFirst.ActualHeight), m_ImgBox_baseFirst);
+                Point topLeft = m_ImgBox_baseFirst.TranslatePoint(new Point(0, 0), m_ImgBox_baseFirst);
+                Point bottomRight = m_ImgBox_baseFirst.TranslatePoint(new Point(m_ImgBox_baseFirst.ActualWidth, m_ImgBox_baseFirst.ActualHeight), m_ImgBox_baseFirst);
 
 
 
-                if ((current.X > View_lastMousePt.X && one.X < m_ImgBox_baseFirst.ActualWidth * 0.5) || (current.X < View_lastMousePt.X && two.X > m_ImgBox_baseFirst.ActualWidth * 0.5))
+                if ((current.X > View_lastMousePt.X && topLeft.X < m_ImgBox_baseFirst.ActualWidth * 0.5) || (current.X < View_lastMousePt.X && bottomRight.X > m_ImgBox_baseFirst.ActualWidth * 0.5))
                 {
                     var offX = current.X - View_lastMousePt.X;
 
@@ -294,7 +294,7 @@ namespace SafConfigExInterface
                 }
 
 
-                if ((current.Y > View_lastMousePt.Y && one.Y < m_ImgBox_baseFirst.ActualHeight * 0.5) || (current.Y < View_lastMousePt.Y && two.Y > m_ImgBox_baseFirst.ActualHeight * 0.5))
+                if ((current.Y > View_lastMousePt.Y && topLeft.Y < m_ImgBox_baseFirst.ActualHeight * 0.5) || (current.Y < View_lastMousePt.Y && bottomRight.Y > m_ImgBox_baseFirst.ActualHeight * 0.5))
                 {
                     var offY = current.Y - View_lastMousePt.Y;
                     var originY = Canvas.GetTop(m_ImgBox_baseFirst);
