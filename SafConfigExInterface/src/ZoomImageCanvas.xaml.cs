@@ -67,7 +67,7 @@ namespace SafConfigExInterface
 
             // Key events reach this control only while it holds keyboard focus, which is why the
             // mouse handlers call Focus().
-            this.KeyUp += new KeyEventHandler(CustomRefTableLiveCharts_KeyUp);
+            this.KeyUp += new KeyEventHandler(UserControl_KeyUp);
 
             // Records the starting offset, 0 and 0 from the XAML, so ResetImgPosition can return
             // the canvas to it.
@@ -83,14 +83,14 @@ namespace SafConfigExInterface
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            this.KeyUp += new KeyEventHandler(CustomRefTableLiveCharts_KeyUp);
+            this.KeyUp += new KeyEventHandler(UserControl_KeyUp);
         }
 
         /// <summary>
         /// Releasing either Ctrl key puts the status button back to its resting glyph after the
         /// wheel handler showed a zoom-direction glyph.
         /// </summary>
-        private void CustomRefTableLiveCharts_KeyUp(
+        private void UserControl_KeyUp(
        object sender,
        KeyEventArgs e)
         {
@@ -112,7 +112,7 @@ namespace SafConfigExInterface
         /// </summary>
         Point View_lastMousePt;
 
-        private void A_MouseWheel(object sender, MouseWheelEventArgs e)
+        private void ImgBox_MouseWheel(object sender, MouseWheelEventArgs e)
         {
             // With Ctrl held, a positive Delta zooms in and any other value zooms out, in both
             // cases around the cursor position in the inner canvas.
@@ -268,7 +268,7 @@ namespace SafConfigExInterface
         /// is updated on every move, so the first drag step is measured from the last hover
         /// position.
         /// </summary>
-        private void A_MouseMove(object sender, MouseEventArgs e)
+        private void ImgBox_MouseMove(object sender, MouseEventArgs e)
         {
             Point current = e.GetPosition(this.m_ImgBox_baseZero);
 
@@ -339,7 +339,7 @@ namespace SafConfigExInterface
         /// <param name="e"></param>
         private void ImgBox_MouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // The cursor only signals the pan state; the movement itself happens in A_MouseMove
+            // The cursor only signals the pan state; the movement itself happens in ImgBox_MouseMove
             // while the right button is pressed.
             this.Cursor = System.Windows.Input.Cursors.ScrollAll;
         }
