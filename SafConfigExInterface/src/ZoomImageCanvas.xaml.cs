@@ -341,7 +341,7 @@ namespace SafConfigExInterface
         {
             // The cursor only signals the pan state; the movement itself happens in ImgBox_MouseMove
             // while the right button is pressed.
-            this.Cursor = System.Windows.Input.Cursors.ScrollAll;
+            this.Cursor = Cursors.ScrollAll;
         }
 
         /// <summary>
@@ -351,7 +351,7 @@ namespace SafConfigExInterface
         /// <param name="e"></param>
         private void ImgBox_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
-            this.Cursor = System.Windows.Input.Cursors.Arrow;
+            this.Cursor = Cursors.Arrow;
         }
 
 
