@@ -116,7 +116,7 @@ namespace LocalTool.Tools
                 image.ScaleAbsolute(width, height);
             }
 
-            image.Alignment = 1;
+            image.Alignment = Image.MIDDLE_ALIGN;
             image.RotationDegrees = rotationDegrees;
             if (x > 0f && y > 0f)
             {
@@ -152,7 +152,7 @@ namespace LocalTool.Tools
                 image.ScaleAbsolute(width, height);
             }
 
-            image.Alignment = 1;
+            image.Alignment = Image.MIDDLE_ALIGN;
             image.RotationDegrees = rotationDegrees;
             if (x > 0f && y > 0f)
             {
@@ -189,7 +189,7 @@ namespace LocalTool.Tools
                 image.ScaleAbsolute(width, height);
             }
 
-            image.Alignment = 1;
+            image.Alignment = Image.MIDDLE_ALIGN;
             image.RotationDegrees = rotationDegrees;
             if (x > 0f && y > 0f)
             {
