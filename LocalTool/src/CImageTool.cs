@@ -368,12 +368,12 @@ namespace LocalTool.Tools
                 return null;
             }
 
-            int num = (int)((double)bigX * (double)dpi / 96.0);
-            int num2 = (int)((double)BigY * (double)dpi / 96.0);
+            int pixelWidth = (int)((double)bigX * dpi / 96.0);
+            int pixelHeight = (int)((double)BigY * dpi / 96.0);
             RenderTargetBitmap renderTarget = null;
             Application.Current.Dispatcher.Invoke(() =>
             {
-                renderTarget = new RenderTargetBitmap(num, num2, dpi, dpi,
+                renderTarget = new RenderTargetBitmap(pixelWidth, pixelHeight, dpi, dpi,
                     PixelFormats.Pbgra32);
                 DrawingVisual drawingVisual = new DrawingVisual();
                 using (DrawingContext drawingContext = drawingVisual.RenderOpen())
@@ -381,7 +381,7 @@ namespace LocalTool.Tools
                     if (isNeedDrawBackground)
                     {
                         drawingContext.DrawRectangle(Brushes.White, null,
-                            new Rect(0.0, 0.0, num, num2));
+                            new Rect(0.0, 0.0, pixelWidth, pixelHeight));
                     }
                     drawingContext.DrawRectangle(new VisualBrush(ui), null,
                         new Rect(0.0, 0.0, bigX, BigY));
