@@ -209,7 +209,7 @@ namespace LocalTool.Tools
 
         public void SaveImage(FrameworkElement item, string fileName, bool ForcedRendering = false, double MatrixTransform = 1, bool ifSavingByMemoryCache = false)
         {
-            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+            var stopwatch = Stopwatch.StartNew();
 
             if (ifSavingByMemoryCache)
             {
@@ -244,7 +244,7 @@ namespace LocalTool.Tools
                     {
                         Console.WriteLine(DateTime.Now.ToString("HH:mm:ss:ffff 生成图片S1 " + stopwatch.ElapsedMilliseconds.ToString()));
                         stopwatch.Restart();
-                        var image = iTextSharp.text.Image.GetInstance(ConvertBitmapToByteArray(bitmap));
+                        var image = Image.GetInstance(ConvertBitmapToByteArray(bitmap));
 
                         Console.WriteLine(DateTime.Now.ToString("HH:mm:ss:ffff 生成图片S2 " + stopwatch.ElapsedMilliseconds.ToString()));
                         stopwatch.Restart();
@@ -407,7 +407,7 @@ namespace LocalTool.Tools
         public List<Image> SaveVisualToImages(FrameworkElement item, string fileName, bool ForcedRendering = false, double MatrixTransform = 1)
         {
             var images = new List<Image>();
-            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+            var stopwatch = Stopwatch.StartNew();
             if (item.ActualWidth == 0 && item.ActualHeight == 0 || ForcedRendering)
             {
                 Refactoring(item);
@@ -447,7 +447,7 @@ namespace LocalTool.Tools
         public List<Image> SaveVisualToLocalImages(FrameworkElement item, string fileName, bool ForcedRendering = false, double MatrixTransform = 1)
         {
             var images = new List<Image>();
-            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+            var stopwatch = Stopwatch.StartNew();
             if (item.ActualWidth == 0 && item.ActualHeight == 0 || ForcedRendering)
             {
                 Refactoring(item);
@@ -539,7 +539,7 @@ namespace LocalTool.Tools
                 {
                     images = new ConcurrentDictionary<string, Image>();
                 }
-                var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+                var stopwatch = Stopwatch.StartNew();
                 dpi = 96;
                 SaveVisualToLocalImages(item, fileName, ForcedRendering, MatrixTransform);
             }
@@ -582,7 +582,7 @@ namespace LocalTool.Tools
                         // 删除空白页面==================================================================
                         if (IsBitmapEmpty(croppedBitmap) == false)
                         {
-                            var image = iTextSharp.text.Image.GetInstance(ConvertBitmapSourceToByteArray(croppedBitmap));
+                            var image = Image.GetInstance(ConvertBitmapSourceToByteArray(croppedBitmap));
                             images.Add(image);
                         }
                     });
@@ -668,7 +668,7 @@ namespace LocalTool.Tools
                         {
                             // 设置偏移量，将vectorVisual绘制到指定位置
                             drawingContext.PushTransform(new TranslateTransform(-offsetX * 96.0 / dpi, -offsetY * 96.0 / dpi));
-                            drawingContext.DrawRectangle(new VisualBrush(item), null, new Rect(new System.Windows.Size(totalWidth * 96.0 / dpi, totalHeight * 96.0 / dpi)));
+                            drawingContext.DrawRectangle(new VisualBrush(item), null, new Rect(new Size(totalWidth * 96.0 / dpi, totalHeight * 96.0 / dpi)));
                         }
                         renderTargetBitmap.Render(vBitmapSource);
 
