@@ -580,7 +580,7 @@ namespace LocalTool.Tools
                         croppedBitmap = new CroppedBitmap(renderTargetBitmap, new Int32Rect(offsetX, offsetY, width, height));
 
                         // 删除空白页面==================================================================
-                        if (IsBitmapEmpty(croppedBitmap) == false)
+                        if (!IsBitmapEmpty(croppedBitmap))
                         {
                             var image = Image.GetInstance(ConvertBitmapSourceToByteArray(croppedBitmap));
                             images.Add(image);
@@ -622,7 +622,7 @@ namespace LocalTool.Tools
                         croppedBitmap = new CroppedBitmap(renderTargetBitmap, new Int32Rect(offsetX, offsetY, width, height));
 
                         // 删除空白页面==================================================================
-                        if (IsBitmapEmpty(croppedBitmap) == false)
+                        if (!IsBitmapEmpty(croppedBitmap))
                         {
                             images.Add(croppedBitmap);
                         }
@@ -673,7 +673,7 @@ namespace LocalTool.Tools
                         renderTargetBitmap.Render(vBitmapSource);
 
                         // 删除空白页面==================================================================
-                        if (IsBitmapEmpty(renderTargetBitmap) == false)
+                        if (!IsBitmapEmpty(renderTargetBitmap))
                         {
                             images.Add(renderTargetBitmap);
                         }
