@@ -116,7 +116,7 @@ namespace LocalTool.Tools
                 image.ScaleAbsolute(width, height);
             }
 
-            image.Alignment = 1;
+            image.Alignment = Image.MIDDLE_ALIGN;
             image.RotationDegrees = rotationDegrees;
             if (x > 0f && y > 0f)
             {
@@ -152,7 +152,7 @@ namespace LocalTool.Tools
                 image.ScaleAbsolute(width, height);
             }
 
-            image.Alignment = 1;
+            image.Alignment = Image.MIDDLE_ALIGN;
             image.RotationDegrees = rotationDegrees;
             if (x > 0f && y > 0f)
             {
@@ -189,7 +189,7 @@ namespace LocalTool.Tools
                 image.ScaleAbsolute(width, height);
             }
 
-            image.Alignment = 1;
+            image.Alignment = Image.MIDDLE_ALIGN;
             image.RotationDegrees = rotationDegrees;
             if (x > 0f && y > 0f)
             {
@@ -209,7 +209,7 @@ namespace LocalTool.Tools
 
         public void SaveImage(FrameworkElement item, string fileName, bool ForcedRendering = false, double MatrixTransform = 1, bool ifSavingByMemoryCache = false)
         {
-            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+            var stopwatch = Stopwatch.StartNew();
 
             if (ifSavingByMemoryCache)
             {
@@ -244,7 +244,7 @@ namespace LocalTool.Tools
                     {
                         Console.WriteLine(DateTime.Now.ToString("HH:mm:ss:ffff 生成图片S1 " + stopwatch.ElapsedMilliseconds.ToString()));
                         stopwatch.Restart();
-                        var image = iTextSharp.text.Image.GetInstance(ConvertBitmapToByteArray(bitmap));
+                        var image = Image.GetInstance(ConvertBitmapToByteArray(bitmap));
 
                         Console.WriteLine(DateTime.Now.ToString("HH:mm:ss:ffff 生成图片S2 " + stopwatch.ElapsedMilliseconds.ToString()));
                         stopwatch.Restart();
@@ -368,12 +368,12 @@ namespace LocalTool.Tools
                 return null;
             }
 
-            int num = (int)((double)bigX * (double)dpi / 96.0);
-            int num2 = (int)((double)BigY * (double)dpi / 96.0);
+            int pixelWidth = (int)((double)bigX * dpi / 96.0);
+            int pixelHeight = (int)((double)BigY * dpi / 96.0);
             RenderTargetBitmap renderTarget = null;
             Application.Current.Dispatcher.Invoke(() =>
             {
-                renderTarget = new RenderTargetBitmap(num, num2, dpi, dpi,
+                renderTarget = new RenderTargetBitmap(pixelWidth, pixelHeight, dpi, dpi,
                     PixelFormats.Pbgra32);
                 DrawingVisual drawingVisual = new DrawingVisual();
                 using (DrawingContext drawingContext = drawingVisual.RenderOpen())
@@ -381,7 +381,7 @@ namespace LocalTool.Tools
                     if (isNeedDrawBackground)
                     {
                         drawingContext.DrawRectangle(Brushes.White, null,
-                            new Rect(0.0, 0.0, num, num2));
+                            new Rect(0.0, 0.0, pixelWidth, pixelHeight));
                     }
                     drawingContext.DrawRectangle(new VisualBrush(ui), null,
                         new Rect(0.0, 0.0, bigX, BigY));
@@ -407,7 +407,7 @@ namespace LocalTool.Tools
         public List<Image> SaveVisualToImages(FrameworkElement item, string fileName, bool ForcedRendering = false, double MatrixTransform = 1)
         {
             var images = new List<Image>();
-            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+            var stopwatch = Stopwatch.StartNew();
             if (item.ActualWidth == 0 && item.ActualHeight == 0 || ForcedRendering)
             {
                 Refactoring(item);
@@ -447,7 +447,7 @@ namespace LocalTool.Tools
         public List<Image> SaveVisualToLocalImages(FrameworkElement item, string fileName, bool ForcedRendering = false, double MatrixTransform = 1)
         {
             var images = new List<Image>();
-            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+            var stopwatch = Stopwatch.StartNew();
             if (item.ActualWidth == 0 && item.ActualHeight == 0 || ForcedRendering)
             {
                 Refactoring(item);
@@ -539,7 +539,7 @@ namespace LocalTool.Tools
                 {
                     images = new ConcurrentDictionary<string, Image>();
                 }
-                var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+                var stopwatch = Stopwatch.StartNew();
                 dpi = 96;
                 SaveVisualToLocalImages(item, fileName, ForcedRendering, MatrixTransform);
             }
@@ -580,9 +580,9 @@ namespace LocalTool.Tools
                         croppedBitmap = new CroppedBitmap(renderTargetBitmap, new Int32Rect(offsetX, offsetY, width, height));
 
                         // 删除空白页面==================================================================
-                        if (IsBitmapEmpty(croppedBitmap) == false)
+                        if (!IsBitmapEmpty(croppedBitmap))
                         {
-                            var image = iTextSharp.text.Image.GetInstance(ConvertBitmapSourceToByteArray(croppedBitmap));
+                            var image = Image.GetInstance(ConvertBitmapSourceToByteArray(croppedBitmap));
                             images.Add(image);
                         }
                     });
@@ -622,7 +622,7 @@ namespace LocalTool.Tools
                         croppedBitmap = new CroppedBitmap(renderTargetBitmap, new Int32Rect(offsetX, offsetY, width, height));
 
                         // 删除空白页面==================================================================
-                        if (IsBitmapEmpty(croppedBitmap) == false)
+                        if (!IsBitmapEmpty(croppedBitmap))
                         {
                             images.Add(croppedBitmap);
                         }
@@ -668,12 +668,12 @@ namespace LocalTool.Tools
                         {
                             // 设置偏移量，将vectorVisual绘制到指定位置
                             drawingContext.PushTransform(new TranslateTransform(-offsetX * 96.0 / dpi, -offsetY * 96.0 / dpi));
-                            drawingContext.DrawRectangle(new VisualBrush(item), null, new Rect(new System.Windows.Size(totalWidth * 96.0 / dpi, totalHeight * 96.0 / dpi)));
+                            drawingContext.DrawRectangle(new VisualBrush(item), null, new Rect(new Size(totalWidth * 96.0 / dpi, totalHeight * 96.0 / dpi)));
                         }
                         renderTargetBitmap.Render(vBitmapSource);
 
                         // 删除空白页面==================================================================
-                        if (IsBitmapEmpty(renderTargetBitmap) == false)
+                        if (!IsBitmapEmpty(renderTargetBitmap))
                         {
                             images.Add(renderTargetBitmap);
                         }
