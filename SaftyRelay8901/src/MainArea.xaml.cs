@@ -204,21 +204,21 @@ namespace SaftyRelay8901
                 if (ThumbBetWorkOutput.IsMouseOver || ThumbBetOutputInform.IsMouseOver)
                 {
                     double delta = -e.VerticalChange;
-                    double value3 = 0, value4 = 0;
+                    double topHeight = 0, bottomHeight = 0;
                     if (Height2 == -1)
                         Height2 = m_bottom.ActualHeight;
                     if (Height2 > 0)
                         if ((this.m_TopDocking.ActualHeight - delta) > (m_MainArea.MinHeight - 100)
                             && (this.m_BottomDocking.ActualHeight + delta) > (m_MainArea.MinHeight - 100))
                         {
-                            value3 = (this.m_TopDocking.ActualHeight - delta) > 0 ? (this.m_TopDocking.ActualHeight - delta) :
+                            topHeight = (this.m_TopDocking.ActualHeight - delta) > 0 ? (this.m_TopDocking.ActualHeight - delta) :
                             (this.m_TopDocking.ActualHeight - delta) < 0 ? 0 : 0;
 
-                            value4 = (this.m_BottomDocking.ActualHeight + delta) < Height2
+                            bottomHeight = (this.m_BottomDocking.ActualHeight + delta) < Height2
                                   ? (this.m_BottomDocking.ActualHeight + delta) : m_bottom.ActualHeight;
                         }
-                    this.m_TopDocking.MaxHeight = value3 > 0 ? value3 : m_MainArea.MaxHeight;
-                    this.m_BottomDocking.MaxHeight = value4 > 0 ? value4 : m_MainArea.MaxHeight;
+                    this.m_TopDocking.MaxHeight = topHeight > 0 ? topHeight : m_MainArea.MaxHeight;
+                    this.m_BottomDocking.MaxHeight = bottomHeight > 0 ? bottomHeight : m_MainArea.MaxHeight;
 
                 }
             }
@@ -227,7 +227,7 @@ namespace SaftyRelay8901
         private void Delta_WorkAndModulelist(DragDeltaEventArgs e)
         {
             double delta = -e.HorizontalChange;
-            double value = 0, value2 = 0;
+            double workWidth = 0, moduleListWidth = 0;
             if (ThumbBetWorkMod.Width == 8)
             {
                 if (Width3 == -1 && Width4 == -1)
@@ -240,14 +240,14 @@ namespace SaftyRelay8901
                     if ((Work.ActualWidth + delta) > Width3 * 0.5
                         && (m_ModuleList.ActualWidth + (-delta)) > (m_ModuleList.MinWidth))
                     {
-                        value = (Work.ActualWidth + delta) > Work.MinWidth
+                        workWidth = (Work.ActualWidth + delta) > Work.MinWidth
                              ? (Work.ActualWidth + delta) : Work.MinWidth;
 
-                        value2 = (m_ModuleList.ActualWidth + (-delta)) <= m_ModuleList.MaxWidth ? (m_ModuleList.ActualWidth + (-delta)) :
+                        moduleListWidth = (m_ModuleList.ActualWidth + (-delta)) <= m_ModuleList.MaxWidth ? (m_ModuleList.ActualWidth + (-delta)) :
                         (m_ModuleList.ActualWidth + (-delta)) > m_ModuleList.MaxWidth ? m_ModuleList.MaxWidth : 0;
                     }
-                Work.Width = value > 0 ? value : Work.ActualWidth;
-                m_ModuleList.Width = value2 > 0 ? value2 : m_ModuleList.ActualWidth;
+                Work.Width = workWidth > 0 ? workWidth : Work.ActualWidth;
+                m_ModuleList.Width = moduleListWidth > 0 ? moduleListWidth : m_ModuleList.ActualWidth;
             }
             else
             {
@@ -261,21 +261,21 @@ namespace SaftyRelay8901
                     if ((Work.ActualWidth + delta) > Width2 * 0.5 && (m_OutConsoleControl.ActualWidth + delta) > Width3 * 0.5 &&
                         (m_ModuleList.ActualWidth + (-delta)) > Width4 * 0.5 && m_ModuleList.ActualWidth + (-delta) > m_ModuleList.MinWidth)
                     {
-                        value = (Work.ActualWidth + delta) <= Work.MaxWidth ? (Work.ActualWidth + delta) :
+                        workWidth = (Work.ActualWidth + delta) <= Work.MaxWidth ? (Work.ActualWidth + delta) :
                         (Work.ActualWidth + delta) > Work.MaxWidth ? Work.MaxWidth : 0;
 
-                        value2 = (m_ModuleList.ActualWidth + (-delta)) <= m_ModuleList.MaxWidth ? (m_ModuleList.ActualWidth + (-delta)) :
+                        moduleListWidth = (m_ModuleList.ActualWidth + (-delta)) <= m_ModuleList.MaxWidth ? (m_ModuleList.ActualWidth + (-delta)) :
                         (m_ModuleList.ActualWidth + (-delta)) > m_ModuleList.MaxWidth ? m_ModuleList.MaxWidth : 0;
                     }
-                Work.Width = value > 0 ? value : Work.ActualWidth;
-                m_ModuleList.Width = value2 > 0 ? value2 : m_ModuleList.ActualWidth;
+                Work.Width = workWidth > 0 ? workWidth : Work.ActualWidth;
+                m_ModuleList.Width = moduleListWidth > 0 ? moduleListWidth : m_ModuleList.ActualWidth;
             }
         }
 
         private void Delta_WorkAndOutputConcole(DragDeltaEventArgs e)
         {
             double delta = -e.HorizontalChange;
-            double value = 0, value2 = 0;
+            double workWidth = 0, consoleWidth = 0;
             if (Width2 == -1 && Width3 == -1)
             {
                 Width2 = Work.ActualWidth;
@@ -286,21 +286,21 @@ namespace SaftyRelay8901
                 if ((Work.ActualWidth + delta) > Width2 * 0.5 && (row_Top.ActualWidth - delta) > (row_Top.MinWidth)
                 && (m_OutConsoleControl.ActualWidth - delta) > Width3 * 0.5 && (m_ModuleList.ActualWidth + delta) > (m_RightDocking.ActualWidth * 0.5))
                 {
-                    value = (Work.ActualWidth + delta) <= Work.MaxWidth ? (Work.ActualWidth + delta) :
+                    workWidth = (Work.ActualWidth + delta) <= Work.MaxWidth ? (Work.ActualWidth + delta) :
                     (Work.ActualWidth + delta) > Work.MaxWidth ? Work.MaxWidth : 0;
 
-                    value2 = (m_OutConsoleControl.ActualWidth - delta) > Width3 * 0.5
+                    consoleWidth = (m_OutConsoleControl.ActualWidth - delta) > Width3 * 0.5
                      ? (m_OutConsoleControl.ActualWidth - delta) : m_OutConsoleControl.MinWidth;
                 }
             }
-            Work.Width = value > 0 ? value : Work.ActualWidth;
-            m_OutConsoleControl.Width = value2 > 0 ? value2 : m_OutConsoleControl.ActualWidth;
+            Work.Width = workWidth > 0 ? workWidth : Work.ActualWidth;
+            m_OutConsoleControl.Width = consoleWidth > 0 ? consoleWidth : m_OutConsoleControl.ActualWidth;
         }
 
         private void Delta_OutputConcoleInform(DragDeltaEventArgs e)
         {
             double delta = -e.HorizontalChange;
-            double value = 0, value2 = 0;
+            double inforWidth = 0, consoleWidth = 0;
             if (Width2 == -1 && Width3 == -1)
             {
                 Width2 = Work.ActualWidth;
@@ -313,15 +313,15 @@ namespace SaftyRelay8901
                 if ((m_BasicInforControl.ActualWidth + delta) > Width4 * 0.5 && (row_Top.ActualWidth - delta) > (Work.MinWidth)
                     && (m_OutConsoleControl.ActualWidth + delta) > Width3 * 0.5 && (Work.ActualWidth - delta) > Width2 * 0.5)
                 {
-                    value = (m_BasicInforControl.ActualWidth + delta) <= m_BasicInforControl.MaxWidth ? (m_BasicInforControl.ActualWidth + delta) :
+                    inforWidth = (m_BasicInforControl.ActualWidth + delta) <= m_BasicInforControl.MaxWidth ? (m_BasicInforControl.ActualWidth + delta) :
                     (m_BasicInforControl.ActualWidth + delta) > m_BasicInforControl.MaxWidth ? m_BasicInforControl.MaxWidth : 0;
 
-                    value2 = (m_OutConsoleControl.ActualWidth + delta) > Width3 * 0.5
+                    consoleWidth = (m_OutConsoleControl.ActualWidth + delta) > Width3 * 0.5
                          ? (m_OutConsoleControl.ActualWidth + delta) : m_OutConsoleControl.MinWidth;
                 }
             }
-            m_BasicInforControl.Width = value > 0 ? value : m_BasicInforControl.ActualWidth;
-            m_OutConsoleControl.Width = value2 > 0 ? value2 : m_OutConsoleControl.ActualWidth;
+            m_BasicInforControl.Width = inforWidth > 0 ? inforWidth : m_BasicInforControl.ActualWidth;
+            m_OutConsoleControl.Width = consoleWidth > 0 ? consoleWidth : m_OutConsoleControl.ActualWidth;
         }
 
         #endregion
