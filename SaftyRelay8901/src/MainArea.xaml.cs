@@ -62,21 +62,21 @@ namespace SaftyRelay8901
         #region 狀態條
         public void Mode_Simulate_ON()
         {
-            SetStatusTheme(System.Windows.Media.Color.FromArgb(255, 0, 218, 255));
+            SetStatusTheme(Color.FromArgb(255, 0, 218, 255));
         }
         public void Mode_Simulate_OFF()
         {
-            SetStatusTheme(System.Windows.Media.Color.FromArgb(255, 65, 79, 76));
+            SetStatusTheme(Color.FromArgb(255, 65, 79, 76));
         }
         public void Mode_Monitor_ON()
         {
-            SetStatusTheme(System.Windows.Media.Color.FromArgb(255, 0, 218, 255));
+            SetStatusTheme(Color.FromArgb(255, 0, 218, 255));
         }
         public void Mode_Monitor_OFF()
         {
-            SetStatusTheme(System.Windows.Media.Color.FromArgb(255, 65, 79, 76));
+            SetStatusTheme(Color.FromArgb(255, 65, 79, 76));
         }
-        public void SetStatusTheme(System.Windows.Media.Color color)
+        public void SetStatusTheme(Color color)
         {
             try
             {

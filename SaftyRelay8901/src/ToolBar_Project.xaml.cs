@@ -77,7 +77,7 @@ namespace SaftyRelay8901
         /// </summary>
         /// <param name="color">顏色</param>
         /// <param name="str">狀態文字</param>
-        public void SetStatusTheme(System.Windows.Media.Color color, string str)
+        public void SetStatusTheme(Color color, string str)
         {
             SolidColorBrush borderBrush = new SolidColorBrush();
             borderBrush.Color = color;

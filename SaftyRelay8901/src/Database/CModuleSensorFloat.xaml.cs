@@ -18,7 +18,7 @@ namespace SaftyRelay8901.Database
         }
         public override EnumStatus eStatus { get; set; } = EnumStatus.eSta_Edit;
 
-        System.Windows.Media.DrawingImage _drawing;
+        DrawingImage _drawing;
         /// <summary>
         ///保持对DrawingImage的引用
         /// </summary>

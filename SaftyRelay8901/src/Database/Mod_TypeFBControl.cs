@@ -194,7 +194,7 @@ namespace SaftyRelay8901.Database
                 WriteLog.instance.WriteError(DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ": " + m_ID + " parsing error: " + GetType().Name + ": " + e.Message);
             }
 
-            SafConfigExInterface.CUIParam cUIParam = new global::SafConfigExInterface.CUIParam();
+            SafConfigExInterface.CUIParam cUIParam = new SafConfigExInterface.CUIParam();
 
             if (UIInit_BasicPhase != null)
                 UIInit_BasicPhase(fillKeyValue, cUIParam);
@@ -234,7 +234,7 @@ namespace SaftyRelay8901.Database
             uParam[(int)EUIParamIndex.eTitle].strCallValue = cParam.m_ParameterValueLsit[2];
             ParameterInitData(m_listParamIndex.Select((index, i) => NewParameter(index, cParam.m_ParameterValueLsit[i])).ToList());
 
-            SafConfigExInterface.CUIParam cUIParam = new global::SafConfigExInterface.CUIParam();
+            SafConfigExInterface.CUIParam cUIParam = new SafConfigExInterface.CUIParam();
             if (UIInit_BasicPhase != null)
                 UIInit_BasicPhase(fillKeyValue, cUIParam);
             #endregion

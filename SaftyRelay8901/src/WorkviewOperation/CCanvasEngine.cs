@@ -82,7 +82,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <summary>
         /// 模組集合
         /// </summary>
-        public SaftyRelay8901.Database.CModCollection m_cModuleCollection;
+        public CModCollection m_cModuleCollection;
         /// <summary>
         /// Sensor原件操作
         /// </summary>
@@ -92,7 +92,7 @@ namespace SaftyRelay8901.WorkviewOperation
 
         #region 畫布事件
         #region 物件
-        public System.Windows.Controls.ItemsControl control;
+        public ItemsControl control;
 
         #endregion
 
@@ -103,7 +103,7 @@ namespace SaftyRelay8901.WorkviewOperation
         #endregion
 
         #region 私有變量
-        SaftyRelay8901.Database.CModuleBase fB;
+        CModuleBase fB;
         #endregion
 
         #region 視圖
@@ -119,7 +119,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// 畫布操作物件建構函種
         /// </summary>
         /// <param name="cModuleCollection"></param>
-        public CCanvasEngine(SaftyRelay8901.Database.CModCollection cModuleCollection)
+        public CCanvasEngine(CModCollection cModuleCollection)
         {
             m_cModuleCollection = cModuleCollection;
             m_cModuleCollection.OnModuleContentChanged += CModuleCollection_OnModuleContentChanged;
@@ -154,7 +154,7 @@ namespace SaftyRelay8901.WorkviewOperation
         {
             #region 內部資料
             this.cProduct = cProduct;
-            cLineOpration = new SaftyRelay8901.WorkviewOperation.CLineOperation(m_cModuleCollection);
+            cLineOpration = new CLineOperation(m_cModuleCollection);
             cLineOpration.EventAfter_Connecting += CLineOpration_EventAfter_Connecting;
             #endregion
 
@@ -460,7 +460,7 @@ namespace SaftyRelay8901.WorkviewOperation
             {
                 if (fB != null)
                 {
-                    System.Windows.Point p = Mouse.GetPosition(m_WorkView.DraggingCanvas);
+                    Point p = Mouse.GetPosition(m_WorkView.DraggingCanvas);
                     fB.SetPosition(p.X, p.Y); //--這裡會卡頓
                 }
             }
@@ -493,7 +493,7 @@ namespace SaftyRelay8901.WorkviewOperation
         {
             if (fB != null)
             {
-                System.Windows.Point p = Mouse.GetPosition(m_WorkView.DraggingCanvas);
+                Point p = Mouse.GetPosition(m_WorkView.DraggingCanvas);
                 fB.SetPosition(p.X, p.Y);
 
                 fB.CheckCollision(ref m_cModuleCollection);

@@ -247,8 +247,8 @@ namespace SaftyRelay8901.WorkviewOperation
         /// <param name="pt"></param>
         private void UpdateDragSeleRect(Point pt1, Point pt2)
         {
-            System.Windows.Controls.Canvas.SetLeft(m_RectangleSelect, Math.Min(pt1.X, pt2.X));
-            System.Windows.Controls.Canvas.SetTop(m_RectangleSelect, Math.Min(pt1.Y, pt2.Y));
+            Canvas.SetLeft(m_RectangleSelect, Math.Min(pt1.X, pt2.X));
+            Canvas.SetTop(m_RectangleSelect, Math.Min(pt1.Y, pt2.Y));
             m_RectangleSelect.Width = Math.Abs(pt2.X - pt1.X);
             m_RectangleSelect.Height = Math.Abs(pt2.Y - pt1.Y);
             if (m_RectangleSelect.Parent == null)
@@ -262,7 +262,7 @@ namespace SaftyRelay8901.WorkviewOperation
         {
             cMod = null;
             cSubPin = null;
-            System.Windows.Controls.Canvas canvas = cFbOperation.m_WorkView.Canvas;
+            Canvas canvas = cFbOperation.m_WorkView.Canvas;
             HitTestResult result = VisualTreeHelper.HitTest(canvas, pt);
             for (DependencyObject node = result?.VisualHit; node != null && node != canvas; node = VisualTreeHelper.GetParent(node))
             {
