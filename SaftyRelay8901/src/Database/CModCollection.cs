@@ -119,7 +119,7 @@ namespace SaftyRelay8901.Database
 
         public CModuleBase.CSubPin GetModulePinSelected()
         {
-            return default(CModuleBase.CSubPin);
+            return null;
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace SaftyRelay8901.Database
 
         public int RecoverModule(CModuleBase cModDel)
         {
-            return default(int);
+            return 0;
         }
 
         private bool DeleteModuleFromCollection(CModuleBase cModDel)

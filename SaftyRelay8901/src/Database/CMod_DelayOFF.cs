@@ -39,26 +39,26 @@ namespace SaftyRelay8901.Database
         {
             int timeCountEnd;
             bool bParsed = int.TryParse(strNewText, out timeCountEnd);
-            strTrim = bParsed == true ? strNewText : "0";
+            strTrim = bParsed ? strNewText : "0";
 
-            if (bParsed == true)
+            if (bParsed)
             {
                 if (timeCountEnd < (int)EBoundaryInfo.eDelayRangeMin)
                 {
-                    (GetParamTextBox()[0] as TextBox).Text = "002";
+                    GetParamTextBox()[0].Text = "002";
                     uParam[(int)EUIParamIndex.eTimeDelayOFF].strCallValue = "002";
                     return false;
                 }
                 if (timeCountEnd > (int)EBoundaryInfo.eDelayRangeMax)
                 {
-                    (GetParamTextBox()[0] as TextBox).Text = "999";
+                    GetParamTextBox()[0].Text = "999";
                     uParam[(int)EUIParamIndex.eTimeDelayOFF].strCallValue = "999";
                     return false;
                 }
             }
             else
             {
-                (GetParamTextBox()[0] as TextBox).Text = "002";
+                GetParamTextBox()[0].Text = "002";
                 uParam[(int)EUIParamIndex.eTimeDelayOFF].strCallValue = "002";
                 return false;
             }

@@ -14,7 +14,7 @@ namespace SaftyRelay8901.Database
     {
         public override void UIInit()
         {
-            this.sliderValueTextbox.Text = this.slider.Value.ToString($"F{5}");
+            this.sliderValueTextbox.Text = this.slider.Value.ToString("F5");
         }
         public override EnumStatus eStatus { get; set; } = EnumStatus.eSta_Edit;
 
@@ -74,7 +74,7 @@ namespace SaftyRelay8901.Database
             (this.sliderValueTextbox.Parent as Panel)?.Children.Remove(this.sliderValueTextbox);
             stackPanel.Children.Add(this.slider);
             stackPanel.Children.Add(this.sliderValueTextbox);
-            this.sliderValueTextbox.Text = this.slider.Value.ToString($"F{5}");
+            this.sliderValueTextbox.Text = this.slider.Value.ToString("F5");
             toolTip.Visibility = Visibility.Visible;
         }
 
@@ -154,7 +154,7 @@ namespace SaftyRelay8901.Database
                 return;
             }
 
-            CJsonData jsondata = (CJsonData)this.listPinParam[0];
+            CJsonData jsondata = this.listPinParam[0];
             jsondata.setvalue = this.sliderValueTextbox.Text;
    
             jsondata.Input = "";
