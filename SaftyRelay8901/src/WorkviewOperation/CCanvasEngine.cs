@@ -387,7 +387,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void OnMouseLeftButtonUp_Workview()
         {
-            if (m_WorkView.DraggingCanvas.IsMouseCaptured == true)
+            if (m_WorkView.DraggingCanvas.IsMouseCaptured)
             {
                 if (fB != null)
                     fB = null;
@@ -443,7 +443,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void OnMouseLeftButtonUp_Mainwindow()
         {
-            if (m_WorkView.DraggingCanvas.IsMouseCaptured == true)
+            if (m_WorkView.DraggingCanvas.IsMouseCaptured)
             {
                 if (fB != null)
                     fB = null;
@@ -456,7 +456,7 @@ namespace SaftyRelay8901.WorkviewOperation
         /// </summary>
         public void OnMouseMove_Mainwindow()
         {
-            if (m_WorkView.DraggingCanvas.IsMouseCaptured == true)
+            if (m_WorkView.DraggingCanvas.IsMouseCaptured)
             {
                 if (fB != null)
                 {

@@ -287,16 +287,14 @@ namespace SaftyRelay8901.WorkviewOperation
         // 按下左键时检查选择框状态
         public bool VisualRectControl(ref Rectangle rectangle, Point point, CModuleBase cMod)
         {
-            var myViewModel = cMod;
-
             // 最高 20 px
             // rectangle 是用于显示警示信号的备用矩形，应当让它覆盖到参照物模块上
-            rectangle.Width = myViewModel.ActualWidth / 12 > 20 ? 20 : myViewModel.ActualWidth / 12;
-            rectangle.Height = myViewModel.ActualHeight / 12 > 20 ? 20 : myViewModel.ActualHeight / 12;
+            rectangle.Width = cMod.ActualWidth / 12 > 20 ? 20 : cMod.ActualWidth / 12;
+            rectangle.Height = cMod.ActualHeight / 12 > 20 ? 20 : cMod.ActualHeight / 12;
 
 
-            Canvas.SetLeft(rectangle, myViewModel.Left - rectangle.Width / 2 + myViewModel.ActualWidth / 2);
-            Canvas.SetTop(rectangle, myViewModel.Top - rectangle.Height / 2 + myViewModel.ActualHeight / 2);
+            Canvas.SetLeft(rectangle, cMod.Left - rectangle.Width / 2 + cMod.ActualWidth / 2);
+            Canvas.SetTop(rectangle, cMod.Top - rectangle.Height / 2 + cMod.ActualHeight / 2);
 
             return VisualRect(ref rectangle, point, cMod, cMod);
         }
@@ -311,8 +309,6 @@ namespace SaftyRelay8901.WorkviewOperation
         // 是否绘制 指示区域
         private bool VisualRect(ref Rectangle rectangle, Point pt, CModuleBase cMod, CModuleBase port)
         {
-            var myViewModel = cMod;
-
             var moduleCenter = PosGridManage(cMod, Canvas.GetLeft(cMod), Canvas.GetTop(cMod));
 
 
@@ -324,18 +320,18 @@ namespace SaftyRelay8901.WorkviewOperation
             {
                 // 水平方向两边正中间 一段的范围 (12也并非最优方案)
                 if (            
-                    pt.X <= moduleCenter.X + myViewModel.ActualWidth / 12
-                    && pt.X >= moduleCenter.X - myViewModel.ActualWidth / 12
-                    && pt.Y >= moduleCenter.Y + myViewModel.ActualHeight / 12
-                    && pt.Y <= moduleCenter.Y + myViewModel.ActualHeight - myViewModel.ActualHeight / 12
+                    pt.X <= moduleCenter.X + cMod.ActualWidth / 12
+                    && pt.X >= moduleCenter.X - cMod.ActualWidth / 12
+                    && pt.Y >= moduleCenter.Y + cMod.ActualHeight / 12
+                    && pt.Y <= moduleCenter.Y + cMod.ActualHeight - cMod.ActualHeight / 12
                     )
                     return true;
 
                 if (
-                    pt.X <= moduleCenter.X + myViewModel.ActualWidth / 12 + myViewModel.ActualWidth
-                    && pt.X >= moduleCenter.X - myViewModel.ActualWidth / 12 + myViewModel.ActualWidth
-                    && pt.Y >= moduleCenter.Y + myViewModel.ActualHeight / 12
-                    && pt.Y <= moduleCenter.Y + myViewModel.ActualHeight - myViewModel.ActualHeight / 12
+                    pt.X <= moduleCenter.X + cMod.ActualWidth / 12 + cMod.ActualWidth
+                    && pt.X >= moduleCenter.X - cMod.ActualWidth / 12 + cMod.ActualWidth
+                    && pt.Y >= moduleCenter.Y + cMod.ActualHeight / 12
+                    && pt.Y <= moduleCenter.Y + cMod.ActualHeight - cMod.ActualHeight / 12
                     )
                     return true;
             }
@@ -347,18 +343,18 @@ namespace SaftyRelay8901.WorkviewOperation
               )
             {
                 if (    
-                    pt.Y <= moduleCenter.Y + myViewModel.ActualHeight / 12
-                    && pt.Y >= moduleCenter.Y - myViewModel.ActualHeight / 12
-                    && pt.X >= moduleCenter.X + myViewModel.ActualWidth / 12
-                    && pt.X <= moduleCenter.X + myViewModel.ActualWidth - myViewModel.ActualWidth / 12
+                    pt.Y <= moduleCenter.Y + cMod.ActualHeight / 12
+                    && pt.Y >= moduleCenter.Y - cMod.ActualHeight / 12
+                    && pt.X >= moduleCenter.X + cMod.ActualWidth / 12
+                    && pt.X <= moduleCenter.X + cMod.ActualWidth - cMod.ActualWidth / 12
                     )
                     return true;
 
                 if (
-                    pt.Y <= moduleCenter.Y + myViewModel.ActualHeight / 12 + myViewModel.ActualHeight
-                    && pt.Y >= moduleCenter.Y - myViewModel.ActualHeight / 12 + myViewModel.ActualHeight
-                    && pt.X >= moduleCenter.X + myViewModel.ActualWidth / 12
-                    && pt.X <= moduleCenter.X + myViewModel.ActualWidth - myViewModel.ActualWidth / 12
+                    pt.Y <= moduleCenter.Y + cMod.ActualHeight / 12 + cMod.ActualHeight
+                    && pt.Y >= moduleCenter.Y - cMod.ActualHeight / 12 + cMod.ActualHeight
+                    && pt.X >= moduleCenter.X + cMod.ActualWidth / 12
+                    && pt.X <= moduleCenter.X + cMod.ActualWidth - cMod.ActualWidth / 12
                     )
                     return true;
             }

@@ -145,14 +145,7 @@ namespace SaftyRelay8901.WorkviewOperation
 
             set
             {
-                if (value == StateMachine.LogicFileOpening || value == StateMachine.LogicFilePreparing)
-                {
-                    _state = value;
-                }
-                else
-                {
-                    _state = value;
-                }
+                _state = value;
             }
         }
 
