@@ -144,8 +144,7 @@ namespace SaftyRelay8901.View
         }
         private void ConfigID_KeyDown(object sender, KeyEventArgs e)
         {
-            bool bRes = false;
-            bRes = this.TestEnterKey(ConfigID, m_Number, this.ValueCheck_ConfigId);
+            this.TestEnterKey(ConfigID, m_Number, this.ValueCheck_ConfigId);
         }
         /// <summary>
         /// ConfigID进行数据检查
@@ -182,8 +181,7 @@ namespace SaftyRelay8901.View
         }
         private void CommPassword_KeyDown(object sender, KeyEventArgs e)
         {
-            bool bRes = false;
-            bRes = this.TestEnterKey(m_CommPassword, m_Number, this.ValueCheck_CommPassword);
+            this.TestEnterKey(m_CommPassword, m_Number, this.ValueCheck_CommPassword);
         }
         /// <summary>
         /// CommPassword进行数据检查
@@ -216,8 +214,7 @@ namespace SaftyRelay8901.View
         }
         private void ModbusNewsletter_KeyDown(object sender, KeyEventArgs e)
         {
-            bool bRes = false;
-            bRes = this.TestEnterKey(m_MbSlaveAddr, m_Number, this.ValueCheck_ModbusNewsletter);
+            this.TestEnterKey(m_MbSlaveAddr, m_Number, this.ValueCheck_ModbusNewsletter);
         }
         /// <summary>
         /// ModbusNewsletter进行数据检查
@@ -249,8 +246,7 @@ namespace SaftyRelay8901.View
         }
         private void PulseDetectionGap_KeyDown(object sender, KeyEventArgs e)
         {
-            bool bRes = false;
-            bRes = this.TestEnterKey(m_PulseDetectionGap, m_Number, this.ValueCheck_PulseDetectionGap);
+            this.TestEnterKey(m_PulseDetectionGap, m_Number, this.ValueCheck_PulseDetectionGap);
         }
         /// <summary>
         /// PulseDetectionGap进行数据检查

@@ -338,7 +338,7 @@ namespace SaftyRelay8901.View
         {
             FrameworkElement hitTestElement = e.Source as FrameworkElement;
             var hitTestResult = VisualTreeHelper.HitTest(hitTestElement, e.GetPosition(hitTestElement));
-            for (DependencyObject node = hitTestResult.VisualHit as DependencyObject;
+            for (DependencyObject node = hitTestResult.VisualHit;
                  node != null; node = VisualTreeHelper.GetParent(node))
             {
                 if(node is CModuleBase)
@@ -434,11 +434,8 @@ namespace SaftyRelay8901.View
             if (View_isMouseRightBtnDown)
             {
                 Point thisPt = e.GetPosition(this);
-                double x, y;
-                x = lastCenterPoint.X + thisPt.X - View_lastMousePt.X;
-                y = lastCenterPoint.Y + thisPt.Y - View_lastMousePt.Y;
-                sfr.CenterX = x;
-                sfr.CenterY = y;
+                sfr.CenterX = lastCenterPoint.X + thisPt.X - View_lastMousePt.X;
+                sfr.CenterY = lastCenterPoint.Y + thisPt.Y - View_lastMousePt.Y;
             }
         }
         /// <summary>
@@ -611,8 +608,7 @@ namespace SaftyRelay8901.View
 
         public void LockMaskSwitchSensor()
         {
-            if (m_LockMask.Content == null) { }
-            else
+            if (m_LockMask.Content != null)
             {
                 WorkView_Lock();
             }
