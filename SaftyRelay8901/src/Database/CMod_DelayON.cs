@@ -37,19 +37,19 @@ namespace SaftyRelay8901.Database
         /// <summary>    시간 delay 곱하는 값을 설정합니다.      /// </summary>
         public bool CheckDalayValue(string strNewText, ref string strTrim)
         {
-            int timeCountEnd;
-            bool bParsed = int.TryParse(strNewText, out timeCountEnd);
+            int delay;
+            bool bParsed = int.TryParse(strNewText, out delay);
             strTrim = bParsed ? strNewText : "0";
 
             if (bParsed)
             {
-                if (timeCountEnd < (int)EBoundaryInfo.eDelayRangeMin)
+                if (delay < (int)EBoundaryInfo.eDelayRangeMin)
                 {
                     GetParamTextBox()[0].Text = "002";                    
                     uParam[(int)EUIParamIndex.eTimeDelayON].strCallValue = "002";
                     return false;
                 }
-                if (timeCountEnd > (int)EBoundaryInfo.eDelayRangeMax)
+                if (delay > (int)EBoundaryInfo.eDelayRangeMax)
                 {
                     GetParamTextBox()[0].Text = "999";
                     uParam[(int)EUIParamIndex.eTimeDelayON].strCallValue = "999";

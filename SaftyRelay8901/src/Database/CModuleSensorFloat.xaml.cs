@@ -109,18 +109,18 @@ namespace SaftyRelay8901.Database
         private bool CheckValue(string setvalue, ref string strTrim)
         {
             strTrim = setvalue.Trim();
-            double n_a;//控件文本框的值
+            double value;//控件文本框的值
             if (!CNumCheck.IsNumber(strTrim))
             {
                 DisplayErroInfo((string)TryFindResource("strValueNanhuiError"));
                 return false;
             }
-            if (!double.TryParse(strTrim, out n_a))
+            if (!double.TryParse(strTrim, out value))
             {
                 DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return false;
             }
-            if (this.slider.Maximum < n_a || this.slider.Minimum > n_a)
+            if (this.slider.Maximum < value || this.slider.Minimum > value)
             {
                 DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return false;
@@ -140,10 +140,10 @@ namespace SaftyRelay8901.Database
             {
                 return;
             }
-            double n_a = Convert.ToDouble(strTrim);
+            double value = Convert.ToDouble(strTrim);
 
             this.CmsTxt = "";
-            if (n_a > 0)
+            if (value > 0)
                 this.CmsTxt += "+";
             this.CmsTxt += this.sliderValueTextbox.Text + "cm";
 
@@ -166,12 +166,12 @@ namespace SaftyRelay8901.Database
                     jsondata.Input += "  ";
                 }
             }
-            if (n_a >= 1000 || n_a <= -1000)
+            if (value >= 1000 || value <= -1000)
             {
                 DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return;
             }
-            this.slider.Value = n_a;
+            this.slider.Value = value;
             this.ValueInit();
             this.OnMouseLeftButtonDownHandler();
         }
