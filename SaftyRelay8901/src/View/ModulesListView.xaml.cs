@@ -76,11 +76,11 @@ namespace SaftyRelay8901.View
 
         private void Grid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Grid g = sender as Grid;
-            if (g == null) { return; }
-            if (g.DataContext is ModuleModel)
+            Grid grid = sender as Grid;
+            if (grid == null) { return; }
+            if (grid.DataContext is ModuleModel)
             {
-                HandlerInfo.ToolboxSelectedItem = (ModuleModel)g.DataContext;
+                HandlerInfo.ToolboxSelectedItem = (ModuleModel)grid.DataContext;
             }
 
             HandlerInfo.IsCreateNewItem = true;

@@ -554,12 +554,12 @@ namespace SaftyRelay8901.View
             View_originOffsetX = tlt.X;
             View_originOffsetY = tlt.Y;
             m_ThumbNail?.MoveCursor_Handle();
-            RenderTargetBitmap r = new RenderTargetBitmap(
+            RenderTargetBitmap bitmap = new RenderTargetBitmap(
                 (int)m_LockMask.ActualWidth,
                 (int)m_LockMask.ActualHeight, 96, 96, PixelFormats.Pbgra32);
-            r.Render(m_LockMask);
+            bitmap.Render(m_LockMask);
             m_LockMask.Opacity = 1;
-            m_LockMask.Content = new Image() { Source = r, VerticalAlignment = VerticalAlignment.Center };
+            m_LockMask.Content = new Image() { Source = bitmap, VerticalAlignment = VerticalAlignment.Center };
         }
 
         /// <summary>
