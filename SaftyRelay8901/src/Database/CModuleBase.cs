@@ -692,16 +692,16 @@ namespace SaftyRelay8901.Database
         {
             get
             {
-                return _bValue;
+                return linBackground;
             }
             set
             {
-                _bValue = value;
+                linBackground = value;
                 OnPropertyChanged();
             }
         }
 
-        private bool _bValue;
+        private bool linBackground;
 
         public enum EnumStatus
         {

@@ -77,7 +77,7 @@ namespace SaftyRelay8901.Database
         #endregion abstract   
 
         #region  details
-        private string str;
+        private string strContent;
 
         public CModuleComment() : base()
         {
@@ -89,11 +89,11 @@ namespace SaftyRelay8901.Database
         {
             get
             {
-                return str;
+                return strContent;
             }
             set
             {
-                str = value;
+                strContent = value;
             }
         }
 
@@ -124,8 +124,8 @@ namespace SaftyRelay8901.Database
             {
                 WriteLog.instance.WriteError(DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss") + ": " + m_ID + " parsing error: " + GetType().Name + ": " + e.Message);
             }
-            if(str != null)
-            param.strComment = str;
+            if(strContent != null)
+            param.strComment = strContent;
             m_Param = param;
             SetContentParam(param);
         }
