@@ -14,11 +14,11 @@ namespace SaftyRelay8901.Database
     {
         public override void UIInit()
         {
-            this.sliderValueTextbox.Text = this.slider.Value.ToString($"F{5}");
+            this.sliderValueTextbox.Text = this.slider.Value.ToString("F5");
         }
         public override EnumStatus eStatus { get; set; } = EnumStatus.eSta_Edit;
 
-        System.Windows.Media.DrawingImage _drawing;
+        DrawingImage _drawing;
         /// <summary>
         ///保持对DrawingImage的引用
         /// </summary>
@@ -74,7 +74,7 @@ namespace SaftyRelay8901.Database
             (this.sliderValueTextbox.Parent as Panel)?.Children.Remove(this.sliderValueTextbox);
             stackPanel.Children.Add(this.slider);
             stackPanel.Children.Add(this.sliderValueTextbox);
-            this.sliderValueTextbox.Text = this.slider.Value.ToString($"F{5}");
+            this.sliderValueTextbox.Text = this.slider.Value.ToString("F5");
             toolTip.Visibility = Visibility.Visible;
         }
 
@@ -109,18 +109,18 @@ namespace SaftyRelay8901.Database
         private bool CheckValue(string setvalue, ref string strTrim)
         {
             strTrim = setvalue.Trim();
-            double n_a;//控件文本框的值
+            double value;//控件文本框的值
             if (!CNumCheck.IsNumber(strTrim))
             {
                 DisplayErroInfo((string)TryFindResource("strValueNanhuiError"));
                 return false;
             }
-            if (!double.TryParse(strTrim, out n_a))
+            if (!double.TryParse(strTrim, out value))
             {
                 DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return false;
             }
-            if (this.slider.Maximum < n_a || this.slider.Minimum > n_a)
+            if (this.slider.Maximum < value || this.slider.Minimum > value)
             {
                 DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return false;
@@ -140,10 +140,10 @@ namespace SaftyRelay8901.Database
             {
                 return;
             }
-            double n_a = Convert.ToDouble(strTrim);
+            double value = Convert.ToDouble(strTrim);
 
             this.CmsTxt = "";
-            if (n_a > 0)
+            if (value > 0)
                 this.CmsTxt += "+";
             this.CmsTxt += this.sliderValueTextbox.Text + "cm";
 
@@ -154,7 +154,7 @@ namespace SaftyRelay8901.Database
                 return;
             }
 
-            CJsonData jsondata = (CJsonData)this.listPinParam[0];
+            CJsonData jsondata = this.listPinParam[0];
             jsondata.setvalue = this.sliderValueTextbox.Text;
    
             jsondata.Input = "";
@@ -166,12 +166,12 @@ namespace SaftyRelay8901.Database
                     jsondata.Input += "  ";
                 }
             }
-            if (n_a >= 1000 || n_a <= -1000)
+            if (value >= 1000 || value <= -1000)
             {
                 DisplayErroInfo((string)TryFindResource("strValueOutOfRange"));
                 return;
             }
-            this.slider.Value = n_a;
+            this.slider.Value = value;
             this.ValueInit();
             this.OnMouseLeftButtonDownHandler();
         }
