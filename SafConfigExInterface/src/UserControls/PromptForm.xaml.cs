@@ -1,9 +1,9 @@
 /*
  * Provides a borderless modal dialog with a message, an optional coloured status glyph and up to
- * two buttons: b1 on the left and b2 on the right. Each constructor that takes text builds the
+ * two buttons: ButtonNo on the left and ButtonYes on the right. Each constructor that takes text builds the
  * window and calls ShowDialog, so construction blocks until the user answers. MessageBoxResult can
- * be read right after the constructor returns. Clicking b1 gives No and clicking b2 gives Yes.
- * Enter chooses by focus, and b2 receives focus on activation.
+ * be read right after the constructor returns. Clicking ButtonNo gives No and clicking ButtonYes gives Yes.
+ * Enter chooses by focus, and ButtonYes receives focus on activation.
  */
 using System;
 using System.Windows;
@@ -32,10 +32,10 @@ namespace SafConfigExInterface.UserControls
         }
 
         /// <summary>
-        /// A null caption collapses that button; when b1 is gone, b2 is widened to 160. My_TX caps
+        /// A null caption collapses that button; when ButtonNo is gone, ButtonYes is widened to 160. My_TX caps
         /// the message at 200 pixels high and scrolls past that.
         /// </summary>
-        public PromptForm(string textcontent, string b1content, string b2content)
+        public PromptForm(string textcontent, string noContent, string yesContent)
         {
             InitializeComponent();
             Activate();
@@ -44,18 +44,18 @@ namespace SafConfigExInterface.UserControls
             Topmost = true;
             this.My_TX.MaxHeight = 200;
             this.TextContent.Text = textcontent;
-            this.b1.Visibility = b1content == null ? Visibility.Collapsed : Visibility.Visible;
-            if (b1.Visibility == Visibility.Collapsed)
+            this.ButtonNo.Visibility = noContent == null ? Visibility.Collapsed : Visibility.Visible;
+            if (ButtonNo.Visibility == Visibility.Collapsed)
             {
-                b2.MinWidth = 160;
+                ButtonYes.MinWidth = 160;
             }
-            this.b1.Content = b1content;
-            this.b2.Visibility = b2content == null ? Visibility.Collapsed : Visibility.Visible;
-            this.b2.Content = b2content;
+            this.ButtonNo.Content = noContent;
+            this.ButtonYes.Visibility = yesContent == null ? Visibility.Collapsed : Visibility.Visible;
+            this.ButtonYes.Content = yesContent;
             ShowDialog();
         }
 
-        public PromptForm(string textcontent, MessageBoxImageEx messageBoxImage, string b2content)
+        public PromptForm(string textcontent, MessageBoxImageEx messageBoxImage, string yesContent)
         {
             InitializeComponent();
             Activate();
@@ -64,16 +64,16 @@ namespace SafConfigExInterface.UserControls
             Topmost = true;
             this.My_TX.MaxHeight = 200;
             this.TextContent.Text = textcontent;
-            // Hidden, unlike Collapsed, keeps b1's slot in the centred button row, so the lone b2
+            // Hidden, unlike Collapsed, keeps ButtonNo's slot in the centred button row, so the lone ButtonYes
             // sits beside an empty space.
-            this.b1.Visibility = Visibility.Hidden;
-            this.b2.Content = b2content;
-            this.b2.MinWidth = 160;
+            this.ButtonNo.Visibility = Visibility.Hidden;
+            this.ButtonYes.Content = yesContent;
+            this.ButtonYes.MinWidth = 160;
             SwitchImage(messageBoxImage);
             ShowDialog();
         }
 
-        public PromptForm(string textcontent, MessageBoxImageEx messageBoxImage, string b1content, string b2content)
+        public PromptForm(string textcontent, MessageBoxImageEx messageBoxImage, string noContent, string yesContent)
         {
             InitializeComponent();
             Activate();
@@ -82,14 +82,14 @@ namespace SafConfigExInterface.UserControls
             Topmost = true;
             this.My_TX.MaxHeight = 200;
             this.TextContent.Text = textcontent;
-            this.b1.Visibility = b1content == null ? Visibility.Collapsed : Visibility.Visible;
-            this.b1.Content = b1content;
-            if (b1.Visibility == Visibility.Collapsed)
+            this.ButtonNo.Visibility = noContent == null ? Visibility.Collapsed : Visibility.Visible;
+            this.ButtonNo.Content = noContent;
+            if (ButtonNo.Visibility == Visibility.Collapsed)
             {
-                b2.MinWidth = 160;
+                ButtonYes.MinWidth = 160;
             }
-            this.b2.Visibility = b2content == null ? Visibility.Collapsed : Visibility.Visible;
-            this.b2.Content = b2content;
+            this.ButtonYes.Visibility = yesContent == null ? Visibility.Collapsed : Visibility.Visible;
+            this.ButtonYes.Content = yesContent;
             SwitchImage(messageBoxImage);
             ShowDialog();
         }
@@ -127,7 +127,7 @@ namespace SafConfigExInterface.UserControls
         /// showConfirm reveals the image row and lowers the text limit to 150 pixels to leave room
         /// for it; otherwise this form matches the one-button image form.
         /// </summary>
-        public PromptForm(string textcontent, bool showConfirm, MessageBoxImageEx messageBoxImage, string b2content)
+        public PromptForm(string textcontent, bool showConfirm, MessageBoxImageEx messageBoxImage, string yesContent)
         {
             InitializeComponent();
             Activate();
@@ -135,7 +135,7 @@ namespace SafConfigExInterface.UserControls
             Topmost = false;
             Topmost = true;
             this.TextContent.Text = textcontent;
-            this.b1.Visibility = Visibility.Hidden;
+            this.ButtonNo.Visibility = Visibility.Hidden;
             if (showConfirm)
             {
                 this.img.Visibility = Visibility.Visible;
@@ -145,8 +145,8 @@ namespace SafConfigExInterface.UserControls
             {
                 this.My_TX.MaxHeight = 200;
             }
-            this.b2.MinWidth = 160;
-            this.b2.Content = b2content;
+            this.ButtonYes.MinWidth = 160;
+            this.ButtonYes.Content = yesContent;
             SwitchImage(messageBoxImage);
             ShowDialog();
         }
@@ -161,9 +161,9 @@ namespace SafConfigExInterface.UserControls
             if (button == null)
                 return;
 
-            if (button.Name == "b1")
+            if (button.Name == "ButtonNo")
                 MessageBoxResult = MessageBoxResult.No;
-            else if (button.Name == "b2")
+            else if (button.Name == "ButtonYes")
                 MessageBoxResult = MessageBoxResult.Yes;
             this.Close();
         }
@@ -174,7 +174,7 @@ namespace SafConfigExInterface.UserControls
         }
 
         /// <summary>
-        /// PreviewKeyDown sees Enter before any button does. The answer is No if b1 has focus and
+        /// PreviewKeyDown sees Enter before any button does. The answer is No if ButtonNo has focus and
         /// Yes otherwise, even when neither button is focused. Raising Click runs Button_Click,
         /// which sets the same result and closes the window.
         /// </summary>
@@ -182,26 +182,26 @@ namespace SafConfigExInterface.UserControls
         {
             if (e.Key == Key.Return)
             {
-                if (this.b1.IsFocused)
+                if (this.ButtonNo.IsFocused)
                 {
                     this.MessageBoxResult = MessageBoxResult.No;
-                    this.b1.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                    this.ButtonNo.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                 }
                 else
                 {
                     this.MessageBoxResult = MessageBoxResult.Yes;
-                    this.b2.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                    this.ButtonYes.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
                 }
                 e.Handled = true;
             }
         }
 
         /// <summary>
-        /// Focusing b2 on every activation makes it the default Enter target.
+        /// Focusing ButtonYes on every activation makes it the default Enter target.
         /// </summary>
         private void Window_Activated(object sender, EventArgs e)
         {
-            b2.Focus();
+            ButtonYes.Focus();
         }
     }
 }
