@@ -8,35 +8,35 @@ namespace SaftyRelay8901.View
     /// </summary>
     public partial class MessageWindow : Window
     {
-        public MessageWindow(string title, string textcontent, string b1content, string b2content, string b3content)
+        public MessageWindow(string title, string textcontent, string okContent, string noContent, string yesContent)
         {
             InitializeComponent();
             TextTitle.Text = title;
             TextContent.Text = textcontent;
-            b1.Content = b1content;
-            b2.Content = b2content;
-            b3.Content = b3content;
-            this.Height = b1.Margin.Top + b1.Height + 52;
+            ButtonOk.Content = okContent;
+            ButtonNo.Content = noContent;
+            ButtonYes.Content = yesContent;
+            this.Height = ButtonOk.Margin.Top + ButtonOk.Height + 52;
         }
-        public MessageWindow(string title, string textcontent, string b1content, string b2content)
+        public MessageWindow(string title, string textcontent, string okContent, string noContent)
         {
             InitializeComponent();
             TextTitle.Text = title;
             TextContent.Text = textcontent;
-            b1.Content = b1content;
-            b2.Content = b2content;
-            b3.Visibility = Visibility.Collapsed;
-            this.Height = b1.Margin.Top + b1.Height + 52;
+            ButtonOk.Content = okContent;
+            ButtonNo.Content = noContent;
+            ButtonYes.Visibility = Visibility.Collapsed;
+            this.Height = ButtonOk.Margin.Top + ButtonOk.Height + 52;
         }
-        public MessageWindow(string title, string textcontent, string bcontent)
+        public MessageWindow(string title, string textcontent, string okContent)
         {
             InitializeComponent();
             TextTitle.Text = title;
             TextContent.Text = textcontent;
-            b1.Content = bcontent;
-            b2.Visibility = Visibility.Collapsed;
-            b3.Visibility = Visibility.Collapsed;
-            this.Height = b1.Margin.Top + b1.Height + 52;
+            ButtonOk.Content = okContent;
+            ButtonNo.Visibility = Visibility.Collapsed;
+            ButtonYes.Visibility = Visibility.Collapsed;
+            this.Height = ButtonOk.Margin.Top + ButtonOk.Height + 52;
         }
 
         private MessageBoxResult messageBoxResult = MessageBoxResult.None;
@@ -47,9 +47,9 @@ namespace SaftyRelay8901.View
         }
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            if(sender == b1)this.MessageBoxResult = MessageBoxResult.OK;
-            if (sender == b2) this.MessageBoxResult = MessageBoxResult.No;
-            if (sender == b3) this.MessageBoxResult = MessageBoxResult.Yes;
+            if(sender == ButtonOk)this.MessageBoxResult = MessageBoxResult.OK;
+            if (sender == ButtonNo) this.MessageBoxResult = MessageBoxResult.No;
+            if (sender == ButtonYes) this.MessageBoxResult = MessageBoxResult.Yes;
             this.Close();
         }
         private void DragWindow(object sender, MouseButtonEventArgs e)
