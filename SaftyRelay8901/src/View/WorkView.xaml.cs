@@ -28,7 +28,7 @@ namespace SaftyRelay8901.View
         {
             InitializeComponent();
             m_cCanvasEngine = cCanvasEngine;
-            System.Window1.m_MainControl = this;
+            CMainWorkView.m_MainControl = this;
             m_cCanvasEngine.m_cModuleCollection.m_listModule.CollectionChanged += ListModule_CollectionChanged;
         }
 

@@ -6,7 +6,6 @@ using SaftyRelay8901.Database;
 namespace SaftyRelay8901.WorkviewOperation
 {
     using Point = System.Windows.Point;
-    using Window = System.Window1;
     //位置过滤器
     //类功能：实现worklist上的组件位置控制
     //功能块（ModuleBase）都应以左对齐进行摆放，按高度排序。
@@ -46,8 +45,8 @@ namespace SaftyRelay8901.WorkviewOperation
         public void Init(int numOfInputPort, int numOfOutputPort, int m_InputAndOutputSpacing)
         {
             //初始化worklist：画布的大小（界面尚未布局时 ActualWidth 为 0）
-            m_CanvasWidth = Window.m_MainControl.View.Width;
-            m_CanvasHeight = Window.m_MainControl.View.Height;
+            m_CanvasWidth = CMainWorkView.m_MainControl.View.Width;
+            m_CanvasHeight = CMainWorkView.m_MainControl.View.Height;
 
             for (int i = 1; i <= 10; i++)
             {
@@ -64,7 +63,7 @@ namespace SaftyRelay8901.WorkviewOperation
             for (int i = 0; i < numOfInputPort; i++)
             {
                 Point p;
-                if (Window.m_MainControl.GetRelativeCurrentCanvasType() == CanvasType.MAIN)
+                if (CMainWorkView.m_MainControl.GetRelativeCurrentCanvasType() == CanvasType.MAIN)
                 {
                     p = new Point(10, 10 * (i + 1) + m_InputAndOutputSpacing * i);
                 }
@@ -82,7 +81,7 @@ namespace SaftyRelay8901.WorkviewOperation
             {
                 Point p;
 
-                if (Window.m_MainControl.GetRelativeCurrentCanvasType() == CanvasType.MAIN)
+                if (CMainWorkView.m_MainControl.GetRelativeCurrentCanvasType() == CanvasType.MAIN)
                 {
                     p = new Point(m_CanvasWidth - 100, 10 * (i + 1) + m_InputAndOutputSpacing * i);
                 }

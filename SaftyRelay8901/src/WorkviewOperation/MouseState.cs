@@ -30,14 +30,11 @@ namespace SaftyRelay8901.WorkviewOperation
         MAIN,
         SUB,
     }
-}
 
-namespace System
-{
     /// <summary>
     /// 主工作画布（由 WorkView 构造时登记）
     /// </summary>
-    public static class Window1
+    public static class CMainWorkView
     {
         public static SaftyRelay8901.View.WorkView m_MainControl;
     }
